@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class EnergyWeatherSymbol : MonoBehaviour {
+
+    public long ItemId;
+
+    void Clicked()
+    {
+        BuyItemPopup.ShowBuyItemPopup(ItemId);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpenUrlInWebView : MonoBehaviour {
+
+    public string Url;
+
+    public void Clicked()
+    {
+        Application.OpenURL(Url);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SightSeeingPinPoint : MonoBehaviour
+{
+	public SightPinPointStatus Status;
+}
