@@ -160,11 +160,11 @@ public class AchievementItemScript : MonoBehaviour {
 	/// </summary>
 	private IEnumerator claimAnimation()
 	{
-		TextMeshProAnimator.Init(TicketsAmountText.gameObject);
+		TextMeshProAnimator.Init(TicketsAmountText.gameObject, 0);
 		
 		if(!CoinsAmountText.text.Equals("0"))
 		{
-			TextMeshProAnimator.Init(CoinsAmountText.gameObject);
+			TextMeshProAnimator.Init(CoinsAmountText.gameObject, 0);
 		}
 		
 		yield return Yielders.Get(1f);

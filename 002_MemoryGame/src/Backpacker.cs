@@ -135,7 +135,7 @@ public class Backpacker
                 Player.setLanguage(sceneData["locale_code"] + string.Empty);
                 // Only the exact text "1" means night; any other value, missing included, means
                 // day.
-                Player.timeStatus = isNight.Equals("1") ? DayTime.NIGHT : DayTime.DAY;
+                Player.timeStatus = isNight.Equals("1") ? DayTime.Night : DayTime.Day;
 
                 callback(sceneName);
             }

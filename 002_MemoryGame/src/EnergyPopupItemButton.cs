@@ -48,7 +48,7 @@ public class EnergyPopupItemButton : MonoBehaviour
         // Owned items ignore clicks.
         if (!Owned)
         {            
-            BuyItemPopup.ShowBuyItemPopup(ItemId);
+            BuyItemPopup.ShowBuyItemPopup(ItemId, false);
         }
     }
 }

@@ -6,6 +6,6 @@ public class EnergyWeatherSymbol : MonoBehaviour {
 
     void Clicked()
     {
-        BuyItemPopup.ShowBuyItemPopup(ItemId);
+        BuyItemPopup.ShowBuyItemPopup(ItemId, false);
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TMPro;
 using System.Collections;
 using ASPen.P31RestKit;
 using MiniJSON;

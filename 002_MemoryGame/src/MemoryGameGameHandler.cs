@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MemoryGame;
 
 /// <summary>
 /// Sets up a timed job mini-game from passed parameters and reports the cash earned through

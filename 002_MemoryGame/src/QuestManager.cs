@@ -99,7 +99,7 @@ public class QuestManager : MonoBehaviour {
 				questPinPointContainer.GetComponent<QuestPinpointScript>().SetCharacterResource(data["character_image_url"] + string.Empty);
                 
 				// The pin is created in both cases but only shown during the day.
-				if ((int)Player.timeStatus == (int)EnumTimeStatus.DAY)
+				if ((int)Player.timeStatus == (int)DayTime.Day)
 				{
 					questPinPointContainer.GetComponentInChildren<PinPointScript>().Show();
 				}

@@ -433,11 +433,11 @@ public class QuestionController : MonoBehaviour
                     ReportQuestionsPopup.ShowPopup(() => {
                         // Success is judged against MinSuccessSalary from the launch parameters,
                         // not the minSalary the server sent.
-                        JobEndedPopup.ShowPopup(this.gameObject, isEmployed: false, jobLevel: JobLevel, jobId: JobId, userJobId: UserJobId, earnedSalary: currentCash, success: currentCash >= MinSuccessSalary);
+                        JobEndedPopup.ShowPopup(this.gameObject, isGame: false, jobLevel: JobLevel, jobId: JobId, userJobId: UserJobId, earned: currentCash, success: currentCash >= MinSuccessSalary);
                     });
                 }
                 else {
-                    JobEndedPopup.ShowPopup(this.gameObject, isEmployed: false, jobLevel: JobLevel, jobId: JobId, userJobId: UserJobId, earnedSalary: currentCash, success: currentCash >= MinSuccessSalary);
+                    JobEndedPopup.ShowPopup(this.gameObject, isGame: false, jobLevel: JobLevel, jobId: JobId, userJobId: UserJobId, earned: currentCash, success: currentCash >= MinSuccessSalary);
                 }
             }
             else {

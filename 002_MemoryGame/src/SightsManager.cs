@@ -146,7 +146,7 @@ public class SightsManager : MonoBehaviour
 			{
 				pinPoints.Add(pinPointScript);
 			}
-			if (Player.timeStatus == Player.TimeStatus.GAME)
+			if (Player.timeStatus == DayTime.Day)
 			{
 				pinPointScript.Show();
 			}

@@ -32,7 +32,7 @@ public class TextPopupScript : MonoBehaviour
     /// Leaving noButton null gives a single button layout whose OK and Yes labels both use
     /// yesButton.
     /// </summary>
-    public static void Show(string title, string text, string yesButton, System.Action yesCallback, string noButton = null, System.Action noCallback = null)
+    public static void Show(string title, string text, string yesButton, System.Action yesCallback = null, string noButton = null, System.Action noCallback = null)
     {
         Title = title;
         Text = text;

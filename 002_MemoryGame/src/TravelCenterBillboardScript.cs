@@ -61,7 +61,7 @@ public class TravelCenterBillboardScript : MonoBehaviour {
 				GameObject ticket = (GameObject)GameObject.Instantiate(TicketPrefab);
 				ticket.SetActive(true);
 				ticket.GetComponent<TravelCenterItemScript>().TravelCenter = TravelCenter;
-				ticket.GetComponent<TravelCenterItemScript>().SetTravelWay(travelWay, render: true);
+				ticket.GetComponent<TravelCenterItemScript>().SetTravelWay(travelWay, loadFlag: true);
 				ticket.gameObject.name = "Ticket " + (i + 1);
 				ticket.transform.parent = TicketPrefab.transform.parent;
 				ticket.transform.localScale = TicketPrefab.transform.localScale;

@@ -31,7 +31,7 @@ public class TrissCloseButton : MonoBehaviour
 	public IEnumerator Enable ()
 	{
 		GetComponent<AlphaScript>().Animate(0.4f, 1, 0.2f);
-		YieldAwaiter w = Yielders.Get(0.3f);
+		WaitForSeconds w = Yielders.Get(0.3f);
 
 	    yield return w;
 
@@ -48,7 +48,7 @@ public class TrissCloseButton : MonoBehaviour
 		//enables the regular rotation
 		TrissController.Content.gameObject.GetComponent<Animator>().SetBool("TrissDone", true);
 
-	    YieldAwaiter w = Yielders.Get(1f);
+	    WaitForSeconds w = Yielders.Get(1f);
 	    yield return w;
         destroy();
     }

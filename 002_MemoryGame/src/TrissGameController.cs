@@ -38,7 +38,7 @@ public class TrissGameController : MonoBehaviour
 	IEnumerator loadItems ()
 	{
 		CloseButton.Disable();
-		YieldAwaiter w = Yielders.Get(1f);
+		WaitForSeconds w = Yielders.Get(1f);
 		yield return w;
 
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
@@ -111,7 +111,7 @@ public class TrissGameController : MonoBehaviour
 		{
 			TrissSquares[square].SetUpTrissObject(trissObjects[square]);
 			square++;
-            YieldAwaiter w = Yielders.Get(0.1f);
+            WaitForSeconds w = Yielders.Get(0.1f);
             yield return w;
         }
 		ScratchEnabled = true;
@@ -205,7 +205,7 @@ public class TrissGameController : MonoBehaviour
 	IEnumerator flashAllQuestionMarks ()
 	{
 
-	    YieldAwaiter w = Yielders.Get(1f);
+	    WaitForSeconds w = Yielders.Get(1f);
 
 	    yield return w;
 
@@ -326,12 +326,12 @@ public class TrissGameController : MonoBehaviour
 				// for the final display.
 				bool hideAfterFirstAnimation = currentWinSquare < 3;
 				TrissSquares [i].ShowWinSquare (hideAfterFirstAnimation);
-			    YieldAwaiter w = Yielders.Get(0.4f);
+			    WaitForSeconds w = Yielders.Get(0.4f);
 			    yield return w;
             }
 		}
 
-	    YieldAwaiter ww = Yielders.Get(2f);
+	    WaitForSeconds ww = Yielders.Get(2f);
 	    yield return ww;
 
 		AudioHandler.Instance.PlayAllCorrectSound();

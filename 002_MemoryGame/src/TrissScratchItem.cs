@@ -31,7 +31,7 @@ public class TrissScratchItem : MonoBehaviour
 		hidden = true;
 		gameObject.GetComponent<AlphaScript>().Animate(1, 0, 0.1f);
 
-	    YieldAwaiter w = Yielders.Get(0.1f);
+	    WaitForSeconds w = Yielders.Get(0.1f);
 	    yield return w;
 		gameObject.SetActive (false);
 	}

@@ -66,7 +66,7 @@ public class TrissSquare : MonoBehaviour
 	/// </summary>
 	IEnumerator animateWinSquare (bool hideAfterFirstAnimation)
 	{
-	    YieldAwaiter w = Yielders.Get(2f);
+	    WaitForSeconds w = Yielders.Get(2f);
 	    yield return w;
 
 		LeanTween.move(Image.gameObject, new Vector3(0, 0, Image.gameObject.transform.position.z - 0.4f), 0.4f);

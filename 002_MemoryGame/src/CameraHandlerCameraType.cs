@@ -1,0 +1,7 @@
+// Which camera CameraHandler zooms.
+public enum CameraHandlerCameraType
+{
+	OrthographicCamera,
+	OrthographicTopCamera,
+	Perspective
+}

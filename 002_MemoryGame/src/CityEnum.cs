@@ -1,0 +1,5 @@
+// City a tutorial belongs to.
+public enum CityEnum
+{
+	Rome
+}

@@ -1,0 +1,7 @@
+// Easing of a traffic vehicle leg.
+public enum RockyLeanType
+{
+	Linear,
+	SmoothIn,
+	SmoothInAndOut
+}

@@ -1,0 +1,7 @@
+// Prize kind in the scratch lottery.
+public enum TrissObjectTypes
+{
+	COINS,
+	TICKETS,
+	ITEM
+}
