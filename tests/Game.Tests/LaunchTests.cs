@@ -42,7 +42,7 @@ public class LaunchTests : GameTest
 		Assert.False(startup.Ixsavel.gameObject.activeSelf);
 		Assert.Equal("100001", PlayerPrefs.GetString("uid"));
 		Assert.Equal(1, asked("check_registration.php"));
-		Assert.True(startup.ButtonsController.GetComponent<Animator>().GetBool("ShowStartScreenButtons"));
+		Assert.True(startup.ButtonsController.GetComponent<Animator>().WasTriggered("ShowStartScreenButtons"));
 	}
 
 	[Fact]
