@@ -14,6 +14,26 @@ public static class Scenes
 		EngineLoop.RegisterResource("GlobalResources/Analytics/GoogleAnalyticsManager", AnalyticsPrefab);
 		EngineLoop.RegisterResource("GlobalResources/Loading/SceneLoader", SceneLoaderPrefab);
 		EngineLoop.RegisterResource("GlobalResources/Loading/FastSceneLoader", FastSceneLoaderPrefab);
+		EngineLoop.RegisterResource("GlobalResources/All/PopupsScaler", () => new GameObject("PopupsScaler"));
+		EngineLoop.RegisterResource("GlobalResources/All/PopUps", PopUpsPrefab);
+	}
+
+	// The camera rig "Cameras" that each city and game scene holds: CameraHandler and RaycastHandler with the three cameras.
+	public static CameraHandler Cameras()
+	{
+		var rig = new GameObject("Cameras");
+		var handler = rig.AddComponent<CameraHandler>();
+		handler.PerspectiveCamera = Child(rig, "PerspectiveCamera");
+		handler.PerspectiveCamera.AddComponent<Camera>().orthographic = false;
+		handler.OrthographicCamera = Child(rig, "OrthographicCamera");
+		handler.OrthographicCamera.tag = "MainCamera";
+		handler.OrthographicCamera.AddComponent<Camera>();
+		handler.OrthographicTopCamera = Child(rig, "OrthographicTopCamera");
+		handler.OrthographicTopCamera.AddComponent<Camera>();
+		foreach (Transform camera in rig.transform)
+			camera.position = new Vector3(0, 0, -10);
+		rig.AddComponent<RaycastHandler>();
+		return handler;
 	}
 
 	public static GameObject Child(GameObject parent, string name, bool active = true)
@@ -92,6 +112,21 @@ public static class Scenes
 		var text = Child(loader.ProgressContainer, "Text");
 		text.AddComponent<TextMeshPro>();
 		loader.TextProgressBar = text.AddComponent<LoadingSceneTextProgress>();
+		return go;
+	}
+
+	// PopupsManager with its dark background (which closes the top popup when tapped) and loading timeglass.
+	static Object PopUpsPrefab()
+	{
+		var go = new GameObject("PopUps");
+		var manager = go.AddComponent<PopupsManager>();
+		var background = Child(go, "Background");
+		background.AddComponent<SpriteRenderer>();
+		background.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+		background.AddComponent<PopupBackground>();
+		manager.Background = background.AddComponent<AlphaScript>();
+		manager.Background.alpha = 0;
+		manager.LoadingTimeglass = Child(go, "LoadingTimeglass", false);
 		return go;
 	}
 
