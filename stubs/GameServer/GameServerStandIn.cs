@@ -1,4 +1,4 @@
-// Stand-in for the game's server: answers POST /<name>.php with responses/<name>.json and records each request.
+// Stand-in for the game's server: answers POST /<name>.php with responses/<name>.json ({server}/ there becomes its own url), serves other files of responses/ as they are, and records each request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,6 +85,12 @@ namespace GameServer
 		void handle(HttpListenerContext context)
 		{
 			string endpoint = Path.GetFileNameWithoutExtension(context.Request.Url.AbsolutePath);
+			string name = Path.GetFileName(context.Request.Url.AbsolutePath);
+			if (Path.GetExtension(name) != ".php" && File.Exists(Path.Combine(responsesFolder, name)))
+			{
+				serveFile(context, name);
+				return;
+			}
 			string body = new StreamReader(context.Request.InputStream).ReadToEnd();
 			var fields = new Dictionary<string, string>();
 			foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
@@ -108,8 +114,19 @@ namespace GameServer
 				context.Response.StatusCode = 404;
 				json = "{\"error\":\"no answer for " + endpoint + ".php\"}";
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(json);
+			byte[] bytes = Encoding.UTF8.GetBytes(json.Replace("{server}/", Url));
 			context.Response.ContentType = "application/json";
+			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			context.Response.Close();
+		}
+
+		// A file of responses/ as it is (e.g. a picture the game downloads), recorded under its name.
+		void serveFile(HttpListenerContext context, string name)
+		{
+			lock (requests) requests.Add(new ServerRequest { Endpoint = name, Fields = new Dictionary<string, string>() });
+			Log("[server] " + name);
+			byte[] bytes = File.ReadAllBytes(Path.Combine(responsesFolder, name));
+			context.Response.ContentType = name.EndsWith(".png") ? "image/png" : "application/octet-stream";
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 plug-ins (Flurry analytics, Google Cloud Messaging, Utils): analytics are dropped, push registration never answers.
+// Stand-in for the Prime31 plug-ins (Flurry analytics, Google Cloud Messaging, Utils): analytics are dropped, push registration answers at once with a made-up token.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,6 +24,7 @@ namespace Prime31
 	{
 		public static void register(string gcmSenderId)
 		{
+			GoogleCloudMessagingManager.RaiseRegistrationSucceeded("stand-in-token-" + gcmSenderId);
 		}
 	}
 
@@ -34,6 +35,14 @@ namespace Prime31
 		public static event Action<string> registrationFailedEvent;
 		public static event Action<string> unregistrationFailedEvent;
 		public static event Action unregistrationSucceededEvent;
+
+		internal static void RaiseRegistrationSucceeded(string registrationId)
+		{
+			if (registrationSucceededEvent != null)
+			{
+				registrationSucceededEvent(registrationId);
+			}
+		}
 
 		static GoogleCloudMessagingManager()
 		{

@@ -47,6 +47,7 @@ namespace UnityEngine
 			Coroutines.Resume(Coroutines.Wait.Frame);
 			phase = Phase.Late;
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
 			phase = Phase.EndOfFrame;
 			Coroutines.Resume(Coroutines.Wait.EndOfFrame);
 			for (int i = 0; i < 10 && pendingDestroy.Count > 0; i++)

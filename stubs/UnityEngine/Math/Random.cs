@@ -5,6 +5,14 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
+		static Random()
+		{
+			EngineLoop.Resetting += () => rng = new System.Random();
+		}
+
+		// Unity's seeding call; the host uses it to make a roll repeatable.
+		public static void InitState(int seed) { rng = new System.Random(seed); }
+
 		// Inclusive 0..1.
 		public static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }
 
