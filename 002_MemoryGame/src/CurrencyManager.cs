@@ -105,6 +105,7 @@ public class CurrencyManager : MonoBehaviour
                 {
                     energyProgressObject.GetComponent<EnergyProgressCircle>().SetCapacity((float) Energy/MaxEnergy);
                 }
+                StartCoroutine(checkEnergyLow());
 
 
                 SetBackpack(BackpackImageUrl);
@@ -349,6 +350,9 @@ public class CurrencyManager : MonoBehaviour
     public static void AdSeen()
     {
         PlayerPrefs.SetString("LastAdSeen", DateTime.Now.Ticks + "");
+        DateTime date = DateTime.Now;
+        string key = "AdsCount_" + date.Year + "" + date.Month + "" + date.Day;
+        PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + 1);
     }
 
     public void RenderCurrency(IDictionary dataObject)

@@ -13,6 +13,7 @@ public abstract class GameTest : IDisposable
 		Server = new GameServerStandIn();
 		WwwManager.API_URL = Server.Url;
 		WwwManager.UID = null;
+		MoveCityFirstTime.IsMoving = false;
 	}
 
 	public void Dispose()

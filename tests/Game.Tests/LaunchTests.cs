@@ -51,15 +51,16 @@ public class LaunchTests : GameTest
 		Server.Answer("check_registration", "{\"success\":true,\"code\":0,\"registered\":true}");
 		Server.Answer("get_current_scene", "{\"success\":true,\"code\":0,\"data\":{\"scene_name\":\"Rome\",\"is_night\":\"1\",\"locale_code\":\"sv\"}}");
 		launch();
-		bool loadingShown = false;
+		// The night is read while loading; the city's own data sets the time of day once it has loaded.
+		DayTime timeWhileLoading = DayTime.NONE;
 		Assert.True(EngineLoop.RunUntil(() =>
 		{
 			bool loading = SceneManager.GetSceneByName("LoadingScene").isLoaded;
-			loadingShown |= loading;
+			if (loading && timeWhileLoading == DayTime.NONE)
+				timeWhileLoading = Player.timeStatus;
 			return !loading && SceneManager.GetActiveScene().name == "Rome";
 		}, 20));
-		Assert.True(loadingShown);
-		Assert.Equal(DayTime.Night, Player.timeStatus);
+		Assert.Equal(DayTime.Night, timeWhileLoading);
 		Assert.Equal("sv", Player.language);
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_asset_bundle.php" && r.Fields["s"] == "Rome");
 	}

@@ -1,0 +1,290 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The city hub: Rome loads from the server, shows the currency, routes results and pins to popups, pans and zooms.
+public class CityTests : GameTest
+{
+	public CityTests()
+	{
+		CityController.Instance = null;
+		CityController.LocationQuestions = null;
+		CityController.PushRegistered = true;
+		CurrencyManager.Instance = null;
+		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
+		CurrencyManager.Tickets = 0;
+		PinPointManager.Instance = null;
+		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = MoveCityFirstTime.IsMoving = false;
+		JobsManager.Instance = null;
+		JobsManager.fetchedJobs = null;
+		TravelTicketsManager.Instance = null;
+		EncountersManager.NextEncounter = null;
+		AchievementsManager.Instance = null;
+		BackpackerManager.Instance = null;
+		PopupsManager.Instance = null;
+		ParametersManager.Instance = null;
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		BpInterstitialAd.AdLoading = false;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.timeStatus = DayTime.NONE;
+		Scenes.Register();
+		// Rome (city 6) unlocks its menus and pins for a player who has just logged in.
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
+		PlayerPrefs.SetInt("Romefirstmove", 1);
+		PlayerPrefs.SetString("uid", "100001");
+	}
+
+	CityController load()
+	{
+		SceneManager.LoadScene("Rome");
+		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
+		EngineLoop.Run(1);
+		return CityController.Instance;
+	}
+
+	// The default answer of an endpoint with one value changed.
+	static string changed(string endpoint, string from, string to)
+	{
+		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
+	}
+
+	int asked(string endpoint)
+	{
+		return Server.Requests.Count(r => r.Endpoint == endpoint);
+	}
+
+	static PinPointScript pin(PinPointTypes type)
+	{
+		return Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
+	}
+
+	static void tap(GameObject target)
+	{
+		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
+		Input.Tap(camera.WorldToScreenPoint(target.transform.position));
+		EngineLoop.Run(0.1f);
+	}
+
+	static bool opened(string popup)
+	{
+		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+	}
+
+	[Fact]
+	public void LoadCityRendersServerDataAndHandlesLeftResults()
+	{
+		ParameterPassing.PutResult("earned_cash", "40");
+		load();
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_city_data.php" && r.Fields["c"] == "6");
+		Assert.Equal(6, Player.currentCityId);
+		Assert.Equal("Rome", Player.currentCityName);
+		Assert.Equal(WeatherTypes.Sun, Player.weather);
+		Assert.Equal(500, CurrencyManager.Coins);
+		Assert.Equal("SliceGame", JobsManager.GetJob(501).SceneName);
+		Assert.Equal(501, pin(PinPointTypes.JOB_GAME).ObjectId);
+		Assert.Equal(502, pin(PinPointTypes.JOB_QUIZ).ObjectId);
+		Assert.Equal(11, pin(PinPointTypes.SIGHT).ObjectId);
+		Assert.Equal(7, pin(PinPointTypes.QUEST).ObjectId);
+		Assert.Contains("101", PlayerPrefs.GetString("LOCATION_QUESTIONS_6"));
+		Assert.Equal(1, asked("get_encounters.php"));
+		Assert.Equal(1, asked("get_achievements.php"));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "40");
+		Assert.NotNull(GameObject.Find("ReceivedItemScript (40)"));
+		Assert.Null(ParameterPassing.GetResultBundle());
+	}
+
+	[Fact]
+	public void CurrencyShowsServerValuesAndPostsChanges()
+	{
+		load();
+		var currency = CurrencyManager.Instance;
+		Assert.True(EngineLoop.RunUntil(() => currency.currencyText.text == "500" && currency.ticketsText.text == "20", 5));
+		Assert.Equal("80 / 100", currency.energyProgressObject.GetComponent<EnergyProgressCircle>().Text.text);
+
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"coins\":\"500\"", "\"coins\":\"525\""));
+		CurrencyManager.AddCoins(25);
+		CurrencyManager.AddTickets(3);
+		CurrencyManager.AddEnergy(5);
+		Assert.True(EngineLoop.RunUntil(() => currency.currencyText.text == "525", 10));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "25");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "add_tickets.php" && r.Fields["t"] == "3");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "add_energy.php" && r.Fields["e"] == "5");
+		Assert.False(opened("EnergyLowPopup"));
+	}
+
+	[Fact]
+	public void LowEnergyInTheDayOpensEnergyLowPopupOnce()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"energy\":\"80\"", "\"energy\":\"8\""));
+		load();
+		Assert.True(EngineLoop.RunUntil(() => opened("EnergyLowPopup"), 5));
+		CurrencyManager.Instance.Refresh();
+		EngineLoop.Run(2);
+		Assert.Single(PopupsManager.Instance.Popups);
+	}
+
+	[Fact]
+	public void PopupsStackAndTheLastCloseRefreshesTheCity()
+	{
+		load();
+		var popups = PopupsManager.Instance;
+		popups.ShowPopup("EnergyLowPopup");
+		EngineLoop.Run(1);
+		popups.ShowPopup("UpgradeAppPopup");
+		EngineLoop.Run(1);
+		Assert.Equal(new[] { "EnergyLowPopup", "UpgradeAppPopup" }, popups.Popups.Select(p => p.name));
+		Assert.True(SceneManager.GetSceneByName("UpgradeAppPopup").isLoaded);
+
+		popups.ClosePopup();
+		EngineLoop.Run(1.5f);
+		Assert.False(SceneManager.GetSceneByName("UpgradeAppPopup").isLoaded);
+		Assert.Equal("EnergyLowPopup", popups.Popups.Single().name);
+
+		ParameterPassing.PutResult("refresh_currency", "1");
+		int refreshes = asked("get_user_currency.php");
+		popups.ClosePopup();
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
+		Assert.Empty(popups.Popups);
+		Assert.False(popups.backgroundVisible);
+	}
+
+	[Theory]
+	[InlineData("user_job_id", "PostJobPopUpScene", "earned_cash")]
+	[InlineData("souvenir_id", "PostSouvenirPopUpScene", "earned_cash")]
+	[InlineData("robbed", "RobbedPopup", "robbed_amount")]
+	public void EachResultOpensItsPopup(string key, string popup, string passed)
+	{
+		EngineLoop.RegisterScene(popup, () => CityScenes.PlainPopup(popup));
+		ParameterPassing.PutResult(key, "1");
+		if (key == "robbed")
+		{
+			ParameterPassing.PutResult("robbed_type", "COINS");
+			ParameterPassing.PutResult("robbed_amount", "30");
+		}
+		else
+			ParameterPassing.PutResult("earned_cash", "120");
+		load();
+		Assert.True(EngineLoop.RunUntil(() => opened(popup), 5));
+		Assert.Equal(key == "robbed" ? "30" : "120", ParameterPassing.GetParameterBundle()[passed]);
+		Assert.Equal(0, asked("add_coins.php"));
+	}
+
+	[Theory]
+	[InlineData(PinPointTypes.JOB_GAME, "select_user_job_id", "501")]
+	[InlineData(PinPointTypes.QUEST, "quest_popup_id", "7")]
+	[InlineData(PinPointTypes.SIGHT, "souvenir_id", "11")]
+	[InlineData(PinPointTypes.SINGLEQUESTION, "single_question", "1")]
+	[InlineData(PinPointTypes.NEWSPAPER, null, null)]
+	public void TappedPinOpensItsPopup(PinPointTypes type, string key, string value)
+	{
+		string scene = CityScenes.PinScenes[type];
+		EngineLoop.RegisterScene(scene, () => CityScenes.PlainPopup(scene));
+		load();
+		tap(pin(type).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened(scene), 5));
+		if (key != null)
+			Assert.Equal(value, ParameterPassing.GetParameterBundle()[key]);
+	}
+
+	[Fact]
+	public void TouristCenterPinLoadsItsScene()
+	{
+		load();
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "TouristCenter", 15));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_asset_bundle.php" && r.Fields["s"] == "TouristCenter");
+	}
+
+	[Fact]
+	public void DragPansWithinTheMapAndPinchZooms()
+	{
+		load();
+		var map = GameObject.Find("SceneContainer/City");
+		var center = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.SetMouse(center, true);
+		EngineLoop.Step();
+		Input.SetMouse(center + new Vector3(0, -200, 0), true);
+		EngineLoop.Step();
+		Assert.InRange(map.transform.position.y, -1.2f, -0.8f);
+		Input.SetMouse(center + new Vector3(0, -2000, 0), true);
+		EngineLoop.Step();
+		Input.SetMouse(center + new Vector3(0, -2000, 0), false);
+		EngineLoop.Step();
+		Assert.Equal(-3f, map.transform.position.y, 3);
+
+		Input.SetTouches(new Touch { position = new Vector2(400, 900), phase = TouchPhase.Began }, new Touch { position = new Vector2(600, 900), phase = TouchPhase.Began });
+		EngineLoop.Step();
+		Input.SetTouches(new Touch { position = new Vector2(350, 900), phase = TouchPhase.Moved }, new Touch { position = new Vector2(650, 900), phase = TouchPhase.Moved });
+		EngineLoop.Step();
+		Assert.Equal(1.5f, map.transform.localScale.x, 3);
+	}
+
+	[Fact]
+	public void FirstVisitPansTheCityThenOpensPassport()
+	{
+		PlayerPrefs.DeleteKey("Romefirstmove");
+		load();
+		Assert.True(MoveCityFirstTime.IsMoving);
+		Assert.Equal(1, PlayerPrefs.GetInt("Romefirstmove"));
+		var map = GameObject.Find("SceneContainer/City");
+		Assert.True(EngineLoop.RunUntil(() => map.transform.position.y < -2.9f, 5));
+		Assert.True(EngineLoop.RunUntil(() => !MoveCityFirstTime.IsMoving, 15));
+		Assert.Equal(0f, map.transform.position.y);
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_asset_bundle.php" && r.Fields["s"] == "Passport");
+	}
+
+	[Fact]
+	public void FriendPinOpensFriendPopupAndSendsCoins()
+	{
+		load();
+		var people = Object.FindObjectsOfType<WalkingPersonScript>();
+		Assert.Single(people, p => p.SocialPinpoint.activeSelf);
+		var person = people[0];
+		person.SetFacebookFriend("10001", "Anna Smith");
+		Assert.True(EngineLoop.RunUntil(() => person.Pinpoint.activeSelf, 10));
+		tap(person.Pinpoint);
+		Assert.True(EngineLoop.RunUntil(() => opened("FriendPopupScene") && GameObject.Find("FriendPopupScene/Content") != null, 10));
+		var friend = GameObject.Find("FriendPopupScene").GetComponent<FriendPopupScript>();
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_friend_info.php" && r.Fields["f"] == "10001");
+		Assert.Equal("Anna Smith", friend.FriendNameText.text);
+		Assert.Equal(250, friend.Slider.MaxValue);
+		Assert.Equal("125", friend.AmountText.text);
+
+		int refreshes = asked("get_user_currency.php");
+		friend.GetComponentInChildren<FriendPopupSendButton>().SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "125");
+	}
+
+	[Fact]
+	public void NewAppVersionIsPromptedOncePerVersion()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"android_version\":\"1.0\"", "\"android_version\":\"1.1\""));
+		load();
+		Assert.True(EngineLoop.RunUntil(() => opened("UpgradeAppPopup"), 5));
+		Assert.Equal(1, PlayerPrefs.GetInt("SEEN_VERSION_POPUP_1.1"));
+
+		PopupsManager.Instance = null;
+		load();
+		EngineLoop.Run(2);
+		Assert.False(opened("UpgradeAppPopup"));
+	}
+
+	[Fact]
+	public void TicketsReplyWithoutSuccessTakesTheTicketsBack()
+	{
+		load();
+		Server.Answer("add_tickets", "{\"code\":0,\"data\":{\"tickets\":\"25\"}}");
+		bool? added = null;
+		CurrencyManager.AddTickets(5, true, ok => added = ok);
+		Assert.Equal(25, CurrencyManager.Tickets);
+		Assert.True(EngineLoop.RunUntil(() => added != null, 5));
+		Assert.False(added.Value);
+		Assert.Equal(20, CurrencyManager.Tickets);
+	}
+}
