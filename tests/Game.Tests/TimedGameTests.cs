@@ -1,0 +1,262 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The timed job mini-games: loaded with the job's parameters, intro, countdown, play by input, the timer's end, the result.
+public class TimedGameTests : GameTest
+{
+	Camera camera;
+
+	public TimedGameTests()
+	{
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		LoadingSceneScript.SceneToLoad = null;
+		BpInterstitialAd.AdLoading = false;
+		MoveCityFirstTime.IsMoving = false;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.setLanguage("en");
+		Player.currentCitySceneName = "Rome";
+		Scenes.Register();
+	}
+
+	// The job's scene loaded with the seven parameters as PreJobStartButton puts them.
+	T startJob<T>(string scene, int salary, int minSuccessSalary) where T : Component
+	{
+		ParameterPassing.PutParameter("job_name", "Job");
+		ParameterPassing.PutParameter("user_job_id", "77");
+		ParameterPassing.PutParameter("job_id", "3");
+		ParameterPassing.PutParameter("salary_per_item", salary + "");
+		ParameterPassing.PutParameter("description", "Do the job");
+		ParameterPassing.PutParameter("min_success_salary", minSuccessSalary + "");
+		ParameterPassing.PutParameter("job_level", "2");
+		SceneManager.LoadScene(scene);
+		EngineLoop.Step();
+		EngineLoop.Step();
+		camera = Camera.main;
+		return Object.FindObjectOfType<T>();
+	}
+
+	Vector3 screen(Vector3 world) => camera.WorldToScreenPoint(world);
+
+	// Taps the intro's start button, then waits out its hide clip and the 3 s countdown.
+	void startPlaying(Component startButton)
+	{
+		Input.Tap(screen(startButton.transform.position));
+		EngineLoop.Run(4.2f);
+	}
+
+	// One frame with finger 0 (and the mouse it drives) at a world point.
+	void finger(Vector3 world, TouchPhase phase)
+	{
+		Vector3 at = screen(world);
+		Input.SetTouches(new Touch { position = at, phase = phase });
+		Input.SetMouse(at, phase != TouchPhase.Ended);
+		EngineLoop.Step();
+	}
+
+	// Waits for the result popup, checks it and taps its finish button, which hands the result to the city.
+	void assertJobEnded(float maxSeconds, long earned, bool success)
+	{
+		JobEndedPopup popup = null;
+		Assert.True(EngineLoop.RunUntil(() => (popup = Object.FindObjectOfType<JobEndedPopup>()) != null, maxSeconds));
+		EngineLoop.Run(0.5f);
+		Assert.Equal(earned, popup.Earned);
+		Assert.Equal(success, popup.Success);
+		Assert.Equal(77, popup.UserJobId);
+		Assert.True(popup.TitleGame.activeSelf);
+		Assert.Equal(!success, popup.GameFailContainer.activeSelf);
+		var finish = (success ? popup.EndedContainer : popup.GameFailContainer).GetComponentInChildren<JobEndedFinishButtonScript>();
+		Input.Tap(screen(finish.transform.position));
+		EngineLoop.Run(0.1f);
+		Assert.Equal(earned + "", ParameterPassing.GetResultBundle()["earned_cash"]);
+		Assert.Equal("77", ParameterPassing.GetResultBundle()["user_job_id"]);
+	}
+
+	T next<T>(HashSet<T> done, System.Func<T, bool> fits, float maxSeconds = 10) where T : Component
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = Object.FindObjectsOfType<T>().FirstOrDefault(o => !done.Contains(o) && fits(o))) != null, maxSeconds));
+		done.Add(found);
+		return found;
+	}
+
+	[Fact]
+	public void SlicePaysPerSliceAndPunishesTheBomb()
+	{
+		// A fixed seed: the round throws its bomb within its time.
+		Random.InitState(3);
+		var game = startJob<SliceController>("SliceGame", 10, 10);
+		startPlaying(game.IntroContainer.StartButton);
+		var done = new HashSet<SliceObject>();
+		int fruit = 0, bombs = 0, cash = 0;
+		while (fruit < 3 || bombs < 1)
+		{
+			// A swipe starting where the thrown object will be when the line's trigger is placed (after 3 fruit, the bomb).
+			var thrown = next(done, o => o.CompareTag("Objects") && o.transform.position.y > 1 && o.transform.position.y < 4 && Mathf.Abs(o.transform.position.x) < 2 && (fruit < 3 || o.isObstacle), 30);
+			Vector3 at = thrown.transform.position + (Vector3)thrown.GetComponent<Rigidbody2D>().velocity * 3 / 60f;
+			finger(at, TouchPhase.Began);
+			finger(at + Vector3.right, TouchPhase.Moved);
+			finger(at + Vector3.right, TouchPhase.Moved);
+			finger(at + Vector3.right, TouchPhase.Ended);
+			// Both halves of a fruit pay; the bomb takes its punishment, not below 0.
+			if (thrown.isObstacle)
+				bombs++;
+			else
+				fruit++;
+			cash = thrown.isObstacle ? Mathf.Max(0, cash - game.Punishment) : cash + 2 * game.CashPerSlice;
+			Assert.Equal(cash, game.CashCounter.GetCash());
+		}
+		assertJobEnded(40, cash, cash >= 10);
+	}
+
+	[Fact]
+	public void FirefighterPaysSalaryTimesFireSizeAndContinues()
+	{
+		var game = startJob<FirefighterController>("Firefighter", 10, 12);
+		startPlaying(game.IntroContainer.StartButton);
+		FirefighterWindow window = null;
+		Assert.True(EngineLoop.RunUntil(() => (window = game.Windows.FirstOrDefault(w => w.Fire.Burning)) != null, 5));
+		Transform fire = window.Fire.transform;
+		Assert.True(EngineLoop.RunUntil(() => fire.localScale.x >= 1.2f, 12));
+		EngineLoop.Run(0.3f);
+		float size = fire.localScale.x;
+
+		// Steer the beam below the windows, then up into the burning one, and hold it there.
+		Transform beam = game.WaterBeam.transform;
+		foreach (Vector3 target in new[] { new Vector3(window.transform.position.x, beam.position.y, 0), window.transform.position })
+		{
+			finger(target, TouchPhase.Began);
+			Assert.True(EngineLoop.RunUntil(() => ((Vector2)(beam.position - target)).magnitude < 0.1f, 10));
+			finger(target, TouchPhase.Ended);
+		}
+		Assert.True(EngineLoop.RunUntil(() => !window.Fire.Burning, 5));
+		int earned = (int)Mathf.Round(10 * size);
+		Assert.Equal(earned, game.CashCounter.GetCash());
+
+		JobEndedPopup popup = null;
+		Assert.True(EngineLoop.RunUntil(() => (popup = Object.FindObjectOfType<JobEndedPopup>()) != null, 20));
+		EngineLoop.Run(0.5f);
+		// A continue bought on the popup: 10 more seconds after a countdown.
+		ParameterPassing.PutResult("purchased_continue", "1");
+		popup.RefreshPopup();
+		EngineLoop.Run(1f);
+		Assert.Null(Object.FindObjectOfType<JobEndedPopup>());
+		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
+		EngineLoop.Run(11f);
+		Assert.Null(Object.FindObjectOfType<JobEndedPopup>());
+		assertJobEnded(2, earned, true);
+	}
+
+	[Fact]
+	public void RecyclePaysTheRightBinAndCostsTheWrongOne()
+	{
+		var game = startJob<RecycleController>("RecycleGame", 10, 15);
+		startPlaying(game.IntroContainer.StartButton);
+		var done = new HashSet<RecycleTrash>();
+		// Wrong bin at 0 cash (stays 0), right, right, wrong (-5), the general bin (no change).
+		int[] cash = { 0, 10, 20, 15, 15 };
+		for (int i = 0; i < cash.Length; i++)
+		{
+			var trash = next(done, t => t.GetComponent<Collider2D>().enabled);
+			string right = trash.collectName, wrong = right == "glass" ? "paper" : "glass";
+			string bin = i == 4 ? "trash" : i == 0 || i == 3 ? wrong : right;
+			Vector3 target = game.collectors.First(c => c.collectName == bin).transform.position;
+			finger(trash.transform.position, TouchPhase.Began);
+			for (int frame = 0; frame < 3; frame++)
+				finger(target, TouchPhase.Moved);
+			finger(target, TouchPhase.Ended);
+			EngineLoop.Step();
+			Assert.Equal(cash[i], game.CashCounter.GetCash());
+		}
+		assertJobEnded(30, 15, true);
+	}
+
+	[Fact]
+	public void ScramblePaysANewWordByItsLength()
+	{
+		var game = startJob<ScrambleController>("Scramble", 10, 6);
+		var list = (IList)((IDictionary)MiniJSON.Json.Deserialize(game.TextAsset.text))["data"];
+		var words = new HashSet<string>(list.Cast<string>());
+		var word = trail(game.ScrambleAreas, new List<ScrambleArea>(), p => words.Contains(text(p)));
+		var noWord = trail(game.ScrambleAreas, new List<ScrambleArea>(), p => p.Count == 2 && !words.Contains(text(p)));
+		startPlaying(game.IntroContainer.StartButton);
+
+		// The word, the same word again, then two letters that are no word.
+		foreach (var path in new[] { word, word, noWord })
+		{
+			finger(path[0].transform.position, TouchPhase.Began);
+			foreach (var area in path.Skip(1))
+				finger(area.transform.position, TouchPhase.Moved);
+			finger(path.Last().transform.position, TouchPhase.Moved);
+			finger(path.Last().transform.position, TouchPhase.Ended);
+		}
+		int[] cashGains = { 0, 6, 10, 15, 20, 30 };
+		assertJobEnded(61, cashGains[word.Count], true);
+	}
+
+	static string text(List<ScrambleArea> path) => string.Concat(path.Select(a => a.Letter)).ToLower();
+
+	// A path of 2 to 5 adjacent, unused letters that fits.
+	static List<ScrambleArea> trail(ScrambleArea[] areas, List<ScrambleArea> path, System.Func<List<ScrambleArea>, bool> fits)
+	{
+		if (path.Count >= 2 && fits(path))
+			return path;
+		if (path.Count == 5)
+			return null;
+		foreach (var area in areas)
+		{
+			ScrambleArea last = path.LastOrDefault();
+			if (path.Contains(area) || last != null && (Mathf.Abs(last.xCoord - area.xCoord) > 1 || Mathf.Abs(last.yCoord - area.yCoord) > 1))
+				continue;
+			var found = trail(areas, path.Append(area).ToList(), fits);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	[Fact]
+	public void HunterPaysAHitAndReturnsToTheCity()
+	{
+		var game = startJob<HunterController>("Hunter", 5, 0);
+		var bird = next(new HashSet<HunterAnimal>(), b => b.transform.position.x > -2.3f && b.transform.position.x < 0);
+		var crosshair = Object.FindObjectOfType<HunterCrosshair>().transform;
+
+		// Drag from the crosshair so it flies onto the bird (leading it), then let go to shoot.
+		Vector3 press = crosshair.position;
+		Input.SetMouse(screen(press), true);
+		EngineLoop.Step();
+		for (int frame = 0; frame < 300 && ((Vector2)(bird.transform.position - crosshair.position)).magnitude > 0.1f; frame++)
+		{
+			Vector3 lead = bird.GetComponent<Rigidbody2D>().velocity / 2.5f;
+			Input.SetMouse(screen(press + bird.transform.position - crosshair.position + lead), true);
+			EngineLoop.Step();
+		}
+		Input.SetMouse(Input.mousePosition, false);
+		EngineLoop.Step();
+		Assert.True(bird.Dead);
+		int earned = (int)Mathf.Round(5 * bird.HitFactor);
+		Assert.Equal(earned, game.CashCounter.GetCash());
+
+		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 30));
+		Assert.Equal(earned + "", ParameterPassing.GetResultBundle()["earned_cash"]);
+		Assert.Equal("77", ParameterPassing.GetResultBundle()["user_job_id"]);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
+	}
+
+	[Fact]
+	public void MemoryDealsItsCardsAndEndsWithNoCash()
+	{
+		var game = startJob<MemoryGameGameHandler>("MemoryGame", 10, 50);
+		Assert.Equal(4, Object.FindObjectsOfType<MemoryGame.GameCard>().Length);
+		startPlaying(game.IntroContainer.StartButton);
+		Assert.InRange(game.CashCounter.GameTimer.timeLeft, 29f, 30f);
+		assertJobEnded(31, 0, false);
+	}
+}
