@@ -195,6 +195,7 @@ public class RememberController : MonoBehaviour {
 			
 			soundLose.Play();
 
+			ParameterPassing.PutResult("earned_cash", currentCash + "");
 			afterGameContainer.GetComponent<AfterMiniGamePopUp>().SetNumberOfCoins(currentCash);
 			afterGameContainer.SetActive(true);
 		}

@@ -1,0 +1,400 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The older and arcade mini-games, each loaded as its scene and played by taps to the result its rules give.
+public class ArcadeGameTests : GameTest
+{
+	public ArcadeGameTests()
+	{
+		Scenes.Register();
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Player.language = "en";
+		Player.currentCitySceneName = "Rome";
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+	}
+
+	static void Load(string scene)
+	{
+		SceneManager.LoadScene(scene);
+		EngineLoop.Run(0.1f);
+	}
+
+	static Vector3 ToScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+	static void Tap(Vector3 world)
+	{
+		Input.Tap(ToScreen(world));
+		EngineLoop.Run(0.05f);
+	}
+
+	static void Tap(Component c) => Tap(c.transform.position);
+	static void Tap(string name) => Tap(GameObject.Find(name).transform.position);
+
+	static string Coins() => Object.FindObjectOfType<AfterMiniGamePopUp>().numberOfCoinsObjects[0].text;
+	static string Result(string key) => ParameterPassing.GetResultBundle()[key];
+	static string MeshText(string name) => GameObject.Find(name).GetComponent<TextMesh>().text;
+
+	[Fact]
+	public void MemoryPaysTheLadderByMissesAndCollectsTheSalary()
+	{
+		ParameterPassing.PutParameter("user_job_id", "77");
+		Load("Memory");
+		Tap("StartButton");
+		MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
+		Assert.Equal(18, backs.Length);
+		string Name(MemoryCardBack b) => b.cardFront.GetComponent<MemoryCard>().imageName;
+
+		// One miss first: the next pair pays 12 instead of 14.
+		Tap(backs[0]);
+		Tap(backs.First(b => Name(b) != Name(backs[0])));
+		EngineLoop.Run(1.5f);
+		foreach (var pair in backs.GroupBy(Name))
+		{
+			Tap(pair.First());
+			Tap(pair.Last());
+			EngineLoop.Run(1.6f);
+		}
+
+		Assert.Equal("124", Coins());
+		Assert.Equal("124", Result("earned_cash"));
+		Assert.Equal("77", Result("user_job_id"));
+		Tap("CollectSalary");
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
+	}
+
+	[Fact]
+	public void PongPaysPointsAndTheWinToTheJob()
+	{
+		ParameterPassing.PutParameter("user_job_id", "5");
+		Load("Pong");
+		Tap("StartButton");
+		var pong = Object.FindObjectOfType<PongController>();
+		var ball = GameObject.Find("PongBall");
+
+		// The finger holds the drag area and keeps the paddle a little under the ball, to send it back steeply;
+		// a rally past 20 s it lets go by, so every match ends.
+		Input.SetMouse(ToScreen(new Vector3(-3, -4, 0)), true);
+		EngineLoop.Step();
+		for (int frame = 0, rally = 0, score = 0; frame < 60 * 600 && !pong.afterGameContainer.activeSelf; frame++, rally++)
+		{
+			if (pong.scoreLeft + pong.scoreRight != score)
+				(score, rally) = (pong.scoreLeft + pong.scoreRight, 0);
+			Input.SetTouches(new Touch { position = ToScreen(ball.transform.position + Vector3.down * (rally < 60 * 20 ? 0.6f : -3f)) });
+			EngineLoop.Step();
+		}
+
+		Assert.True(pong.scoreLeft == 5 || pong.scoreRight == 5);
+		string cash = (10 * pong.scoreLeft + (pong.scoreLeft == 5 ? 50 : 0)).ToString();
+		Assert.Equal(cash, Coins());
+		Assert.Equal(cash, Result("earned_cash"));
+		Assert.Equal("5", Result("user_job_id"));
+	}
+
+	[Fact]
+	public void ItemPaysHitsAndTakesMisses()
+	{
+		ParameterPassing.PutParameter("user_job_id", "9");
+		Load("Item");
+		Tap("StartButton");
+		var item = Object.FindObjectOfType<ItemController>();
+		string[] memorised = item.itemNames.ToArray();
+		Assert.Equal(6, memorised.Distinct().Count());
+		Assert.True(EngineLoop.RunUntil(() => item.mayClick, 15));
+
+		ItemArea[] tiles = Object.FindObjectsOfType<ItemArea>();
+		ItemArea Tile(string sprite) => tiles.First(t => t.GetComponent<SpriteRenderer>().sprite.name == sprite);
+		Tap(Tile(memorised[0]));
+		Tap(tiles.First(t => !memorised.Contains(t.GetComponent<SpriteRenderer>().sprite.name)));
+		foreach (string name in memorised.Skip(1))
+			Tap(Tile(name));
+
+		Assert.Equal("57", Coins());
+		Assert.Equal("57", Result("earned_cash"));
+		Assert.Equal("9", Result("user_job_id"));
+	}
+
+	[Fact]
+	public void RememberPaysEachLevelUntilAWrongTap()
+	{
+		Load("Remember");
+		Tap("StartButton");
+		var remember = Object.FindObjectOfType<RememberController>();
+		for (int level = 0; level < 2; level++)
+		{
+			if (level > 0)
+				Tap("NextLevelButton");
+			Assert.True(EngineLoop.RunUntil(() => remember.mayClick2, 5));
+			foreach (RememberArea area in Object.FindObjectsOfType<RememberArea>().Where(a => a.hasBeenChosen))
+				Tap(area);
+		}
+		Assert.Equal("30", GameObject.Find("CashCounter/Cash").GetComponent<TMPro.TextMeshPro>().text);
+
+		Tap("NextLevelButton");
+		Assert.True(EngineLoop.RunUntil(() => remember.mayClick2, 5));
+		Tap(Object.FindObjectsOfType<RememberArea>().First(a => !a.hasBeenChosen));
+		Assert.Equal("30", Coins());
+		Assert.Equal("30", Result("earned_cash"));
+	}
+
+	[Fact]
+	public void YatzyPaysTheCardTotalWithTheUpperBonus()
+	{
+		Load("Yatzy");
+		var yatzy = Object.FindObjectOfType<YatzyController>();
+		var scores = new Dictionary<string, int>();
+		for (int turn = 0; turn < 15; turn++)
+		{
+			Tap("ButtonRollDice");
+			EngineLoop.Run(1.2f);
+			if (turn == 0)
+			{
+				YatzyDice held = Object.FindObjectsOfType<YatzyDice>()[0];
+				Tap(held);
+				EngineLoop.Run(1f);
+				Assert.True(held.isSelected);
+				Tap("ButtonRollDice");
+				EngineLoop.Run(1.2f);
+				Assert.Equal(2, yatzy.countRolls);
+			}
+			Tap("ButtonSetScore");
+			EngineLoop.Run(0.15f);
+			YatzyScoreArea area = Object.FindObjectsOfType<YatzyScoreArea>().First(a => !a.mayNotClick && a.value == -1);
+			int shown = int.Parse(area.GetComponentInChildren<TextMesh>().text);
+			Tap(area);
+			Assert.Equal(shown, area.value);
+			scores[area.typeName] = shown;
+			EngineLoop.Run(0.1f);
+		}
+		EngineLoop.Run(1f);
+
+		int upper = new[] { "Ones", "Twos", "Threes", "Fours", "Fives", "Sixes" }.Sum(t => scores[t]);
+		int total = scores.Values.Sum() + (upper >= 63 ? 50 : 0);
+		Assert.Equal(15, scores.Count);
+		Assert.Equal(total, GameObject.Find("ScoreAreaTotal").GetComponent<YatzyScoreArea>().value);
+		Assert.Equal(total.ToString(), MeshText("CashText"));
+	}
+
+	[Fact]
+	public void CrossPaysTheRoundOutcome()
+	{
+		Load("Cross");
+		var cross = Object.FindObjectOfType<CrossController>();
+		var restart = Object.FindObjectOfType<CrossRestart>();
+		CrossArea[] cells = Object.FindObjectsOfType<CrossArea>();
+		int Mark(CrossArea a) => a.GetComponent<SpriteRenderer>() == null ? -1 : a.GetComponent<SpriteRenderer>().sprite == a.crossedSprite ? 1 : 0;
+		CrossArea Cell(int x, int y) => cells.First(c => c.xCoord == x && c.yCoord == y);
+		var lines = new List<CrossArea[]>();
+		for (int i = 0; i < 3; i++)
+		{
+			lines.Add(new[] { Cell(i, 0), Cell(i, 1), Cell(i, 2) });
+			lines.Add(new[] { Cell(0, i), Cell(1, i), Cell(2, i) });
+		}
+		lines.Add(new[] { Cell(0, 0), Cell(1, 1), Cell(2, 2) });
+		lines.Add(new[] { Cell(2, 0), Cell(1, 1), Cell(0, 2) });
+		CrossArea Completing(int sign) => lines.Where(l => l.Count(c => Mark(c) == sign) == 2).SelectMany(l => l).FirstOrDefault(c => Mark(c) == -1);
+
+		// The player takes a winning cell, else blocks, else the middle, else the first free cell.
+		for (int move = 0; move < 9 && !restart.isActive; move++)
+		{
+			CrossArea pick = Completing(1) ?? Completing(0) ?? (Mark(Cell(1, 1)) == -1 ? Cell(1, 1) : cells.First(c => Mark(c) == -1));
+			Tap(pick);
+			EngineLoop.Run(1f);
+		}
+
+		Assert.True(restart.isActive);
+		bool won = lines.Any(l => l.All(c => Mark(c) == 1));
+		bool lost = lines.Any(l => l.All(c => Mark(c) == 0));
+		Assert.Equal("$" + (won ? 50 : lost ? 0 : 20), cross.cashText.text);
+	}
+
+	[Fact]
+	public void GuessPaysARightAnswerAndAWrongOneCostsALife()
+	{
+		Load("Guess");
+		var guess = Object.FindObjectOfType<GuessController>();
+		Tap(guess.answer1Text);
+		Assert.Equal("$10", guess.cashText.text);
+
+		EngineLoop.Run(2.6f);
+		Tap(guess.answer2Text);
+		Assert.Equal("$10", guess.cashText.text);
+		Assert.Equal("4 lives left", guess.livesText.text);
+	}
+
+	[Fact]
+	public void HangPaysLettersAndTheWordBonus()
+	{
+		Load("Hang");
+		string[] word = Object.FindObjectsOfType<HangLetterFound>().Select(t => t.letter).ToArray();
+		HangLetter[] buttons = Object.FindObjectsOfType<HangLetter>();
+		Tap(buttons.First(b => !word.Contains(b.letter)));
+		foreach (string letter in word.Distinct())
+			Tap(buttons.First(b => b.letter == letter));
+		EngineLoop.Run(1.5f);
+
+		Assert.Equal((2 * word.Length + 20 - 1).ToString(), MeshText("CashText"));
+	}
+
+	[Fact]
+	public void KungenPaysEachCardPutOnAnAce()
+	{
+		Load("Kungen");
+		EngineLoop.Run(0.5f);
+		var kungen = Object.FindObjectOfType<KungenController>();
+		KungenCard[] cards = Object.FindObjectsOfType<KungenCard>();
+		KungenCard Hearts(int n) => cards.First(c => c.set == "hearts" && c.number == n);
+		KungenEmpty[] cells = Object.FindObjectsOfType<KungenEmpty>().OrderBy(e => e.transform.position.x).ToArray();
+
+		// Hearts 3 and 2 lie on the ace: move them to free cells, then send all three to a foundation.
+		TapCard(Hearts(3).transform.position + Vector3.down * 0.5f, 1);
+		Tap(cells[0]);
+		TapCard(Hearts(2).transform.position + Vector3.down * 0.5f, 1);
+		Tap(cells[1]);
+		Assert.Equal(cells[1].card, Hearts(2));
+		TapCard(Hearts(1).transform.position + Vector3.down * 0.5f, 2);
+		TapCard(Hearts(2).transform.position + Vector3.down * 0.65f, 2);
+		TapCard(Hearts(3).transform.position + Vector3.down * 0.65f, 2);
+
+		Assert.Equal("$6", kungen.cashText.text);
+	}
+
+	static void TapCard(Vector3 world, int taps)
+	{
+		Input.SetTouches(new Touch { position = ToScreen(world) });
+		for (int i = 0; i < taps; i++)
+			Input.Tap(ToScreen(world));
+		EngineLoop.Run(0.1f);
+		Input.SetTouches();
+		EngineLoop.Run(0.3f);
+	}
+
+	[Fact]
+	public void RoulettePaysTheWinningBets()
+	{
+		Load("Roulette");
+		var roulette = Object.FindObjectOfType<RouletteController>();
+		Tap("Chip10");
+		Tap("red");
+		Tap("black");
+		Tap("first12");
+		Assert.Equal("$70", roulette.cashText.text);
+
+		Tap("ButtonStart");
+		Assert.True(roulette.isSpinning);
+		Assert.True(EngineLoop.RunUntil(() => !roulette.isSpinning && roulette.hasFinishedGoingThroughBets, 30));
+		int spin = roulette.spinValue;
+		Assert.Equal("$" + (70 + (spin == 0 ? 0 : 20 + (spin <= 12 ? 30 : 0))), roulette.cashText.text);
+	}
+
+	[Fact]
+	public void RockPaysRoundsAndTheMatch()
+	{
+		Load("Rock");
+		var rock = Object.FindObjectOfType<RockController>();
+		var restart = Object.FindObjectOfType<RockRestart>();
+		var opponent = GameObject.Find("RockArea2").GetComponent<SpriteRenderer>();
+		string[] hands = { "rock", "scissors", "paper" };
+		var random = new System.Random();
+		int wins = 0, losses = 0;
+		while (wins < 5 && losses < 5)
+		{
+			int hand = random.Next(3);
+			Tap("ButtonStart");
+			Tap("Button_" + hands[hand]);
+			Assert.True(EngineLoop.RunUntil(() => opponent.sprite != null, 6));
+			int other = System.Array.IndexOf(hands, opponent.sprite.name);
+			wins += other == (hand + 1) % 3 ? 1 : 0;
+			losses += hand == (other + 1) % 3 ? 1 : 0;
+			Assert.Equal(wins, rock.scoreLeft);
+			Assert.Equal(losses, rock.scoreRight);
+			Assert.True(EngineLoop.RunUntil(() => restart.isActive, 10));
+		}
+
+		Assert.Equal((15 * wins + (wins == 5 ? 75 : 0)).ToString(), MeshText("CashText"));
+	}
+
+	[Fact]
+	public void WhackPaysAHitMole()
+	{
+		Load("Whack");
+		var whack = Object.FindObjectOfType<WhackController>();
+		WhackArea[] holes = Object.FindObjectsOfType<WhackArea>();
+		Assert.True(EngineLoop.RunUntil(() => holes.Any(h => h.hasSpawn), 5));
+		Tap(holes.First(h => !h.hasSpawn));
+		Tap(holes.First(h => h.hasSpawn));
+		Assert.Equal("$2", whack.cashText.text);
+	}
+
+	[Fact]
+	public void JewelPaysTheRunsASwapMakes()
+	{
+		Load("Jewel");
+		var jewel = Object.FindObjectOfType<JewelController>();
+		JewelArea[] areas = Object.FindObjectsOfType<JewelArea>();
+		Assert.True(EngineLoop.RunUntil(() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null
+			&& !a.jewelItem.isFalling && a.jewelItem.transform.position == a.transform.position), 60));
+
+		var types = new string[10, 6];
+		foreach (JewelArea a in areas)
+			types[a.xCoord, a.yCoord] = a.jewelItem.objectType;
+		int[] gains = { 0, 0, 0, 2, 10, 15, 25, 40, 60, 80, 100 };
+		JewelArea from = null, to = null;
+		int pay = 0;
+		foreach (JewelArea a in areas)
+			foreach (JewelArea b in areas.Where(b => b.xCoord - a.xCoord + b.yCoord - a.yCoord == 1 && (b.xCoord == a.xCoord || b.yCoord == a.yCoord)))
+			{
+				(types[a.xCoord, a.yCoord], types[b.xCoord, b.yCoord]) = (types[b.xCoord, b.yCoord], types[a.xCoord, a.yCoord]);
+				int runs = Runs(types).Sum(n => gains[n]);
+				(types[a.xCoord, a.yCoord], types[b.xCoord, b.yCoord]) = (types[b.xCoord, b.yCoord], types[a.xCoord, a.yCoord]);
+				if (runs > 0 && from == null)
+				{
+					(from, to, pay) = (a, b, runs);
+				}
+			}
+		Assert.NotNull(from);
+		int before = int.Parse(jewel.cashText.text.Substring(1));
+
+		// Press a jewel and drag onto its neighbour.
+		foreach (JewelArea a in new[] { from, to })
+		{
+			Input.SetTouches(new Touch { position = ToScreen(a.transform.position) });
+			Input.SetMouse(ToScreen(a.transform.position), true);
+			EngineLoop.Step();
+		}
+		EngineLoop.Step();
+		Input.SetMouse(ToScreen(to.transform.position), false);
+		Input.SetTouches();
+		EngineLoop.Run(0.35f);
+
+		Assert.Equal("$" + (before + pay), jewel.cashText.text);
+	}
+
+	// Lengths of the runs of 3 or more along both axes.
+	static IEnumerable<int> Runs(string[,] t)
+	{
+		int w = t.GetLength(0), h = t.GetLength(1);
+		for (int axis = 0; axis < 2; axis++)
+			for (int line = 0; line < (axis == 0 ? w : h); line++)
+			{
+				int n = axis == 0 ? h : w, run = 1;
+				for (int i = 1; i <= n; i++)
+				{
+					string prev = axis == 0 ? t[line, i - 1] : t[i - 1, line];
+					string cur = i == n ? null : axis == 0 ? t[line, i] : t[i, line];
+					if (cur == prev)
+						run++;
+					else
+					{
+						if (run >= 3)
+							yield return run;
+						run = 1;
+					}
+				}
+			}
+	}
+}
