@@ -147,8 +147,8 @@ public class BuyContinueScript : MonoBehaviour
 
         ShowLoading();
 
-        // Charges the ticket price shown; the bool argument's meaning lies inside CurrencyManager.
-        CurrencyManager.AddTickets(ticketsPrice, true, success =>
+        // Charges the ticket price shown (a negative amount spends tickets).
+        CurrencyManager.AddTickets(-ticketsPrice, true, success =>
         {
             if (success)
             {

@@ -1,0 +1,400 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The job loop from the city: newspaper, apply and call, pre-job, start, the game's end, the salary, the résumé.
+public class JobLoopTests : GameTest
+{
+	public JobLoopTests()
+	{
+		CityController.Instance = null;
+		CityController.LocationQuestions = null;
+		CityController.PushRegistered = true;
+		CurrencyManager.Instance = null;
+		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
+		CurrencyManager.Loading = false;
+		PinPointManager.Instance = null;
+		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
+		JobsManager.Instance = null;
+		JobsManager.fetchedJobs = null;
+		JobToplistConnected.ToplistFriendsCached = null;
+		JobNewsController.OpenedInTouristCenter = false;
+		JobEndedPopup.GameController = null;
+		TravelTicketsManager.Instance = null;
+		EncountersManager.NextEncounter = null;
+		AchievementsManager.Instance = null;
+		BackpackerManager.Instance = null;
+		PopupsManager.Instance = null;
+		ParametersManager.Instance = null;
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		LoadingSceneScript.SceneToLoad = null;
+		BpInterstitialAd.AdLoading = false;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.timeStatus = DayTime.NONE;
+		Player.setLanguage("en");
+		Scenes.Register();
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
+		PlayerPrefs.SetInt("Romefirstmove", 1);
+		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
+		PlayerPrefs.SetString("uid", "100001");
+	}
+
+	void loadCity()
+	{
+		SceneManager.LoadScene("Rome");
+		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null && CurrencyManager.Initiated, 10));
+		EngineLoop.Run(1);
+	}
+
+	static string changed(string endpoint, string from, string to)
+	{
+		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json"));
+		Assert.Contains(from, json);
+		return json.Replace(from, to);
+	}
+
+	// The city with no job taken yet, so its job pin is free for the one applied for.
+	void cityWithoutJobs()
+	{
+		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", "get_city_data.json"));
+		Server.Answer("get_city_data", System.Text.RegularExpressions.Regex.Replace(json, "\"jobs\":\\[.*?\\],\"location\"", "\"jobs\":[],\"location\""));
+	}
+
+	int asked(string endpoint) => Server.Requests.Count(r => r.Endpoint == endpoint);
+
+	GameServer.ServerRequest last(string endpoint) => Server.Requests.Last(r => r.Endpoint == endpoint);
+
+	static bool opened(string popup) => PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+
+	static void click(GameObject button)
+	{
+		button.SendMessage("Clicked");
+		EngineLoop.Run(0.1f);
+	}
+
+	static void tap(GameObject target)
+	{
+		Input.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+		EngineLoop.Run(0.1f);
+	}
+
+	static PinPointScript pin(PinPointTypes type) => Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
+
+	// The newspaper opened from its pin, with its cards listed.
+	JobNewsController openNewspaper()
+	{
+		tap(pin(PinPointTypes.NEWSPAPER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Job 2") != null, 10));
+		EngineLoop.Run(1.5f);
+		return Object.FindObjectOfType<JobNewsController>();
+	}
+
+	static JobNewsJobPrefab card(int i) => GameObject.Find("Job " + i).GetComponent<JobNewsJobPrefab>();
+
+	// Taps the card, then the detail popup's apply button, with the roll the next Random.value gives.
+	static void apply(int i, int seed)
+	{
+		click(card(i).gameObject);
+		EngineLoop.Run(0.5f);
+		var button = Object.FindObjectOfType<JobNewsJobApplyButton>();
+		Random.InitState(seed);
+		button.SendMessage("Clicked");
+	}
+
+	// A seed whose first values all lie in [min, max).
+	static int seed(float min, float max, int count = 1)
+	{
+		for (int s = 0; ; s++)
+		{
+			Random.InitState(s);
+			if (Enumerable.Range(0, count).All(_ => { float v = Random.value; return v >= min && v < max; }))
+				return s;
+		}
+	}
+
+	[Fact]
+	public void NewspaperListsTheCityJobsAndANewPaperCostsItsTickets()
+	{
+		Server.Answer("get_jobs_for_city", changed("get_jobs_for_city", "\"played\":\"0\",\"success\":\"0\"", "\"played\":\"1\",\"success\":\"1\""));
+		loadCity();
+		var news = openNewspaper();
+		Assert.Equal("6", last("get_jobs_for_city.php").Fields["c"]);
+		Assert.Equal("Rome Times", news.NewspaperName.text);
+		Assert.Equal("Firefighter", card(1).JobTitle.text);
+		Assert.Equal("Cook", card(2).JobTitle.text);
+		Assert.Equal("JobQuiz", card(2).JobTypeImage.sprite.name);
+		Assert.True(card(1).GreenFrame.activeSelf);
+		Assert.True(news.NewNewspaperContainer.activeSelf);
+		Assert.Equal("3", news.NewNewspaperPriceText.text);
+
+		click(news.NewNewspaperContainer.GetComponentInChildren<JobNewNewspaperButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => asked("get_jobs_for_city.php") == 2, 5));
+		Assert.Equal("-3", last("add_tickets.php").Fields["t"]);
+		Assert.Equal("1", last("get_jobs_for_city.php").Fields["nk"]);
+		Assert.False(PlayerPrefs.HasKey("NEWSPAPER_KEY"));
+	}
+
+	[Fact]
+	public void FailedRollIsRememberedForTheDayAndCallingAgainPaysAndRollsAgain()
+	{
+		loadCity();
+		Assert.Equal(4, CurrencyManager.BackpackerDay);
+		openNewspaper();
+		// Chain level 2: chance 0.5, halved on day 4; a roll of 0.2 fails.
+		apply(2, seed(0.17f, 0.25f));
+		var cook = card(2);
+		Assert.Equal(1, PlayerPrefs.GetInt("JobCallFailed_4_31"));
+		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
+		Assert.True(EngineLoop.RunUntil(() => call.SpeechBubble.AfterCallNoText.activeSelf, 20));
+		Assert.True(EngineLoop.RunUntil(() => cook.CallAgainButton.gameObject.activeSelf && !call.gameObject.activeSelf, 10));
+		Assert.Equal(0, asked("apply_to_job.php"));
+		Assert.True(cook.RedFrame.activeSelf);
+
+		int tickets = asked("add_tickets.php");
+		int roll = seed(0.25f, 1, 8);
+		click(cook.CallAgainButton.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => { Random.InitState(roll); return asked("apply_to_job.php") == 1; }, 5));
+		Assert.Equal("-2", Server.Requests.Where(r => r.Endpoint == "add_tickets.php").Skip(tickets).First().Fields["t"]);
+		Assert.Equal("31", last("apply_to_job.php").Fields["j"]);
+		Assert.False(PlayerPrefs.HasKey("JobCallFailed_4_31"));
+	}
+
+	[Fact]
+	public void TappedCallFastForwardsAndTheJobGetsItsCityPin()
+	{
+		cityWithoutJobs();
+		loadCity();
+		openNewspaper();
+		CurrencyManager.BackpackerDay = 1;
+		apply(1, 0);
+		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
+		Assert.True(EngineLoop.RunUntil(() => call.gameObject.activeInHierarchy, 2));
+		click(call.gameObject);
+		Assert.Equal(3f, Time.timeScale);
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_jobs.php") == 1, 20));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("21", last("apply_to_job.php").Fields["j"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("JOB_GAME_UNLOCKED"));
+		Assert.True(EngineLoop.RunUntil(() => !SceneManager.GetSceneByName("JobNewsPopup").isLoaded && pin(PinPointTypes.JOB_GAME).ObjectId == 601, 5));
+		Assert.Equal("Firefighter", JobsManager.GetJob(601).SceneName);
+	}
+
+	[Fact]
+	public void PreJobCostsEnergyTimesWeatherAndAnEnergyItemUnlocksStart()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"energy_items\":\"0\"", "\"energy_items\":\"1\"").Replace("\"weather_energy_factor\":\"1\"", "\"weather_energy_factor\":\"1.5\""));
+		Server.Answer("get_job", changed("get_job", "\"energy\":\"10\"", "\"energy\":\"60\""));
+		loadCity();
+		ParameterPassing.PutParameter("select_user_job_id", "601");
+		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.Job != null, 10));
+		EngineLoop.Run(0.5f);
+		Assert.Equal("601", last("get_job.php").Fields["j"]);
+		Assert.Equal("90", pre.energyCostText.text);
+		Assert.False(pre.StartButton.activeSelf);
+		Assert.True(pre.EnergyUpgradeButton.gameObject.activeSelf);
+		Assert.Equal("1", pre.EnergyUpgradeButton.AmountText.text);
+		Assert.Equal("You are out of energy. Use an item from your backpack to go on.", pre.JobDescription.text);
+
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"energy\":\"80\"", "\"energy\":\"100\""));
+		click(pre.EnergyUpgradeButton.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => pre.StartButton.activeSelf, 10));
+		Assert.Equal("0", last("consume_item.php").Fields["i"]);
+		Assert.Equal("1", ParameterPassing.GetResultBundle()["item_consumed"]);
+		Assert.False(pre.EnergyUpgradeButton.gameObject.activeSelf);
+		Assert.Equal("Be quick!", pre.JobDescription.text);
+		Assert.True(pre.Toplist.NotConnectedContainer.activeSelf);
+	}
+
+	[Fact]
+	public void StartWithoutEnergyStaysOnThePreJob()
+	{
+		Server.Answer("start_job", "{\"success\":true,\"code\":1,\"data\":null}");
+		loadCity();
+		ParameterPassing.PutParameter("select_user_job_id", "601");
+		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf, 10));
+		var start = pre.StartButton.GetComponent<PreJobStartButton>();
+		click(start.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => start.mayClick, 5));
+		Assert.Equal("601", last("start_job.php").Fields["j"]);
+		EngineLoop.Run(2);
+		Assert.Equal("Rome", SceneManager.GetActiveScene().name);
+		Assert.Null(ParameterPassing.GetParameterBundle());
+	}
+
+	// The Firefighter job scene as the start button loads it; its round of 30 s runs out unplayed.
+	FirefighterController endFailedFirefighter()
+	{
+		foreach (var p in new[] { ("job_name", "Firefighter"), ("user_job_id", "601"), ("job_id", "21"), ("salary_per_item", "10"), ("description", ""), ("min_success_salary", "12"), ("job_level", "1") })
+			ParameterPassing.PutParameter(p.Item1, p.Item2);
+		SceneManager.LoadScene("Firefighter");
+		EngineLoop.Run(0.1f);
+		var game = Object.FindObjectOfType<FirefighterController>();
+		click(game.IntroContainer.StartButton.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() != null, 40));
+		EngineLoop.Run(1);
+		return game;
+	}
+
+	[Fact]
+	public void BoughtContinueChargesItsTicketsAndContinuesTheGame()
+	{
+		CurrencyManager.Tickets = 20;
+		var game = endFailedFirefighter();
+		var ended = Object.FindObjectOfType<JobEndedPopup>();
+		Assert.True(ended.GameFailContainer.activeSelf);
+		click(ended.GameFailContainer.GetComponentInChildren<JobEndedBuyContinueButtonScript>().gameObject);
+		BuyContinueScript buy = null;
+		Assert.True(EngineLoop.RunUntil(() => (buy = Object.FindObjectOfType<BuyContinueScript>()) != null && buy.ContinuePriceText.text == "5", 5));
+		Assert.Equal("21", last("get_continue_price.php").Fields["j"]);
+
+		click(buy.GetComponentInChildren<BuyContinueButtonScript>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() == null, 5));
+		Assert.Equal("-5", last("add_tickets.php").Fields["t"]);
+		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
+	}
+
+	[Fact]
+	public void OldGameTryAgainSpendsATicketAndResetsTheGame()
+	{
+		ParameterPassing.PutParameter("user_job_id", "77");
+		SceneManager.LoadScene("Memory");
+		EngineLoop.Run(0.1f);
+		var memory = Object.FindObjectOfType<MemoryController>();
+		memory.afterGameContainer.SetActive(true);
+		memory.afterGameContainer.GetComponent<AfterMiniGamePopUp>().SetNumberOfCoins(30);
+		Assert.Equal("30", memory.afterGameContainer.GetComponent<AfterMiniGamePopUp>().numberOfCoinsObjects[0].text);
+		click(memory.afterGameContainer.GetComponentInChildren<AfterMiniGameTryAgainTicketButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => asked("add_tickets.php") == 1, 5));
+		Assert.Equal("-1", last("add_tickets.php").Fields["t"]);
+		EngineLoop.Run(1);
+		Assert.False(memory.afterGameContainer.activeSelf);
+	}
+
+	[Fact]
+	public void SalaryIsSavedAndItsResultsAreHandedToTheCity()
+	{
+		PlayerPrefs.SetInt("MENU_BACKPACK", 1);
+		ParameterPassing.PutResult("user_job_id", "601");
+		ParameterPassing.PutResult("earned_cash", "60");
+		loadCity();
+		PostJobController post = null;
+		Assert.True(EngineLoop.RunUntil(() => (post = Object.FindObjectOfType<PostJobController>()) != null, 5));
+		Assert.True(EngineLoop.RunUntil(() => post.AcceptSalaryButton.activeInHierarchy && post.AcceptSalaryButton.GetComponent<Collider2D>().enabled, 20));
+		var save = last("save_job_earnings.php");
+		Assert.Equal("601", save.Fields["j"]);
+		Assert.Equal("60", save.Fields["e"]);
+		var results = ParameterPassing.GetResultBundle();
+		Assert.Equal("66", results["only_show_cash"]);
+		Assert.Equal("1", results["refresh_achievements"]);
+		Assert.Equal("1", results["only_show_tickets"]);
+		Assert.Equal("90", results["only_show_item"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("ReceivedDiploma_21"));
+		Assert.Equal(1, PlayerPrefs.GetInt("HAS_PLAYED_JOB"));
+		Assert.Equal(0.5f, post.ProgressBar.transform.localScale.x, 3);
+		Assert.Equal("66", post.PostJobValuesObject.TotalValueObject.text);
+		Assert.Equal("10%", post.PostJobValuesObject.SalaryWalletPercentObject.text);
+		Assert.Equal("http://www.travelplay.example/shares/jobs/?i=21&l=" + WwwManager.LOCALE_ID + "&s=1", post.FbShareButton.GetComponent<PostJobFacebookShareButtonScript>().Url);
+
+		EngineLoop.RegisterScene("BuyItemPopup", () => CityScenes.PlainPopup("BuyItemPopup"));
+		click(post.UpgradeWalletButton.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		Assert.Equal("41", ParameterPassing.GetParameterBundle()["item_id"]);
+		ParameterPassing.PutResult("item_bought", "1");
+		EngineLoop.Run(0.5f);
+		PopupsManager.Instance.ClosePopup();
+		Assert.True(EngineLoop.RunUntil(() => post.UpgradeWalletButton.HaveMaximumWalletIcon.activeSelf, 5));
+
+		click(post.AcceptSalaryButton);
+		Assert.True(EngineLoop.RunUntil(() => !SceneManager.GetSceneByName("PostJobPopUpScene").isLoaded, 5));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (66)") != null, 5));
+	}
+
+	[Fact]
+	public void ResumeListsChainsAndJobsSortsAndShowsAJob()
+	{
+		loadCity();
+		ResumePopup.Show();
+		ResumePopup resume = null;
+		Assert.True(EngineLoop.RunUntil(() => (resume = Object.FindObjectOfType<ResumePopup>()) != null && resume.Content.activeSelf, 10));
+		EngineLoop.Run(1.5f);
+		Assert.Equal("2 of 6 diplomas", resume.JobsCollectedText.text);
+		var chain = Object.FindObjectsOfType<ResumeChainJobScript>().Single();
+		Assert.Equal("Kitchen", chain.Name.text);
+		Assert.True(chain.Crown1.activeSelf && chain.Success1.activeSelf && chain.Fail2.activeSelf);
+		Assert.Equal(0.4f, chain.Job3Alpha.alpha);
+		string[] names() => Object.FindObjectsOfType<ResumeJobScript>().OrderBy(j => j.transform.localPosition.y * -10 - j.transform.localPosition.x).Select(j => j.Name.text).ToArray();
+		Assert.Equal(new[] { "Baker", "Firefighter", "Guide" }, names());
+
+		var guide = Object.FindObjectsOfType<ResumeJobScript>().Single(j => j.Name.text == "Guide");
+		Assert.Equal(0.4f, guide.GetComponent<AlphaScript>().alpha);
+		click(resume.GetComponentsInChildren<ResumeSortButton>().Single(b => b.SortOrder == ResumePopupOrder.Diploma).gameObject);
+		EngineLoop.Run(1);
+		Assert.True(EngineLoop.RunUntil(() => names().Length == 3 && Object.FindObjectOfType<ResumeChainJobScript>() != null, 5));
+		Assert.Equal(new[] { "Firefighter", "Baker", "Guide" }, names());
+
+		var cook = Object.FindObjectOfType<ResumeChainJobScript>().GetComponentsInChildren<ResumeChainJobButtonScript>().Single(b => b.Job == 2);
+		click(cook.gameObject);
+		ResumeJobPopup job = null;
+		Assert.True(EngineLoop.RunUntil(() => (job = Object.FindObjectOfType<ResumeJobPopup>()) != null && job.Content.activeSelf, 10));
+		Assert.Equal("31", last("get_job_locations.php").Fields["j"]);
+		Assert.Equal("Cook", job.JobNameText.text);
+		Assert.Equal("Available in Rome, Spain and Asia", job.LocationsText.text);
+		Assert.True(job.FailedStamp.activeSelf);
+		Assert.Equal("FailDiploma2", job.Diploma.sprite.name);
+
+		// The friends' toplist: never signed in, so the connect button leaves it not connected.
+		Assert.True(job.Toplist.NotConnectedContainer.activeSelf);
+		click(job.Toplist.NotConnectedContainer.GetComponentInChildren<JobToplistConnectButton>().gameObject);
+		EngineLoop.Run(1);
+		Assert.True(job.Toplist.NotConnectedContainer.activeSelf);
+		Assert.False(job.Toplist.ConnectedContainer.activeSelf);
+		Assert.Equal(0, asked("get_job_facebook_friends.php"));
+	}
+
+	[Fact]
+	public void WholeLoopFromNewspaperToTheSalaryRequest()
+	{
+		cityWithoutJobs();
+		loadCity();
+		openNewspaper();
+		CurrencyManager.BackpackerDay = 1;
+		apply(1, 0);
+		Assert.True(EngineLoop.RunUntil(() => pin(PinPointTypes.JOB_GAME).ObjectId == 601 && !SceneManager.GetSceneByName("JobNewsPopup").isLoaded, 30));
+
+		tap(pin(PinPointTypes.JOB_GAME).gameObject);
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf, 10));
+		Assert.Equal("Firefighter", pre.JobName.text);
+		Assert.Equal("10", pre.energyCostText.text);
+		click(pre.StartButton);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Firefighter", 20));
+		Assert.Equal("601", last("start_job.php").Fields["j"]);
+
+		EngineLoop.Run(0.5f);
+		var game = Object.FindObjectOfType<FirefighterController>();
+		Assert.Equal(10, game.SalaryPerItem);
+		click(game.IntroContainer.StartButton.gameObject);
+		EngineLoop.Run(4);
+		game.AddCash(1.5f);
+		JobEndedPopup ended = null;
+		Assert.True(EngineLoop.RunUntil(() => (ended = Object.FindObjectOfType<JobEndedPopup>()) != null, 40));
+		EngineLoop.Run(1);
+		Assert.True(ended.Success);
+		click(ended.EndedContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => asked("save_job_earnings.php") == 1, 30));
+		Assert.Equal("Rome", SceneManager.GetActiveScene().name);
+		var save = last("save_job_earnings.php");
+		Assert.Equal("601", save.Fields["j"]);
+		Assert.Equal("15", save.Fields["e"]);
+	}
+}
