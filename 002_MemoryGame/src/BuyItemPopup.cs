@@ -241,6 +241,7 @@ public class BuyItemPopup : MonoBehaviour
                         oldItemId = 0;
 
                         IsBackPack = false;
+                        CurrencyManager.Instance.Refresh();
                         StartCoroutine(waitForCurrencyManager());
                     }
                     else

@@ -44,8 +44,12 @@ public class CoinShop
                             string localCoinsText = (string)o["local_coins_text"];
 
                             CoinShopItem coinShopItem = new CoinShopItem();
-                            // The item is added with default fields; the parsed values are not set
-                            // on it.
+                            coinShopItem.Id = id;
+                            coinShopItem.Coins = coinsGained;
+                            coinShopItem.Name = name;
+                            coinShopItem.LocalName = localName;
+                            coinShopItem.LocalTagName = localTagName;
+                            coinShopItem.LocalCoinsText = localCoinsText;
                             this.addCoinShopItem(coinShopItem);
 
                         }

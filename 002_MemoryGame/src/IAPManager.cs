@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using MiniJSON;
 
 // In-app purchases through Unity IAP. Init() makes the persistent instance once the city has loaded.
 public class IAPManager : MonoBehaviour, IStoreListener
@@ -118,11 +120,24 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		Debug.Log("IAP initialization failed: " + error);
 	}
 
+	// Only a paid purchase gets here: the server credits the product, and the callers get its code ("0" = credited).
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 	{
-		// The server credits the purchase; the shown balance is fetched again.
-		CurrencyManager.RefreshCoinsAndTickets();
-		answer(true, "Purchased " + e.purchasedProduct.definition.id);
+		Dictionary<string, string> parameters = new Dictionary<string, string>();
+		parameters.Add("p", e.purchasedProduct.definition.id);
+		WwwManager.DoPost(WwwManager.API_URL + "purchase_product.php", parameters, (string results) => {
+			IDictionary response = results != null ? Json.Deserialize(results) as IDictionary : null;
+			string code = response != null && response.Contains("code") ? response["code"] + string.Empty : "-1";
+			if (CurrencyManager.Instance != null)
+			{
+				CurrencyManager.Instance.Refresh(true);
+			}
+			else
+			{
+				CurrencyManager.RefreshCoinsAndTickets();
+			}
+			answer(response != null && true.Equals(response["success"]) && code == "0", code);
+		});
 		return PurchaseProcessingResult.Complete;
 	}
 

@@ -37,7 +37,7 @@ public class StoreItemScript : MonoBehaviour {
 		ItemTypeImageObject.sprite = item.GetItemTypeSprite();
 	}
 	
-	void clickedItem()
+	void Clicked()
 	{
 	    Controller.SelectedItem(this);
 	}

@@ -1,0 +1,457 @@
+using System.IO;
+using GameServer;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// Shops, in-app purchases (billing stand-in unpaid unless a test says paid), the item stores, buying items and the backpack.
+public class ShopTests : GameTest
+{
+	public ShopTests()
+	{
+		CityController.Instance = null;
+		CityController.LocationQuestions = null;
+		CityController.PushRegistered = true;
+		CurrencyManager.Instance = null;
+		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
+		CurrencyManager.Tickets = 0;
+		CurrencyManager.SeenVideosToday = CurrencyManager.MaxVideosPerDay = 0;
+		PinPointManager.Instance = null;
+		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
+		JobsManager.Instance = null;
+		JobsManager.fetchedJobs = null;
+		TravelTicketsManager.Instance = null;
+		EncountersManager.NextEncounter = null;
+		AchievementsManager.Instance = null;
+		BackpackerManager.Instance = null;
+		PopupsManager.Instance = null;
+		ParametersManager.Instance = null;
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		BpInterstitialAd.AdLoading = false;
+		IAPManager.Instance = null;
+		BpSupersonicManager.Instance = null;
+		BuyItemPopup.Callback = null;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.timeStatus = DayTime.NONE;
+		Scenes.Register();
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
+		PlayerPrefs.SetInt("Romefirstmove", 1);
+		PlayerPrefs.SetString("uid", "100001");
+	}
+
+	void load()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Rome");
+		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null && IAPManager.Instance != null, 10));
+		EngineLoop.Run(1);
+	}
+
+	static string changed(string endpoint, string from, string to)
+	{
+		return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
+	}
+
+	ServerRequest[] asked(string endpoint)
+	{
+		return Server.Requests.Where(r => r.Endpoint == endpoint).ToArray();
+	}
+
+	static bool opened(string popup)
+	{
+		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+	}
+
+	static T open<T>(string popup) where T : Component
+	{
+		PopupsManager.Instance.ShowPopup(popup);
+		Assert.True(EngineLoop.RunUntil(() => opened(popup), 5));
+		// PopupsManager takes no other popup for 0.4 s after one opened.
+		EngineLoop.Run(0.5f);
+		return GameObject.Find(popup).GetComponent<T>();
+	}
+
+	static void click(Component button)
+	{
+		button.SendMessage("Clicked");
+		EngineLoop.Run(0.2f);
+	}
+
+	static ShopItemScript[] rows(GameObject container)
+	{
+		return container.GetComponentsInChildren<ShopItemScript>().Where(r => r.gameObject.activeSelf).ToArray();
+	}
+
+	ShopPopupScript shop(string tab)
+	{
+		new GameObject("ShopButton").AddComponent(tab == "coins" ? typeof(CoinShopButtonScript) : typeof(TicketShopButtonScript)).SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ShopPopupScript>() != null && !Object.FindObjectOfType<ShopPopupScript>().LoadingContainer.activeSelf, 10));
+		return Object.FindObjectOfType<ShopPopupScript>();
+	}
+
+	[Fact]
+	public void ShopPopupListsThePacksOnTheTabAsked()
+	{
+		load();
+		var popup = shop("tickets");
+		Assert.Same(popup.ActiveTabSprite, popup.TicketsTab.sprite);
+		Assert.Equal(0, popup.TicketItemsContainer.transform.localPosition.z);
+		var ticket = rows(popup.TicketItemsContainer).Single();
+		Assert.Equal(new[] { "Ticket book", "10 tickets", "$0.01", "Best value" }, new[] { ticket.ItemNameText.text, ticket.ItemAmountText.text, ticket.ItemPriceText.text, ticket.ItemRibbonText.text });
+		Assert.True(ticket.ItemPurpleRibbon.activeSelf);
+		var coins = rows(popup.CoinItemsContainer);
+		Assert.Equal(new[] { "Pile of coins", "Bag of coins" }, coins.Select(r => r.ItemNameText.text));
+		Assert.True(coins[1].ItemGreenRibbon.activeSelf);
+
+		click(popup.CoinsTab);
+		Assert.Same(popup.ActiveTabSprite, popup.CoinsTab.sprite);
+		Assert.Equal(10, popup.TicketItemsContainer.transform.localPosition.z);
+		click(popup.GetComponentInChildren<CloseShopButtonScript>());
+		Assert.True(EngineLoop.RunUntil(() => popup == null, 3));
+	}
+
+	[Fact]
+	public void UnpaidPurchaseShowsCancelledAndGrantsNothing()
+	{
+		load();
+		var popup = shop("coins");
+		click(rows(popup.CoinItemsContainer)[0].GetComponentInChildren<ShopItemBuyButtonScript>());
+		Assert.True(popup.PurchaseCancelledContainer.activeSelf);
+		Assert.False(popup.PurchaseCancelledContainer.GetComponent<Animator>().GetBool("close"));
+
+		var restore = new GameObject("RestorePurchases");
+		restore.AddComponent<Animator>();
+		var settings = restore.AddComponent<RestorePurchasesSettings>();
+		settings.RestoreIcon = Scenes.Child(restore, "Icon");
+		click(settings);
+		EngineLoop.Run(1);
+		Assert.True(restore.GetComponent<Animator>().enabled);
+		Assert.Empty(asked("purchase_product.php"));
+		Assert.Equal(500, CurrencyManager.Coins);
+	}
+
+	[Fact]
+	public void PaidPurchaseIsCreditedByTheServer()
+	{
+		load();
+		var popup = shop("coins");
+		StandardPurchasingModule.AnswerPaidForTest = true;
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"coins\":\"500\"", "\"coins\":\"1000\""));
+		click(rows(popup.CoinItemsContainer)[0].GetComponentInChildren<ShopItemBuyButtonScript>());
+		Assert.True(EngineLoop.RunUntil(() => CurrencyManager.Coins == 1000, 5));
+		Assert.Equal("coins_small", asked("purchase_product.php").Single().Fields["p"]);
+		EngineLoop.Run(1);
+		Assert.Equal(0, popup.PurchaseCompletedContainer.transform.position.y, 2);
+		Assert.False(popup.PurchaseCancelledContainer.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => CurrencyManager.Instance.currencyText.text == "1000", 5));
+	}
+
+	[Fact]
+	public void FreeVideoWithoutAdsSaysThereAreNone()
+	{
+		load();
+		CurrencyManager.MaxVideosPerDay = 3;
+		var popup = shop("coins");
+		click(popup.FreeTab);
+		Assert.Same(popup.ActiveTabSprite, popup.FreeTab.sprite);
+		var buttons = popup.FreeItemsContainer.GetComponentsInChildren<ShopItemFreeButton>();
+		click(buttons.Single(b => b.ButtonType == FreeButtonType.Offerwall));
+		click(buttons.Single(b => b.ButtonType == FreeButtonType.Video));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TextPopupScript>() != null, 3));
+		EngineLoop.Run(0.5f);
+		Assert.Equal("No videos", Object.FindObjectOfType<TextPopupScript>().TitleText.text);
+		Assert.Null(ParameterPassing.GetResultBundle());
+		Assert.False(popup.GetComponentInChildren<ShopPopupFreeNotifications>().Animator.enabled);
+	}
+
+	[Fact]
+	public void OlderCoinShopConfirmsButFindsNoProduct()
+	{
+		load();
+		var coinShop = open<CoinShopController>("CoinShopPopup");
+		Assert.True(EngineLoop.RunUntil(() => coinShop.Container.activeSelf, 5));
+		var tiles = coinShop.ShopItemsContainer.GetComponentsInChildren<CoinShopItemScript>().Where(t => t.gameObject.activeSelf).ToArray();
+		Assert.Equal(new[] { "Pile of coins", "Bag of coins" }, tiles.Select(t => t.ItemNameText.text));
+		Assert.True(coinShop.warningLowTicketsPopUp.activeSelf);
+		click(tiles[1].ItemBuyButton.GetComponent<CoinShopBuyButton>());
+		var confirmation = coinShop.popUpBuyConfirmation.GetComponent<BuyConfirmationPopupScript>();
+		Assert.Equal("Bag of coins", confirmation.ItemNameText.text);
+		Assert.Equal("TODO", confirmation.ItemPriceText.text);
+		click(confirmation.buyButton);
+		Assert.False(coinShop.popUpBuyConfirmation.activeSelf);
+		Assert.False(coinShop.popUpItemBought.activeSelf);
+		Assert.Empty(asked("purchase_product.php"));
+	}
+
+	[Fact]
+	public void OlderTicketShopHasNoStoreProductToBuy()
+	{
+		load();
+		StandardPurchasingModule.AnswerPaidForTest = true;
+		var ticketShop = open<TicketShopController>("TicketShopPopup");
+		Assert.True(EngineLoop.RunUntil(() => ticketShop.Container.activeSelf, 5));
+		var tiles = ticketShop.ShopItemsContainer.GetComponentsInChildren<TicketShopItemScript>().Where(t => t.gameObject.activeSelf).ToArray();
+		Assert.Equal(new[] { "Ticket book", "Ticket pile" }, tiles.Select(t => t.ItemNameText.text));
+		Assert.Equal("Error", tiles[0].ItemCostText.text);
+		click(tiles[0].ItemBuyButton.GetComponent<TicketShopBuyButton>());
+		var confirmation = ticketShop.popUpBuyConfirmation.GetComponent<BuyTicketsConfirmationPopupScript>();
+		Assert.Equal("ERROR", confirmation.ItemPriceText.text);
+		click(confirmation.buyButton);
+		Assert.True(ticketShop.popUpBuyConfirmation.activeSelf);
+		Assert.False(ticketShop.popUpItemBought.activeSelf);
+		Assert.Empty(asked("purchase_product.php"));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void NotEnoughPopupOffersPacksAndClosesWhenPaid(bool coins)
+	{
+		load();
+		string popupName = coins ? "NotEnoughCoinsPopup" : "NotEnoughTicketsPopup";
+		if (coins)
+			CurrencyManager.ShowInsufficientCoinsPopUp(50);
+		else
+			CurrencyManager.ShowInsufficientTicketsPopUp(5);
+		Assert.True(EngineLoop.RunUntil(() => opened(popupName) && GameObject.Find(popupName + "/Container") != null, 5));
+		var root = GameObject.Find(popupName);
+		Assert.Equal(coins ? "50" : "5", asked(coins ? "get_coins_product_by_amount.php" : "get_ticket_product_by_amount.php").Single().Fields["a"]);
+		Assert.Equal(coins ? "500" : "20", root.transform.Find("Container/CurrentAmount").GetComponent<TMPro.TextMeshPro>().text);
+		Assert.Equal(coins ? "Pile of coins" : "Ticket book", root.transform.Find("Container/Enough/Name").GetComponent<TMPro.TextMeshPro>().text);
+		Assert.Equal("$0.01", root.transform.Find("Container/Valueable/Price").GetComponent<TMPro.TextMeshPro>().text);
+
+		var enough = root.transform.Find("Container/Enough/BuyButton");
+		click(enough);
+		Assert.True(root.transform.Find("PurchaseCancelled").gameObject.activeSelf);
+		Assert.Empty(asked("purchase_product.php"));
+
+		StandardPurchasingModule.AnswerPaidForTest = true;
+		click(root.transform.Find("Container/Valueable/BuyButton"));
+		Assert.True(EngineLoop.RunUntil(() => !opened(popupName), 5));
+		Assert.Equal(coins ? "coins_medium" : "tickets_medium", asked("purchase_product.php").Single().Fields["p"]);
+	}
+
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void StoreBuysTheSelectedItemAndHandlesTheCode(int code)
+	{
+		Server.Answer("buy_item", "{\"success\":true,\"code\":" + code + ",\"data\":null}");
+		load();
+		var store = open<StoreController>("StorePopup");
+		Assert.True(EngineLoop.RunUntil(() => store.itemsLink.GetComponentsInChildren<StoreItemScript>().Length == 2, 5));
+		var request = asked("get_store.php").Single();
+		Assert.Equal(((int)Player.weather).ToString(), request.Fields["weather"]);
+		Assert.False(store.PremiumItems[0].activeSelf);
+
+		click(store.RecommendedItems[0].GetComponent<StoreItemScript>());
+		Assert.Equal("Umbrella", store.SelectedItemName.text);
+		Assert.Equal("120", store.SelectedItemPrice.text);
+		click(store.BuyButtonActive.GetComponent<StoreBuyButton>());
+		var confirmation = store.popUpBuyConfirmation.GetComponent<StoreBuyConfirmationPopupScript>();
+		Assert.Equal("Umbrella", confirmation.ItemNameText.text);
+		CurrencyManager.Coins = 100;
+		click(confirmation.buyButton);
+		Assert.True(EngineLoop.RunUntil(() => asked("buy_item.php").Length == 1, 5));
+		Assert.Equal("21", asked("buy_item.php")[0].Fields["i"]);
+		EngineLoop.Run(0.5f);
+		if (code == 0)
+		{
+			Assert.NotNull(GameObject.Find("ReceivedItemScript (21)"));
+			Assert.Equal("1", ParameterPassing.GetResultBundle()["refresh_achievements"]);
+		}
+		Assert.Equal(code == 1, store.popUpInsufficientSpace.activeSelf);
+		if (code == 2)
+		{
+			Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughCoinsPopup"), 5));
+			Assert.True(EngineLoop.RunUntil(() => asked("get_coins_product_by_amount.php").Length == 1, 5));
+			Assert.Equal("20", asked("get_coins_product_by_amount.php")[0].Fields["a"]);
+		}
+	}
+
+	[Fact]
+	public void WeatherStoreTileBoughtThroughBuyItemPopupIsRemoved()
+	{
+		Server.Answer("get_store", "{\"success\":true,\"code\":0,\"data\":[{\"id\":\"21\",\"item_id\":\"21\",\"image_url\":\"{server}/image_game.png\",\"pivot_x\":\"0.5\",\"pivot_y\":\"0.5\",\"item_bought\":\"0\"}]}");
+		load();
+		var store = open<TouristCenterStorePopup>("TouristCenterStorePopup");
+		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects.Count == 1, 5));
+		Assert.Equal(((int)Player.weather).ToString(), asked("get_store.php").Single().Fields["wt"]);
+		Assert.Equal("500", store.Coins.text);
+
+		click(store.ItemObjects[21].GetComponent<TouristCenterStoreItem>());
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
+		var buy = GameObject.Find("BuyItemPopup").GetComponent<BuyItemPopup>();
+		Assert.Equal("120", buy.ItemPriceText.text);
+		Assert.Equal("Keeps you dry in the rain.", buy.ItemDescriptionText.text);
+		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
+		Assert.True(EngineLoop.RunUntil(() => !opened("BuyItemPopup"), 5));
+		Assert.Equal("0", asked("buy_item.php").Single().Fields["ac"]);
+		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects[21] == null, 3));
+	}
+
+	[Fact]
+	public void FullBackpackOffersTheNextBackpackFirst()
+	{
+		load();
+		CurrencyManager.OwnedItemsSize = CurrencyManager.BackpackCapacity = 10;
+		CurrencyManager.NextBackpackId = 3;
+		BuyItemPopup.ShowBuyItemPopup(21, false);
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
+		Assert.Equal(new[] { "21", "3" }, asked("get_item_info.php").Select(r => r.Fields["i"]));
+		var buy = GameObject.Find("BuyItemPopup").GetComponent<BuyItemPopup>();
+		Assert.Equal("Your backpack is full. Buy a bigger backpack to make room.", buy.ItemDescriptionText.text);
+
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"backpack_capacity\":\"10\"", "\"backpack_capacity\":\"20\""));
+		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
+		Assert.True(EngineLoop.RunUntil(() => asked("get_item_info.php").Length == 3, 5));
+		Assert.Equal("3", asked("buy_item.php").Single().Fields["i"]);
+		Assert.Equal("21", asked("get_item_info.php")[2].Fields["i"]);
+		Assert.True(EngineLoop.RunUntil(() => buy.ItemDescriptionText.text == "Keeps you dry in the rain.", 3));
+	}
+
+	[Fact]
+	public void PackageCountdownOpensThePackagesAndAPaidPackageShowsItsItem()
+	{
+		load();
+		var button = ShopScenes.PackageButton(GameObject.Find("CityMenu"));
+		CurrencyManager.Instance.ItemsPackageButton = button;
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
+		CurrencyManager.Instance.Refresh();
+		Assert.True(EngineLoop.RunUntil(() => button.gameObject.activeSelf, 5));
+		Assert.StartsWith("01:59:", button.TimerText.text);
+
+		click(button);
+		Assert.True(EngineLoop.RunUntil(() => opened("ItemsPackagePopup"), 5));
+		var popup = GameObject.Find("ItemsPackagePopup").GetComponent<ItemsPackagePopup>();
+		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.enabled, 5));
+		Assert.False(popup.LoadingContainer.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.transform.localPosition.x < -7.9f, 3));
+
+		StandardPurchasingModule.AnswerPaidForTest = true;
+		click(popup.ItemsPackages[1].BuyButton);
+		Assert.True(EngineLoop.RunUntil(() => asked("purchase_product.php").Length == 1, 5));
+		Assert.Equal("package_medium", asked("purchase_product.php")[0].Fields["p"]);
+		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 3));
+		Assert.Equal("94", ParameterPassing.GetResultBundle()["only_show_item"]);
+		Assert.NotNull(popup.PurchaseCompletedContainer.HideCallback);
+	}
+
+	BackpackController backpack()
+	{
+		var controller = open<BackpackController>("BackpackPopup");
+		Assert.True(EngineLoop.RunUntil(() => cells(controller).Length == 9, 5));
+		return controller;
+	}
+
+	static BackpackItem[] cells(BackpackController controller)
+	{
+		return controller.ItemsContainer.GetComponentsInChildren<BackpackItem>().Where(c => c.gameObject.activeSelf).ToArray();
+	}
+
+	[Fact]
+	public void BackpackListsTheItemsAndScrolls()
+	{
+		load();
+		var controller = backpack();
+		Assert.Equal(1, PlayerPrefs.GetInt("BACKPACK_OPENED"));
+		Assert.Equal("9/10", controller.UpgradeBackpackObject.CurrentItemsText.text);
+		Assert.True(controller.UpgradeBackpackObject.UpgradeIcon.activeSelf);
+		var sandwich = cells(controller)[1];
+		Assert.Equal("Sandwich", sandwich.ItemName.text);
+		Assert.Equal("3 x", sandwich.ItemAmountText.text);
+		Assert.Equal("", cells(controller)[0].ItemAmountText.text);
+
+		var list = controller.ItemsContainer.GetComponent<ListScrollScript>();
+		Assert.True(EngineLoop.RunUntil(() => list.enabled, 5));
+		Assert.True(list.MaxScroll > 0);
+		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
+		var from = camera.WorldToScreenPoint(cells(controller)[4].transform.position);
+		Input.SetMouse(from, true);
+		EngineLoop.Step();
+		Input.SetMouse(from + new Vector3(0, 2000, 0), true);
+		EngineLoop.Step();
+		Input.SetMouse(from + new Vector3(0, 2000, 0), false);
+		EngineLoop.Run(2);
+		Assert.Equal(list.MaxScroll, (list.transform.localPosition.y - list.OrigScroll) * list.transform.parent.lossyScale.y, 2);
+	}
+
+	[Fact]
+	public void SellingAnItemReloadsTheBackpack()
+	{
+		load();
+		var controller = backpack();
+		click(cells(controller)[0]);
+		Assert.True(EngineLoop.RunUntil(() => opened("BackpackItemPopup") && GameObject.Find("BackpackItemPopup/SellButton") != null, 5));
+		var item = GameObject.Find("BackpackItemPopup").GetComponent<BackpackItemPopUp>();
+		Assert.Equal("21", asked("get_item_info.php").Single().Fields["i"]);
+		Assert.Equal("60", item.ItemPriceText.text);
+		Assert.False(item.UseButton.activeSelf);
+		click(item.SellButton.GetComponent<BackpackSellButton>());
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_backpack.php").Length == 2, 5));
+		Assert.Equal("21", asked("sell_item.php").Single().Fields["i"]);
+		Assert.False(opened("BackpackItemPopup"));
+	}
+
+	[Fact]
+	public void UsingAnItemWithASceneOpensIt()
+	{
+		EngineLoop.RegisterScene("TrissPopup", () => CityScenes.PlainPopup("TrissPopup"));
+		Server.Answer("get_item_info", changed("get_item_info", "\"consumable\":\"0\"", "\"consumable\":\"1\"").Replace("\"scene_name\":\"\"", "\"scene_name\":\"TrissPopup\""));
+		load();
+		var controller = backpack();
+		click(cells(controller)[2]);
+		Assert.True(EngineLoop.RunUntil(() => opened("BackpackItemPopup") && GameObject.Find("BackpackItemPopup/UseButton") != null, 5));
+		var item = GameObject.Find("BackpackItemPopup").GetComponent<BackpackItemPopUp>();
+		Assert.False(item.EnergyAmountContainer.activeSelf);
+		EngineLoop.Run(0.5f);
+		click(item.UseButton.GetComponent<BackpackUseButton>());
+		Assert.True(EngineLoop.RunUntil(() => opened("TrissPopup"), 5));
+		Assert.Equal("24", asked("consume_item.php").Single().Fields["i"]);
+		Assert.Equal("1", ParameterPassing.GetResultBundle()["item_bought"]);
+	}
+
+	[Fact]
+	public void BackpackUpgradeOffersTheNextBag()
+	{
+		load();
+		var controller = backpack();
+		click(controller.UpgradeBackpackObject.GetComponentInChildren<BackpackUpgradeButton>());
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		Assert.True(EngineLoop.RunUntil(() => asked("get_item_info.php").Length == 1, 5));
+		Assert.Equal("3", asked("get_item_info.php")[0].Fields["i"]);
+	}
+
+	[Fact]
+	public void ReceivedItemFliesToTheBagAndHandsOnTheResults()
+	{
+		load();
+		var received = ReceivedItemScript.ReceivedItem(21);
+		Assert.True(EngineLoop.RunUntil(() => received.ItemContainer.activeSelf, 5));
+		Assert.Equal("Umbrella", received.ItemName.text);
+		ParameterPassing.PutResult("refresh_currency", "1");
+		int refreshes = asked("get_user_currency.php").Length;
+		click(received.ItemObject.GetComponent<ReceivedItemObjectScript>());
+		Assert.True(EngineLoop.RunUntil(() => received == null, 5));
+		Assert.Null(ParameterPassing.GetResultBundle());
+		Assert.True(asked("get_user_currency.php").Length >= refreshes + 2);
+	}
+
+	[Theory]
+	[InlineData(ReceivedItemType.COINS)]
+	[InlineData(ReceivedItemType.TICKETS)]
+	public void ReceivedCoinsAndTicketsShowerThenRefreshTheCurrency(ReceivedItemType type)
+	{
+		load();
+		int refreshes = asked("get_user_currency.php").Length;
+		var received = ReceivedItemScript.ReceivedItem(40, type);
+		var summary = type == ReceivedItemType.COINS ? received.ReceivedCoins.CoinsSummary : received.ReceivedTickets.TicketsSummary;
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php").Length > refreshes, 8));
+		Assert.True(EngineLoop.RunUntil(() => summary.activeSelf, 8));
+		Assert.Equal("+40", (type == ReceivedItemType.COINS ? received.ReceivedCoins.CoinsText : received.ReceivedTickets.TicketsText).text);
+	}
+}
