@@ -40,7 +40,7 @@ public class GlobeScript : MonoBehaviour
 
     private string[] friends;
     private Vector3 startPosition = new Vector3();
-    private float doubleTapTime = Mathf.Infinity;
+    private float doubleTapTime = Mathf.NegativeInfinity;
     private bool shouldTravel = false;
     /// <summary>
     /// Filled from the server in loadGlobe and compared in renderPositions, so friends and
@@ -199,15 +199,15 @@ public class GlobeScript : MonoBehaviour
                 var data = (IDictionary)o["data"];
                 var positionsObject = (IList)data["locations"];
 
+                // Parsed before renderPositions, which marks the current location with it.
+                long.TryParse(data["current_location_id"] + string.Empty, out currentLocationId);
+
                 //Render all locations
                 renderPositions(positionsObject);
                     
                 if(!GlobeScript.MONITOR)
                 {                   
                     var friendsObject = (IList)data["friends"];
-                    // Must be set before renderPositions reads it, but is parsed after it, so the
-                    // active marker compares against the value from a prior load or 0.
-                    long.TryParse(data["current_location_id"] + string.Empty, out currentLocationId);
 
                     renderFriends(friendsObject);
                     CityList.SetCities(positionsObject);
@@ -569,7 +569,7 @@ public class GlobeScript : MonoBehaviour
                     {
                         startPosition = orthographicCamera.ScreenToWorldPoint(Input.mousePosition);
 
-                        // Two presses within 0.3 s count as a double tap; the initial Infinity
+                        // Two presses within 0.3 s count as a double tap; the initial negative infinity
                         // prevents a false first match.
                         if (Time.time < doubleTapTime + 0.3f)
                             doubleTap = true;
