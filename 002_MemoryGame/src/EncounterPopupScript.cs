@@ -63,6 +63,7 @@ public class EncounterPopupScript : MonoBehaviour
     {
         EncounterConversation ec = EncountersManager.NextEncounter.Conversation[currentConversation];
 
+        // The encounter has no tutorial character to wait for, as with the quest talker.
         SpeechBubble sb = SpeechBubble.Show(ec.Texts[currentText], delegate
         {
             currentText++;
@@ -74,7 +75,7 @@ public class EncounterPopupScript : MonoBehaviour
             {
                 showAnswers();
             }
-        });
+        }, false);
         // The bubble is reparented to SceneContainer first, so its scale is set to one in that
         // space before it moves under the silhouette.
         sb.transform.parent = GameObject.Find("SceneContainer").transform;

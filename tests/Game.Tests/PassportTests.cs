@@ -1,0 +1,427 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Passport, souvenirs, achievements, quests, encounters, friends, guitar, daily rewards, rating and levels, from Rome.
+public class PassportTests : GameTest
+{
+	public PassportTests()
+	{
+		CityController.Instance = null;
+		CityController.LocationQuestions = null;
+		CityController.PushRegistered = true;
+		CurrencyManager.Instance = null;
+		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
+		CurrencyManager.Tickets = 0;
+		CurrencyManager.UnclaimedSouvenirs = CurrencyManager.UnclaimedStars = 0;
+		PinPointManager.Instance = null;
+		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
+		JobsManager.Instance = null;
+		JobsManager.fetchedJobs = null;
+		TravelTicketsManager.Instance = null;
+		EncountersManager.NextEncounter = null;
+		AchievementsManager.Instance = null;
+		BackpackerManager.Instance = null;
+		PopupsManager.Instance = null;
+		ParametersManager.Instance = null;
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		BpInterstitialAd.AdLoading = false;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.timeStatus = DayTime.NONE;
+		Passport.ForceCityId = 0;
+		CityFireworks.Show = false;
+		TutorialCharacterScript.Shown = false;
+		ReceivedAchievementScript.ShowingBanner = false;
+		GuitarPinpointScript.GuitarLevel = 0;
+		DailyRewardsPopup.Reward = 0;
+		CurrencyManager.BackpackLevel = -1;
+		Scenes.Register();
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
+		PlayerPrefs.SetInt("Romefirstmove", 1);
+		PlayerPrefs.SetString("uid", "100001");
+		// The passport comes as an asset bundle.
+		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":0,\"data\":{\"asset_bundle_name\":\"passport\",\"asset_bundle_server\":\"http://127.0.0.1/\"}}");
+	}
+
+	void load()
+	{
+		SceneManager.LoadScene("Rome");
+		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
+		EngineLoop.Run(1);
+	}
+
+	static string changed(string endpoint, string from, string to)
+	{
+		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
+	}
+
+	int asked(string endpoint)
+	{
+		return Server.Requests.Count(r => r.Endpoint == endpoint);
+	}
+
+	static bool opened(string popup)
+	{
+		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+	}
+
+	static void tap(GameObject target)
+	{
+		Input.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+		EngineLoop.Run(0.1f);
+	}
+
+	// A tap on a speech bubble that has been up a second closes it.
+	static void tapBubble()
+	{
+		EngineLoop.Run(1.2f);
+		// Closed bubbles are parked at (20, 20, 20) for a while.
+		tap(Object.FindObjectsOfType<SpeechBubble>().Single(b => b.transform.position.x < 20).Container);
+	}
+
+	static void click(Component c)
+	{
+		c.SendMessage("Clicked");
+		EngineLoop.Run(0.1f);
+	}
+
+	Passport openPassport()
+	{
+		load();
+		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
+		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages.Count > 2, 10));
+		EngineLoop.Run(1);
+		return Object.FindObjectOfType<Passport>();
+	}
+
+	static PassportLocationPage page(Passport passport, long city)
+	{
+		return passport.Pages.OfType<PassportLocationPage>().Single(p => p.LocationId == city);
+	}
+
+	[Fact]
+	public void PassportProfileIsCreatedCheckedAndSaved()
+	{
+		var passport = openPassport();
+		Assert.Equal(0, passport.currentPage);
+		Assert.Equal(new[] { "Rome", "Paris", "London", "Berlin", "Madrid" }, passport.Pages.OfType<PassportLocationPage>().Select(p => p.LocationName));
+		Assert.True(page(passport, 10).ComingSoonContainer.activeSelf);
+		Assert.Equal("3/10", page(passport, 7).LockedStars.text);
+
+		click(passport.ExistingPages[0].GetComponentInChildren<PassportCreateManualButton>());
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
+		Assert.Same(passport.ProfilePage, passport.Pages[1]);
+
+		click(passport.NameTextField);
+		Input.TypeText("Al\n");
+		EngineLoop.Run(0.1f);
+		click(passport.EmailTextField);
+		Input.TypeText("anna@example\n");
+		EngineLoop.Run(0.1f);
+		var save = passport.ProfilePage.CreateButton.GetComponent<PassportSaveProfileButton>();
+		click(save);
+		Assert.True(passport.NameTextField.ErrorBackground.activeSelf);
+		Assert.True(passport.EmailTextField.ErrorBackground.activeSelf);
+		Assert.Equal(0, asked("save_user_profile.php"));
+
+		click(passport.NameTextField);
+		Input.TypeText("ice\n");
+		EngineLoop.Run(0.1f);
+		click(passport.EmailTextField);
+		Input.TypeText(".com\n");
+		EngineLoop.Run(0.1f);
+		click(passport.GenderSelect);
+		Assert.Equal(Gender.MALE, passport.GenderSelect.CurrentGender);
+		var select = passport.SelectPopup.GetComponent<PassportSelectPopup>();
+		click(passport.NationaliySelect);
+		Assert.True(EngineLoop.RunUntil(() => select.Scroller.enabled, 5));
+		click(select.SelectListItems.Single(i => i.GetComponent<PassportSelectItem>().ItemName == "Italy").GetComponent<PassportSelectItem>());
+		select.Close();
+		EngineLoop.Run(1);
+		click(passport.YobSelect);
+		EngineLoop.Run(1);
+		Assert.Equal(1990, select.SelectedItem.ItemId);
+		select.Close();
+		EngineLoop.Run(1);
+		Assert.True(passport.ProfilePage.Changed);
+
+		click(save);
+		Assert.True(EngineLoop.RunUntil(() => asked("save_user_profile.php") == 1, 5));
+		var fields = Server.Requests.Single(r => r.Endpoint == "save_user_profile.php").Fields;
+		Assert.Equal(("Alice", "anna@example.com", "1", "53", "1990"), (fields["n"], fields["e"], fields["g"], fields["c"], fields["yob"]));
+		Assert.True(EngineLoop.RunUntil(() => passport.ProfilePage.PassportCreated, 5));
+		Assert.True(passport.ProfilePage.UpdateButtons.activeSelf);
+		EngineLoop.Run(1);
+
+		// A swipe to the left turns to the next page, Rome.
+		var camera = Camera.main;
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(2, 0, 0)), true);
+		EngineLoop.Step();
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(-1, 0, 0)), false);
+		EngineLoop.Step();
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 2, 5));
+		Assert.True(page(passport, 6).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FriendsPassportOpensOnTheirCityWithoutProfile()
+	{
+		load();
+		ParameterPassing.PutParameter("force_current_location", "1");
+		ParameterPassing.PutParameter("friend_id", "10001");
+		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
+		Assert.True(EngineLoop.RunUntil(() => opened("Passport"), 10));
+		var passport = Object.FindObjectOfType<Passport>();
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_passport.php" && r.Fields["f"] == "10001");
+		Assert.False(passport.ProfileRibbon.gameObject.activeSelf);
+		Assert.Equal(1, passport.minPage);
+		Assert.False(page(passport, 7).LockedContainer.activeSelf);
+	}
+
+	[Fact]
+	public void ClaimedSouvenirGivesTicketsAndFourStarsShowFireworks()
+	{
+		Server.Answer("get_passport", changed("get_passport", "\"email\":null", "\"email\":\"anna@example.com\""));
+		var passport = openPassport();
+		var rome = page(passport, 6);
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == passport.Pages.IndexOf(rome), 5));
+		Assert.True(rome.Souvenir1.SouvenirGlow.activeSelf);
+		Assert.False(rome.Souvenir2.SouvenirGlow.activeSelf);
+
+		click(rome.Souvenir1.SouvenirImageContainer.GetComponent<PassportLocationSouvenirButton>());
+		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("PASSPORT_SOUVENIR_CLAIM") == 1, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_location_souvenir.php" && r.Fields["s"] == "1" && r.Fields["c"] == "6");
+		Assert.Equal("2", ParameterPassing.GetResultBundle()["only_show_tickets"]);
+		Assert.True(EngineLoop.RunUntil(() => rome.Souvenir1.SouvenirCompleted.activeSelf && !rome.Souvenir1.SouvenirGlow.activeSelf, 5));
+
+		// Three stars came claimed; the fourth completes the city.
+		Assert.False(rome.CompletedStamp.activeSelf);
+		rome.Star4.Claimed = true;
+		rome.CheckCompleted();
+		Assert.True(CityFireworks.Show);
+		Assert.True(rome.CompletedStamp.activeSelf);
+		Assert.Equal("4/8 stars earned", passport.ProfilePage.CityStarsText.text);
+		CityFireworks.Show = false;
+	}
+
+	[Fact]
+	public void SightPinOpensSouvenirAndPlayStartsItsJob()
+	{
+		load();
+		var sight = Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SIGHT);
+		Assert.Equal(SightPinPointStatus.Unlocked, sight.GetComponent<SightSeeingPinPoint>().Status);
+		tap(sight.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("SouvenirPopUpScene"), 5));
+		var popup = Object.FindObjectOfType<SouvenirPopupScript>();
+		Assert.True(EngineLoop.RunUntil(() => popup.StartButton.activeSelf, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_souvenir.php" && r.Fields["s"] == "11");
+		Assert.Equal("10", popup.EnergyCostText.text);
+
+		click(popup.StartButton.GetComponent<SouvenirButtonScript>());
+		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetParameterBundle()?.ContainsKey("job_id") == true, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "apply_to_souvenir.php" && r.Fields["s"] == "11" && r.Fields["use_tickets"] == "1");
+		Assert.Equal(18, CurrencyManager.Tickets);
+		var passed = ParameterPassing.GetParameterBundle();
+		Assert.Equal(("11", "31", "Colosseum"), (passed["souvenir_id"], passed["job_id"], passed["souvenir_sprite_name"]));
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Question", 10));
+	}
+
+	[Fact]
+	public void SouvenirResultIsSavedAndRewardsShown()
+	{
+		ParameterPassing.PutResult("souvenir_id", "11");
+		ParameterPassing.PutResult("earned_cash", "100");
+		ParameterPassing.PutResult("correct_answers", "10");
+		load();
+		Assert.True(EngineLoop.RunUntil(() => opened("PostSouvenirPopUpScene"), 5));
+		var post = Object.FindObjectOfType<PostSouvenirPopupScript>();
+		Assert.True(EngineLoop.RunUntil(() => !post.GetComponent<Popup>().DisableClosing, 10));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "save_souvenir_results.php" && r.Fields["s"] == "11" && r.Fields["e"] == "100" && r.Fields["c"] == "10");
+		Assert.Equal(1, PlayerPrefs.GetInt("SIGHT_PLAYED"));
+		var results = ParameterPassing.GetResultBundle();
+		Assert.Equal(("100", "1", "77"), (results["only_show_cash"], results["only_show_tickets"], results["only_show_item"]));
+
+		// Collecting closes the popup and the sight pins are asked for again: the first is now completed.
+		int refreshes = asked("get_sights.php");
+		tap(post.AcceptSalaryButton);
+		Assert.True(EngineLoop.RunUntil(() => !opened("PostSouvenirPopUpScene"), 5));
+		Assert.True(EngineLoop.RunUntil(() => asked("get_sights.php") > refreshes, 5));
+		EngineLoop.Run(0.5f);
+		var sight = Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SIGHT && p.ObjectId == 11);
+		Assert.Equal(SightPinPointStatus.Completed, sight.GetComponent<SightSeeingPinPoint>().Status);
+	}
+
+	[Fact]
+	public void AchievementReachedByStatsIsClaimed()
+	{
+		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
+		load();
+		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 1, 5));
+		Assert.NotNull(GameObject.Find("ReceivedAchievementScript (First job)"));
+
+		AchievementsPopup.Show();
+		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup") && GameObject.Find("AchievementsPopup/Content") != null, 5));
+		var rows = Object.FindObjectsOfType<AchievementItemScript>();
+		var first = rows.Single(r => r.TitleText.text == "First job");
+		Assert.True(first.ClaimContainer.activeSelf);
+		Assert.Equal("50%", rows.Single(r => r.TitleText.text == "Hard worker").ProgressText.text);
+
+		click(first.GetComponentInChildren<AchievementItemClaimScript>());
+		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_achievement.php" && r.Fields["a"] == "1");
+		Assert.Equal("50", ParameterPassing.GetResultBundle()["only_show_cash"]);
+		Assert.Equal(0, AchievementsManager.Instance.UnclaimedCount);
+		Assert.True(EngineLoop.RunUntil(() => first.CompletedContainer.activeSelf, 5));
+	}
+
+	[Fact]
+	public void GuitarCountsDownThenItsTicketsAreClaimed()
+	{
+		load();
+		tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.GUITAR).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("GuitarPopup"), 5));
+		var guitar = Object.FindObjectOfType<GuitarPopupScript>();
+		Assert.True(EngineLoop.RunUntil(() => guitar.ButtonsContainer.activeSelf, 5));
+		Assert.True(guitar.WaitingButton.activeSelf);
+		Assert.Equal("3x", guitar.TicketsText.text);
+		EngineLoop.Step();
+		Assert.Equal("00:00:02", guitar.Countdown.text);
+		EngineLoop.Run(1.2f);
+		Assert.Equal("00:00:00", guitar.Countdown.text);
+		Assert.True(EngineLoop.RunUntil(() => guitar.ReadyButton.activeSelf, 5));
+
+		click(guitar.ReadyButton.GetComponent<GuitarClaimButton>());
+		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle()?.ContainsKey("only_show_tickets") == true, 5));
+		Assert.Equal("3", ParameterPassing.GetResultBundle()["only_show_tickets"]);
+		Assert.Equal(1, asked("claim_guitar.php"));
+		Assert.True(EngineLoop.RunUntil(() => !opened("GuitarPopup"), 5));
+	}
+
+	[Fact]
+	public void GuitarUpgradeOffersTheNextGuitar()
+	{
+		load();
+		PopupsManager.Instance.ShowPopup("GuitarPopup");
+		Assert.True(EngineLoop.RunUntil(() => opened("GuitarPopup") && Object.FindObjectOfType<GuitarPopupScript>().ButtonsContainer.activeSelf, 5));
+		EngineLoop.Run(0.5f);
+		click(Object.FindObjectOfType<GuitarUpgradeButton>());
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		Assert.Contains(Server.Requests, r => r.Fields.TryGetValue("i", out var item) && item == "41");
+	}
+
+	[Fact]
+	public void DailyRewardShowsOncePerDate()
+	{
+		Server.Answer("activity", "{\"success\":true,\"code\":1,\"user_consecutive_days\":\"2\"}");
+		PlayerPrefs.SetInt("ALLOW_DAILY_REWARDS", 1);
+		load();
+		Assert.True(EngineLoop.RunUntil(() => opened("DailyRewardsPopup") && GameObject.Find("DailyRewardsPopup/Content") != null, 5));
+		var popup = Object.FindObjectOfType<DailyRewardsPopup>();
+		Assert.Equal(2, popup.Days);
+		Assert.True(EngineLoop.RunUntil(() => popup.DayScripts[1].ActiveTick.activeSelf, 5));
+		Assert.True(popup.DayScripts[0].ActiveTick.activeSelf);
+		Assert.True(popup.DayScripts[2].TomorrowContainer.activeSelf);
+		Assert.Equal("75", ParameterPassing.GetResultBundle()["only_show_cash"]);
+
+		PopupsManager.Instance.ClosePopup();
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (75)") != null, 5));
+		BackpackerManager.Instance.LogActivity();
+		EngineLoop.Run(1);
+		Assert.Equal(1, asked("activity.php"));
+		Assert.False(opened("DailyRewardsPopup"));
+	}
+
+	[Fact]
+	public void QuestIsPickedUpThenDroppedOffForItsReward()
+	{
+		load();
+		var giver = Object.FindObjectsOfType<PinPointScript>().Single(p => p.PinpointType == PinPointTypes.QUEST);
+		tap(giver.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SpeechBubble>() != null, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_quest.php" && r.Fields["q"] == "7" && r.Fields["t"] == "PICKUP");
+		tapBubble();
+		var quest = Object.FindObjectOfType<QuestPopupScript>();
+		Assert.True(EngineLoop.RunUntil(() => quest.QuestContainer.activeSelf, 5));
+		Assert.Equal(("Lost map", "Paris"), (quest.QuestTitle.text, quest.QuestLocationName.text));
+		Assert.True(quest.QuestCitiesContainer.transform.Find("City_7").gameObject.activeSelf);
+
+		// Accepting puts the quest's next character on the map; delivering to it gives the reward.
+		Server.Answer("get_quests", "{\"success\":true,\"code\":0,\"active_quest\":\"7\",\"data\":{\"id\":\"7\",\"position_x\":\"-1\",\"position_y\":\"1\",\"position_z\":\"-1\",\"character_image_url\":\"\"}}");
+		Server.Answer("get_quest", changed("get_quest", "\"PICKUP\"", "\"DROPOFF\""));
+		click(quest.GetComponentInChildren<QuestButtonScript>());
+		Assert.True(EngineLoop.RunUntil(() => !opened("QuestPopUpScene") && asked("get_quests.php") == 1, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "accept_quest.php" && r.Fields["q"] == "7");
+		EngineLoop.Run(1);
+		giver = Object.FindObjectsOfType<PinPointScript>().Single(p => p.PinpointType == PinPointTypes.QUEST);
+		Assert.Equal(new Vector3(-1, 1, -1), giver.transform.parent.localPosition);
+		tap(giver.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SpeechBubble>() != null, 5));
+		tapBubble();
+		Assert.True(EngineLoop.RunUntil(() => asked("complete_quest.php") == 1, 5));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (60)") != null, 5));
+		Assert.True(EngineLoop.RunUntil(() => asked("get_quests.php") == 2, 5));
+	}
+
+	[Fact]
+	public void EncounterTakesThePlaceOfAQuestionAndRewardsItsAnswer()
+	{
+		Server.Answer("get_encounters", "{\"success\":true,\"code\":0,\"data\":{\"id\":\"5\",\"name\":\"Painter\",\"character_image_url\":\"\","
+			+ "\"conversations\":[{\"id\":\"1\",\"sort_order\":\"1\",\"end\":\"0\",\"conversation\":[\"Do you like my painting?\"]},"
+			+ "{\"id\":\"2\",\"sort_order\":\"2\",\"end\":\"1\",\"conversation\":[\"Thank you, take this!\"]}],"
+			+ "\"answers\":[{\"encounter_conversation_id\":\"1\",\"sort_order\":\"1\",\"answer\":\"Yes\",\"reward\":\"30\",\"reward_type\":\"COINS\",\"success\":\"1\",\"next_encounter_conversation_id\":\"2\"},"
+			+ "{\"encounter_conversation_id\":\"1\",\"sort_order\":\"2\",\"answer\":\"No\",\"reward\":\"0\",\"reward_type\":\"\",\"success\":\"0\",\"next_encounter_conversation_id\":\"\"}]}}");
+		load();
+		Assert.Equal("Painter", EncountersManager.NextEncounter.Name);
+		tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SINGLEQUESTION).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("EncounterPopup") && Object.FindObjectOfType<SpeechBubble>() != null, 5));
+		tapBubble();
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<EncounterConversationAnswerButton>().Length == 2, 5));
+		EngineLoop.Run(0.5f);
+		var yes = Object.FindObjectsOfType<EncounterConversationAnswerButton>().Single(b => b.Text.text == "Yes");
+		tap(yes.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => asked("set_encounter_success.php") == 1, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "set_encounter_success.php" && r.Fields["i"] == "5" && r.Fields["c"] == "6");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "30");
+		Assert.Equal("30", ParameterPassing.GetResultBundle()["only_show_cash"]);
+
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<SpeechBubble>().Any(b => b.BubbleText == "Thank you, take this!"), 5));
+		tapBubble();
+		Assert.True(EngineLoop.RunUntil(() => !opened("EncounterPopup"), 5));
+		Assert.Null(EncountersManager.NextEncounter);
+		Assert.Equal(0, asked("get_question.php"));
+	}
+
+	[Fact]
+	public void SocialPopupRatesTheAppPerVersion()
+	{
+		load();
+		PopupsManager.Instance.ShowPopup("SocialPopup");
+		Assert.True(EngineLoop.RunUntil(() => opened("SocialPopup"), 5));
+		var rate = Object.FindObjectOfType<RateButton>();
+		EngineLoop.Run(0.5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("SeenSocialPopup" + Application.version));
+		click(rate);
+		Assert.True(rate.RateStarsContainer.GetComponent<Animator>().GetBool("ShowStars"));
+		click(rate.Stars[3].GetComponent<RateStar>());
+		Assert.Equal(4, PlayerPrefs.GetInt("APP_RATED" + Application.version));
+		Assert.Contains(Application.OpenedURLs, u => u.Contains("play.google.com"));
+		Assert.NotEqual(rate.Stars[3].GetComponent<SpriteRenderer>().color, rate.Stars[4].GetComponent<SpriteRenderer>().color);
+	}
+
+	[Fact]
+	public void LevelButtonOpensLevelUpWithThePlayersLevel()
+	{
+		load();
+		var button = PassportScenes.XpButton(GameObject.Find("CityMenu"));
+		EngineLoop.Step();
+		CurrencyManager.BackpackLevel = 3;
+		tap(button.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("LevelUpPopup"), 5));
+		Assert.Equal("3", ParameterPassing.GetParameterBundle()["level"]);
+	}
+}
