@@ -16,6 +16,17 @@ public static class Scenes
 		EngineLoop.RegisterResource("GlobalResources/Loading/FastSceneLoader", FastSceneLoaderPrefab);
 		EngineLoop.RegisterResource("GlobalResources/All/PopupsScaler", () => new GameObject("PopupsScaler"));
 		EngineLoop.RegisterResource("GlobalResources/All/PopUps", PopUpsPrefab);
+		JobScenes.Register();
+		RegistrationScenes.Register();
+		QuizScenes.Register();
+		CityScenes.Register();
+		ArcadeScenes.Register();
+		PassportScenes.Register();
+		JobLoopScenes.Register();
+		TravelScenes.Register();
+		ShopScenes.Register();
+		SleepScenes.Register();
+		AskForCoinsScenes.Register();
 	}
 
 	// The camera rig "Cameras" that each city and game scene holds: CameraHandler and RaycastHandler with the three cameras.
@@ -44,7 +55,7 @@ public static class Scenes
 		return go;
 	}
 
-	// Root "SplashScene": StartupScript, the Ixsavel splash, logo, registration (buttons hidden) and loading objects.
+	// Root "SplashScene": StartupScript, the Ixsavel splash, logo, registration (buttons hidden) and loading objects; the camera rig.
 	public static void Splash()
 	{
 		var root = new GameObject("SplashScene");
@@ -57,10 +68,8 @@ public static class Scenes
 		startup.logoObject.AddComponent<SpriteRenderer>();
 		startup.registrationObject = Child(root, "Registration");
 		startup.registrationObject.AddComponent<RegistrationScript>().startup = startup;
-		var buttons = Child(startup.registrationObject, "Buttons", false);
-		buttons.AddComponent<Animator>();
-		startup.ButtonsController = buttons.AddComponent<RegistrationButtonsController>();
-		startup.ButtonsController.StartUpController = startup;
+		startup.ButtonsController = RegistrationScenes.Buttons(startup);
+		Cameras();
 		startup.LoadingObject = Child(root, "Loading");
 		root.SetActive(true);
 	}
@@ -115,14 +124,17 @@ public static class Scenes
 		return go;
 	}
 
-	// PopupsManager with its dark background (which closes the top popup when tapped) and loading timeglass.
+	// PopupsManager in front of the city, with its dark background (which, once shown, closes the top popup when tapped) and loading timeglass.
 	static Object PopUpsPrefab()
 	{
 		var go = new GameObject("PopUps");
+		go.transform.position = new Vector3(0, 0, -5);
 		var manager = go.AddComponent<PopupsManager>();
 		var background = Child(go, "Background");
 		background.AddComponent<SpriteRenderer>();
-		background.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+		var backgroundCollider = background.AddComponent<BoxCollider2D>();
+		backgroundCollider.size = new Vector2(100, 100);
+		backgroundCollider.enabled = false;
 		background.AddComponent<PopupBackground>();
 		manager.Background = background.AddComponent<AlphaScript>();
 		manager.Background.alpha = 0;

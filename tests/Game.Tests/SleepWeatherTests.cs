@@ -1,0 +1,430 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Sleep, weather and energy, settings, tutorial, push, ads and fireworks, each from its start in the city.
+public class SleepWeatherTests : GameTest, System.IDisposable
+{
+	public SleepWeatherTests()
+	{
+		CityController.Instance = null;
+		CityController.LocationQuestions = null;
+		CityController.PushRegistered = true;
+		CurrencyManager.Instance = null;
+		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
+		CurrencyManager.FacebookRequests = 0;
+		PinPointManager.Instance = null;
+		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = MoveCityFirstTime.IsMoving = false;
+		JobsManager.Instance = null;
+		JobsManager.fetchedJobs = null;
+		TravelTicketsManager.Instance = null;
+		EncountersManager.NextEncounter = null;
+		AchievementsManager.Instance = null;
+		BackpackerManager.Instance = null;
+		PopupsManager.Instance = null;
+		ParametersManager.Instance = null;
+		SceneLoadingScript.Instance = null;
+		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
+		LoadingSceneScript.CachedSceneResults = null;
+		BpInterstitialAd.AdLoading = GlobeScript.Travelling = false;
+		CurrencyManager.AdsPerDay = CurrencyManager.AdsInterval = 0;
+		BpSupersonicManager.Instance = null;
+		CityFireworks.Show = false;
+		EnergyProgressCircle.Rotation = -155;
+		TutorialCharacterScript.Shown = false;
+		ParameterPassing.ClearParameters();
+		ParameterPassing.ClearResults();
+		Player.timeStatus = DayTime.NONE;
+		Player.weather = WeatherTypes.Sun;
+		Player.WeatherEnergyFactor = 1;
+		Player.language = "en";
+		Scenes.Register();
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
+		PlayerPrefs.SetInt("Romefirstmove", 1);
+		PlayerPrefs.SetString("uid", "100001");
+	}
+
+	// The ad limits are statics the next test class would meet in its loading scene.
+	void System.IDisposable.Dispose()
+	{
+		CurrencyManager.AdsPerDay = CurrencyManager.AdsInterval = 0;
+		Dispose();
+	}
+
+	void load()
+	{
+		SceneManager.LoadScene("Rome");
+		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
+		EngineLoop.Run(1);
+	}
+
+	void night()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"is_night\":\"0\"", "\"is_night\":\"1\""));
+	}
+
+	static string changed(string endpoint, string from = "", string to = "")
+	{
+		string json = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json"));
+		return from == "" ? json : json.Replace(from, to);
+	}
+
+	int asked(string endpoint) => Server.Requests.Count(r => r.Endpoint == endpoint);
+
+	static PinPointScript pin(PinPointTypes type) => Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
+
+	static void tap(GameObject target) => tapAt(target.transform.position);
+
+	static void tapAt(Vector3 world)
+	{
+		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
+		Input.Tap(camera.WorldToScreenPoint(world));
+		EngineLoop.Run(0.1f);
+	}
+
+	static bool opened(string popup) => PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+
+	// Open with its content, and past the 0.4 s in which PopupsManager takes no other popup.
+	static void shown(string popup)
+	{
+		Assert.True(EngineLoop.RunUntil(() => opened(popup) && GameObject.Find(popup + "/Content") != null, 5));
+		EngineLoop.Run(0.5f);
+	}
+
+	static void close()
+	{
+		EngineLoop.Run(0.5f);
+		PopupsManager.Instance.ClosePopup();
+		EngineLoop.Run(1.5f);
+	}
+
+	[Fact]
+	public void HotelShowsRoomsAsksForCoinsThenSleeps()
+	{
+		night();
+		load();
+		tap(pin(PinPointTypes.HOTEL).gameObject);
+		shown("HotelPopUpScene");
+		var hotel = GameObject.Find("HotelPopUpScene").GetComponent<HotelPopUpController>();
+		Assert.Equal("50", hotel.Room1StarPrice.text);
+		Assert.Equal("100%", hotel.Room5StarsEnergy.text);
+		var buttons = hotel.GetComponentsInChildren<SleepInHotelButton>();
+
+		Server.Answer("sleep", "{\"success\":true,\"code\":1,\"amount\":\"350\"}");
+		buttons.Single(b => b.SleepType == SleepTypes.Hotel5Star).SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughCoinsPopup"), 5));
+		close();
+
+		Server.Answer("sleep", changed("sleep"));
+		int refreshes = asked("get_user_currency.php");
+		buttons.Single(b => b.SleepType == SleepTypes.Hotel1Star).SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => !opened("HotelPopUpScene") && asked("get_user_currency.php") > refreshes, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "2" && r.Fields["c"] == "6");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "4");
+	}
+
+	[Fact]
+	public void StreetSleeperIsRobbedOfCoins()
+	{
+		night();
+		load();
+		tap(pin(PinPointTypes.SLEEP_ON_STREET).gameObject);
+		shown("SleepOnStreetPopUpScene");
+		var street = GameObject.Find("SleepOnStreetPopUpScene").GetComponent<SleepOnStreetController>();
+		Assert.Equal("+30%", street.EnergyText.text);
+		Assert.Equal("Medium risk of being robbed", street.RobberyText.text);
+		Assert.True(street.LeftItem.BuySymbol.activeSelf);
+		Assert.True(street.RightItem.BoughtSymbol.activeSelf);
+
+		street.LeftItem.SendMessage("Clicked");
+		Assert.Equal("5", ParameterPassing.GetParameterBundle()["item_id"]);
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		close();
+
+		Server.Answer("sleep", "{\"success\":true,\"code\":0,\"robbed\":\"1\",\"robbed_of\":{\"type\":\"COINS\",\"amount\":\"30\"}}");
+		street.GetComponentInChildren<SleepOnStreetButton>().SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => opened("RobbedPopup"), 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "1");
+		var robbed = GameObject.Find("RobbedPopup").GetComponent<RobbedPopupScript>();
+		int refreshes = asked("get_user_currency.php");
+		Assert.True(EngineLoop.RunUntil(() => robbed.Content.activeSelf, 10));
+		Assert.Contains("30", robbed.Text.text);
+		Assert.True(robbed.Laugh.isPlaying);
+		Assert.False(robbed.Character.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
+	}
+
+	[Fact]
+	public void NightRollsTheWeatherWhoseFactorGoesWithEveryRequest()
+	{
+		load();
+		var weather = WeatherScript.Instance;
+		var dial = GameObject.Find("CityMenu/Energy").GetComponent<EnergyProgressCircle>();
+		Assert.True(weather.SunIcon.activeSelf);
+
+		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"rain\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"1.5\"}");
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"is_night\":\"0\",", "\"is_night\":\"1\",").Replace("\"energy\":\"80\"", "\"energy\":\"60\""));
+		CurrencyManager.Instance.Refresh();
+		Assert.True(EngineLoop.RunUntil(() => dial.SunEffect.activeSelf, 5));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Weather/RockyRain") != null, 5));
+		Assert.Equal(DayTime.Night, weather.shownDayTime);
+		Assert.True(weather.NightOverlay.activeSelf);
+		Assert.True(weather.soundRain.isPlaying);
+		Assert.Equal(1.5f, Player.WeatherEnergyFactor);
+		Assert.True(EngineLoop.RunUntil(() => !dial.SunEffect.activeSelf, 2));
+
+		CurrencyManager.AddEnergy(1);
+		Assert.True(EngineLoop.RunUntil(() => asked("add_energy.php") > 0, 5));
+		Assert.Equal("1.5", Server.Requests.Last(r => r.Endpoint == "add_energy.php").Fields["w"]);
+
+		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"snow\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"2\"}");
+		Server.Answer("get_user_currency", changed("get_user_currency"));
+		CurrencyManager.Instance.Refresh();
+		Assert.True(EngineLoop.RunUntil(() => weather.SnowIcon.activeSelf, 5));
+		Assert.Equal(DayTime.Day, weather.shownDayTime);
+		Assert.True(GameObject.Find("Weather/RockySnow") != null);
+		Assert.False(weather.soundRain.isPlaying);
+		Assert.True(EngineLoop.RunUntil(() => !weather.NightOverlay.activeSelf, 6));
+	}
+
+	[Fact]
+	public void SuggestedRainItemIsToldAboutInTheMorningThenOffered()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"weather\":\"sun\",\"weather_item\":\"-1\"", "\"weather\":\"rain\",\"weather_item\":\"12\"").Replace("\"is_night\":\"0\"", "\"is_night\":\"1\""));
+		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"rain\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"1.2\"}");
+		Server.Answer("get_item_info", changed("get_item_info", "{\"name\"", "{\"id\":\"12\",\"name\""));
+		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		load();
+		EngineLoop.Run(1);
+		Assert.Equal(0, asked("get_item_info.php"));
+		CurrencyManager.Instance.Refresh();
+		Assert.True(EngineLoop.RunUntil(() => asked("get_item_info.php") == 1, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_item_info.php" && r.Fields["i"] == "12");
+		var suggested = WeatherScript.Instance.SuggestedWeatherItem;
+		for (int i = 1; i <= 3; i++)
+		{
+			Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("SEEN_SUGGESTED_ITEM_TEXT_PART") == i && TutorialCharacterScript.Shown, 5));
+			var bubble = GameObject.Find("SpeechBubble").GetComponent<SpeechBubble>();
+			if (i == 1)
+				Assert.Equal("It is raining here.", bubble.BubbleText);
+			EngineLoop.Run(1.1f);
+			tapAt(new Vector3(0, 0, 0));
+		}
+		Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown == false, 3));
+		Assert.True(suggested.ItemHalo.activeSelf);
+		tap(suggested.Image.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		Assert.Equal("12", ParameterPassing.GetParameterBundle()["item_id"]);
+	}
+
+	[Fact]
+	public void EnergyPopupShowsForecastAndItemsAndSellsTheMissingOnes()
+	{
+		load();
+		tap(GameObject.Find("CityMenu/EnergyButton"));
+		shown("EnergyPopup");
+		var energy = GameObject.Find("EnergyPopup").GetComponent<EnergyPopupScript>();
+		Assert.Equal(new[] { "Sun(Clone)", "Rain(Clone)", "Cloud(Clone)", "Snow(Clone)", "Sun(Clone)" }, energy.WeatherForecasts.Select(f => f.transform.GetChild(0).name));
+		Assert.True(energy.RainEnergyItemButton.Owned);
+		Assert.False(energy.SunEnergyItemButton.Owned);
+		Assert.True(energy.MaxEnergyItemButtons[0].BoughtSymbol.activeSelf);
+		Assert.True(energy.ProgressBarContainer.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => energy.ProgressBar.transform.localScale.y > 4.5f, 2));
+
+		energy.RainEnergyItemButton.SendMessage("Clicked");
+		EngineLoop.Run(0.5f);
+		Assert.False(opened("BuyItemPopup"));
+		energy.SunEnergyItemButton.SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		Assert.Equal("17", ParameterPassing.GetParameterBundle()["item_id"]);
+	}
+
+	[Fact]
+	public void SettingsSetVolumeNotificationsLanguageAndBadges()
+	{
+		load();
+		CurrencyManager.FacebookRequests = 2;
+		tap(GameObject.Find("CityMenu/SettingsButton"));
+		shown("SettingsPopup");
+		Assert.Equal(1, PlayerPrefs.GetInt("Settings_IntroOverlay"));
+		var intro = GameObject.Find("SettingsPopup/IntroOverlay");
+		Assert.True(EngineLoop.RunUntil(() => intro.transform.GetChild(2).gameObject.activeSelf, 3));
+		tap(intro);
+		Assert.True(EngineLoop.RunUntil(() => intro == null, 3));
+		EngineLoop.Run(1);
+
+		var popup = GameObject.Find("SettingsPopup");
+		var expand = popup.GetComponentInChildren<SettingsExpandButton>();
+		expand.SendMessage("Clicked");
+		Assert.True(expand.SettingsAnimator.GetBool("Expanded"));
+
+		var sound = popup.GetComponentInChildren<SoundSettings>();
+		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
+		Vector3 knob = camera.WorldToScreenPoint(sound.Slider.SliderButton.transform.position);
+		Input.SetMouse(knob, true);
+		EngineLoop.Step();
+		Input.SetMouse(knob - new Vector3(800, 0, 0), true);
+		EngineLoop.Step();
+		Input.SetMouse(knob - new Vector3(800, 0, 0), false);
+		EngineLoop.Run(0.2f);
+		Assert.Equal(0, sound.Slider.SliderValue);
+		Assert.Equal(-80f, PlayerPrefs.GetFloat("EffectsVolume"));
+		Assert.True(AudioHandler.Instance.audioMixer.GetFloat("EffectsVolume", out float effects) && effects == -80f);
+		Assert.True(sound.SoundOffSymbol.activeSelf);
+
+		var notifications = popup.GetComponentInChildren<NotificationSettings>();
+		Assert.True(notifications.CheckMark.activeSelf);
+		notifications.SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => asked("unregister_gcm.php") == 1, 5));
+		Assert.Equal(0, PlayerPrefs.GetInt("ACCEPTED_PUSH"));
+
+		popup.GetComponentsInChildren<LanguageChooser>().Single(l => l.LanguageCode == "sv").SendMessage("Clicked");
+		Assert.Equal("sv", Player.language);
+		Assert.Equal("2", popup.GetComponentInChildren<SettingsFacebookNotifications>().Text.text);
+	}
+
+	[Fact]
+	public void TutorialHighlightLetsOnlyTheHighlightedButtonBeTapped()
+	{
+		// Rome's chain is editor data: here a bubble that highlights the settings button, then one that waits for a flag.
+		EngineLoop.RegisterScene("Rome", () =>
+		{
+			var city = CityScenes.City("Rome", 6);
+			var settings = GameObject.Find("CityMenu/SettingsButton");
+			city.Tutorial.TutorialChain = new[]
+			{
+				new TutorialChainItem { TutorialChainItemKey = "INTRO_SETTINGS", Parts = new[] { new TutorialChainItemPart { SpeechBubbleText = "Hi [PLAYER_NAME]!", SpeechBubbleTextIsI2 = false, PlayerPrefKey = "MENU_SETTINGS", HighlightBlocksOther = true, HighlightedObjects = new[] { settings } } } },
+				new TutorialChainItem { TutorialChainItemKey = "INTRO_NEXT", RequiresPlayerPref = "OPENED_ENERGY", Parts = new[] { new TutorialChainItemPart { SpeechBubbleText = "Next" } } },
+			};
+		});
+		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		load();
+		Assert.True(EngineLoop.RunUntil(() => TutorialScript.Instance.TutorialHighlights.Count == 1 && TutorialCharacterScript.Shown, 5));
+		Assert.Equal("Hi Backpacker!", GameObject.Find("SpeechBubble").GetComponent<SpeechBubble>().BubbleText);
+		Assert.Equal(1, PlayerPrefs.GetInt("INTRO_SETTINGS_PART"));
+		Assert.NotNull(GameObject.Find("HighlightObject(Clone)"));
+
+		EngineLoop.Run(1.1f);
+		tap(GameObject.Find("CityMenu/WeatherButton"));
+		EngineLoop.Run(1);
+		Assert.Null(SceneLoadingScript.Instance);
+		Assert.Equal(1, PlayerPrefs.GetInt("MENU_SETTINGS"));
+		Assert.Equal(0, PlayerPrefs.GetInt("INTRO_NEXT_PART"));
+
+		tap(GameObject.Find("CityMenu/SettingsButton"));
+		Assert.True(EngineLoop.RunUntil(() => opened("SettingsPopup") && TutorialScript.Instance.TutorialHighlights.Count == 0, 5));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HighlightObject(Clone)") == null, 2));
+	}
+
+	[Fact]
+	public void AcceptedPushRegistersTheDeviceToken()
+	{
+		CityController.PushRegistered = false;
+		PlayerPrefs.SetInt("TRY_ACCEPT_PUSH", 1);
+		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		load();
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
+		Object.FindObjectsOfType<TextPopupYesButton>().Single(b => b.gameObject.activeInHierarchy).SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => asked("register_gcm.php") == 1, 5));
+		Assert.StartsWith("stand-in-token-", Server.Requests.Single(r => r.Endpoint == "register_gcm.php").Fields["gcm"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("NotificationSetting"));
+		Assert.Equal(1, PlayerPrefs.GetInt("SEEN_PUSH_QUESTION"));
+	}
+
+	[Fact]
+	public void InterstitialWithNoFillFallsBackAndTheSceneStillLoads()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"ads_per_day\":\"0\"", "\"ads_per_day\":\"3\""));
+		load();
+		// On Android, as StartupScript does. The Widespace classes set up in static constructors, once a process: if an
+		// earlier test ran them off Android, do here what they do on Android.
+		Application.platform = RuntimePlatform.Android;
+		WidespaceAds.Init();
+		if (WidespaceAndroid._plugin == null)
+		{
+			WidespaceAndroid._currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+			WidespaceAndroid._plugin = new AndroidJavaClass("com.ixsavel.widespacesdk.Widespace").CallStatic<AndroidJavaObject>("getInstance");
+		}
+		if (GameObject.Find("WidespaceAndroidManager") == null)
+			Object.DontDestroyOnLoad(new GameObject("WidespaceAndroidManager").AddComponent<WidespaceAndroidManager>().gameObject);
+		var city = CityController.Instance;
+
+		SceneLoadingScript.Load("Rome");
+		Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.Calls.Any(c => c.Contains("ShowWidespaceAd")), 5));
+		var ad = Object.FindObjectOfType<BpInterstitialAd>();
+		Assert.True(ad.LoadingOrShowing());
+		EngineLoop.Run(1);
+		Assert.Same(city, CityController.Instance);
+
+		// The Widespace SDK has no ad: it answers through UnitySendMessage.
+		GameObject.Find("WidespaceAndroidManager").SendMessage("onAdLoadFailed", "");
+		Assert.True(ad.AntennaAnimator.WasTriggered("Hide"));
+		Assert.False(BpInterstitialAd.AdLoading);
+		Assert.True(EngineLoop.RunUntil(() => CityController.Instance != null && CityController.Instance != city, 10));
+		Assert.False(PlayerPrefs.HasKey("LastAdSeen"));
+	}
+
+	[Fact]
+	public void SeenAdsHoldTheIntervalAndTheDailyCap()
+	{
+		CurrencyManager.AdsPerDay = 1;
+		CurrencyManager.AdsInterval = 10;
+		Assert.True(CurrencyManager.AllowAd());
+		CurrencyManager.AdSeen();
+		Assert.False(CurrencyManager.AllowAd());
+		CurrencyManager.AdsInterval = 0;
+		Assert.False(CurrencyManager.AllowAd());
+		CurrencyManager.AdsPerDay = 2;
+		Assert.True(CurrencyManager.AllowAd());
+	}
+
+	[Fact]
+	public void NewsNativeAdWithNoFillRemovesItsCard()
+	{
+		EngineLoop.RegisterScene("JobNewsPopup", () =>
+		{
+			JobLoopScenes.News();
+			var news = GameObject.Find("JobNewsPopup").GetComponent<JobNewsController>();
+			news.NewsAd = SleepScenes.NewsAd(news.Content);
+		});
+		load();
+		tap(pin(PinPointTypes.NEWSPAPER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("JobNewsPopup"), 5));
+		var news = GameObject.Find("JobNewsPopup").GetComponent<JobNewsController>();
+		Assert.NotNull(news.NewsAd);
+		Assert.True(EngineLoop.RunUntil(() => news.NewsAd == null, 3));
+		Assert.True(opened("JobNewsPopup"));
+	}
+
+	[Fact]
+	public void NoRewardedVideoShowsTheNoVideosText()
+	{
+		load();
+		Assert.NotNull(BpSupersonicManager.Instance);
+		PopupsManager.Instance.ShowPopup("ShopPopUpScene");
+		Assert.True(EngineLoop.RunUntil(() => opened("ShopPopUpScene"), 5));
+		Object.FindObjectsOfType<ShopItemFreeButton>().First(b => b.ButtonType == FreeButtonType.Offerwall).SendMessage("Clicked");
+		Object.FindObjectsOfType<ShopItemFreeButton>().First(b => b.ButtonType == FreeButtonType.Video).SendMessage("Clicked");
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
+		Assert.Null(ParameterPassing.GetResultBundle());
+	}
+
+	[Fact]
+	public void FireworksRunWhenTheLastPopupCloses()
+	{
+		load();
+		var show = Object.FindObjectOfType<CityFireworks>();
+		CityFireworks.Show = true;
+		PopupsManager.Instance.ShowPopup("EnergyLowPopup");
+		EngineLoop.Run(1);
+		Assert.Empty(Object.FindObjectsOfType<Fireworks>());
+		PopupsManager.Instance.ClosePopup();
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Fireworks>().Length > 0, 3));
+		Assert.False(CityFireworks.Show);
+		Assert.True(show.GetComponent<BoxCollider2D>().enabled);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<ParticleSystem>().Any(p => p.name == "Explosion" && p.isPlaying), 3));
+		Assert.True(EngineLoop.RunUntil(() => !show.GetComponent<BoxCollider2D>().enabled && show.transform.childCount == 1, 15));
+	}
+}
