@@ -4,45 +4,12 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Asking friends for coins and answering their requests, from Rome, with the Facebook stand-in never logged in.
-public class AskForCoinsTests : GameTest
+public class AskForCoinsTests : CityTest
 {
 	public AskForCoinsTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
 		FacebookMethods.ReadSessionOpen = FacebookMethods.PublishSessionOpen = false;
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
-		EngineLoop.Run(1);
-	}
-
-	int asked(string endpoint)
-	{
-		return Server.Requests.Count(r => r.Endpoint == endpoint);
-	}
-
-	static bool opened(string popup)
-	{
-		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
+		load();
 	}
 
 	static void click(Component button)

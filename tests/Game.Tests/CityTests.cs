@@ -5,76 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The city hub: Rome loads from the server, shows the currency, routes results and pins to popups, pans and zooms.
-public class CityTests : GameTest
+public class CityTests : CityTest
 {
-	public CityTests()
-	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		CurrencyManager.Tickets = 0;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = MoveCityFirstTime.IsMoving = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		TravelTicketsManager.Instance = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		BpInterstitialAd.AdLoading = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
-		Scenes.Register();
-		// Rome (city 6) unlocks its menus and pins for a player who has just logged in.
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
-	}
-
-	CityController load()
-	{
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
-		EngineLoop.Run(1);
-		return CityController.Instance;
-	}
-
-	// The default answer of an endpoint with one value changed.
-	static string changed(string endpoint, string from, string to)
-	{
-		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
-	}
-
-	int asked(string endpoint)
-	{
-		return Server.Requests.Count(r => r.Endpoint == endpoint);
-	}
-
-	static PinPointScript pin(PinPointTypes type)
-	{
-		return Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
-	}
-
-	static void tap(GameObject target)
-	{
-		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
-		Input.Tap(camera.WorldToScreenPoint(target.transform.position));
-		EngineLoop.Run(0.1f);
-	}
-
-	static bool opened(string popup)
-	{
-		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
-	}
-
 	[Fact]
 	public void LoadCityRendersServerDataAndHandlesLeftResults()
 	{

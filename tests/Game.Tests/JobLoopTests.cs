@@ -5,55 +5,28 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The job loop from the city: newspaper, apply and call, pre-job, start, the game's end, the salary, the résumé.
-public class JobLoopTests : GameTest
+public class JobLoopTests : CityTest
 {
 	public JobLoopTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
 		CurrencyManager.Loading = false;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
 		JobToplistConnected.ToplistFriendsCached = null;
 		JobNewsController.OpenedInTouristCenter = false;
 		JobEndedPopup.GameController = null;
-		TravelTicketsManager.Instance = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
 		LoadingSceneScript.SceneToLoad = null;
-		BpInterstitialAd.AdLoading = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
 		Player.setLanguage("en");
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
 		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
-		PlayerPrefs.SetString("uid", "100001");
 	}
 
-	void loadCity()
+	protected override bool ready()
 	{
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null && CurrencyManager.Initiated, 10));
-		EngineLoop.Run(1);
+		return CurrencyManager.Initiated;
 	}
 
-	static string changed(string endpoint, string from, string to)
+	// The default answer with one value changed, which must be there.
+	static new string changed(string endpoint, string from, string to)
 	{
-		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json"));
+		string json = response(endpoint);
 		Assert.Contains(from, json);
 		return json.Replace(from, to);
 	}
@@ -61,29 +34,16 @@ public class JobLoopTests : GameTest
 	// The city with no job taken yet, so its job pin is free for the one applied for.
 	void cityWithoutJobs()
 	{
-		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", "get_city_data.json"));
-		Server.Answer("get_city_data", System.Text.RegularExpressions.Regex.Replace(json, "\"jobs\":\\[.*?\\],\"location\"", "\"jobs\":[],\"location\""));
+		Server.Answer("get_city_data", System.Text.RegularExpressions.Regex.Replace(response("get_city_data"), "\"jobs\":\\[.*?\\],\"location\"", "\"jobs\":[],\"location\""));
 	}
 
-	int asked(string endpoint) => Server.Requests.Count(r => r.Endpoint == endpoint);
-
 	GameServer.ServerRequest last(string endpoint) => Server.Requests.Last(r => r.Endpoint == endpoint);
-
-	static bool opened(string popup) => PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
 
 	static void click(GameObject button)
 	{
 		button.SendMessage("Clicked");
 		EngineLoop.Run(0.1f);
 	}
-
-	static void tap(GameObject target)
-	{
-		Input.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
-		EngineLoop.Run(0.1f);
-	}
-
-	static PinPointScript pin(PinPointTypes type) => Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
 
 	// The newspaper opened from its pin, with its cards listed.
 	JobNewsController openNewspaper()
@@ -121,7 +81,7 @@ public class JobLoopTests : GameTest
 	public void NewspaperListsTheCityJobsAndANewPaperCostsItsTickets()
 	{
 		Server.Answer("get_jobs_for_city", changed("get_jobs_for_city", "\"played\":\"0\",\"success\":\"0\"", "\"played\":\"1\",\"success\":\"1\""));
-		loadCity();
+		load();
 		var news = openNewspaper();
 		Assert.Equal("6", last("get_jobs_for_city.php").Fields["c"]);
 		Assert.Equal("Rome Times", news.NewspaperName.text);
@@ -142,7 +102,7 @@ public class JobLoopTests : GameTest
 	[Fact]
 	public void FailedRollIsRememberedForTheDayAndCallingAgainPaysAndRollsAgain()
 	{
-		loadCity();
+		load();
 		Assert.Equal(4, CurrencyManager.BackpackerDay);
 		openNewspaper();
 		// Chain level 2: chance 0.5, halved on day 4; a roll of 0.2 fails.
@@ -168,7 +128,7 @@ public class JobLoopTests : GameTest
 	public void TappedCallFastForwardsAndTheJobGetsItsCityPin()
 	{
 		cityWithoutJobs();
-		loadCity();
+		load();
 		openNewspaper();
 		CurrencyManager.BackpackerDay = 1;
 		apply(1, 0);
@@ -189,7 +149,7 @@ public class JobLoopTests : GameTest
 	{
 		Server.Answer("get_city_data", changed("get_city_data", "\"energy_items\":\"0\"", "\"energy_items\":\"1\"").Replace("\"weather_energy_factor\":\"1\"", "\"weather_energy_factor\":\"1.5\""));
 		Server.Answer("get_job", changed("get_job", "\"energy\":\"10\"", "\"energy\":\"60\""));
-		loadCity();
+		load();
 		ParameterPassing.PutParameter("select_user_job_id", "601");
 		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
 		PreJobController pre = null;
@@ -216,7 +176,7 @@ public class JobLoopTests : GameTest
 	public void StartWithoutEnergyStaysOnThePreJob()
 	{
 		Server.Answer("start_job", "{\"success\":true,\"code\":1,\"data\":null}");
-		loadCity();
+		load();
 		ParameterPassing.PutParameter("select_user_job_id", "601");
 		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
 		PreJobController pre = null;
@@ -285,7 +245,7 @@ public class JobLoopTests : GameTest
 		PlayerPrefs.SetInt("MENU_BACKPACK", 1);
 		ParameterPassing.PutResult("user_job_id", "601");
 		ParameterPassing.PutResult("earned_cash", "60");
-		loadCity();
+		load();
 		PostJobController post = null;
 		Assert.True(EngineLoop.RunUntil(() => (post = Object.FindObjectOfType<PostJobController>()) != null, 5));
 		Assert.True(EngineLoop.RunUntil(() => post.AcceptSalaryButton.activeInHierarchy && post.AcceptSalaryButton.GetComponent<Collider2D>().enabled, 20));
@@ -321,7 +281,7 @@ public class JobLoopTests : GameTest
 	[Fact]
 	public void ResumeListsChainsAndJobsSortsAndShowsAJob()
 	{
-		loadCity();
+		load();
 		ResumePopup.Show();
 		ResumePopup resume = null;
 		Assert.True(EngineLoop.RunUntil(() => (resume = Object.FindObjectOfType<ResumePopup>()) != null && resume.Content.activeSelf, 10));
@@ -364,7 +324,7 @@ public class JobLoopTests : GameTest
 	public void WholeLoopFromNewspaperToTheSalaryRequest()
 	{
 		cityWithoutJobs();
-		loadCity();
+		load();
 		openNewspaper();
 		CurrencyManager.BackpackerDay = 1;
 		apply(1, 0);

@@ -29,11 +29,6 @@ public class LaunchTests : GameTest
 		return GameObject.Find("SplashScene").GetComponent<StartupScript>();
 	}
 
-	int asked(string endpoint)
-	{
-		return Server.Requests.Count(r => r.Endpoint == endpoint);
-	}
-
 	[Fact]
 	public void NotRegisteredShowsRegistrationButtons()
 	{

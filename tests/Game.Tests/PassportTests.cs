@@ -4,75 +4,17 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Passport, souvenirs, achievements, quests, encounters, friends, guitar, daily rewards, rating and levels, from Rome.
-public class PassportTests : GameTest
+public class PassportTests : CityTest
 {
 	public PassportTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		CurrencyManager.Tickets = 0;
 		CurrencyManager.UnclaimedSouvenirs = CurrencyManager.UnclaimedStars = 0;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		TravelTicketsManager.Instance = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		BpInterstitialAd.AdLoading = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
-		Passport.ForceCityId = 0;
-		CityFireworks.Show = false;
-		TutorialCharacterScript.Shown = false;
 		ReceivedAchievementScript.ShowingBanner = false;
 		GuitarPinpointScript.GuitarLevel = 0;
 		DailyRewardsPopup.Reward = 0;
 		CurrencyManager.BackpackLevel = -1;
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
 		// The passport comes as an asset bundle.
 		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":0,\"data\":{\"asset_bundle_name\":\"passport\",\"asset_bundle_server\":\"http://127.0.0.1/\"}}");
-	}
-
-	void load()
-	{
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
-		EngineLoop.Run(1);
-	}
-
-	static string changed(string endpoint, string from, string to)
-	{
-		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
-	}
-
-	int asked(string endpoint)
-	{
-		return Server.Requests.Count(r => r.Endpoint == endpoint);
-	}
-
-	static bool opened(string popup)
-	{
-		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
-	}
-
-	static void tap(GameObject target)
-	{
-		Input.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
-		EngineLoop.Run(0.1f);
 	}
 
 	// A tap on a speech bubble that has been up a second closes it.

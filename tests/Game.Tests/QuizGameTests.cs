@@ -32,24 +32,13 @@ public class QuizGameTests : GameTest
 		Scenes.Register();
 	}
 
-	static Vector3 screen(Vector3 world)
-	{
-		return GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>().WorldToScreenPoint(world);
-	}
-
-	static void tap(GameObject go)
-	{
-		Input.Tap(screen(go.transform.position));
-		EngineLoop.Run(0.1f);
-	}
-
 	static void drag(GameObject go, Vector3 to)
 	{
-		Input.SetMouse(screen(go.transform.position), true);
+		Input.SetMouse(screenPoint(go.transform.position), true);
 		EngineLoop.Step();
-		Input.SetMouse(screen(to), true);
+		Input.SetMouse(screenPoint(to), true);
 		EngineLoop.Step();
-		Input.SetMouse(screen(to), false);
+		Input.SetMouse(screenPoint(to), false);
 		EngineLoop.Step();
 	}
 
@@ -196,7 +185,7 @@ public class QuizGameTests : GameTest
 		var game = Object.FindObjectOfType<TrissGameController>();
 		foreach (TrissSquare square in game.TrissSquares)
 		{
-			Input.SetMouse(screen(square.ScratchItemsContainer.transform.position), true);
+			Input.SetMouse(screenPoint(square.ScratchItemsContainer.transform.position), true);
 			EngineLoop.Step();
 		}
 		Input.SetMouse(Vector3.zero, false);

@@ -38,23 +38,11 @@ public class RegistrationTests : GameTest
 		return startup.ButtonsController.transform.Find(path).gameObject;
 	}
 
-	void tap(GameObject target)
-	{
-		Camera camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
-		Input.Tap(camera.WorldToScreenPoint(target.transform.position));
-		EngineLoop.Run(0.1f);
-	}
-
 	void type(string field, string text)
 	{
 		tap(button(field));
 		Input.TypeText(text);
 		EngineLoop.Step();
-	}
-
-	int asked(string endpoint)
-	{
-		return Server.Requests.Count(r => r.Endpoint == endpoint);
 	}
 
 	TextPopupScript popup()

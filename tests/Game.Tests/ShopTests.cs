@@ -6,63 +6,22 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 // Shops, in-app purchases (billing stand-in unpaid unless a test says paid), the item stores, buying items and the backpack.
-public class ShopTests : GameTest
+public class ShopTests : CityTest
 {
 	public ShopTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		CurrencyManager.Tickets = 0;
 		CurrencyManager.SeenVideosToday = CurrencyManager.MaxVideosPerDay = 0;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		TravelTicketsManager.Instance = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		BpInterstitialAd.AdLoading = false;
 		IAPManager.Instance = null;
-		BpSupersonicManager.Instance = null;
-		BuyItemPopup.Callback = null;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
 	}
 
-	void load()
+	protected override bool ready()
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null && IAPManager.Instance != null, 10));
-		EngineLoop.Run(1);
+		return IAPManager.Instance != null;
 	}
 
-	static string changed(string endpoint, string from, string to)
-	{
-		return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
-	}
-
-	ServerRequest[] asked(string endpoint)
+	ServerRequest[] requests(string endpoint)
 	{
 		return Server.Requests.Where(r => r.Endpoint == endpoint).ToArray();
-	}
-
-	static bool opened(string popup)
-	{
-		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
 	}
 
 	static T open<T>(string popup) where T : Component
@@ -129,7 +88,7 @@ public class ShopTests : GameTest
 		click(settings);
 		EngineLoop.Run(1);
 		Assert.True(restore.GetComponent<Animator>().enabled);
-		Assert.Empty(asked("purchase_product.php"));
+		Assert.Empty(requests("purchase_product.php"));
 		Assert.Equal(500, CurrencyManager.Coins);
 	}
 
@@ -142,7 +101,7 @@ public class ShopTests : GameTest
 		Server.Answer("get_user_currency", changed("get_user_currency", "\"coins\":\"500\"", "\"coins\":\"1000\""));
 		click(rows(popup.CoinItemsContainer)[0].GetComponentInChildren<ShopItemBuyButtonScript>());
 		Assert.True(EngineLoop.RunUntil(() => CurrencyManager.Coins == 1000, 5));
-		Assert.Equal("coins_small", asked("purchase_product.php").Single().Fields["p"]);
+		Assert.Equal("coins_small", requests("purchase_product.php").Single().Fields["p"]);
 		EngineLoop.Run(1);
 		Assert.Equal(0, popup.PurchaseCompletedContainer.transform.position.y, 2);
 		Assert.False(popup.PurchaseCancelledContainer.activeSelf);
@@ -183,7 +142,7 @@ public class ShopTests : GameTest
 		click(confirmation.buyButton);
 		Assert.False(coinShop.popUpBuyConfirmation.activeSelf);
 		Assert.False(coinShop.popUpItemBought.activeSelf);
-		Assert.Empty(asked("purchase_product.php"));
+		Assert.Empty(requests("purchase_product.php"));
 	}
 
 	[Fact]
@@ -202,7 +161,7 @@ public class ShopTests : GameTest
 		click(confirmation.buyButton);
 		Assert.True(ticketShop.popUpBuyConfirmation.activeSelf);
 		Assert.False(ticketShop.popUpItemBought.activeSelf);
-		Assert.Empty(asked("purchase_product.php"));
+		Assert.Empty(requests("purchase_product.php"));
 	}
 
 	[Theory]
@@ -218,7 +177,7 @@ public class ShopTests : GameTest
 			CurrencyManager.ShowInsufficientTicketsPopUp(5);
 		Assert.True(EngineLoop.RunUntil(() => opened(popupName) && GameObject.Find(popupName + "/Container") != null, 5));
 		var root = GameObject.Find(popupName);
-		Assert.Equal(coins ? "50" : "5", asked(coins ? "get_coins_product_by_amount.php" : "get_ticket_product_by_amount.php").Single().Fields["a"]);
+		Assert.Equal(coins ? "50" : "5", requests(coins ? "get_coins_product_by_amount.php" : "get_ticket_product_by_amount.php").Single().Fields["a"]);
 		Assert.Equal(coins ? "500" : "20", root.transform.Find("Container/CurrentAmount").GetComponent<TMPro.TextMeshPro>().text);
 		Assert.Equal(coins ? "Pile of coins" : "Ticket book", root.transform.Find("Container/Enough/Name").GetComponent<TMPro.TextMeshPro>().text);
 		Assert.Equal("$0.01", root.transform.Find("Container/Valueable/Price").GetComponent<TMPro.TextMeshPro>().text);
@@ -226,12 +185,12 @@ public class ShopTests : GameTest
 		var enough = root.transform.Find("Container/Enough/BuyButton");
 		click(enough);
 		Assert.True(root.transform.Find("PurchaseCancelled").gameObject.activeSelf);
-		Assert.Empty(asked("purchase_product.php"));
+		Assert.Empty(requests("purchase_product.php"));
 
 		StandardPurchasingModule.AnswerPaidForTest = true;
 		click(root.transform.Find("Container/Valueable/BuyButton"));
 		Assert.True(EngineLoop.RunUntil(() => !opened(popupName), 5));
-		Assert.Equal(coins ? "coins_medium" : "tickets_medium", asked("purchase_product.php").Single().Fields["p"]);
+		Assert.Equal(coins ? "coins_medium" : "tickets_medium", requests("purchase_product.php").Single().Fields["p"]);
 	}
 
 	[Theory]
@@ -244,7 +203,7 @@ public class ShopTests : GameTest
 		load();
 		var store = open<StoreController>("StorePopup");
 		Assert.True(EngineLoop.RunUntil(() => store.itemsLink.GetComponentsInChildren<StoreItemScript>().Length == 2, 5));
-		var request = asked("get_store.php").Single();
+		var request = requests("get_store.php").Single();
 		Assert.Equal(((int)Player.weather).ToString(), request.Fields["weather"]);
 		Assert.False(store.PremiumItems[0].activeSelf);
 
@@ -256,8 +215,8 @@ public class ShopTests : GameTest
 		Assert.Equal("Umbrella", confirmation.ItemNameText.text);
 		CurrencyManager.Coins = 100;
 		click(confirmation.buyButton);
-		Assert.True(EngineLoop.RunUntil(() => asked("buy_item.php").Length == 1, 5));
-		Assert.Equal("21", asked("buy_item.php")[0].Fields["i"]);
+		Assert.True(EngineLoop.RunUntil(() => requests("buy_item.php").Length == 1, 5));
+		Assert.Equal("21", requests("buy_item.php")[0].Fields["i"]);
 		EngineLoop.Run(0.5f);
 		if (code == 0)
 		{
@@ -268,8 +227,8 @@ public class ShopTests : GameTest
 		if (code == 2)
 		{
 			Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughCoinsPopup"), 5));
-			Assert.True(EngineLoop.RunUntil(() => asked("get_coins_product_by_amount.php").Length == 1, 5));
-			Assert.Equal("20", asked("get_coins_product_by_amount.php")[0].Fields["a"]);
+			Assert.True(EngineLoop.RunUntil(() => requests("get_coins_product_by_amount.php").Length == 1, 5));
+			Assert.Equal("20", requests("get_coins_product_by_amount.php")[0].Fields["a"]);
 		}
 	}
 
@@ -280,7 +239,7 @@ public class ShopTests : GameTest
 		load();
 		var store = open<TouristCenterStorePopup>("TouristCenterStorePopup");
 		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects.Count == 1, 5));
-		Assert.Equal(((int)Player.weather).ToString(), asked("get_store.php").Single().Fields["wt"]);
+		Assert.Equal(((int)Player.weather).ToString(), requests("get_store.php").Single().Fields["wt"]);
 		Assert.Equal("500", store.Coins.text);
 
 		click(store.ItemObjects[21].GetComponent<TouristCenterStoreItem>());
@@ -290,7 +249,7 @@ public class ShopTests : GameTest
 		Assert.Equal("Keeps you dry in the rain.", buy.ItemDescriptionText.text);
 		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
 		Assert.True(EngineLoop.RunUntil(() => !opened("BuyItemPopup"), 5));
-		Assert.Equal("0", asked("buy_item.php").Single().Fields["ac"]);
+		Assert.Equal("0", requests("buy_item.php").Single().Fields["ac"]);
 		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects[21] == null, 3));
 	}
 
@@ -302,15 +261,15 @@ public class ShopTests : GameTest
 		CurrencyManager.NextBackpackId = 3;
 		BuyItemPopup.ShowBuyItemPopup(21, false);
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
-		Assert.Equal(new[] { "21", "3" }, asked("get_item_info.php").Select(r => r.Fields["i"]));
+		Assert.Equal(new[] { "21", "3" }, requests("get_item_info.php").Select(r => r.Fields["i"]));
 		var buy = GameObject.Find("BuyItemPopup").GetComponent<BuyItemPopup>();
 		Assert.Equal("Your backpack is full. Buy a bigger backpack to make room.", buy.ItemDescriptionText.text);
 
 		Server.Answer("get_user_currency", changed("get_user_currency", "\"backpack_capacity\":\"10\"", "\"backpack_capacity\":\"20\""));
 		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
-		Assert.True(EngineLoop.RunUntil(() => asked("get_item_info.php").Length == 3, 5));
-		Assert.Equal("3", asked("buy_item.php").Single().Fields["i"]);
-		Assert.Equal("21", asked("get_item_info.php")[2].Fields["i"]);
+		Assert.True(EngineLoop.RunUntil(() => requests("get_item_info.php").Length == 3, 5));
+		Assert.Equal("3", requests("buy_item.php").Single().Fields["i"]);
+		Assert.Equal("21", requests("get_item_info.php")[2].Fields["i"]);
 		Assert.True(EngineLoop.RunUntil(() => buy.ItemDescriptionText.text == "Keeps you dry in the rain.", 3));
 	}
 
@@ -334,8 +293,8 @@ public class ShopTests : GameTest
 
 		StandardPurchasingModule.AnswerPaidForTest = true;
 		click(popup.ItemsPackages[1].BuyButton);
-		Assert.True(EngineLoop.RunUntil(() => asked("purchase_product.php").Length == 1, 5));
-		Assert.Equal("package_medium", asked("purchase_product.php")[0].Fields["p"]);
+		Assert.True(EngineLoop.RunUntil(() => requests("purchase_product.php").Length == 1, 5));
+		Assert.Equal("package_medium", requests("purchase_product.php")[0].Fields["p"]);
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 3));
 		Assert.Equal("94", ParameterPassing.GetResultBundle()["only_show_item"]);
 		Assert.NotNull(popup.PurchaseCompletedContainer.HideCallback);
@@ -388,12 +347,12 @@ public class ShopTests : GameTest
 		click(cells(controller)[0]);
 		Assert.True(EngineLoop.RunUntil(() => opened("BackpackItemPopup") && GameObject.Find("BackpackItemPopup/SellButton") != null, 5));
 		var item = GameObject.Find("BackpackItemPopup").GetComponent<BackpackItemPopUp>();
-		Assert.Equal("21", asked("get_item_info.php").Single().Fields["i"]);
+		Assert.Equal("21", requests("get_item_info.php").Single().Fields["i"]);
 		Assert.Equal("60", item.ItemPriceText.text);
 		Assert.False(item.UseButton.activeSelf);
 		click(item.SellButton.GetComponent<BackpackSellButton>());
-		Assert.True(EngineLoop.RunUntil(() => asked("get_user_backpack.php").Length == 2, 5));
-		Assert.Equal("21", asked("sell_item.php").Single().Fields["i"]);
+		Assert.True(EngineLoop.RunUntil(() => requests("get_user_backpack.php").Length == 2, 5));
+		Assert.Equal("21", requests("sell_item.php").Single().Fields["i"]);
 		Assert.False(opened("BackpackItemPopup"));
 	}
 
@@ -411,7 +370,7 @@ public class ShopTests : GameTest
 		EngineLoop.Run(0.5f);
 		click(item.UseButton.GetComponent<BackpackUseButton>());
 		Assert.True(EngineLoop.RunUntil(() => opened("TrissPopup"), 5));
-		Assert.Equal("24", asked("consume_item.php").Single().Fields["i"]);
+		Assert.Equal("24", requests("consume_item.php").Single().Fields["i"]);
 		Assert.Equal("1", ParameterPassing.GetResultBundle()["item_bought"]);
 	}
 
@@ -422,8 +381,8 @@ public class ShopTests : GameTest
 		var controller = backpack();
 		click(controller.UpgradeBackpackObject.GetComponentInChildren<BackpackUpgradeButton>());
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
-		Assert.True(EngineLoop.RunUntil(() => asked("get_item_info.php").Length == 1, 5));
-		Assert.Equal("3", asked("get_item_info.php")[0].Fields["i"]);
+		Assert.True(EngineLoop.RunUntil(() => requests("get_item_info.php").Length == 1, 5));
+		Assert.Equal("3", requests("get_item_info.php")[0].Fields["i"]);
 	}
 
 	[Fact]
@@ -434,11 +393,11 @@ public class ShopTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => received.ItemContainer.activeSelf, 5));
 		Assert.Equal("Umbrella", received.ItemName.text);
 		ParameterPassing.PutResult("refresh_currency", "1");
-		int refreshes = asked("get_user_currency.php").Length;
+		int refreshes = requests("get_user_currency.php").Length;
 		click(received.ItemObject.GetComponent<ReceivedItemObjectScript>());
 		Assert.True(EngineLoop.RunUntil(() => received == null, 5));
 		Assert.Null(ParameterPassing.GetResultBundle());
-		Assert.True(asked("get_user_currency.php").Length >= refreshes + 2);
+		Assert.True(requests("get_user_currency.php").Length >= refreshes + 2);
 	}
 
 	[Theory]
@@ -447,10 +406,10 @@ public class ShopTests : GameTest
 	public void ReceivedCoinsAndTicketsShowerThenRefreshTheCurrency(ReceivedItemType type)
 	{
 		load();
-		int refreshes = asked("get_user_currency.php").Length;
+		int refreshes = requests("get_user_currency.php").Length;
 		var received = ReceivedItemScript.ReceivedItem(40, type);
 		var summary = type == ReceivedItemType.COINS ? received.ReceivedCoins.CoinsSummary : received.ReceivedTickets.TicketsSummary;
-		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php").Length > refreshes, 8));
+		Assert.True(EngineLoop.RunUntil(() => requests("get_user_currency.php").Length > refreshes, 8));
 		Assert.True(EngineLoop.RunUntil(() => summary.activeSelf, 8));
 		Assert.Equal("+40", (type == ReceivedItemType.COINS ? received.ReceivedCoins.CoinsText : received.ReceivedTickets.TicketsText).text);
 	}

@@ -5,45 +5,16 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Sleep, weather and energy, settings, tutorial, push, ads and fireworks, each from its start in the city.
-public class SleepWeatherTests : GameTest, System.IDisposable
+public class SleepWeatherTests : CityTest, System.IDisposable
 {
 	public SleepWeatherTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
 		CurrencyManager.FacebookRequests = 0;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = MoveCityFirstTime.IsMoving = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		TravelTicketsManager.Instance = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		BpInterstitialAd.AdLoading = GlobeScript.Travelling = false;
 		CurrencyManager.AdsPerDay = CurrencyManager.AdsInterval = 0;
-		BpSupersonicManager.Instance = null;
-		CityFireworks.Show = false;
 		EnergyProgressCircle.Rotation = -155;
-		TutorialCharacterScript.Shown = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
 		Player.weather = WeatherTypes.Sun;
 		Player.WeatherEnergyFactor = 1;
 		Player.language = "en";
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
 	}
 
 	// The ad limits are statics the next test class would meet in its loading scene.
@@ -53,38 +24,10 @@ public class SleepWeatherTests : GameTest, System.IDisposable
 		Dispose();
 	}
 
-	void load()
-	{
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null, 10));
-		EngineLoop.Run(1);
-	}
-
 	void night()
 	{
 		Server.Answer("get_city_data", changed("get_city_data", "\"is_night\":\"0\"", "\"is_night\":\"1\""));
 	}
-
-	static string changed(string endpoint, string from = "", string to = "")
-	{
-		string json = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json"));
-		return from == "" ? json : json.Replace(from, to);
-	}
-
-	int asked(string endpoint) => Server.Requests.Count(r => r.Endpoint == endpoint);
-
-	static PinPointScript pin(PinPointTypes type) => Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == type);
-
-	static void tap(GameObject target) => tapAt(target.transform.position);
-
-	static void tapAt(Vector3 world)
-	{
-		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
-		Input.Tap(camera.WorldToScreenPoint(world));
-		EngineLoop.Run(0.1f);
-	}
-
-	static bool opened(string popup) => PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
 
 	// Open with its content, and past the 0.4 s in which PopupsManager takes no other popup.
 	static void shown(string popup)
@@ -117,7 +60,7 @@ public class SleepWeatherTests : GameTest, System.IDisposable
 		Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughCoinsPopup"), 5));
 		close();
 
-		Server.Answer("sleep", changed("sleep"));
+		Server.Answer("sleep", response("sleep"));
 		int refreshes = asked("get_user_currency.php");
 		buttons.Single(b => b.SleepType == SleepTypes.Hotel1Star).SendMessage("Clicked");
 		Assert.True(EngineLoop.RunUntil(() => !opened("HotelPopUpScene") && asked("get_user_currency.php") > refreshes, 5));
@@ -180,7 +123,7 @@ public class SleepWeatherTests : GameTest, System.IDisposable
 		Assert.Equal("1.5", Server.Requests.Last(r => r.Endpoint == "add_energy.php").Fields["w"]);
 
 		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"snow\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"2\"}");
-		Server.Answer("get_user_currency", changed("get_user_currency"));
+		Server.Answer("get_user_currency", response("get_user_currency"));
 		CurrencyManager.Instance.Refresh();
 		Assert.True(EngineLoop.RunUntil(() => weather.SnowIcon.activeSelf, 5));
 		Assert.Equal(DayTime.Day, weather.shownDayTime);
@@ -210,7 +153,7 @@ public class SleepWeatherTests : GameTest, System.IDisposable
 			if (i == 1)
 				Assert.Equal("It is raining here.", bubble.BubbleText);
 			EngineLoop.Run(1.1f);
-			tapAt(new Vector3(0, 0, 0));
+			tap(new Vector3(0, 0, 0));
 		}
 		Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown == false, 3));
 		Assert.True(suggested.ItemHalo.activeSelf);

@@ -8,68 +8,29 @@ using Xunit;
 
 // Travel: the travel centre, buying a ticket, the departure ticket in the city, priority, the globe, the trip and arrival,
 // and unlocking a city.
-public class TravelTests : GameTest
+public class TravelTests : CityTest
 {
 	public TravelTests()
 	{
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		CurrencyManager.Tickets = 0;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = false;
-		JobsManager.Instance = null;
-		JobsManager.fetchedJobs = null;
-		TravelTicketsManager.Instance = null;
 		TravelCenter.Instance = null;
 		TravelCenterBillboardButtonScript.IsAnimating = false;
 		DeparturePurchasePrioScript.OpenFromCityView = false;
-		BuyItemPopup.Callback = null;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		PopupsManager.Instance = null;
-		ParametersManager.Instance = null;
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		BpInterstitialAd.AdLoading = false;
-		GlobeScript.MONITOR = GlobeScript.Travelling = false;
+		GlobeScript.MONITOR = false;
 		GlobeLocationPopupScript.IsShowing = false;
 		GlobeLocationPopupScript.Instance = null;
-		Passport.ForceCityId = 0;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.timeStatus = DayTime.NONE;
 		Player.currentCityId = 6;
 		Player.currentCitySceneName = "Rome";
-		Scenes.Register();
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
 		PlayerPrefs.SetInt("Parisfirstmove", 1);
-		PlayerPrefs.SetString("uid", "100001");
 	}
 
-	static string answer(string endpoint, string from, string to)
+	protected override bool ready()
 	{
-		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "responses", endpoint + ".json")).Replace(from, to);
+		return CurrencyManager.Coins > 0;
 	}
 
 	ServerRequest request(string endpoint)
 	{
 		return Server.Requests.LastOrDefault(r => r.Endpoint == endpoint + ".php");
-	}
-
-	bool asked(string endpoint)
-	{
-		return request(endpoint) != null;
-	}
-
-	static bool opened(string popup)
-	{
-		return PopupsManager.Instance.Popups.Any(p => p != null && p.name == popup);
 	}
 
 	static T find<T>(string path) where T : Component
@@ -89,20 +50,11 @@ public class TravelTests : GameTest
 		return SceneManager.GetSceneByName(scene).isLoaded;
 	}
 
-	void loadCity()
-	{
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PopupsManager.Instance != null && CurrencyManager.Coins > 0, 10));
-		EngineLoop.Run(1);
-	}
-
 	// Rome, then the travel centre pin (tapped) until the last billboard has its tickets.
 	TravelCenter openTravelCenter()
 	{
-		loadCity();
-		var pin = Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.TRAVEL_CENTER);
-		var camera = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
-		Input.Tap(camera.WorldToScreenPoint(pin.transform.position));
+		load();
+		Input.Tap(screenPoint(pin(PinPointTypes.TRAVEL_CENTER).transform.position));
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TravelCenter/Billboards/BoatBillboard/Ticket 1") != null, 10));
 		EngineLoop.Run(1.5f);
 		return TravelCenter.Instance;
@@ -145,7 +97,7 @@ public class TravelTests : GameTest
 	[Fact]
 	public void OlderTravelCentreFillsATabPerTransport()
 	{
-		loadCity();
+		load();
 		PopupsManager.Instance.ShowPopup("TravelCenterPopUp");
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TravelCenterPopUp/Content") != null, 5));
 		var flight = GameObject.Find("TravelCenterPopUp/Content/flightTab/Tickets");
@@ -171,7 +123,7 @@ public class TravelTests : GameTest
 		Assert.Equal(2, confirmation.ItemButton.ItemId);
 
 		click("TravelCenter/ConfirmationPopup/YesButton");
-		Assert.True(EngineLoop.RunUntil(() => opened("DeparturePurchasePrioPopup") && asked("get_travel_tickets"), 10));
+		Assert.True(EngineLoop.RunUntil(() => opened("DeparturePurchasePrioPopup") && asked("get_travel_tickets.php") > 0, 10));
 		var purchase = request("purchase_travel_ticket").Fields;
 		Assert.Equal(new[] { "6", "7", "1", "100", "3600" }, new[] { purchase["c"], purchase["d"], purchase["t"], purchase["p"], purchase["dtl"] });
 		Assert.Equal(1, PlayerPrefs.GetInt("BOUGHT_TICKET"));
@@ -191,7 +143,7 @@ public class TravelTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
 		Assert.Equal(2, find<BuyItemPopup>("BuyItemPopup").ItemId);
 
-		Server.Answer("get_travel_info_for_city", answer("get_travel_info_for_city", "\"discounted_price\":\"100\"", "\"discounted_price\":\"90\""));
+		Server.Answer("get_travel_info_for_city", changed("get_travel_info_for_city", "\"discounted_price\":\"100\"", "\"discounted_price\":\"90\""));
 		click("BuyItemPopup/BuyButton");
 		Assert.True(EngineLoop.RunUntil(() => center.ConfirmationPopupScript.TicketCost.text == "90", 5));
 		Assert.Equal("2", request("buy_item").Fields["i"]);
@@ -204,9 +156,9 @@ public class TravelTests : GameTest
 	[Fact]
 	public void ActiveTicketCountsDownInTheCityThenTurnsReady()
 	{
-		Server.Answer("get_city_data", answer("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("1")));
-		Server.Answer("get_travel_tickets", answer("get_travel_tickets", "\"3600\"", "\"0\""));
-		loadCity();
+		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("1")));
+		Server.Answer("get_travel_tickets", changed("get_travel_tickets", "\"3600\"", "\"0\""));
+		load();
 		var system = DepartureSystemScript.Instance;
 		Assert.Equal("SceneContainer", system.transform.parent.name);
 		Assert.True(system.TicketWaiting.activeSelf && !system.TicketReady.activeSelf);
@@ -230,8 +182,8 @@ public class TravelTests : GameTest
 	public void PriorityIsOfferedAtItsPriceAndNotEnoughTicketsIsShown()
 	{
 		EngineLoop.RegisterScene("NotEnoughTicketsPopup", () => CityScenes.PlainPopup("NotEnoughTicketsPopup"));
-		Server.Answer("get_city_data", answer("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("3600")));
-		loadCity();
+		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("3600")));
+		load();
 		click("DepartureSystem(Clone)/TicketWaiting/UpgradeButton");
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("DeparturePurchasePrioPopup/Content") != null, 5));
 		var prio = find<DeparturePurchasePrioScript>("DeparturePurchasePrioPopup");
@@ -257,9 +209,9 @@ public class TravelTests : GameTest
 	[Fact]
 	public void ReadyTicketDepartsThroughTheReadyPopupToTheGlobe()
 	{
-		Server.Answer("get_city_data", answer("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("0")));
-		Server.Answer("get_ticket", answer("get_ticket", "\"local_city_name\":\"\"", "\"local_city_name\":\"Parigi\""));
-		loadCity();
+		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("0")));
+		Server.Answer("get_ticket", changed("get_ticket", "\"local_city_name\":\"\"", "\"local_city_name\":\"Parigi\""));
+		load();
 		click("DepartureSystem(Clone)/TicketReady/TravelNowButton");
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("DepartureReadyPopup/Content") != null, 5));
 		Assert.Equal("900", request("get_ticket").Fields["t"]);
@@ -273,7 +225,7 @@ public class TravelTests : GameTest
 
 	void loadGlobe()
 	{
-		loadCity();
+		load();
 		click("Rome/CityMenu/GlobeButton");
 		Assert.True(EngineLoop.RunUntil(() => find<GlobeScript>("GlobeScene") != null && find<GlobeScript>("GlobeScene").Loaded, 15));
 		EngineLoop.Run(1);
@@ -289,7 +241,7 @@ public class TravelTests : GameTest
 	{
 		CurrencyManager.Stars = 3;
 		loadGlobe();
-		Assert.True(asked("get_globe") && asked("get_user_trip"));
+		Assert.True(asked("get_globe.php") > 0 && asked("get_user_trip.php") > 0);
 		Assert.True(globePin("Rome").ButtonActive.enabled && globePin("Paris").ButtonInactive.enabled);
 		Assert.True(globePin("Rome").Star2Earned.enabled && globePin("Rome").Star3NotEarned.enabled);
 		Assert.False(globePin("Paris").Lock.activeSelf);
@@ -343,7 +295,7 @@ public class TravelTests : GameTest
 		Assert.Equal("Just nu: 12", globe.PlayersNowText.text);
 		Assert.Equal(77, globe.lastPurchaseId);
 		Assert.Equal(5, globePin("Rome").Location.Location.CurrentUsers);
-		Assert.False(asked("get_user_trip"));
+		Assert.False(asked("get_user_trip.php") > 0);
 	}
 
 	// GlobeScript.Travel: the globe draws the route and moves the vehicle, posts travel.php, and the arrival scene
@@ -363,7 +315,7 @@ public class TravelTests : GameTest
 		Assert.False(find<GlobeScript>("GlobeScene").GlobeLocations.Single(l => l.LocationId == 8).gameObject.activeSelf);
 		Assert.True(traveler.PathsContainer.transform.childCount > 0);
 
-		Assert.True(EngineLoop.RunUntil(() => asked("travel"), 70));
+		Assert.True(EngineLoop.RunUntil(() => asked("travel.php") > 0, 70));
 		var travel = request("travel").Fields;
 		Assert.Equal(new[] { "900", "7", type + "" }, new[] { travel["ut"], travel["c"], travel["t"] });
 		Assert.True(EngineLoop.RunUntil(() => loaded("ArrivingToParis"), 15));
@@ -437,7 +389,7 @@ public class TravelTests : GameTest
 		Assert.Equal("15", find<UnlockCityPopup>("UnlockCityPopup").PriceText.text);
 
 		PopupsManager.Instance = null;
-		loadCity();
+		load();
 		Server.Answer("get_asset_bundle", bundle);
 		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
 		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages.Count > 2, 10));
@@ -454,7 +406,7 @@ public class TravelTests : GameTest
 	[Fact]
 	public void WholeTripFromBuyingTheTicketToArrivingInParis()
 	{
-		Server.Answer("get_travel_tickets", answer("get_travel_tickets", "\"3600\"", "\"1\""));
+		Server.Answer("get_travel_tickets", changed("get_travel_tickets", "\"3600\"", "\"1\""));
 		openTravelCenter();
 		click("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
 		EngineLoop.Run(1.2f);
