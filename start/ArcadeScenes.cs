@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using TMPro;
 using UnityEngine;
 
 // The older and arcade mini-game scenes (controller object, play field, buttons and prefabs), wired as the editor would.
@@ -21,15 +20,6 @@ public static class ArcadeScenes
 		EngineLoop.RegisterScene("Rock", Rock);
 		EngineLoop.RegisterScene("Whack", Whack);
 		EngineLoop.RegisterScene("Jewel", Jewel);
-	}
-
-	// Scene root (inactive until built) and the camera rig.
-	static GameObject Root(string scene)
-	{
-		var root = new GameObject(scene);
-		root.SetActive(false);
-		Scenes.Cameras();
-		return root;
 	}
 
 	// A child at a world position (a loose object, such as a prefab, when parent is null).
@@ -81,11 +71,6 @@ public static class ArcadeScenes
 		return Resources.Load<GameObject>(path);
 	}
 
-	static Sprite Blank(string name)
-	{
-		return new Sprite { name = name };
-	}
-
 	// The start button (MiniGameRestart sends StartGame to GameHandler and hides its container).
 	static GameObject StartButton(GameObject root, float x = 0, float y = 4)
 	{
@@ -105,9 +90,8 @@ public static class ArcadeScenes
 		popup.transparentBackground.AddComponent<SpriteRenderer>();
 		var panel = Scenes.Child(go, "Panel");
 		panel.AddComponent<Animator>();
-		popup.afterGameDescription = Scenes.Child(panel, "Description").AddComponent<TextMeshPro>();
-		popup.afterGameDescription.text = "You earned {} coins!";
-		popup.numberOfCoinsObjects = new[] { Scenes.Child(panel, "Coins").AddComponent<TextMeshPro>() };
+		popup.afterGameDescription = CityScenes.Text(panel, "Description", "You earned {} coins!");
+		popup.numberOfCoinsObjects = new[] { CityScenes.Text(panel, "Coins") };
 		Box(panel, "CollectSalary", 0, -2, 3, 1).AddComponent<AfterMiniGameCollectSalary>();
 		popup.tryAgainTicketButton = Box(panel, "TryAgainTicket", 3, -2, 2, 1);
 		popup.tryAgainTicketButton.AddComponent<AfterMiniGameTryAgainTicketButton>();
@@ -118,7 +102,7 @@ public static class ArcadeScenes
 
 	static void Memory()
 	{
-		var root = Root("Memory");
+		var root = Scenes.GameRoot("Memory");
 		var handler = Scenes.Child(root, "GameHandler");
 		handler.AddComponent<AudioSource>();
 		var memory = handler.AddComponent<MemoryController>();
@@ -151,7 +135,7 @@ public static class ArcadeScenes
 
 	static void Pong()
 	{
-		var root = Root("Pong");
+		var root = Scenes.GameRoot("Pong");
 		var handler = Scenes.Child(root, "GameHandler");
 		var pong = Sounds(handler.AddComponent<PongController>());
 		pong.scoreLeftText = Mesh(root, "ScoreLeftText");
@@ -189,11 +173,11 @@ public static class ArcadeScenes
 
 	static void Item()
 	{
-		var root = Root("Item");
+		var root = Scenes.GameRoot("Item");
 		var handler = Scenes.Child(root, "GameHandler");
 		var item = Sounds(handler.AddComponent<ItemController>());
-		var check = Blank("check");
-		var cross = Blank("cross");
+		var check = JobScenes.Blank("check");
+		var cross = JobScenes.Blank("cross");
 		item.itemAreaLink = Prefab("ItemArea", () =>
 		{
 			var area = ItemTile(null, "ItemArea", 0, 0, check, cross);
@@ -228,19 +212,19 @@ public static class ArcadeScenes
 
 	static void Remember()
 	{
-		var root = Root("Remember");
+		var root = Scenes.GameRoot("Remember");
 		var handler = Scenes.Child(root, "GameHandler");
 		var remember = Sounds(handler.AddComponent<RememberController>());
 		remember.rememberAreaLink = Prefab("RememberArea", () =>
 		{
 			var area = new GameObject("RememberArea");
-			area.AddComponent<SpriteRenderer>().sprite = Blank("cell");
+			area.AddComponent<SpriteRenderer>().sprite = JobScenes.Blank("cell");
 			area.AddComponent<BoxCollider2D>();
 			area.AddComponent<RememberArea>();
 			return area;
 		});
 		remember.codeUnit = At(root, "CodeUnit", -6, -2);
-		remember.codeUnit.AddComponent<SpriteRenderer>().sprite = Blank("code_unit");
+		remember.codeUnit.AddComponent<SpriteRenderer>().sprite = JobScenes.Blank("code_unit");
 		remember.displayText = Mesh(root, "DisplayText", "Remember the combination");
 		JobScenes.CashCounter(root);
 		remember.introductionContainer = Scenes.Child(root, "Introduction");
@@ -255,18 +239,18 @@ public static class ArcadeScenes
 
 	static void Yatzy()
 	{
-		var root = Root("Yatzy");
+		var root = Scenes.GameRoot("Yatzy");
 		var yatzy = Sounds(Scenes.Child(root, "YatzyHandler").AddComponent<YatzyController>());
-		yatzy.blueSprite = Blank("blue");
-		yatzy.greenSprite = Blank("green");
-		yatzy.graySprite = Blank("gray");
+		yatzy.blueSprite = JobScenes.Blank("blue");
+		yatzy.greenSprite = JobScenes.Blank("green");
+		yatzy.graySprite = JobScenes.Blank("gray");
 		Mesh(root, "CashText");
 		Mesh(root, "RollsText");
 		Box(root, "ButtonRollDice", -8, 2, 1.5f, 1.5f).AddComponent<YatzyRollDice>();
 		Box(root, "ButtonSetScore", -8, 0, 1.5f, 1.5f).AddComponent<YatzySetScore>();
 		var faces = new Sprite[7];
 		for (int i = 0; i < 7; i++)
-			faces[i] = Blank("dice_" + i);
+			faces[i] = JobScenes.Blank("dice_" + i);
 		for (int i = 0; i < 5; i++)
 			Box(root, "Dice" + i, 1 + 1.2f * i, -3.5f, 0.8f, 0.8f, "Dices").AddComponent<YatzyDice>().sprites = faces;
 		// The score list to choose from (ChooseItem1-6 upper, 21-29 lower, in front of the table) and the tagged score card.
@@ -303,12 +287,12 @@ public static class ArcadeScenes
 
 	static void Cross()
 	{
-		var root = Root("Cross");
+		var root = Scenes.GameRoot("Cross");
 		var handler = Scenes.Child(root, "CrossHandler");
 		handler.AddComponent<AudioSource>();
 		var cross = handler.AddComponent<CrossController>();
-		var crossed = Blank("cross");
-		var circle = Blank("circle");
+		var crossed = JobScenes.Blank("cross");
+		var circle = JobScenes.Blank("circle");
 		cross.crossAreaLink = Prefab("CrossArea", () =>
 		{
 			var go = new GameObject("CrossArea") { tag = "CrossAreas" };
@@ -325,7 +309,7 @@ public static class ArcadeScenes
 
 	static void Guess()
 	{
-		var root = Root("Guess");
+		var root = Scenes.GameRoot("Guess");
 		var guess = Sounds(Scenes.Child(root, "GuessHandler").AddComponent<GuessController>());
 		guess.cashText = Gui(root, "CashText");
 		guess.livesText = Gui(root, "LivesText");
@@ -358,7 +342,7 @@ public static class ArcadeScenes
 
 	static void Hang()
 	{
-		var root = Root("Hang");
+		var root = Scenes.GameRoot("Hang");
 		var hang = Sounds(Scenes.Child(root, "HangHandler").AddComponent<HangController>());
 		hang.hangLetterFoundLink = Prefab("HangLetterFound", () =>
 		{
@@ -394,7 +378,7 @@ public static class ArcadeScenes
 
 	static void Kungen()
 	{
-		var root = Root("Kungen");
+		var root = Scenes.GameRoot("Kungen");
 		var kungen = Sounds(Scenes.Child(root, "KungenHandler").AddComponent<KungenController>());
 		kungen.cashText = Gui(root, "CashText");
 		kungen.cardLink = Prefab("KungenCard", () =>
@@ -411,7 +395,7 @@ public static class ArcadeScenes
 
 	static void Roulette()
 	{
-		var root = Root("Roulette");
+		var root = Scenes.GameRoot("Roulette");
 		var roulette = Sounds(Scenes.Child(root, "RouletteHandler").AddComponent<RouletteController>());
 		roulette.cashText = Gui(root, "CashText");
 		roulette.timerText = Gui(root, "TimerText");
@@ -449,21 +433,21 @@ public static class ArcadeScenes
 	{
 		var area = Box(root, name, x, y, name.StartsWith("Number") ? 0.7f : 2, 0.9f, "ChipAreas").AddComponent<RouletteChipArea>();
 		area.chipLink = chip;
-		area.chipLink1 = Blank("chip1");
-		area.chipLink5 = Blank("chip5");
-		area.chipLink10 = Blank("chip10");
-		area.chipLink25 = Blank("chip25");
-		area.chipLink100 = Blank("chip100");
+		area.chipLink1 = JobScenes.Blank("chip1");
+		area.chipLink5 = JobScenes.Blank("chip5");
+		area.chipLink10 = JobScenes.Blank("chip10");
+		area.chipLink25 = JobScenes.Blank("chip25");
+		area.chipLink100 = JobScenes.Blank("chip100");
 		return area;
 	}
 
 	static void Rock()
 	{
-		var root = Root("Rock");
+		var root = Scenes.GameRoot("Rock");
 		var rock = Sounds(Scenes.Child(root, "RockHandler").AddComponent<RockController>());
-		rock.rockSprite = Blank("rock");
-		rock.scissorsSprite = Blank("scissors");
-		rock.paperSprite = Blank("paper");
+		rock.rockSprite = JobScenes.Blank("rock");
+		rock.scissorsSprite = JobScenes.Blank("scissors");
+		rock.paperSprite = JobScenes.Blank("paper");
 		rock.opponentText = Gui(root, "OpponentText");
 		foreach (string name in new[] { "WinText", "LoseText", "TieText", "CashText", "ScoreLeftText", "ScoreRightText", "TimerText" })
 			Mesh(root, name);
@@ -478,9 +462,9 @@ public static class ArcadeScenes
 
 	static void Whack()
 	{
-		var root = Root("Whack");
+		var root = Scenes.GameRoot("Whack");
 		var whack = Scenes.Child(root, "WhackHandler").AddComponent<WhackController>();
-		var mole = Blank("mole");
+		var mole = JobScenes.Blank("mole");
 		whack.whackAreaLink = Prefab("WhackArea", () =>
 		{
 			var go = new GameObject("WhackArea");
@@ -497,7 +481,7 @@ public static class ArcadeScenes
 
 	static void Jewel()
 	{
-		var root = Root("Jewel");
+		var root = Scenes.GameRoot("Jewel");
 		var jewel = Sounds(Scenes.Child(root, "JewelHandler").AddComponent<JewelController>());
 		var item = Prefab("JewelItem", () =>
 		{

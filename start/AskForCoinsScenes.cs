@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 // The ask-friends-for-coins popup (friends, invitable friends and requests) and its ask and send popups, wired as the editor would.
@@ -9,11 +8,6 @@ public static class AskForCoinsScenes
 		EngineLoop.RegisterScene("AskForCoins", AskForCoins);
 		EngineLoop.RegisterScene("AskForCoinsConfirm", Confirm);
 		EngineLoop.RegisterScene("AskForCoinsSend", Send);
-	}
-
-	static TextMeshPro Text(GameObject parent, string name)
-	{
-		return CityScenes.Text(parent, name);
 	}
 
 	static ProfileImageScript Profile(GameObject parent)
@@ -41,9 +35,7 @@ public static class AskForCoinsScenes
 	// invitable friends row.
 	public static void AskForCoins()
 	{
-		var root = new GameObject("AskForCoins");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("AskForCoins");
 		var ask = root.AddComponent<AskForCoinsScript>();
 		ask.Content = Scenes.Child(root, "Content", false);
 		JobScenes.Button<AskForCoinsHomeButton>(ask.Content, "HomeButton", new Vector3(-2, 4, -1));
@@ -54,8 +46,8 @@ public static class AskForCoinsScenes
 		var request = Scenes.Child(ask.FriendContainer, "RequestTemplate", false).AddComponent<AskForCoinsRequestItem>();
 		request.transform.localPosition = new Vector3(-6, 0, 0);
 		request.AskForCoins = ask;
-		request.NameText = Text(request.gameObject, "Name");
-		request.DetailsText = Text(request.gameObject, "Details");
+		request.NameText = CityScenes.Text(request.gameObject, "Name");
+		request.DetailsText = CityScenes.Text(request.gameObject, "Details");
 		request.ProfileImage = Profile(request.gameObject);
 		JobScenes.Button<AskForCoinsRequestButton>(request.gameObject, "Button", new Vector3(0, -1, -1)).Request = request;
 		ask.RequestTemplate = request.gameObject;
@@ -63,8 +55,8 @@ public static class AskForCoinsScenes
 		var friend = Scenes.Child(ask.FriendContainer, "FriendTemplate", false).AddComponent<AskForCoinsFriendItem>();
 		friend.transform.localPosition = new Vector3(-6, 0, 0);
 		friend.AskForCoins = ask;
-		friend.NameText = Text(friend.gameObject, "Name");
-		friend.DetailsText = Text(friend.gameObject, "Details");
+		friend.NameText = CityScenes.Text(friend.gameObject, "Name");
+		friend.DetailsText = CityScenes.Text(friend.gameObject, "Details");
 		friend.ProfileImage = Profile(friend.gameObject);
 		friend.BackpackImage = CityScenes.Image(Scenes.Child(friend.gameObject, "Backpack"));
 		var askButton = JobScenes.Button<AskForCoinsFriendButton>(friend.gameObject, "AskButton", new Vector3(0, -1, -1));
@@ -78,42 +70,23 @@ public static class AskForCoinsScenes
 		var invitable = Scenes.Child(ask.InvitableFriendsContainer, "InvitableFriendTemplate", false).AddComponent<AskForCoinsInvitableFriendItem>();
 		invitable.transform.localPosition = new Vector3(-6, 0, 0);
 		invitable.AskForCoins = ask;
-		invitable.NameText = Text(invitable.gameObject, "Name");
+		invitable.NameText = CityScenes.Text(invitable.gameObject, "Name");
 		invitable.ProfileImage = Profile(invitable.gameObject);
 		JobScenes.Button<AskForCoinsInvitableFriendButton>(invitable.gameObject, "InviteButton", new Vector3(0, -1, -1)).Friend = invitable;
 		ask.InvitableFriendTemplate = invitable.gameObject;
 		root.SetActive(true);
 	}
 
-	// The amount slider: background whose width gives the edges, the fill and the draggable knob.
-	static SliderScript Slider(GameObject parent)
-	{
-		var go = Scenes.Child(parent, "Slider");
-		var slider = go.AddComponent<SliderScript>();
-		slider.ValueText = Text(go, "Value");
-		slider.BackgroundSprite = Scenes.Child(go, "Background").AddComponent<SpriteRenderer>();
-		slider.BackgroundSprite.sprite = Sprite.Create(new Texture2D(400, 50), new Rect(0, 0, 400, 50), new Vector2(0.5f, 0.5f));
-		slider.ValueSprite = Scenes.Child(go, "Fill");
-		var knob = Scenes.Child(go, "Knob");
-		knob.transform.localPosition = new Vector3(0, 0, -1);
-		knob.AddComponent<BoxCollider2D>();
-		slider.SliderButton = knob.AddComponent<SliderButtonScript>();
-		slider.SliderButton.Slider = slider;
-		return slider;
-	}
-
 	// Root "AskForCoinsConfirm": the friend's picture, name and coins, the amount slider and the yes button.
 	public static void Confirm()
 	{
-		var root = new GameObject("AskForCoinsConfirm");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("AskForCoinsConfirm");
 		var confirm = root.AddComponent<AskForCoinsConfirmScript>();
 		confirm.Content = Scenes.Child(root, "Content", false);
-		confirm.NameText = Text(confirm.Content, "Name");
-		confirm.UserInfoText = Text(confirm.Content, "UserInfo");
+		confirm.NameText = CityScenes.Text(confirm.Content, "Name");
+		confirm.UserInfoText = CityScenes.Text(confirm.Content, "UserInfo");
 		confirm.ProfileImage = Profile(confirm.Content);
-		confirm.Slider = Slider(confirm.Content);
+		confirm.Slider = CityScenes.Slider(Scenes.Child(confirm.Content, "Slider"), -1);
 		JobScenes.Button<AskForCoinsConfirmYesButton>(confirm.Content, "YesButton", new Vector3(0, -3, -1)).Confirm = confirm;
 		root.SetActive(true);
 	}
@@ -121,16 +94,14 @@ public static class AskForCoinsScenes
 	// Root "AskForCoinsSend": the asking friend's picture, name, message and coins, the amount slider and the send button.
 	public static void Send()
 	{
-		var root = new GameObject("AskForCoinsSend");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("AskForCoinsSend");
 		var send = root.AddComponent<AskForCoinsSendScript>();
 		send.Content = Scenes.Child(root, "Content", false);
-		send.NameText = Text(send.Content, "Name");
-		send.MessageText = Text(send.Content, "Message");
-		send.UserInfoText = Text(send.Content, "UserInfo");
+		send.NameText = CityScenes.Text(send.Content, "Name");
+		send.MessageText = CityScenes.Text(send.Content, "Message");
+		send.UserInfoText = CityScenes.Text(send.Content, "UserInfo");
 		send.ProfileImage = Profile(send.Content);
-		send.Slider = Slider(send.Content);
+		send.Slider = CityScenes.Slider(Scenes.Child(send.Content, "Slider"), -1);
 		JobScenes.Button<AskForCoinsSendYesButton>(send.Content, "SendButton", new Vector3(0, -3, -1)).Send = send;
 		root.SetActive(true);
 	}

@@ -45,8 +45,7 @@ public static class CityScenes
 	public static CityController City(string sceneName, int cityId)
 	{
 		Scenes.Cameras();
-		var root = new GameObject(sceneName);
-		root.SetActive(false);
+		var root = Scenes.Root(sceneName);
 		var city = root.AddComponent<CityController>();
 		city.cityId = cityId;
 		city.sceneName = sceneName;
@@ -188,10 +187,10 @@ public static class CityScenes
 		return t;
 	}
 
-	static GameObject Button(GameObject parent, string name, Vector3 localPosition)
+	// A tappable child: box collider and a sprite.
+	public static GameObject Button(GameObject parent, string name, Vector3 localPosition, bool active = true)
 	{
-		var go = Scenes.Child(parent, name);
-		go.transform.localPosition = localPosition;
+		var go = Scenes.Child(parent, name, localPosition, active);
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
 		return go;
@@ -218,21 +217,32 @@ public static class CityScenes
 	// A popup scene with nothing but its text: root named as the scene, Popup, closed by the dark background.
 	public static GameObject PlainPopup(string sceneName)
 	{
-		var root = new GameObject(sceneName);
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup(sceneName);
 		Text(root, "Text", sceneName);
 		root.SetActive(true);
 		return root;
+	}
+
+	// SliderScript on go: the value text, the background whose width gives the edges, the fill and the draggable knob (at knobZ).
+	public static SliderScript Slider(GameObject go, float knobZ)
+	{
+		var slider = go.AddComponent<SliderScript>();
+		slider.ValueText = Text(go, "Value");
+		slider.BackgroundSprite = Scenes.Child(go, "Background").AddComponent<SpriteRenderer>();
+		slider.BackgroundSprite.sprite = Sprite.Create(new Texture2D(400, 50), new Rect(0, 0, 400, 50), new Vector2(0.5f, 0.5f));
+		slider.ValueSprite = Scenes.Child(go, "Fill");
+		var knob = Scenes.Child(go, "Knob", new Vector3(0, 0, knobZ));
+		knob.AddComponent<BoxCollider2D>();
+		slider.SliderButton = knob.AddComponent<SliderButtonScript>();
+		slider.SliderButton.Slider = slider;
+		return slider;
 	}
 
 	// Root "FriendPopupScene": FriendPopupScript with the friend's picture, texts, stars bar and coin slider;
 	// the send button (FriendPopupSendButton) and the passport button.
 	static void FriendPopup()
 	{
-		var root = new GameObject("FriendPopupScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>().AllowShow = false;
+		var root = Scenes.Popup("FriendPopupScene", false);
 		var friend = root.AddComponent<FriendPopupScript>();
 		friend.Content = Scenes.Child(root, "Content");
 		var content = friend.Content;
@@ -248,17 +258,8 @@ public static class CityScenes
 		friend.ProgressBar = friend.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
 		Scenes.Child(friend.ProgressBarGreen, "Bar");
 
-		var sliderObject = Scenes.Child(content, "Slider");
-		var slider = friend.Slider = sliderObject.AddComponent<SliderScript>();
+		var slider = friend.Slider = Slider(Scenes.Child(content, "Slider"), 0);
 		slider.UsesText = false;
-		slider.ValueText = Text(sliderObject, "Value");
-		slider.BackgroundSprite = Scenes.Child(sliderObject, "Background").AddComponent<SpriteRenderer>();
-		slider.BackgroundSprite.sprite = Sprite.Create(new Texture2D(400, 50), new Rect(0, 0, 400, 50), new Vector2(0.5f, 0.5f));
-		slider.ValueSprite = Scenes.Child(sliderObject, "Fill");
-		var knob = Scenes.Child(sliderObject, "Knob");
-		slider.SliderButton = knob.AddComponent<SliderButtonScript>();
-		slider.SliderButton.Slider = slider;
-		var knobCollider = knob.AddComponent<BoxCollider2D>();
 
 		var send = Scenes.Child(content, "SendButton");
 		send.transform.localPosition = new Vector3(0, -2, -1);
@@ -266,7 +267,7 @@ public static class CityScenes
 		send.AddComponent<Animator>();
 		var sendButton = send.AddComponent<FriendPopupSendButton>();
 		sendButton.FriendPopup = friend;
-		sendButton.SliderButton = knobCollider;
+		sendButton.SliderButton = slider.SliderButton.GetComponent<BoxCollider2D>();
 		sendButton.SendAlpha = Faded(send, "Send", true).GetComponent<AlphaScript>();
 		sendButton.SentAlpha = Faded(send, "Sent", true).GetComponent<AlphaScript>();
 		sendButton.SentText = Text(sendButton.SentAlpha.gameObject, "SentText");

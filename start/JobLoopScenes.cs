@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 // The job loop's popups: newspaper with its phone call, pre-job, buy continue, post-job salary, résumé, wired as the editor would.
@@ -14,39 +13,20 @@ public static class JobLoopScenes
 		EngineLoop.RegisterScene("ResumeJobPopup", ResumeJob);
 	}
 
-	static GameObject Child(GameObject parent, string name, bool active = true) => Scenes.Child(parent, name, active);
-	static TextMeshPro Text(GameObject parent, string name) => CityScenes.Text(parent, name);
-	static Sprite Blank(string name) => JobScenes.Blank(name);
-	static Sprite[] Blanks(string name, int count)
-	{
-		var sprites = new Sprite[count];
-		for (int i = 0; i < count; i++)
-			sprites[i] = Blank(name + (i + 1));
-		return sprites;
-	}
-
-	static SpriteRenderer Sprited(GameObject parent, string name, bool active = true)
-	{
-		var renderer = Child(parent, name, active).AddComponent<SpriteRenderer>();
-		renderer.sprite = Blank(name);
-		return renderer;
-	}
-
 	// A tappable child (sprite and collider) in front of its parent.
 	static GameObject Tappable(GameObject parent, string name, float x, float y, bool active = true)
 	{
-		var go = Child(parent, name, active);
-		go.transform.localPosition = new Vector3(x, y, -1);
-		go.AddComponent<SpriteRenderer>().sprite = Blank(name);
+		var go = Scenes.Child(parent, name, new Vector3(x, y, -1), active);
+		go.AddComponent<SpriteRenderer>().sprite = JobScenes.Blank(name);
 		go.AddComponent<BoxCollider2D>();
 		return go;
 	}
 
 	static GameObject Marks(GameObject parent, string name)
 	{
-		var marks = Child(parent, name);
-		Child(marks, "Mark1", false);
-		Child(marks, "Mark2", false);
+		var marks = Scenes.Child(parent, name);
+		Scenes.Child(marks, "Mark1", false);
+		Scenes.Child(marks, "Mark2", false);
 		return marks;
 	}
 
@@ -54,18 +34,17 @@ public static class JobLoopScenes
 	// detail popup, the new-paper offer and close button; the phone call (JobCall); the newspaper tutorial.
 	public static void News()
 	{
-		var root = new GameObject("JobNewsPopup");
-		root.SetActive(false);
+		var root = Scenes.Root("JobNewsPopup");
 		var news = root.AddComponent<JobNewsController>();
-		news.Content = Child(root, "Content");
+		news.Content = Scenes.Child(root, "Content");
 		news.Content.AddComponent<Animator>();
-		news.NewspaperName = Text(news.Content, "NewspaperName");
-		news.JobsContainer = Child(news.Content, "Jobs");
+		news.NewspaperName = CityScenes.Text(news.Content, "NewspaperName");
+		news.JobsContainer = Scenes.Child(news.Content, "Jobs");
 		news.ScrollObject = news.JobsContainer;
 		news.JobPositions = new[] { new Vector3(-1.5f, 2, -0.1f), new Vector3(1.5f, 2, -0.1f), new Vector3(-1.5f, -1, -0.1f), new Vector3(1.5f, -1, -0.1f) };
 		news.JobPopupPositions = new[] { new Vector3(1, 0, -2), new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, -2) };
-		news.NewNewspaperContainer = Child(news.Content, "NewNewspaper", false);
-		news.NewNewspaperPriceText = Text(news.NewNewspaperContainer, "Price");
+		news.NewNewspaperContainer = Scenes.Child(news.Content, "NewNewspaper", false);
+		news.NewNewspaperPriceText = CityScenes.Text(news.NewNewspaperContainer, "Price");
 		Tappable(news.NewNewspaperContainer, "NewNewspaperButton", 0, -4).AddComponent<JobNewNewspaperButton>().Newspaper = news;
 		Tappable(news.Content, "CloseButton", 2.5f, 4).AddComponent<JobNewsCloseButton>().Controller = news;
 
@@ -73,65 +52,65 @@ public static class JobLoopScenes
 		news.JobPrefab = JobCard(news, detail);
 		news.JobCallContent = Phone(root, news);
 
-		news.TutorialItem = Child(root, "Tutorial");
+		news.TutorialItem = Scenes.Child(root, "Tutorial");
 		var tutorial = news.TutorialItem.AddComponent<TutorialScript>();
 		tutorial.TutorialChain = new TutorialChainItem[0];
-		tutorial.Character = Child(news.TutorialItem, "Character").AddComponent<TutorialCharacterScript>();
+		tutorial.Character = Scenes.Child(news.TutorialItem, "Character").AddComponent<TutorialCharacterScript>();
 		root.SetActive(true);
 	}
 
 	// The inactive job card template: title, type icon, diplomas, frames and marks, the call-again button and its price.
 	static GameObject JobCard(JobNewsController news, JobNewsJobPopup detail)
 	{
-		var go = Child(news.Content, "JobTemplate", false);
-		go.AddComponent<SpriteRenderer>().sprite = Blank("Card");
+		var go = Scenes.Child(news.Content, "JobTemplate", false);
+		go.AddComponent<SpriteRenderer>().sprite = JobScenes.Blank("Card");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(2.5f, 2.5f);
 		go.AddComponent<AlphaScript>();
 		var card = go.AddComponent<JobNewsJobPrefab>();
 		card.Controller = news;
 		card.JobDetailPopup = detail;
-		card.JobGameSprite = Blank("JobGame");
-		card.JobQuizSprite = Blank("JobQuiz");
-		card.JobTitle = Text(go, "Title");
-		card.JobTypeImage = Sprited(go, "Type");
+		card.JobGameSprite = JobScenes.Blank("JobGame");
+		card.JobQuizSprite = JobScenes.Blank("JobQuiz");
+		card.JobTitle = CityScenes.Text(go, "Title");
+		card.JobTypeImage = JobScenes.Sprited(go, "Type").GetComponent<SpriteRenderer>();
 		card.Diplomas = Diplomas(go);
-		card.GrayFrame = Child(go, "GrayFrame", false);
-		card.GreenFrame = Child(go, "GreenFrame", false);
-		card.RedFrame = Child(go, "RedFrame", false);
+		card.GrayFrame = Scenes.Child(go, "GrayFrame", false);
+		card.GreenFrame = Scenes.Child(go, "GreenFrame", false);
+		card.RedFrame = Scenes.Child(go, "RedFrame", false);
 		card.GreenMarksContainer = Marks(go, "GreenMarks");
 		card.RedMarksContainer = Marks(go, "RedMarks");
 		var callAgain = Tappable(go, "CallAgainButton", 0, -1, false);
 		card.CallAgainButton = callAgain.AddComponent<JobNewsJobCallAgainButton>();
 		card.CallAgainButton.Job = card;
-		card.CallAgainPrice = Text(callAgain, "Price");
+		card.CallAgainPrice = CityScenes.Text(callAgain, "Price");
 		return go;
 	}
 
 	static JobNewsJobDiplomas Diplomas(GameObject parent)
 	{
-		var diplomas = Child(parent, "Diplomas").AddComponent<JobNewsJobDiplomas>();
-		var chain = diplomas.JobChainDiplomas = Child(diplomas.gameObject, "Chain");
+		var diplomas = Scenes.Child(parent, "Diplomas").AddComponent<JobNewsJobDiplomas>();
+		var chain = diplomas.JobChainDiplomas = Scenes.Child(diplomas.gameObject, "Chain");
 		GameObject[] parts = new GameObject[15];
 		for (int level = 1; level <= 3; level++)
 		{
-			var diploma = Child(chain, "Job" + level + "Diploma");
+			var diploma = Scenes.Child(chain, "Job" + level + "Diploma");
 			diploma.AddComponent<SpriteRenderer>();
 			diploma.AddComponent<AlphaScript>();
 			parts[(level - 1) * 5] = diploma;
-			parts[(level - 1) * 5 + 1] = Child(diploma, "DiplomaSuccess", false);
-			parts[(level - 1) * 5 + 2] = Child(diploma, "DiplomaFailed", false);
-			parts[(level - 1) * 5 + 3] = Child(diploma, "Success", false);
-			parts[(level - 1) * 5 + 4] = Child(diploma, "Failed", false);
+			parts[(level - 1) * 5 + 1] = Scenes.Child(diploma, "DiplomaSuccess", false);
+			parts[(level - 1) * 5 + 2] = Scenes.Child(diploma, "DiplomaFailed", false);
+			parts[(level - 1) * 5 + 3] = Scenes.Child(diploma, "Success", false);
+			parts[(level - 1) * 5 + 4] = Scenes.Child(diploma, "Failed", false);
 		}
 		diplomas.Job1Diploma = parts[0]; diplomas.Job1DiplomaSuccess = parts[1]; diplomas.Job1DiplomaFailed = parts[2]; diplomas.Job1Success = parts[3]; diplomas.Job1Failed = parts[4];
 		diplomas.Job2Diploma = parts[5]; diplomas.Job2DiplomaSuccess = parts[6]; diplomas.Job2DiplomaFailed = parts[7]; diplomas.Job2Success = parts[8]; diplomas.Job2Failed = parts[9];
 		diplomas.Job3Diploma = parts[10]; diplomas.Job3DiplomaSuccess = parts[11]; diplomas.Job3DiplomaFailed = parts[12]; diplomas.Job3Success = parts[13]; diplomas.Job3Failed = parts[14];
-		diplomas.JobDiplomas = Child(diplomas.gameObject, "Regular");
-		diplomas.JobDiploma = Sprited(diplomas.JobDiplomas, "Diploma");
-		diplomas.JobSuccess = Child(diplomas.JobDiplomas, "Success", false);
-		diplomas.JobFailed = Child(diplomas.JobDiplomas, "Failed", false);
-		diplomas.SuccessDiplomas = Blanks("SuccessDiploma", 3);
-		diplomas.FailDiplomas = Blanks("FailDiploma", 3);
+		diplomas.JobDiplomas = Scenes.Child(diplomas.gameObject, "Regular");
+		diplomas.JobDiploma = JobScenes.Sprited(diplomas.JobDiplomas, "Diploma").GetComponent<SpriteRenderer>();
+		diplomas.JobSuccess = Scenes.Child(diplomas.JobDiplomas, "Success", false);
+		diplomas.JobFailed = Scenes.Child(diplomas.JobDiplomas, "Failed", false);
+		diplomas.SuccessDiplomas = JobScenes.Blanks("SuccessDiploma", 3);
+		diplomas.FailDiplomas = JobScenes.Blanks("FailDiploma", 3);
 		return diplomas;
 	}
 
@@ -139,19 +118,19 @@ public static class JobLoopScenes
 	// diplomas and the apply button. Its hide clip calls Hidden after 0.5 s.
 	static JobNewsJobPopup JobDetailPopup(GameObject content)
 	{
-		var go = Child(content, "JobPopup", false);
+		var go = Scenes.Child(content, "JobPopup", false);
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>().size = new Vector2(4, 5);
-		AnimatorBoolEvent.Add(go, "Hide", 0.5f, "Hidden");
+		AnimationEventHost.Add(go, 0.5f, "Hidden", AnimationEventHost.Cues.Bool, "Hide");
 		var popup = go.AddComponent<JobNewsJobPopup>();
-		popup.JobName = Text(go, "Name");
-		popup.JobDescription = Text(go, "Description");
-		popup.JobPreassureBg = Sprited(go, "PreassureBg");
-		popup.JobPreassure = Sprited(go, "Preassure");
-		popup.PreassureBgs = Blanks("PreassureBg", 3);
-		popup.Preassures = Blanks("Preassure", 3);
+		popup.JobName = CityScenes.Text(go, "Name");
+		popup.JobDescription = CityScenes.Text(go, "Description");
+		popup.JobPreassureBg = JobScenes.Sprited(go, "PreassureBg").GetComponent<SpriteRenderer>();
+		popup.JobPreassure = JobScenes.Sprited(go, "Preassure").GetComponent<SpriteRenderer>();
+		popup.PreassureBgs = JobScenes.Blanks("PreassureBg", 3);
+		popup.Preassures = JobScenes.Blanks("Preassure", 3);
 		popup.Diplomas = Diplomas(go);
-		popup.DarkOverlay = Sprited(content, "DarkOverlay").gameObject.AddComponent<SingleAlphaScript>();
+		popup.DarkOverlay = JobScenes.Sprited(content, "DarkOverlay").AddComponent<SingleAlphaScript>();
 		Tappable(go, "ApplyButton", 0, -2).AddComponent<JobNewsJobApplyButton>().Job = popup;
 		return popup;
 	}
@@ -159,120 +138,136 @@ public static class JobLoopScenes
 	// "JobCall" (inactive): the phone dialling a number with 13 key highlights, its sounds and texts, the speech bubble.
 	static GameObject Phone(GameObject root, JobNewsController news)
 	{
-		var go = Child(root, "JobCall", false);
+		var go = Scenes.Child(root, "JobCall", false);
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>().size = new Vector2(6, 10);
 		var call = go.AddComponent<JobCallController>();
 		call.JobNewsControllerObject = news;
-		var phoneObject = Child(go, "Phone");
+		var phoneObject = Scenes.Child(go, "Phone");
 		phoneObject.AddComponent<SpriteRenderer>();
 		var phone = call.Phone = phoneObject.AddComponent<JobCallPhone>();
-		phone.BeforeCallSprite = Blank("BeforeCall");
-		phone.DuringCallSprite = Blank("DuringCall");
-		phone.CallingText = Text(phoneObject, "Calling").gameObject;
-		phone.DuringCallCounterText = Text(phoneObject, "Counter").gameObject;
-		phone.CallEndedText = Text(phoneObject, "CallEnded").gameObject;
+		phone.BeforeCallSprite = JobScenes.Blank("BeforeCall");
+		phone.DuringCallSprite = JobScenes.Blank("DuringCall");
+		phone.CallingText = CityScenes.Text(phoneObject, "Calling").gameObject;
+		phone.DuringCallCounterText = CityScenes.Text(phoneObject, "Counter").gameObject;
+		phone.CallEndedText = CityScenes.Text(phoneObject, "CallEnded").gameObject;
 		phone.DialSound = JobScenes.Sound(phoneObject, "Dial");
 		phone.TonesSound = JobScenes.Sound(phoneObject, "Tones");
 		phone.TalkSound = JobScenes.Sound(phoneObject, "Talk");
 		phone.TalkSound.clip = new AudioClip { length = 10 };
-		phone.PhoneNumber = Text(phoneObject, "Number");
+		phone.PhoneNumber = CityScenes.Text(phoneObject, "Number");
 		phone.NumberClickPositions = new Transform[13];
 		for (int i = 0; i < 13; i++)
-			phone.NumberClickPositions[i] = Child(phoneObject, "Key" + i, false).transform;
+			phone.NumberClickPositions[i] = Scenes.Child(phoneObject, "Key" + i, false).transform;
 
-		var bubbleObject = Child(go, "SpeechBubble", false);
+		var bubbleObject = Scenes.Child(go, "SpeechBubble", false);
 		var bubble = call.SpeechBubble = bubbleObject.AddComponent<JobCallSpeechBubble>();
-		bubble.CallingObject = Child(bubbleObject, "Calling");
-		Text(bubble.CallingObject, "Dots");
+		bubble.CallingObject = Scenes.Child(bubbleObject, "Calling");
+		CityScenes.Text(bubble.CallingObject, "Dots");
 		bubble.CallingDots = bubble.CallingObject.transform.GetChild(0).gameObject.AddComponent<TextTyper>();
-		bubble.DuringCallObject = Child(bubbleObject, "DuringCall");
+		bubble.DuringCallObject = Scenes.Child(bubbleObject, "DuringCall");
 		bubble.DuringCallObject.AddComponent<Animator>();
-		bubble.AfterCallYesText = Child(bubbleObject, "Yes", false);
-		bubble.AfterCallNoText = Child(bubbleObject, "No", false);
+		bubble.AfterCallYesText = Scenes.Child(bubbleObject, "Yes", false);
+		bubble.AfterCallNoText = Scenes.Child(bubbleObject, "No", false);
 		return go;
 	}
 
-	// The friends' toplist of a job: connected list (friend row template) and the not-connected view with connect/invite.
-	static JobToplistController Toplist(GameObject parent)
+	// The friends' toplist (of a job or a souvenir): the connected list (friend row template; the diploma sprites named
+	// diplomas1-3) and the not-connected view.
+	public static JobToplistController Toplist(GameObject parent, string diplomas)
 	{
-		var go = Child(parent, "Toplist", false);
+		var go = Scenes.Child(parent, "Toplist");
 		var toplist = go.AddComponent<JobToplistController>();
-		toplist.ConnectedContainer = Child(go, "Connected", false);
+		toplist.ConnectedContainer = Scenes.Child(go, "Connected", false);
 		var connected = toplist.ConnectedContainer.AddComponent<JobToplistConnected>();
 		connected.Controller = toplist;
-		connected.FriendsContainer = Child(toplist.ConnectedContainer, "Friends");
+		connected.FriendsContainer = Scenes.Child(toplist.ConnectedContainer, "Friends");
 		connected.ListScroll = connected.FriendsContainer.AddComponent<ListScrollScript>();
-		connected.LoadingTimeglass = Child(toplist.ConnectedContainer, "LoadingTimeglass", false);
+		connected.LoadingTimeglass = Scenes.Child(toplist.ConnectedContainer, "LoadingTimeglass", false);
 		connected.LoadingTimeglass.AddComponent<Animator>();
-		connected.HeightObject = Sprited(toplist.ConnectedContainer, "Height");
-		connected.JobDiplomas = Blanks("ToplistDiploma", 3);
-		var friend = Child(connected.FriendsContainer, "FriendTemplate", false);
+		connected.HeightObject = JobScenes.Sprited(toplist.ConnectedContainer, "Height").GetComponent<SpriteRenderer>();
+		connected.JobDiplomas = JobScenes.Blanks(diplomas, 3);
+		var friend = Scenes.Child(connected.FriendsContainer, "FriendTemplate", false);
 		var item = friend.AddComponent<JobToplistFriendItem>();
-		item.Crown = Child(friend, "Crown", false);
+		item.Crown = Scenes.Child(friend, "Crown", false);
 		item.Crown.AddComponent<Animator>();
-		item.MeBackground = Child(friend, "Me", false);
-		item.Diploma = Sprited(friend, "Diploma", false).gameObject;
-		item.PositionText = Text(friend, "Position");
-		item.NameText = Text(friend, "Name");
-		item.EarnedText = Text(friend, "Earned");
-		item.Image = CityScenes.Image(Child(friend, "Picture"));
+		item.MeBackground = Scenes.Child(friend, "Me", false);
+		item.Diploma = JobScenes.Sprited(friend, "Diploma", false);
+		item.PositionText = CityScenes.Text(friend, "Position");
+		item.NameText = CityScenes.Text(friend, "Name");
+		item.EarnedText = CityScenes.Text(friend, "Earned");
+		item.Image = CityScenes.Image(Scenes.Child(friend, "Picture"));
 		connected.FriendTemplate = friend;
-		toplist.NotConnectedContainer = Child(go, "NotConnected", false);
+		toplist.NotConnectedContainer = Scenes.Child(go, "NotConnected", false);
+		return toplist;
+	}
+
+	// A job's toplist: the not-connected view has the connect and invite buttons.
+	static JobToplistController JobToplist(GameObject parent)
+	{
+		var toplist = Toplist(parent, "ToplistDiploma");
 		Tappable(toplist.NotConnectedContainer, "ConnectButton", -1, -4).AddComponent<JobToplistConnectButton>().Toplist = toplist;
 		Tappable(toplist.NotConnectedContainer, "InviteButton", 1, -4).AddComponent<JobToplistInviteButton>();
-		go.SetActive(true);
 		return toplist;
+	}
+
+	// "Energy": the weather symbols beside an energy cost.
+	public static EnergyWeatherSymbols EnergySymbols(GameObject parent)
+	{
+		var symbols = Scenes.Child(parent, "Energy").AddComponent<EnergyWeatherSymbols>();
+		symbols.SunSymbol = Scenes.Child(symbols.gameObject, "Sun").AddComponent<EnergyWeatherSymbol>();
+		symbols.RainSymbol = Scenes.Child(symbols.gameObject, "Rain").AddComponent<EnergyWeatherSymbol>();
+		symbols.SnowSymbol = Scenes.Child(symbols.gameObject, "Snow").AddComponent<EnergyWeatherSymbol>();
+		return symbols;
+	}
+
+	// The energy upgrade button around energy: its EnergyUpgradeButton, the item image, the plus icon and the amount.
+	public static EnergyUpgradeController EnergyUpgrade(EnergyUpgradeController energy, GameObject popup)
+	{
+		var go = energy.gameObject;
+		go.AddComponent<EnergyUpgradeButton>().ButtonController = energy;
+		energy.ParentController = popup;
+		energy.EnergyItemImage = CityScenes.Image(Scenes.Child(go, "Item"));
+		energy.PlusIcon = Scenes.Child(go, "Plus", false);
+		energy.AmountObject = Scenes.Child(go, "Amount", false);
+		energy.AmountText = CityScenes.Text(energy.AmountObject, "Text");
+		return energy;
 	}
 
 	// Root "PreJobPopUpScene": the job's name, type, salary, energy cost with the weather symbols and description,
 	// the start button or the energy upgrade (item image, count or plus), and the toplist.
 	public static void PreJob()
 	{
-		var root = new GameObject("PreJobPopUpScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("PreJobPopUpScene");
 		var pre = root.AddComponent<PreJobController>();
-		pre.container = Child(root, "Container", false);
-		pre.contentObject = Child(pre.container, "Content");
+		pre.container = Scenes.Child(root, "Container", false);
+		pre.contentObject = Scenes.Child(pre.container, "Content");
 		var content = pre.contentObject;
-		pre.GameSprite = Blank("Game");
-		pre.QuizSprite = Blank("Quiz");
-		pre.JobTypeImage = Sprited(content, "JobType");
-		pre.JobName = Text(content, "JobName");
-		pre.JobDescription = Text(content, "Description");
-		pre.energyCostText = Text(content, "EnergyCost");
-		pre.MaxSalaryText = Text(content, "MaxSalary");
-		pre.JobTypeText = Text(content, "JobTypeText");
-		pre.EnergyContainer = Child(content, "Energy");
-		pre.EnergySymbols = pre.EnergyContainer.AddComponent<EnergyWeatherSymbols>();
-		pre.EnergySymbols.SunSymbol = Child(pre.EnergyContainer, "Sun").AddComponent<EnergyWeatherSymbol>();
-		pre.EnergySymbols.RainSymbol = Child(pre.EnergyContainer, "Rain").AddComponent<EnergyWeatherSymbol>();
-		pre.EnergySymbols.SnowSymbol = Child(pre.EnergyContainer, "Snow").AddComponent<EnergyWeatherSymbol>();
+		pre.GameSprite = JobScenes.Blank("Game");
+		pre.QuizSprite = JobScenes.Blank("Quiz");
+		pre.JobTypeImage = JobScenes.Sprited(content, "JobType").GetComponent<SpriteRenderer>();
+		pre.JobName = CityScenes.Text(content, "JobName");
+		pre.JobDescription = CityScenes.Text(content, "Description");
+		pre.energyCostText = CityScenes.Text(content, "EnergyCost");
+		pre.MaxSalaryText = CityScenes.Text(content, "MaxSalary");
+		pre.JobTypeText = CityScenes.Text(content, "JobTypeText");
+		pre.EnergySymbols = EnergySymbols(content);
+		pre.EnergyContainer = pre.EnergySymbols.gameObject;
 		pre.StartButton = Tappable(content, "StartButton", 0, -3);
 		pre.StartButton.AddComponent<PreJobStartButton>().preJobController = pre;
 		pre.ButtonAlpha = pre.StartButton.AddComponent<AlphaScript>();
-		var upgrade = Tappable(content, "EnergyUpgradeButton", 0, -3);
-		var energy = pre.EnergyUpgradeButton = upgrade.AddComponent<EnergyUpgradeController>();
-		upgrade.AddComponent<EnergyUpgradeButton>().ButtonController = energy;
-		energy.ParentController = root;
-		energy.EnergyItemImage = CityScenes.Image(Child(upgrade, "Item"));
-		energy.PlusIcon = Child(upgrade, "Plus", false);
-		energy.AmountObject = Child(upgrade, "Amount", false);
-		energy.AmountText = Text(energy.AmountObject, "Text");
-		pre.Toplist = Toplist(content);
+		pre.EnergyUpgradeButton = EnergyUpgrade(Tappable(content, "EnergyUpgradeButton", 0, -3).AddComponent<EnergyUpgradeController>(), root);
+		pre.Toplist = JobToplist(content);
 		root.SetActive(true);
 	}
 
 	// Root "BuyContinuePopup": the continue's ticket price, the buy button and the loading overlay.
 	public static void BuyContinue()
 	{
-		var root = new GameObject("BuyContinuePopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("BuyContinuePopup");
 		var buy = root.AddComponent<BuyContinueScript>();
-		buy.ContinuePriceText = Text(root, "Price");
-		buy.LoadingContainer = Child(root, "Loading", false);
+		buy.ContinuePriceText = CityScenes.Text(root, "Price");
+		buy.LoadingContainer = Scenes.Child(root, "Loading", false);
 		buy.LoadingContainer.AddComponent<Animator>();
 		Tappable(root, "BuyButton", 0, -2).AddComponent<BuyContinueButtonScript>().BuyContinue = buy;
 		root.SetActive(true);
@@ -282,54 +277,38 @@ public static class JobLoopScenes
 	// upgrade button, share and collect buttons, the toplist.
 	public static void PostJob()
 	{
-		var root = new GameObject("PostJobPopUpScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("PostJobPopUpScene");
 		var post = root.AddComponent<PostJobController>();
-		post.PopUpBackground = Sprited(root, "Background").gameObject;
-		var content = post.PopUpContentObject = Child(root, "Content");
-		post.JobNameText = Text(content, "JobName");
-		post.IntroOverlay = Child(content, "IntroOverlay", false);
+		post.PopUpBackground = JobScenes.Sprited(root, "Background");
+		var content = post.PopUpContentObject = Scenes.Child(root, "Content");
+		post.JobNameText = CityScenes.Text(content, "JobName");
+		post.IntroOverlay = Scenes.Child(content, "IntroOverlay", false);
 
-		var header = Child(content, "Header");
-		var bar = post.ProgressBarSettings = header.AddComponent<QuestionHeaderBarSettings>();
-		bar.headerSpriteRenderer = Sprited(header, "HeaderSprite");
-		bar.HeaderSprites = Blanks("Header", 10);
-		bar.BarMarker = Child(header, "BarMarker", false);
-		bar.GrayDiplomaSprites = Blanks("GrayDiploma", 3);
-		bar.SuccessDiplomaSprites = Blanks("SuccessDiploma", 3);
-		bar.DiplomaAwardContainer = Child(header, "DiplomaAward", false);
-		bar.DiplomaAwardObject = post.DiplomaAwardObject = Award(bar.DiplomaAwardContainer);
+		var bar = post.ProgressBarSettings = Header(content, true);
+		bar.GrayDiplomaSprites = JobScenes.Blanks("GrayDiploma", 3);
+		bar.SuccessDiplomaSprites = JobScenes.Blanks("SuccessDiploma", 3);
+		post.DiplomaAwardObject = bar.DiplomaAwardObject;
 		post.DiplomaAwardObject.shouldStamp = true;
 		bar.GrayDiplomaSprite = bar.DiplomaAwardObject.GetComponent<SpriteRenderer>();
 		bar.AnimateDiplomaSprite = bar.DiplomaAwardObject.activeAward.GetComponent<SpriteRenderer>();
-		bar.SouvenirAwardContainer = Child(header, "SouvenirAward", false);
-		bar.SouvenirAwardObject = Award(bar.SouvenirAwardContainer);
-		bar.x2Object = Child(header, "x2", false);
+		bar.x2Object = Scenes.Child(bar.gameObject, "x2", false);
+		post.ProgressBar = Progress(bar.gameObject);
 
-		var progress = Sprited(header, "ProgressBar").gameObject;
-		var progressBar = progress.AddComponent<ProgressBar>();
-		progressBar.ProgressStars = Child(progress, "Stars");
-		progressBar.ProgressStars.AddComponent<ParticleSystem>();
-		progressBar.ProgressGlow = Child(progress, "Glow");
-		progressBar.ProgressGlow.AddComponent<ParticleSystem>();
-		post.ProgressBar = progress;
-
-		var values = post.PostJobValuesObject = Child(content, "Values").AddComponent<PostJobValues>();
-		values.SalaryValueObject = Text(values.gameObject, "Salary");
-		values.SalaryWalletValueObject = Text(values.gameObject, "Wallet");
-		values.SalaryWalletPercentObject = Text(values.gameObject, "WalletPercent");
-		values.TotalValueObject = Text(values.gameObject, "Total");
+		var values = post.PostJobValuesObject = Scenes.Child(content, "Values").AddComponent<PostJobValues>();
+		values.SalaryValueObject = CityScenes.Text(values.gameObject, "Salary");
+		values.SalaryWalletValueObject = CityScenes.Text(values.gameObject, "Wallet");
+		values.SalaryWalletPercentObject = CityScenes.Text(values.gameObject, "WalletPercent");
+		values.TotalValueObject = CityScenes.Text(values.gameObject, "Total");
 
 		var wallet = Tappable(content, "WalletButton", -2, -2);
 		wallet.AddComponent<Animator>();
 		var upgrade = post.UpgradeWalletButton = wallet.AddComponent<UpgradeWalletScript>();
-		upgrade.WalletIcon = CityScenes.Image(Child(wallet, "Icon"));
-		upgrade.ButtonActiveItems = Child(wallet, "ActiveItems");
-		upgrade.ButtonBackground = Child(wallet, "Background");
-		upgrade.PlusIcon = Child(wallet, "Plus", false);
-		upgrade.UpgradeIcon = Child(wallet, "Upgrade", false);
-		upgrade.HaveMaximumWalletIcon = Child(wallet, "Maximum", false);
+		upgrade.WalletIcon = CityScenes.Image(Scenes.Child(wallet, "Icon"));
+		upgrade.ButtonActiveItems = Scenes.Child(wallet, "ActiveItems");
+		upgrade.ButtonBackground = Scenes.Child(wallet, "Background");
+		upgrade.PlusIcon = Scenes.Child(wallet, "Plus", false);
+		upgrade.UpgradeIcon = Scenes.Child(wallet, "Upgrade", false);
+		upgrade.HaveMaximumWalletIcon = Scenes.Child(wallet, "Maximum", false);
 
 		post.FbShareButton = Tappable(content, "ShareButton", 2, -2);
 		post.FbShareButton.AddComponent<Animator>().enabled = false;
@@ -341,42 +320,69 @@ public static class JobLoopScenes
 		post.AcceptSalaryButton.AddComponent<PostJobCollectButton>();
 		post.AcceptSalaryButton.AddComponent<DestroyOnClick>().objectToDestroy = root;
 
-		post.JobToplistControllerObject = Toplist(content);
+		post.JobToplistControllerObject = JobToplist(content);
 		root.SetActive(true);
 	}
 
-	// A diploma award: its gray sprite, the awarded sprite (hidden renderer), halo, stamps.
-	static QuestionGameAward Award(GameObject parent)
+	// "Header" of a finished job or souvenir: QuestionHeaderBarSettings with the header sprite, the bar marker and the diploma
+	// and souvenir awards.
+	public static QuestionHeaderBarSettings Header(GameObject content, bool haloParticles)
 	{
-		var go = Sprited(parent, "Award").gameObject;
+		var header = Scenes.Child(content, "Header");
+		var bar = header.AddComponent<QuestionHeaderBarSettings>();
+		bar.headerSpriteRenderer = JobScenes.Sprited(header, "HeaderSprite").GetComponent<SpriteRenderer>();
+		bar.HeaderSprites = JobScenes.Blanks("Header", 10);
+		bar.BarMarker = Scenes.Child(header, "BarMarker", false);
+		bar.DiplomaAwardContainer = Scenes.Child(header, "DiplomaAward", false);
+		bar.DiplomaAwardObject = Award(bar.DiplomaAwardContainer, haloParticles);
+		bar.SouvenirAwardContainer = Scenes.Child(header, "SouvenirAward", false);
+		bar.SouvenirAwardObject = Award(bar.SouvenirAwardContainer, haloParticles);
+		return bar;
+	}
+
+	// An award: its gray sprite, the awarded sprite (hidden renderer), halo (with particles or not), stamps.
+	static QuestionGameAward Award(GameObject parent, bool haloParticles)
+	{
+		var go = JobScenes.Sprited(parent, "Award");
 		go.AddComponent<Animator>();
 		var award = go.AddComponent<QuestionGameAward>();
-		award.activeAward = Sprited(go, "Active").gameObject;
+		award.activeAward = JobScenes.Sprited(go, "Active");
 		award.activeAward.GetComponent<SpriteRenderer>().enabled = false;
-		award.Halo = Child(go, "Halo", false);
-		Child(award.Halo, "Particles").AddComponent<ParticleSystem>();
-		award.FailStamp = Child(award.activeAward, "FailStamp", false);
-		award.SuccessStamp = Child(award.activeAward, "SuccessStamp", false);
-		award.Stamp = Sprited(go, "Stamp", false).gameObject;
+		award.Halo = Scenes.Child(go, "Halo", false);
+		if (haloParticles)
+			Scenes.Child(award.Halo, "Particles").AddComponent<ParticleSystem>();
+		award.FailStamp = Scenes.Child(award.activeAward, "FailStamp", false);
+		award.SuccessStamp = Scenes.Child(award.activeAward, "SuccessStamp", false);
+		award.Stamp = JobScenes.Sprited(go, "Stamp", false);
 		award.Stamp.AddComponent<AlphaScript>();
 		award.Stamp.AddComponent<AudioSource>();
 		return award;
 	}
 
+	// "ProgressBar" in the header: ProgressBar with its stars and glow particles.
+	public static GameObject Progress(GameObject header)
+	{
+		var progress = JobScenes.Sprited(header, "ProgressBar");
+		var progressBar = progress.AddComponent<ProgressBar>();
+		progressBar.ProgressStars = Scenes.Child(progress, "Stars");
+		progressBar.ProgressStars.AddComponent<ParticleSystem>();
+		progressBar.ProgressGlow = Scenes.Child(progress, "Glow");
+		progressBar.ProgressGlow.AddComponent<ParticleSystem>();
+		return progress;
+	}
+
 	// Root "ResumePopup": diplomas count and bar, the list (single job and job chain templates), sort buttons.
 	public static void Resume()
 	{
-		var root = new GameObject("ResumePopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("ResumePopup");
 		var resume = root.AddComponent<ResumePopup>();
-		resume.Content = Child(root, "Content");
-		Child(resume.Content, "Mask").AddComponent<SpriteMask>();
-		resume.JobsCollectedText = Text(resume.Content, "Collected");
-		resume.ProgressBarGreen = Child(resume.Content, "ProgressBarGreen", false);
+		resume.Content = Scenes.Child(root, "Content");
+		Scenes.Child(resume.Content, "Mask").AddComponent<SpriteMask>();
+		resume.JobsCollectedText = CityScenes.Text(resume.Content, "Collected");
+		resume.ProgressBarGreen = Scenes.Child(resume.Content, "ProgressBarGreen", false);
 		resume.ProgressBar = resume.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
-		Child(resume.ProgressBarGreen, "Bar");
-		resume.JobsContainer = Child(resume.Content, "Jobs");
+		Scenes.Child(resume.ProgressBarGreen, "Bar");
+		resume.JobsContainer = Scenes.Child(resume.Content, "Jobs");
 		var scroll = resume.JobsContainer.AddComponent<ListScrollScript>();
 		scroll.enabled = false;
 		resume.JobTemplate = ResumeJobTemplate(resume.JobsContainer);
@@ -396,30 +402,30 @@ public static class JobLoopScenes
 		var go = Tappable(container, "JobTemplate", 1.2f, 3, false);
 		go.AddComponent<AlphaScript>();
 		var job = go.AddComponent<ResumeJobScript>();
-		job.Name = Text(go, "Name");
-		job.Diploma = Sprited(go, "Diploma");
-		job.FailDiploma = Blanks("FailDiploma", 3);
-		job.SuccessDiploma = Blanks("SuccessDiploma", 3);
-		job.Success = Child(go, "Success", false);
-		job.Fail = Child(go, "Fail", false);
-		job.Crown = Child(go, "Crown", false);
-		job.CompleteBackground = Child(go, "Complete", false);
-		job.NotCompleteBackground = Child(go, "NotComplete", false);
+		job.Name = CityScenes.Text(go, "Name");
+		job.Diploma = JobScenes.Sprited(go, "Diploma").GetComponent<SpriteRenderer>();
+		job.FailDiploma = JobScenes.Blanks("FailDiploma", 3);
+		job.SuccessDiploma = JobScenes.Blanks("SuccessDiploma", 3);
+		job.Success = Scenes.Child(go, "Success", false);
+		job.Fail = Scenes.Child(go, "Fail", false);
+		job.Crown = Scenes.Child(go, "Crown", false);
+		job.CompleteBackground = Scenes.Child(go, "Complete", false);
+		job.NotCompleteBackground = Scenes.Child(go, "NotComplete", false);
 		return go;
 	}
 
 	// A chain row: name and three level buttons, each with alpha, backgrounds, diploma, marks and crown.
 	static GameObject ResumeChainTemplate(GameObject container)
 	{
-		var go = Child(container, "JobChainTemplate", false);
+		var go = Scenes.Child(container, "JobChainTemplate", false);
 		go.transform.localPosition = new Vector3(0, 3, 0);
 		var chain = go.AddComponent<ResumeChainJobScript>();
-		chain.Name = Text(go, "Name");
+		chain.Name = CityScenes.Text(go, "Name");
 		chain.JobNameAlpha = chain.Name.gameObject.AddComponent<AlphaScript>();
-		chain.JobNameSuccessBackground = Child(go, "NameSuccess", false);
-		chain.JobNameFailedBackground = Child(go, "NameFailed", false);
-		chain.FailDiploma = Blanks("FailDiploma", 3);
-		chain.SuccessDiploma = Blanks("SuccessDiploma", 3);
+		chain.JobNameSuccessBackground = Scenes.Child(go, "NameSuccess", false);
+		chain.JobNameFailedBackground = Scenes.Child(go, "NameFailed", false);
+		chain.FailDiploma = JobScenes.Blanks("FailDiploma", 3);
+		chain.SuccessDiploma = JobScenes.Blanks("SuccessDiploma", 3);
 		var parts = new object[3][];
 		for (int level = 1; level <= 3; level++)
 		{
@@ -427,8 +433,8 @@ public static class JobLoopScenes
 			var button = job.AddComponent<ResumeChainJobButtonScript>();
 			button.ChainJob = chain;
 			button.Job = level;
-			parts[level - 1] = new object[] { job.AddComponent<AlphaScript>(), Child(job, "SuccessBackground", false), Child(job, "FailedBackground", false),
-				Sprited(job, "Diploma"), Child(job, "Success", false), Child(job, "Fail", false), Child(job, "Crown", false) };
+			parts[level - 1] = new object[] { job.AddComponent<AlphaScript>(), Scenes.Child(job, "SuccessBackground", false), Scenes.Child(job, "FailedBackground", false),
+				JobScenes.Sprited(job, "Diploma").GetComponent<SpriteRenderer>(), Scenes.Child(job, "Success", false), Scenes.Child(job, "Fail", false), Scenes.Child(job, "Crown", false) };
 		}
 		chain.Job1Alpha = (AlphaScript)parts[0][0]; chain.Job1SuccessBackground = (GameObject)parts[0][1]; chain.Job1FailedBackground = (GameObject)parts[0][2];
 		chain.Diploma1 = (SpriteRenderer)parts[0][3]; chain.Success1 = (GameObject)parts[0][4]; chain.Fail1 = (GameObject)parts[0][5]; chain.Crown1 = (GameObject)parts[0][6];
@@ -442,19 +448,17 @@ public static class JobLoopScenes
 	// Root "ResumeJobPopup": one job's diploma and stamps, where it is offered, its toplist.
 	public static void ResumeJob()
 	{
-		var root = new GameObject("ResumeJobPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("ResumeJobPopup");
 		var popup = root.AddComponent<ResumeJobPopup>();
-		popup.Content = Child(root, "Content");
-		popup.JobNameText = Text(popup.Content, "JobName");
-		popup.LocationsText = Text(popup.Content, "Locations");
-		popup.SuccessStamp = Child(popup.Content, "SuccessStamp", false);
-		popup.FailedStamp = Child(popup.Content, "FailedStamp", false);
-		popup.Diploma = Sprited(popup.Content, "Diploma");
-		popup.FailDiplomas = Blanks("FailDiploma", 3);
-		popup.SuccessDiplomas = Blanks("SuccessDiploma", 3);
-		popup.Toplist = Toplist(popup.Content);
+		popup.Content = Scenes.Child(root, "Content");
+		popup.JobNameText = CityScenes.Text(popup.Content, "JobName");
+		popup.LocationsText = CityScenes.Text(popup.Content, "Locations");
+		popup.SuccessStamp = Scenes.Child(popup.Content, "SuccessStamp", false);
+		popup.FailedStamp = Scenes.Child(popup.Content, "FailedStamp", false);
+		popup.Diploma = JobScenes.Sprited(popup.Content, "Diploma").GetComponent<SpriteRenderer>();
+		popup.FailDiplomas = JobScenes.Blanks("FailDiploma", 3);
+		popup.SuccessDiplomas = JobScenes.Blanks("SuccessDiploma", 3);
+		popup.Toplist = JobToplist(popup.Content);
 		root.SetActive(true);
 	}
 }

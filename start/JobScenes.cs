@@ -1,4 +1,3 @@
-using System.Collections;
 using TMPro;
 using UnityEngine;
 
@@ -32,36 +31,28 @@ public static class JobScenes
 		return Resources.Load<GameObject>(path);
 	}
 
-	// A game scene: its root (inactive while it is built) and the camera rig beside it.
-	static GameObject Root(string name)
+	// A child showing a blank sprite named as itself.
+	public static GameObject Sprited(GameObject parent, string name, bool active = true)
 	{
-		var root = new GameObject(name);
-		root.SetActive(false);
-		Scenes.Cameras();
-		return root;
-	}
-
-	static GameObject Sprited(GameObject parent, string name, Vector3 localPosition)
-	{
-		var go = Scenes.Child(parent, name);
-		go.transform.localPosition = localPosition;
+		var go = Scenes.Child(parent, name, active);
 		go.AddComponent<SpriteRenderer>().sprite = Blank(name);
 		return go;
 	}
 
-	// A child with a box collider and the given button script, in front of its parent (z -1) so taps reach it.
-	public static T Button<T>(GameObject parent, string name, Vector3 localPosition) where T : Component
+	static GameObject Sprited(GameObject parent, string name, Vector3 localPosition)
 	{
-		var go = Scenes.Child(parent, name);
+		var go = Sprited(parent, name);
 		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	// A child with a box collider and the given button script, in front of its parent (z -1) so taps reach it.
+	public static T Button<T>(GameObject parent, string name, Vector3 localPosition, bool active = true) where T : Component
+	{
+		var go = Scenes.Child(parent, name, localPosition, active);
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<BoxCollider2D>();
 		return go.AddComponent<T>();
-	}
-
-	public static TextMeshPro Text(GameObject parent, string name)
-	{
-		return Scenes.Child(parent, name).AddComponent<TextMeshPro>();
 	}
 
 	public static AudioSource Sound(GameObject parent, string name)
@@ -75,9 +66,9 @@ public static class JobScenes
 		var counter = Scenes.Child(parent, "CashCounter").AddComponent<CashCounterScript>();
 		var timer = Scenes.Child(parent, "GameTimer");
 		timer.transform.localPosition = new Vector3(3, 4, 0);
-		Text(timer, "Text");
+		CityScenes.Text(timer, "Text");
 		counter.GameTimer = timer.AddComponent<GameTimerScript>();
-		counter.cashText = Text(counter.gameObject, "Cash");
+		counter.cashText = CityScenes.Text(counter.gameObject, "Cash");
 		counter.ProgressBar = Scenes.Child(counter.gameObject, "ProgressBar").AddComponent<GameProgressBarScript>();
 		Scenes.Child(counter.ProgressBar.gameObject, "Bar").AddComponent<SpriteRenderer>();
 		counter.Diploma = Scenes.Child(counter.gameObject, "Diploma").AddComponent<SpriteRenderer>();
@@ -96,16 +87,31 @@ public static class JobScenes
 		return new Sprite { name = name };
 	}
 
-	// "IntroContainer": MiniGameIntroduction with title, text and start button; its hide clip calls Hidden after 0.5 s.
+	// Blank sprites named name1 to name<count>.
+	public static Sprite[] Blanks(string name, int count)
+	{
+		var sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+			sprites[i] = Blank(name + (i + 1));
+		return sprites;
+	}
+
+	// "IntroContainer" in front of the game; its hide clip (Animator bool "Hide") calls Hidden after 0.5 s.
+	static GameObject IntroContainer(GameObject parent)
+	{
+		var go = Scenes.Child(parent, "IntroContainer", new Vector3(0, 0, -2));
+		go.AddComponent<Animator>();
+		AnimationEventHost.Add(go, 0.5f, "Hidden", AnimationEventHost.Cues.Bool, "Hide");
+		return go;
+	}
+
+	// "IntroContainer": MiniGameIntroduction with title, text and start button.
 	public static MiniGameIntroduction Intro(GameObject parent)
 	{
-		var go = Scenes.Child(parent, "IntroContainer");
-		go.transform.localPosition = new Vector3(0, 0, -2);
-		go.AddComponent<Animator>();
-		AnimatorBoolEvent.Add(go, "Hide", 0.5f, "Hidden");
+		var go = IntroContainer(parent);
 		var intro = go.AddComponent<MiniGameIntroduction>();
-		intro.IntroTitle = Text(go, "Title");
-		intro.IntroText = Text(go, "Text");
+		intro.IntroTitle = CityScenes.Text(go, "Title");
+		intro.IntroText = CityScenes.Text(go, "Text");
 		intro.StartButton = Button<MiniGameStartButton>(go, "StartButton", new Vector3(0, -3, -1));
 		intro.StartButton.Intro = intro;
 		return intro;
@@ -124,9 +130,8 @@ public static class JobScenes
 	// Root "JobEndedPopup": game/quiz titles, the success view and the fail view (diploma, buy continue), each with a finish button.
 	public static void JobEndedPopupScene()
 	{
-		var root = new GameObject("JobEndedPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>().DisableClosing = true;
+		var root = Scenes.Popup("JobEndedPopup");
+		root.GetComponent<Popup>().DisableClosing = true;
 		var popup = root.AddComponent<JobEndedPopup>();
 		popup.TitleGame = Scenes.Child(root, "TitleGame", false);
 		popup.TitleQuiz = Scenes.Child(root, "TitleQuiz", false);
@@ -144,7 +149,7 @@ public static class JobScenes
 	// Root "SliceGame": SliceController on "SliceHandler" (found by that name), the swipe background in front of the thrown fruit.
 	public static void Slice()
 	{
-		var root = Root("SliceGame");
+		var root = Scenes.GameRoot("SliceGame");
 		var slice = Scenes.Child(root, "SliceHandler").AddComponent<SliceController>();
 		slice.CashCounter = CashCounter(root);
 		slice.IntroContainer = Intro(root);
@@ -208,7 +213,7 @@ public static class JobScenes
 	// Root "Firefighter": a house with a row of four windows (fire scaled to 0 in each) and the water beam that is steered by dragging.
 	public static void Firefighter()
 	{
-		var root = Root("Firefighter");
+		var root = Scenes.GameRoot("Firefighter");
 		var game = Scenes.Child(root, "GameHandler").AddComponent<FirefighterController>();
 		game.MaxTime = 30;
 		game.IntroContainer = Intro(root);
@@ -240,7 +245,7 @@ public static class JobScenes
 	// Root "RecycleGame": bins for glass, paper and general trash ("RecyclingHolders" triggers), the trash spawn points and its intro.
 	public static void Recycle()
 	{
-		var root = Root("RecycleGame");
+		var root = Scenes.GameRoot("RecycleGame");
 		var game = Scenes.Child(root, "GameHandler").AddComponent<RecycleController>();
 		game.maxRoundTime = 30;
 		game.StartPositions = new[] { new Vector3(-2.3f, 2, 0), new Vector3(2.3f, 1, 0) };
@@ -262,13 +267,10 @@ public static class JobScenes
 			game.collectors[i] = bin.AddComponent<RecycleCollector>();
 			game.collectors[i].collectName = bins[i];
 		}
-		var introObject = Scenes.Child(root, "IntroContainer");
-		introObject.transform.localPosition = new Vector3(0, 0, -2);
-		introObject.AddComponent<Animator>();
-		AnimatorBoolEvent.Add(introObject, "Hide", 0.5f, "Hidden");
+		var introObject = IntroContainer(root);
 		var intro = introObject.AddComponent<RecycleIntroContainer>();
-		intro.IntroTitle = Text(introObject, "Title");
-		intro.IntroText = Text(introObject, "Text");
+		intro.IntroTitle = CityScenes.Text(introObject, "Title");
+		intro.IntroText = CityScenes.Text(introObject, "Text");
 		intro.AnimationCollectContainer = Sprited(introObject, "CollectContainer", new Vector3(-1, 1, 0));
 		intro.AnimationCollectItem = Sprited(introObject, "CollectItem", new Vector3(1, 1, 0));
 		intro.CollectObjectsContainer = Scenes.Child(introObject, "CollectObjects");
@@ -294,11 +296,11 @@ public static class JobScenes
 	// Root "Scramble": a 4x4 letter board, the rect that takes the drag and the "MousePoint" pixel that marks letters it meets.
 	public static void Scramble()
 	{
-		var root = Root("Scramble");
+		var root = Scenes.GameRoot("Scramble");
 		var game = Scenes.Child(root, "GameHandler").AddComponent<ScrambleController>();
 		game.IntroContainer = Intro(root);
 		game.CashCounter = CashCounter(root);
-		game.CurrentWordText = Text(root, "CurrentWord");
+		game.CurrentWordText = CityScenes.Text(root, "CurrentWord");
 		game.CorrectTextColor = Color.green;
 		game.IncorrectTextColor = Color.red;
 		game.DefaultTextColor = Color.white;
@@ -315,7 +317,7 @@ public static class JobScenes
 			cell.AddComponent<AudioSource>();
 			var area = game.ScrambleAreas[i] = cell.AddComponent<ScrambleArea>();
 			area.Controller = game;
-			area.LetterText = Text(cell, "Letter");
+			area.LetterText = CityScenes.Text(cell, "Letter");
 			area.whiteSprite = Blank("White");
 			area.greenSprite = Blank("Green");
 			area.orangeSprite = Blank("Orange");
@@ -340,7 +342,7 @@ public static class JobScenes
 	// Root "Hunter": the controller with its timer, the bird spawner (inactive duck and goose templates) and the crosshair.
 	public static void Hunter()
 	{
-		var root = Root("Hunter");
+		var root = Scenes.GameRoot("Hunter");
 		var game = Scenes.Child(root, "GameHandler").AddComponent<HunterController>();
 		game.MaxTime = 30;
 		game.CashCounter = CashCounter(root);
@@ -373,7 +375,7 @@ public static class JobScenes
 	// Root "MemoryGame": MemoryGameGameHandler and the card it copies (three motives).
 	public static void Memory()
 	{
-		var root = Root("MemoryGame");
+		var root = Scenes.GameRoot("MemoryGame");
 		var game = Scenes.Child(root, "GameHandler").AddComponent<MemoryGameGameHandler>();
 		game.CashCounter = CashCounter(root);
 		game.IntroContainer = Intro(root);
@@ -395,36 +397,5 @@ public static class JobScenes
 		card.Motive = card.Motives[0];
 		card.CardBack = Sprited(cardObject, "Back", new Vector3(0, 0, -0.1f)).GetComponent<SpriteRenderer>();
 		root.SetActive(true);
-	}
-}
-
-// The host's part of an animation clip started by an Animator bool: Delay seconds after Bool turns true, calls Function.
-public class AnimatorBoolEvent : MonoBehaviour
-{
-	public string Bool;
-	public float Delay;
-	public string Function;
-	bool started;
-
-	public static void Add(GameObject go, string boolName, float delay, string function)
-	{
-		var host = go.AddComponent<AnimatorBoolEvent>();
-		host.Bool = boolName;
-		host.Delay = delay;
-		host.Function = function;
-	}
-
-	void Update()
-	{
-		if (started || !GetComponent<Animator>().GetBool(Bool))
-			return;
-		started = true;
-		StartCoroutine(play());
-	}
-
-	IEnumerator play()
-	{
-		yield return new WaitForSeconds(Delay);
-		SendMessage(Function);
 	}
 }

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -21,30 +20,13 @@ public static class PassportScenes
 		EngineLoop.RegisterScene("LevelUpPopup", () => CityScenes.PlainPopup("LevelUpPopup"));
 	}
 
-	static GameObject Sprited(GameObject parent, string name, bool active = true)
-	{
-		var go = Scenes.Child(parent, name, active);
-		go.AddComponent<SpriteRenderer>().sprite = JobScenes.Blank(name);
-		return go;
-	}
-
-	static T Button<T>(GameObject parent, string name, Vector3 localPosition) where T : Component
-	{
-		return JobScenes.Button<T>(parent, name, localPosition);
-	}
-
-	static TextMeshPro Text(GameObject parent, string name)
-	{
-		return JobScenes.Text(parent, name);
-	}
-
 	// A two-sided spread: the left and right halves the flip scales.
 	static T Page<T>(GameObject parent, string name, bool active = true) where T : PassportPage
 	{
 		var go = Scenes.Child(parent, name, active);
 		var page = go.AddComponent<T>();
-		page.LeftPage = Sprited(go, "LeftPage");
-		page.RightPage = Sprited(go, "RightPage");
+		page.LeftPage = JobScenes.Sprited(go, "LeftPage");
+		page.RightPage = JobScenes.Sprited(go, "RightPage");
 		return page;
 	}
 
@@ -53,9 +35,7 @@ public static class PassportScenes
 	// the select popup, the loading overlay and the swipe tutorial.
 	public static void Passport()
 	{
-		var root = new GameObject("Passport");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("Passport");
 		var passport = root.AddComponent<Passport>();
 		passport.flipSound = root.AddComponent<AudioSource>();
 		passport.Loading = Scenes.Child(root, "Loading", false);
@@ -69,12 +49,12 @@ public static class PassportScenes
 		passport.SightSprites = new[] { JobScenes.Blank("Passport_Sight_6_1_0"), JobScenes.Blank("Passport_Sight_6_1_1") };
 
 		passport.StarRibbon = Scenes.Child(root, "StarRibbon").AddComponent<PassportStarRibbon>();
-		passport.StarRibbon.StarsText = Text(passport.StarRibbon.gameObject, "Stars");
+		passport.StarRibbon.StarsText = CityScenes.Text(passport.StarRibbon.gameObject, "Stars");
 		passport.StarRibbon.UnclaimedGlow = Scenes.Child(passport.StarRibbon.gameObject, "Glow", false);
-		passport.ProfileRibbon = Button<PassportProfileRibbon>(root, "ProfileRibbon", new Vector3(-4, 3, -2));
+		passport.ProfileRibbon = JobScenes.Button<PassportProfileRibbon>(root, "ProfileRibbon", new Vector3(-4, 3, -2));
 		passport.ProfileRibbon.Passport = passport;
-		Button<PassportLocationRibbon>(root, "LocationRibbon", new Vector3(-4, 1, -2)).Passport = passport;
-		var close = Button<PassportCloseButton>(root, "CloseButton", new Vector3(4, 4, -2));
+		JobScenes.Button<PassportLocationRibbon>(root, "LocationRibbon", new Vector3(-4, 1, -2)).Passport = passport;
+		var close = JobScenes.Button<PassportCloseButton>(root, "CloseButton", new Vector3(4, 4, -2));
 		close.Passport = passport;
 		close.objectToDestroy = root;
 
@@ -87,17 +67,16 @@ public static class PassportScenes
 		var list = Scenes.Child(select, "List");
 		selectPopup.Scroller = list.AddComponent<ListScrollScript>();
 		selectPopup.Scroller.enabled = false;
-		var item = Button<PassportSelectItem>(list, "Item", Vector3.zero);
-		item.gameObject.SetActive(false);
+		var item = JobScenes.Button<PassportSelectItem>(list, "Item", Vector3.zero, false);
 		item.SelectPopup = selectPopup;
-		item.Text = Text(item.gameObject, "Text");
+		item.Text = CityScenes.Text(item.gameObject, "Text");
 		item.SelectedOverlay = selectPopup.SelectItemOverlay;
 		selectPopup.SelectListItemTemplate = item.gameObject;
 
 		var pages = Scenes.Child(root, "Pages");
 		var front = Page<PassportPage>(pages, "FrontPage");
-		Button<PassportCreateManualButton>(front.RightPage, "CreateButton", new Vector3(1, -1, -1)).Passport = passport;
-		Button<PassportConnectToFacebookButton>(front.RightPage, "FacebookButton", new Vector3(1, -2, -1)).Passport = passport;
+		JobScenes.Button<PassportCreateManualButton>(front.RightPage, "CreateButton", new Vector3(1, -1, -1)).Passport = passport;
+		JobScenes.Button<PassportConnectToFacebookButton>(front.RightPage, "FacebookButton", new Vector3(1, -2, -1)).Passport = passport;
 		passport.ExistingPages = new[] { front };
 		var profile = passport.ProfilePage = ProfilePage(pages, passport, selectPopup);
 		passport.PageTemplate = LocationPageTemplate(pages, passport, profile).gameObject;
@@ -112,56 +91,56 @@ public static class PassportScenes
 		var right = page.RightPage;
 		var image = page.ProfileImage = Scenes.Child(left, "ProfileImage").AddComponent<PassportProfileImage>();
 		image.ProfilePage = page;
-		image.DefaultSpriteRenderer = Sprited(image.gameObject, "Default").GetComponent<SpriteRenderer>();
+		image.DefaultSpriteRenderer = JobScenes.Sprited(image.gameObject, "Default").GetComponent<SpriteRenderer>();
 		image.FacebookImageContainer = Scenes.Child(image.gameObject, "Facebook", false);
 		image.FacebookImageLoader = CityScenes.Image(image.FacebookImageContainer);
 		image.MaleSprite = JobScenes.Blank("Male");
 		image.FemaleSprite = JobScenes.Blank("Female");
 		var small = image.SmallImage = Scenes.Child(left, "SmallImage").AddComponent<PassportSmallProfileImage>();
-		small.DefaultSpriteRenderer = Sprited(small.gameObject, "Default").GetComponent<SpriteRenderer>();
+		small.DefaultSpriteRenderer = JobScenes.Sprited(small.gameObject, "Default").GetComponent<SpriteRenderer>();
 		small.FacebookImageContainer = Scenes.Child(small.gameObject, "Facebook", false);
-		small.FacebookImage = Sprited(small.FacebookImageContainer, "Image").GetComponent<SpriteRenderer>();
+		small.FacebookImage = JobScenes.Sprited(small.FacebookImageContainer, "Image").GetComponent<SpriteRenderer>();
 		small.MaleSprite = image.MaleSprite;
 		small.FemaleSprite = image.FemaleSprite;
-		page.CityStarsText = Text(left, "CityStars");
+		page.CityStarsText = CityScenes.Text(left, "CityStars");
 		page.ProgressBarGreen = Scenes.Child(left, "ProgressBarGreen", false);
 		page.ProgressBar = page.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
-		Sprited(page.ProgressBarGreen, "Bar");
+		JobScenes.Sprited(page.ProgressBarGreen, "Bar");
 
 		passport.NameTextField = Field(right, "Name", new Vector3(0, 2, -1));
 		passport.EmailTextField = Field(right, "Email", new Vector3(0, 1, -1));
 		passport.NameTextField.NextTextField = passport.EmailTextField;
 		passport.EmailTextField.KeybordType = TouchScreenKeyboardType.EmailAddress;
-		var gender = passport.GenderSelect = Button<PassportGenderSelect>(right, "Gender", new Vector3(0, 0, -1));
+		var gender = passport.GenderSelect = JobScenes.Button<PassportGenderSelect>(right, "Gender", new Vector3(0, 0, -1));
 		gender.ProfilePage = page;
 		gender.ProfileImage = image;
-		gender.Text = Text(gender.gameObject, "Text");
-		var nationality = passport.NationaliySelect = Button<PassportNationaliySelect>(right, "Nationality", new Vector3(0, -1, -1));
+		gender.Text = CityScenes.Text(gender.gameObject, "Text");
+		var nationality = passport.NationaliySelect = JobScenes.Button<PassportNationaliySelect>(right, "Nationality", new Vector3(0, -1, -1));
 		nationality.ProfilePage = page;
 		nationality.SelectPopup = selectPopup;
-		nationality.Text = Text(nationality.gameObject, "Text");
-		var yob = passport.YobSelect = Button<PassportYobSelect>(right, "YearOfBirth", new Vector3(0, -2, -1));
+		nationality.Text = CityScenes.Text(nationality.gameObject, "Text");
+		var yob = passport.YobSelect = JobScenes.Button<PassportYobSelect>(right, "YearOfBirth", new Vector3(0, -2, -1));
 		yob.ProfilePage = page;
 		yob.SelectPopup = selectPopup;
-		yob.Text = Text(yob.gameObject, "Text");
+		yob.Text = CityScenes.Text(yob.gameObject, "Text");
 
-		page.FacebookButton = Button<PassportConnectToFacebookButton>(right, "FacebookButton", new Vector3(-1, -3, -1)).gameObject;
+		page.FacebookButton = JobScenes.Button<PassportConnectToFacebookButton>(right, "FacebookButton", new Vector3(-1, -3, -1)).gameObject;
 		page.FacebookButton.GetComponent<PassportConnectToFacebookButton>().Passport = passport;
 		// Before the passport exists "Create" saves the profile; afterwards "Save" does.
-		page.CreateButton = Button<PassportSaveProfileButton>(right, "CreateButton", new Vector3(1, -3, -1)).gameObject;
+		page.CreateButton = JobScenes.Button<PassportSaveProfileButton>(right, "CreateButton", new Vector3(1, -3, -1)).gameObject;
 		page.CreateButton.GetComponent<PassportSaveProfileButton>().Passport = passport;
 		page.UpdateButtons = Scenes.Child(right, "UpdateButtons", false);
-		page.UpdateButtonSave = Button<PassportSaveProfileButton>(page.UpdateButtons, "Save", new Vector3(1, -3, -1)).gameObject;
+		page.UpdateButtonSave = JobScenes.Button<PassportSaveProfileButton>(page.UpdateButtons, "Save", new Vector3(1, -3, -1)).gameObject;
 		page.UpdateButtonSave.GetComponent<PassportSaveProfileButton>().Passport = passport;
-		page.UpdateButtonDisabled = Sprited(page.UpdateButtons, "SaveDisabled", false);
+		page.UpdateButtonDisabled = JobScenes.Sprited(page.UpdateButtons, "SaveDisabled", false);
 		return page;
 	}
 
 	static InputTextField Field(GameObject parent, string name, Vector3 localPosition)
 	{
-		var field = Button<InputTextField>(parent, name, localPosition);
-		field.tmp = Text(field.gameObject, "Text");
-		field.ErrorBackground = Sprited(field.gameObject, "Error", false);
+		var field = JobScenes.Button<InputTextField>(parent, name, localPosition);
+		field.tmp = CityScenes.Text(field.gameObject, "Text");
+		field.ErrorBackground = JobScenes.Sprited(field.gameObject, "Error", false);
 		return field;
 	}
 
@@ -175,8 +154,8 @@ public static class PassportScenes
 		var left = page.LeftPage;
 		var right = page.RightPage;
 		page.LeftCurrentPageSprite = JobScenes.Blank("LeftCurrentPage");
-		page.LeftPageCorner = Sprited(left, "Corner", false);
-		page.LocationNameText = Text(left, "LocationName");
+		page.LeftPageCorner = JobScenes.Sprited(left, "Corner", false);
+		page.LocationNameText = CityScenes.Text(left, "LocationName");
 		page.ArrivedStamp = Stamp(left, "ArrivedStamp", false);
 		page.CompletedStamp = Stamp(right, "CompletedStamp", false).gameObject;
 		var souvenirs = new PassportLocationSouvenir[3];
@@ -186,15 +165,15 @@ public static class PassportScenes
 			souvenir.transform.localPosition = new Vector3(-3 + i * 1.5f, -2, -1);
 			souvenir.StarRibbon = passport.StarRibbon;
 			souvenir.PassportLocation = page;
-			souvenir.SouvenirName = Text(souvenir.gameObject, "Name");
-			var button = Button<PassportLocationSouvenirButton>(souvenir.gameObject, "Image", Vector3.zero);
+			souvenir.SouvenirName = CityScenes.Text(souvenir.gameObject, "Name");
+			var button = JobScenes.Button<PassportLocationSouvenirButton>(souvenir.gameObject, "Image", Vector3.zero);
 			button.Souvenir = souvenir;
 			button.gameObject.AddComponent<Animator>();
 			souvenir.SouvenirImageContainer = button.gameObject;
 			souvenir.SouvenirSprite = button.GetComponent<SpriteRenderer>();
-			souvenir.SouvenirGoldSprite = Sprited(button.gameObject, "Gold", false).GetComponent<SpriteRenderer>();
+			souvenir.SouvenirGoldSprite = JobScenes.Sprited(button.gameObject, "Gold", false).GetComponent<SpriteRenderer>();
 			souvenir.SouvenirGoldSprite.gameObject.AddComponent<AlphaScript>();
-			souvenir.SouvenirGlowSprite = Sprited(button.gameObject, "GlowSprite", false).GetComponent<SpriteRenderer>();
+			souvenir.SouvenirGlowSprite = JobScenes.Sprited(button.gameObject, "GlowSprite", false).GetComponent<SpriteRenderer>();
 			souvenir.SouvenirGlowSprite.gameObject.AddComponent<Animator>();
 			souvenir.SouvenirCompleted = Scenes.Child(souvenir.gameObject, "Completed", false);
 			souvenir.SouvenirGlow = Scenes.Child(souvenir.gameObject, "Glow", false);
@@ -209,8 +188,8 @@ public static class PassportScenes
 		for (int i = 0; i < 4; i++)
 		{
 			var star = stars[i] = Scenes.Child(page.StarsContainer, "Star" + (i + 1)).AddComponent<PassportStar>();
-			star.ClaimedStar = Sprited(star.gameObject, "Claimed", false);
-			star.UnclaimedStar = Sprited(star.gameObject, "Unclaimed");
+			star.ClaimedStar = JobScenes.Sprited(star.gameObject, "Claimed", false);
+			star.UnclaimedStar = JobScenes.Sprited(star.gameObject, "Unclaimed");
 		}
 		page.Star1 = stars[0];
 		page.Star2 = stars[1];
@@ -218,18 +197,18 @@ public static class PassportScenes
 		page.Star4 = stars[3];
 		page.ComingSoonContainer = Scenes.Child(right, "ComingSoon", false);
 		page.LockedContainer = Scenes.Child(right, "Locked", false);
-		page.LockedStarsDescription = Text(page.LockedContainer, "Description");
-		page.LockedStars = Text(page.LockedContainer, "Stars");
-		Button<PassportLocationPageUnlockButton>(page.LockedContainer, "UnlockButton", new Vector3(0, -2, -1)).LocationPage = page;
+		page.LockedStarsDescription = CityScenes.Text(page.LockedContainer, "Description");
+		page.LockedStars = CityScenes.Text(page.LockedContainer, "Stars");
+		JobScenes.Button<PassportLocationPageUnlockButton>(page.LockedContainer, "UnlockButton", new Vector3(0, -2, -1)).LocationPage = page;
 		return page;
 	}
 
 	static PassportStamp Stamp(GameObject parent, string name, bool active)
 	{
-		var stamp = Sprited(parent, name, active).AddComponent<PassportStamp>();
+		var stamp = JobScenes.Sprited(parent, name, active).AddComponent<PassportStamp>();
 		stamp.GetComponent<SpriteRenderer>().enabled = false;
 		stamp.CompleteSound = stamp.gameObject.AddComponent<AudioSource>();
-		var stamper = Sprited(stamp.gameObject, "Stamper");
+		var stamper = JobScenes.Sprited(stamp.gameObject, "Stamper");
 		stamper.AddComponent<AudioSource>();
 		stamp.Stamper = stamper.AddComponent<AlphaScript>();
 		return stamp;
@@ -239,58 +218,45 @@ public static class PassportScenes
 	// start button or the backpack / energy upgrades), the locked view and the completed view.
 	public static void SouvenirPopup()
 	{
-		var root = new GameObject("SouvenirPopUpScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("SouvenirPopUpScene");
 		var popup = root.AddComponent<SouvenirPopupScript>();
 		popup.SouvenirContainer = Scenes.Child(root, "Souvenir", false);
 		var content = popup.SouvenirContainer;
-		popup.SouvenirTitle = Text(content, "Title").gameObject;
-		popup.SouvenirDescription = Text(content, "Description").gameObject;
-		popup.SouvenirImageDescription = Text(content, "ImageDescription");
+		popup.SouvenirTitle = CityScenes.Text(content, "Title").gameObject;
+		popup.SouvenirDescription = CityScenes.Text(content, "Description").gameObject;
+		popup.SouvenirImageDescription = CityScenes.Text(content, "ImageDescription");
 		popup.SouvenirImage = Scenes.Child(content, "Image");
 		popup.SouvenirPhoto = CityScenes.Image(popup.SouvenirImage);
 		popup.SouvenirPhoto.Image.gameObject.AddComponent<AlphaScript>();
 		popup.MeasureImage = popup.SouvenirPhoto.MeasureImage;
 		popup.PhotoLoadingObject = Scenes.Child(content, "PhotoLoading", false);
-		popup.EnergyCostText = Text(content, "EnergyCost");
-		var energy = Scenes.Child(content, "Energy");
-		popup.EnergySymbols = energy.AddComponent<EnergyWeatherSymbols>();
-		popup.EnergySymbols.SunSymbol = Scenes.Child(energy, "Sun").AddComponent<EnergyWeatherSymbol>();
-		popup.EnergySymbols.RainSymbol = Scenes.Child(energy, "Rain").AddComponent<EnergyWeatherSymbol>();
-		popup.EnergySymbols.SnowSymbol = Scenes.Child(energy, "Snow").AddComponent<EnergyWeatherSymbol>();
+		popup.EnergyCostText = CityScenes.Text(content, "EnergyCost");
+		popup.EnergySymbols = JobLoopScenes.EnergySymbols(content);
 		popup.SouvenirTicketPriceContainer = Scenes.Child(content, "TicketPrice", false);
-		popup.SouvenirTicketPriceText = Text(popup.SouvenirTicketPriceContainer, "Text");
+		popup.SouvenirTicketPriceText = CityScenes.Text(popup.SouvenirTicketPriceContainer, "Text");
 		var items = Scenes.Child(content, "Items");
 		popup.AlphaItemsScript = items.AddComponent<AlphaScript>();
 		popup.SouvenirItemEnabled = CityScenes.Image(Scenes.Child(items, "Item"));
 		popup.LockIcon = Scenes.Child(content, "Lock", false);
-		var start = Button<SouvenirButtonScript>(content, "StartButton", new Vector3(0, -3, -1));
+		var start = JobScenes.Button<SouvenirButtonScript>(content, "StartButton", new Vector3(0, -3, -1));
 		start.souvenirPopup = popup;
 		start.gameObject.AddComponent<AlphaScript>();
 		popup.StartButton = start.gameObject;
-		var backpack = Button<BackpackUpgradeController>(content, "BackpackButton", new Vector3(-2, -3, -1));
+		var backpack = JobScenes.Button<BackpackUpgradeController>(content, "BackpackButton", new Vector3(-2, -3, -1));
 		backpack.gameObject.AddComponent<AlphaScript>();
-		backpack.CurrentItemsText = Text(backpack.gameObject, "Items");
+		backpack.CurrentItemsText = CityScenes.Text(backpack.gameObject, "Items");
 		backpack.BagImage = CityScenes.Image(Scenes.Child(backpack.gameObject, "Bag"));
 		backpack.UpgradeIcon = Scenes.Child(backpack.gameObject, "Upgrade", false);
 		backpack.BackpackFullIcon = Scenes.Child(backpack.gameObject, "Full", false);
 		backpack.CheckMarkIcon = Scenes.Child(backpack.gameObject, "Check", false);
 		popup.BuyBackpackButton = backpack;
-		var upgrade = Button<EnergyUpgradeController>(content, "EnergyUpgradeButton", new Vector3(2, -3, -1));
-		upgrade.gameObject.AddComponent<EnergyUpgradeButton>().ButtonController = upgrade;
-		upgrade.ParentController = root;
-		upgrade.EnergyItemImage = CityScenes.Image(Scenes.Child(upgrade.gameObject, "Item"));
-		upgrade.PlusIcon = Scenes.Child(upgrade.gameObject, "Plus", false);
-		upgrade.AmountObject = Scenes.Child(upgrade.gameObject, "Amount", false);
-		upgrade.AmountText = Text(upgrade.AmountObject, "Text");
-		popup.EnergyUpgradeButton = upgrade;
+		popup.EnergyUpgradeButton = JobLoopScenes.EnergyUpgrade(JobScenes.Button<EnergyUpgradeController>(content, "EnergyUpgradeButton", new Vector3(2, -3, -1)), root);
 
 		popup.SouvenirLockedContainer = Scenes.Child(root, "Locked", false);
-		popup.SouvenirLockedTitle = Text(popup.SouvenirLockedContainer, "Title").gameObject;
-		popup.SouvenirLockedDescription = Text(popup.SouvenirLockedContainer, "Description").gameObject;
+		popup.SouvenirLockedTitle = CityScenes.Text(popup.SouvenirLockedContainer, "Title").gameObject;
+		popup.SouvenirLockedDescription = CityScenes.Text(popup.SouvenirLockedContainer, "Description").gameObject;
 		popup.SouvenirViewContainer = Scenes.Child(root, "View", false);
-		popup.SouvenirViewDescription = Text(popup.SouvenirViewContainer, "Description").gameObject;
+		popup.SouvenirViewDescription = CityScenes.Text(popup.SouvenirViewContainer, "Description").gameObject;
 		popup.SouvenirItemCompleted = CityScenes.Image(Scenes.Child(popup.SouvenirViewContainer, "Item"));
 		root.SetActive(true);
 	}
@@ -299,59 +265,22 @@ public static class PassportScenes
 	// ticket award, the friends' toplist, the collect and postcard buttons.
 	public static void PostSouvenirPopup()
 	{
-		var root = new GameObject("PostSouvenirPopUpScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("PostSouvenirPopUpScene");
 		var post = root.AddComponent<PostSouvenirPopupScript>();
 		var content = post.PopUpContentObject = Scenes.Child(root, "Content", false);
-		post.SouvenirTitle = Text(content, "Title").gameObject;
-		post.SouvenirDescription = Text(content, "Description").gameObject;
-		post.RewardTotal = Text(content, "RewardTotal").gameObject;
+		post.SouvenirTitle = CityScenes.Text(content, "Title").gameObject;
+		post.SouvenirDescription = CityScenes.Text(content, "Description").gameObject;
+		post.RewardTotal = CityScenes.Text(content, "RewardTotal").gameObject;
 		post.TicketAward = Scenes.Child(content, "TicketAward", false);
 		post.SouvenirImageLoader = CityScenes.Image(Scenes.Child(content, "SouvenirImage"));
-		post.ToplistSouvenirMeasureImage = Sprited(content, "ToplistMeasure").GetComponent<SpriteRenderer>();
+		post.ToplistSouvenirMeasureImage = JobScenes.Sprited(content, "ToplistMeasure").GetComponent<SpriteRenderer>();
 
-		var header = Scenes.Child(content, "Header");
-		var bar = post.ProgressBarSettings = header.AddComponent<QuestionHeaderBarSettings>();
-		bar.headerSpriteRenderer = Sprited(header, "HeaderSprite").GetComponent<SpriteRenderer>();
-		bar.HeaderSprites = new Sprite[10];
-		for (int i = 0; i < 10; i++)
-			bar.HeaderSprites[i] = JobScenes.Blank("Header" + (i + 1));
-		bar.BarMarker = Scenes.Child(header, "BarMarker", false);
-		bar.DiplomaAwardContainer = Scenes.Child(header, "DiplomaAward", false);
-		bar.DiplomaAwardObject = Award(bar.DiplomaAwardContainer);
-		bar.SouvenirAwardContainer = Scenes.Child(header, "SouvenirAward", false);
-		bar.SouvenirAwardObject = post.SouvenirAwardObject = Award(bar.SouvenirAwardContainer);
-		var progress = post.ProgressBar = Sprited(header, "ProgressBar");
-		var progressBar = progress.AddComponent<ProgressBar>();
-		progressBar.ProgressStars = Scenes.Child(progress, "Stars");
-		progressBar.ProgressStars.AddComponent<ParticleSystem>();
-		progressBar.ProgressGlow = Scenes.Child(progress, "Glow");
-		progressBar.ProgressGlow.AddComponent<ParticleSystem>();
+		var bar = post.ProgressBarSettings = JobLoopScenes.Header(content, false);
+		post.SouvenirAwardObject = bar.SouvenirAwardObject;
+		post.ProgressBar = JobLoopScenes.Progress(bar.gameObject);
+		post.JobToplistControllerObject = JobLoopScenes.Toplist(content, "Diploma");
 
-		var toplist = post.JobToplistControllerObject = Scenes.Child(content, "Toplist").AddComponent<JobToplistController>();
-		toplist.ConnectedContainer = Scenes.Child(toplist.gameObject, "Connected", false);
-		var connected = toplist.ConnectedContainer.AddComponent<JobToplistConnected>();
-		connected.Controller = toplist;
-		connected.FriendsContainer = Scenes.Child(toplist.ConnectedContainer, "Friends");
-		connected.ListScroll = connected.FriendsContainer.AddComponent<ListScrollScript>();
-		connected.LoadingTimeglass = Scenes.Child(toplist.ConnectedContainer, "LoadingTimeglass", false);
-		connected.LoadingTimeglass.AddComponent<Animator>();
-		connected.HeightObject = Sprited(toplist.ConnectedContainer, "Height").GetComponent<SpriteRenderer>();
-		connected.JobDiplomas = new[] { JobScenes.Blank("Diploma1"), JobScenes.Blank("Diploma2"), JobScenes.Blank("Diploma3") };
-		connected.FriendTemplate = Scenes.Child(connected.FriendsContainer, "FriendTemplate", false);
-		var friend = connected.FriendTemplate.AddComponent<JobToplistFriendItem>();
-		friend.Crown = Scenes.Child(friend.gameObject, "Crown", false);
-		friend.Crown.AddComponent<Animator>();
-		friend.MeBackground = Scenes.Child(friend.gameObject, "Me", false);
-		friend.Diploma = Sprited(friend.gameObject, "Diploma", false);
-		friend.PositionText = Text(friend.gameObject, "Position");
-		friend.NameText = Text(friend.gameObject, "Name");
-		friend.EarnedText = Text(friend.gameObject, "Earned");
-		friend.Image = CityScenes.Image(Scenes.Child(friend.gameObject, "Picture"));
-		toplist.NotConnectedContainer = Scenes.Child(toplist.gameObject, "NotConnected", false);
-
-		var collect = Sprited(content, "CollectButton");
+		var collect = JobScenes.Sprited(content, "CollectButton");
 		collect.transform.localPosition = new Vector3(0, -3.5f, -1);
 		collect.AddComponent<CircleCollider2D>();
 		collect.AddComponent<PostSouvenirCollectButtonScript>();
@@ -359,37 +288,18 @@ public static class PassportScenes
 		collect.AddComponent<AlphaScript>();
 		collect.AddComponent<DestroyOnClick>().objectToDestroy = root;
 		post.AcceptSalaryButton = collect;
-		var share = Button<PostJobFacebookShareButtonScript>(content, "PostcardButton", new Vector3(2, -3.5f, -1));
+		var share = JobScenes.Button<PostJobFacebookShareButtonScript>(content, "PostcardButton", new Vector3(2, -3.5f, -1));
 		share.gameObject.AddComponent<Animator>().enabled = false;
 		share.gameObject.AddComponent<AlphaScript>();
 		post.SendPostcardButton = share.gameObject;
 		root.SetActive(true);
 	}
 
-	// An award on the progress bar: its sprite, the awarded sprite (hidden renderer), halo and stamps.
-	static QuestionGameAward Award(GameObject parent)
-	{
-		var go = Sprited(parent, "Award");
-		go.AddComponent<Animator>();
-		var award = go.AddComponent<QuestionGameAward>();
-		award.activeAward = Sprited(go, "Active");
-		award.activeAward.GetComponent<SpriteRenderer>().enabled = false;
-		award.Halo = Scenes.Child(go, "Halo", false);
-		award.FailStamp = Scenes.Child(award.activeAward, "FailStamp", false);
-		award.SuccessStamp = Scenes.Child(award.activeAward, "SuccessStamp", false);
-		award.Stamp = Sprited(go, "Stamp", false);
-		award.Stamp.AddComponent<AlphaScript>();
-		award.Stamp.AddComponent<AudioSource>();
-		return award;
-	}
-
 	// Root "AchievementsPopup": the scrolling list made from an inactive row template (texts, rewards, progress bar,
 	// claim button, completed mark).
 	public static void AchievementsPopup()
 	{
-		var root = new GameObject("AchievementsPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("AchievementsPopup");
 		var popup = root.AddComponent<AchievementsPopup>();
 		popup.Content = Scenes.Child(root, "Content", false);
 		popup.AchievementsContainer = Scenes.Child(popup.Content, "List");
@@ -398,22 +308,22 @@ public static class PassportScenes
 		row.transform.localPosition = new Vector3(0, 3, -1);
 		popup.AchievementTemplate = row;
 		var item = row.AddComponent<AchievementItemScript>();
-		item.TitleText = Text(row, "Title");
-		item.DescriptionText = Text(row, "Description");
-		item.CompletedBackground = Sprited(row, "CompletedBackground", false);
-		item.NotCompletedBackground = Sprited(row, "Background");
+		item.TitleText = CityScenes.Text(row, "Title");
+		item.DescriptionText = CityScenes.Text(row, "Description");
+		item.CompletedBackground = JobScenes.Sprited(row, "CompletedBackground", false);
+		item.NotCompletedBackground = JobScenes.Sprited(row, "Background");
 		item.RewardsContainer = Scenes.Child(row, "Rewards");
 		item.RewardsContainer.AddComponent<Animator>();
-		item.TicketsAmountText = Text(item.RewardsContainer, "Tickets");
-		item.CoinsAmountText = Text(item.RewardsContainer, "Coins");
+		item.TicketsAmountText = CityScenes.Text(item.RewardsContainer, "Tickets");
+		item.CoinsAmountText = CityScenes.Text(item.RewardsContainer, "Coins");
 		item.CompletedContainer = Scenes.Child(row, "Completed", false);
 		item.CompletedContainer.AddComponent<Animator>().enabled = false;
 		item.ClaimContainer = Scenes.Child(row, "Claim", false);
-		Button<AchievementItemClaimScript>(item.ClaimContainer, "ClaimButton", new Vector3(0.5f, -0.5f, -0.1f)).Achievement = item;
+		JobScenes.Button<AchievementItemClaimScript>(item.ClaimContainer, "ClaimButton", new Vector3(0.5f, -0.5f, -0.1f)).Achievement = item;
 		item.ProgressContainer = Scenes.Child(row, "Progress");
-		item.ProgressText = Text(item.ProgressContainer, "Text");
+		item.ProgressText = CityScenes.Text(item.ProgressContainer, "Text");
 		item.ProgressBar = Scenes.Child(item.ProgressContainer, "Bar");
-		item.ProgressBarMid = Sprited(item.ProgressBar, "Mid");
+		item.ProgressBarMid = JobScenes.Sprited(item.ProgressBar, "Mid");
 		root.SetActive(true);
 	}
 
@@ -423,46 +333,35 @@ public static class PassportScenes
 		var go = new GameObject("ReceivedAchievement");
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<Animator>().enabled = false;
-		go.AddComponent<ReceivedAchievementScript>().AchievementNameText = Text(go, "Name");
-		AnimatorEvent.Add(go, "Disappear", 0.5f, "AnimationCompleted");
+		go.AddComponent<ReceivedAchievementScript>().AchievementNameText = CityScenes.Text(go, "Name");
+		AnimationEventHost.Add(go, 0.5f, "AnimationCompleted", AnimationEventHost.Cues.Trigger, "Disappear");
 		return go;
-	}
-
-	static Sprite[] Blanks(string name, int count)
-	{
-		var sprites = new Sprite[count];
-		for (int i = 0; i < count; i++)
-			sprites[i] = JobScenes.Blank(name + (i + 1));
-		return sprites;
 	}
 
 	// Root "GuitarPopup": the guitar, its box and the next guitar, the countdown and tickets, the ready / waiting /
 	// upgrade buttons (their container animates closed while a claim runs) and the guitar music.
 	public static void GuitarPopup()
 	{
-		var root = new GameObject("GuitarPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("GuitarPopup");
 		var guitar = root.AddComponent<GuitarPopupScript>();
-		guitar.GuitarSprites = Blanks("Guitar", 3);
-		guitar.BoxSprites = Blanks("Box", 3);
-		guitar.GuitarImage = Sprited(root, "Guitar").GetComponent<SpriteRenderer>();
-		guitar.GuitarBox = Sprited(root, "Box").GetComponent<SpriteRenderer>();
+		guitar.GuitarSprites = JobScenes.Blanks("Guitar", 3);
+		guitar.BoxSprites = JobScenes.Blanks("Box", 3);
+		guitar.GuitarImage = JobScenes.Sprited(root, "Guitar").GetComponent<SpriteRenderer>();
+		guitar.GuitarBox = JobScenes.Sprited(root, "Box").GetComponent<SpriteRenderer>();
 		guitar.GuitarBox.gameObject.AddComponent<AlphaScript>();
-		guitar.NextGuitarImage = Sprited(root, "NextGuitar").GetComponent<SpriteRenderer>();
+		guitar.NextGuitarImage = JobScenes.Sprited(root, "NextGuitar").GetComponent<SpriteRenderer>();
 		guitar.UpgradeArrow = Scenes.Child(root, "UpgradeArrow", false);
 		guitar.UpgradeComplete = Scenes.Child(root, "UpgradeComplete", false);
-		guitar.Countdown = Text(root, "Countdown");
-		guitar.TicketsText = Text(root, "Tickets");
+		guitar.Countdown = CityScenes.Text(root, "Countdown");
+		guitar.TicketsText = CityScenes.Text(root, "Tickets");
 		guitar.IntroOverlay = Scenes.Child(root, "IntroOverlay", false);
 		guitar.ButtonsContainer = Scenes.Child(root, "Buttons", false);
 		guitar.ButtonsContainer.AddComponent<Animator>();
-		var ready = Button<GuitarClaimButton>(guitar.ButtonsContainer, "ReadyButton", new Vector3(-1, -3, -1));
+		var ready = JobScenes.Button<GuitarClaimButton>(guitar.ButtonsContainer, "ReadyButton", new Vector3(-1, -3, -1), false);
 		ready.Guitar = guitar;
 		guitar.ReadyButton = ready.gameObject;
-		ready.gameObject.SetActive(false);
-		guitar.WaitingButton = Sprited(guitar.ButtonsContainer, "WaitingButton", false);
-		var upgrade = Button<GuitarUpgradeButton>(guitar.ButtonsContainer, "UpgradeButton", new Vector3(1, -3, -1));
+		guitar.WaitingButton = JobScenes.Sprited(guitar.ButtonsContainer, "WaitingButton", false);
+		var upgrade = JobScenes.Button<GuitarUpgradeButton>(guitar.ButtonsContainer, "UpgradeButton", new Vector3(1, -3, -1));
 		upgrade.Guitar = guitar;
 		guitar.UpgradeButton = upgrade.gameObject;
 		guitar.GuitarClips = new[] { new AudioClip() };
@@ -474,13 +373,11 @@ public static class PassportScenes
 	// Root "DailyRewardsPopup": the title and the seven days (backgrounds, reward, tick, amounts, tomorrow note).
 	public static void DailyRewardsPopup()
 	{
-		var root = new GameObject("DailyRewardsPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("DailyRewardsPopup");
 		var popup = root.AddComponent<DailyRewardsPopup>();
 		popup.Content = Scenes.Child(root, "Content", false);
-		popup.TitleText = Text(popup.Content, "Title");
-		popup.BottomText = Text(popup.Content, "Bottom").gameObject;
+		popup.TitleText = CityScenes.Text(popup.Content, "Title");
+		popup.BottomText = CityScenes.Text(popup.Content, "Bottom").gameObject;
 		popup.DayScripts = new DailyRewardDayScript[7];
 		for (int i = 0; i < 7; i++)
 		{
@@ -488,19 +385,19 @@ public static class PassportScenes
 			day.transform.localPosition = new Vector3(-3 + i, 0, -1);
 			day.DailyRewardScript = popup;
 			day.Day = i + 1;
-			day.InactiveDayBackground = Sprited(day.gameObject, "Inactive");
+			day.InactiveDayBackground = JobScenes.Sprited(day.gameObject, "Inactive");
 			day.InactiveDayBackground.AddComponent<AlphaScript>();
-			day.ActiveDayBackground = Sprited(day.gameObject, "Active", false);
+			day.ActiveDayBackground = JobScenes.Sprited(day.gameObject, "Active", false);
 			day.ActiveDayBackground.AddComponent<AlphaScript>();
-			day.ActiveReward = Sprited(day.gameObject, "Reward", false);
+			day.ActiveReward = JobScenes.Sprited(day.gameObject, "Reward", false);
 			day.ActiveReward.AddComponent<Animator>();
-			day.ActiveTick = Sprited(day.gameObject, "Tick", false);
+			day.ActiveTick = JobScenes.Sprited(day.gameObject, "Tick", false);
 			day.ActiveTick.AddComponent<DailyRewardTick>().DayScript = day;
 			day.ActiveTickParticles = Scenes.Child(day.ActiveTick, "Particles", false);
 			day.TomorrowContainer = Scenes.Child(day.gameObject, "Tomorrow", false);
-			day.DayText = Text(day.gameObject, "Day");
-			day.AmountText = Text(day.gameObject, "Amount");
-			day.Amount2Text = Text(day.gameObject, "Amount2");
+			day.DayText = CityScenes.Text(day.gameObject, "Day");
+			day.AmountText = CityScenes.Text(day.gameObject, "Amount");
+			day.Amount2Text = CityScenes.Text(day.gameObject, "Amount2");
 		}
 		root.SetActive(true);
 	}
@@ -509,30 +406,28 @@ public static class PassportScenes
 	// description, location and city marks, object and reward, the accept / deliver button) and the active-quest view.
 	public static void QuestPopup()
 	{
-		var root = new GameObject("QuestPopUpScene");
-		root.SetActive(false);
-		root.AddComponent<Popup>().AllowShow = false;
+		var root = Scenes.Popup("QuestPopUpScene", false);
 		var quest = root.AddComponent<QuestPopupScript>();
 		quest.Talker = Scenes.Child(root, "Talker", false).AddComponent<QuestTalkScript>();
 		quest.Talker.transform.localPosition = new Vector3(0, 0, -3);
 		quest.Talker.Image = CityScenes.Image(Scenes.Child(quest.Talker.gameObject, "Character"));
-		quest.Talker.ImageShadow = Sprited(quest.Talker.gameObject, "Shadow").GetComponent<SpriteRenderer>();
+		quest.Talker.ImageShadow = JobScenes.Sprited(quest.Talker.gameObject, "Shadow").GetComponent<SpriteRenderer>();
 
 		var content = quest.QuestContainer = Scenes.Child(root, "Quest", false);
-		quest.QuestTitle = Text(content, "Title");
-		quest.QuestCharacterName = Text(content, "Character");
-		quest.QuestDescription = Text(content, "Description");
-		quest.QuestLocationName = Text(content, "Location");
+		quest.QuestTitle = CityScenes.Text(content, "Title");
+		quest.QuestCharacterName = CityScenes.Text(content, "Character");
+		quest.QuestDescription = CityScenes.Text(content, "Description");
+		quest.QuestLocationName = CityScenes.Text(content, "Location");
 		quest.QuestCharacterImage = CityScenes.Image(Scenes.Child(content, "CharacterImage"));
-		quest.QuestCharacterImageShadow = Sprited(content, "CharacterShadow").GetComponent<SpriteRenderer>();
+		quest.QuestCharacterImageShadow = JobScenes.Sprited(content, "CharacterShadow").GetComponent<SpriteRenderer>();
 		quest.QuestObjectImage = CityScenes.Image(Scenes.Child(content, "Object"));
 		quest.QuestRewardImage = CityScenes.Image(Scenes.Child(content, "Reward"));
 		quest.QuestCitiesContainer = Cities(content);
-		Button<QuestButtonScript>(content, "AcceptButton", new Vector3(0, -3, -1)).QuestPopup = quest;
+		JobScenes.Button<QuestButtonScript>(content, "AcceptButton", new Vector3(0, -3, -1)).QuestPopup = quest;
 
 		var view = quest.QuestViewContainer = Scenes.Child(root, "View", false);
-		quest.QuestViewDescription = Text(view, "Description").gameObject;
-		quest.QuestViewLocationName = Text(view, "Location");
+		quest.QuestViewDescription = CityScenes.Text(view, "Description").gameObject;
+		quest.QuestViewLocationName = CityScenes.Text(view, "Location");
 		quest.QuestViewObjectImage = CityScenes.Image(Scenes.Child(view, "Object"));
 		quest.QuestViewRewardImage = CityScenes.Image(Scenes.Child(view, "Reward"));
 		quest.QuestViewCitiesContainer = Cities(view);
@@ -544,26 +439,23 @@ public static class PassportScenes
 	{
 		var cities = Scenes.Child(parent, "Cities");
 		foreach (int id in new[] { 6, 7, 8, 9, 10 })
-			Sprited(cities, "City_" + id, false);
+			JobScenes.Sprited(cities, "City_" + id, false);
 		return cities;
 	}
 
 	// Root "EncounterPopup": the character's silhouette (its speech bubbles go under it) and the answer button template.
 	public static void EncounterPopup()
 	{
-		var root = new GameObject("EncounterPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("EncounterPopup");
 		var encounter = root.AddComponent<EncounterPopupScript>();
 		encounter.SilouhetteContainer = Scenes.Child(root, "Silhouette");
 		encounter.SilouhetteContainer.transform.localPosition = new Vector3(0, 0, -3);
 		encounter.Silouhette = CityScenes.Image(Scenes.Child(encounter.SilouhetteContainer, "Image"));
 		var answers = Scenes.Child(root, "Answers");
 		answers.transform.localPosition = new Vector3(0, 0, -3);
-		var answer = Button<EncounterConversationAnswerButton>(answers, "AnswerButton", Vector3.zero);
-		answer.gameObject.SetActive(false);
+		var answer = JobScenes.Button<EncounterConversationAnswerButton>(answers, "AnswerButton", Vector3.zero, false);
 		answer.EncounterPopup = encounter;
-		answer.Text = Text(answer.gameObject, "Text");
+		answer.Text = CityScenes.Text(answer.gameObject, "Text");
 		encounter.AnswerButton = answer.gameObject;
 		root.SetActive(true);
 	}
@@ -571,17 +463,15 @@ public static class PassportScenes
 	// Root "SocialPopup" (the walkers' social pin): the rate button whose five stars fold out.
 	public static void SocialPopup()
 	{
-		var root = new GameObject("SocialPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
-		var rate = Button<RateButton>(root, "RateButton", new Vector3(0, 2, -1));
+		var root = Scenes.Popup("SocialPopup");
+		var rate = JobScenes.Button<RateButton>(root, "RateButton", new Vector3(0, 2, -1));
 		rate.SocialExclamationMark = Scenes.Child(rate.gameObject, "Exclamation", false);
 		rate.RateStarsContainer = Scenes.Child(root, "RateStars");
 		rate.RateStarsContainer.AddComponent<Animator>();
 		rate.Stars = new GameObject[5];
 		for (int i = 0; i < 5; i++)
 		{
-			var star = Button<RateStar>(rate.RateStarsContainer, "Star" + (i + 1), new Vector3(-2 + i, 0, -1));
+			var star = JobScenes.Button<RateStar>(rate.RateStarsContainer, "Star" + (i + 1), new Vector3(-2 + i, 0, -1));
 			star.GetComponent<SpriteRenderer>().color = new Color(0.5f, 0.5f, 0.5f, 1);
 			star.RateButtonController = rate;
 			star.RateNumber = i + 1;
@@ -593,8 +483,8 @@ public static class PassportScenes
 	// The HUD's level button with its XP bar (CityScenes' menu has none yet).
 	public static XpLevelButton XpButton(GameObject menu)
 	{
-		var button = Button<XpLevelButton>(menu, "XpButton", new Vector3(-2.2f, 3.5f, 0));
-		Sprited(button.gameObject, "XpBar").AddComponent<XpProgressBar>();
+		var button = JobScenes.Button<XpLevelButton>(menu, "XpButton", new Vector3(-2.2f, 3.5f, 0));
+		JobScenes.Sprited(button.gameObject, "XpBar").AddComponent<XpProgressBar>();
 		return button;
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using TMPro;
 using UnityEngine;
 
@@ -38,28 +37,19 @@ public static class QuizScenes
 		return loader;
 	}
 
-	static Sprite[] Blanks(string name, int count)
-	{
-		var sprites = new Sprite[count];
-		for (int i = 0; i < count; i++)
-			sprites[i] = JobScenes.Blank(name + (i + 1));
-		return sprites;
-	}
-
 	// Root "SortGame": four numbered boxes above four draggable answers, cash counter with timer, intro.
 	public static void SortGame()
 	{
 		Scenes.Cameras();
-		var root = new GameObject("SortGame");
-		root.SetActive(false);
+		var root = Scenes.Root("SortGame");
 		var game = root.AddComponent<SortGameController>();
 		game.CashCounter = JobScenes.CashCounter(root);
 		game.IntroContainer = JobScenes.Intro(root);
 		game.MusicSource = JobScenes.Sound(root, "Music");
 		game.MusicClips = new[] { new AudioClip() };
 		game.AllCorrectSource = JobScenes.Sound(root, "AllCorrect");
-		game.questionText = JobScenes.Text(root, "Question");
-		game.questionNoText = JobScenes.Text(root, "QuestionNo");
+		game.questionText = CityScenes.Text(root, "Question");
+		game.questionNoText = CityScenes.Text(root, "QuestionNo");
 		var boxes = new SortBox[4];
 		var answers = new SortDragItem[4];
 		for (int i = 0; i < 4; i++)
@@ -71,7 +61,7 @@ public static class QuizScenes
 			answers[i].gameObject.AddComponent<Animator>();
 			answers[i].gameObject.AddComponent<AlphaScript>();
 			answers[i].Controller = game;
-			answers[i].Text = JobScenes.Text(answers[i].gameObject, "Text");
+			answers[i].Text = CityScenes.Text(answers[i].gameObject, "Text");
 			answers[i].DefaultSprite = JobScenes.Blank("SortItem");
 			answers[i].CorrectSprite = JobScenes.Blank("SortItemCorrect");
 			answers[i].IncorrectSprite = JobScenes.Blank("SortItemIncorrect");
@@ -92,15 +82,14 @@ public static class QuizScenes
 	public static void ImageGame()
 	{
 		Scenes.Cameras();
-		var root = new GameObject("ImageGame");
-		root.SetActive(false);
+		var root = Scenes.Root("ImageGame");
 		var game = root.AddComponent<ImageGameController>();
 		game.CashCounter = JobScenes.CashCounter(root);
 		game.IntroContainer = JobScenes.Intro(root);
 		game.MusicSource = JobScenes.Sound(root, "Music");
 		game.MusicClips = new[] { new AudioClip() };
 		game.CurrentItemContainer = Scenes.Child(root, "CurrentItem");
-		game.CurrentItemText = JobScenes.Text(game.CurrentItemContainer, "Text");
+		game.CurrentItemText = CityScenes.Text(game.CurrentItemContainer, "Text");
 		var image = Scenes.Child(root, "Image");
 		game.ImageContainer = image.AddComponent<AlphaScript>();
 		game.ImageLoader = Image(image, "Loader", new Vector2(8, 4));
@@ -128,26 +117,25 @@ public static class QuizScenes
 	public static void Question()
 	{
 		Scenes.Cameras();
-		var root = new GameObject("Question");
-		root.SetActive(false);
+		var root = Scenes.Root("Question");
 		var handler = Scenes.Child(root, "QuestionHandler");
 		var game = handler.AddComponent<QuestionController>();
 		game.IntroContainer = JobScenes.Intro(root);
 		game.MusicSource = JobScenes.Sound(root, "Music");
 		game.MusicClips = new[] { new AudioClip() };
 		game.QuestionsHeader = Header(root);
-		game.nameText = JobScenes.Text(root, "Name").gameObject;
-		game.questionNumberText = JobScenes.Text(root, "QuestionNumber").gameObject;
-		game.shortQuestionText = JobScenes.Text(root, "ShortQuestion").gameObject;
+		game.nameText = CityScenes.Text(root, "Name").gameObject;
+		game.questionNumberText = CityScenes.Text(root, "QuestionNumber").gameObject;
+		game.shortQuestionText = CityScenes.Text(root, "ShortQuestion").gameObject;
 		game.timerObject = Scenes.Child(root, "Timer");
-		game.counterText = JobScenes.Text(game.timerObject, "Counter").gameObject;
+		game.counterText = CityScenes.Text(game.timerObject, "Counter").gameObject;
 		game.ProgressBar = Scenes.Child(root, "ProgressBar");
 		var bar = game.ProgressBar.AddComponent<ProgressBar>();
 		bar.ProgressStars = Particles(game.ProgressBar, "Stars");
 		bar.ProgressGlow = Particles(game.ProgressBar, "Glow");
 
 		var cash = Scenes.Child(root, "CashContainer").AddComponent<QuestionCashContainer>();
-		cash.CoinsText = JobScenes.Text(cash.gameObject, "Coins");
+		cash.CoinsText = CityScenes.Text(cash.gameObject, "Coins");
 		cash.CoinPrefab = Scenes.Child(cash.gameObject, "Coin", false);
 		cash.CoinPrefab.AddComponent<SpriteRenderer>();
 		cash.CoinPrefab.AddComponent<Rigidbody2D>().isKinematic = true;
@@ -159,22 +147,22 @@ public static class QuizScenes
 		game.doubleCashObject.QuestionControllerObject = game;
 		game.doubleCashObject.CashContainer = cash;
 		game.doubleCashObject.ParticleSystem = Particles(game.doubleCashObject.gameObject, "Particles");
-		AnimatorEvent.Add(game.doubleCashObject.gameObject, null, 1f, "StartCountingUpCash");
+		AnimationEventHost.Add(game.doubleCashObject.gameObject, 1f, "StartCountingUpCash", AnimationEventHost.Cues.Enabled);
 		game.ticketAwardObject = Scenes.Child(root, "TicketAward").AddComponent<QuestionTicketAward>();
 		game.ticketAwardObject.gameObject.AddComponent<Animator>();
 		game.ticketAwardObject.activeTicket = Scenes.Child(game.ticketAwardObject.gameObject, "ActiveTicket");
 		game.ticketAwardObject.ticketsObject = Scenes.Child(game.ticketAwardObject.gameObject, "Tickets").AddComponent<AlphaScript>();
 		game.ticketAwardObject.ParticleSystem = Particles(game.ticketAwardObject.gameObject, "Particles");
-		AnimatorEvent.Add(game.ticketAwardObject.gameObject, null, 1f, "StartCountingUpTickets");
+		AnimationEventHost.Add(game.ticketAwardObject.gameObject, 1f, "StartCountingUpTickets", AnimationEventHost.Cues.Enabled);
 
 		game.QuestionsContainer = Scenes.Child(root, "Questions");
 		var card = Scenes.Child(game.QuestionsContainer, "QuestionCard");
 		card.transform.localPosition = new Vector3(0, 3, 0);
 		game.QuestionObject = card.AddComponent<QuestionObjectScript>();
 		game.QuestionObject.TextQuestion = Scenes.Child(card, "TextQuestion");
-		game.QuestionObject.QuestionText = JobScenes.Text(game.QuestionObject.TextQuestion, "Text").gameObject;
+		game.QuestionObject.QuestionText = CityScenes.Text(game.QuestionObject.TextQuestion, "Text").gameObject;
 		game.QuestionObject.ImageQuestion = Scenes.Child(card, "ImageQuestion");
-		game.QuestionObject.ImageQuestionText = JobScenes.Text(game.QuestionObject.ImageQuestion, "Text").gameObject;
+		game.QuestionObject.ImageQuestionText = CityScenes.Text(game.QuestionObject.ImageQuestion, "Text").gameObject;
 		game.QuestionObject.QuestionImage = Image(game.QuestionObject.ImageQuestion, "Image", new Vector2(4, 2));
 		game.QuestionObject.QuestionImage.gameObject.AddComponent<BoxCollider2D>();
 		game.QuestionObject.QuestionImageLoading = Scenes.Child(game.QuestionObject.ImageQuestion, "Loading", false);
@@ -195,7 +183,7 @@ public static class QuizScenes
 	{
 		var answer = JobScenes.Button<T>(parent, "Answer" + number, new Vector3(number % 2 == 1 ? -2.5f : 2.5f, number <= 2 ? -1 : -3, -1));
 		answer.GetComponent<BoxCollider2D>().size = new Vector2(4, 1.5f);
-		JobScenes.Text(answer.gameObject, "Text");
+		CityScenes.Text(answer.gameObject, "Text");
 		foreach (string field in new[] { "normalSprite", "correctSprite", "incorrectSprite", "fadedSprite" })
 			typeof(T).GetField(field).SetValue(answer, JobScenes.Blank(field));
 		return answer;
@@ -215,7 +203,7 @@ public static class QuizScenes
 	{
 		var header = Scenes.Child(parent, "Header").AddComponent<QuestionHeaderBarSettings>();
 		header.headerSpriteRenderer = header.gameObject.AddComponent<SpriteRenderer>();
-		header.HeaderSprites = Blanks("Header", 10);
+		header.HeaderSprites = JobScenes.Blanks("Header", 10);
 		header.DiplomaAwardContainer = Scenes.Child(header.gameObject, "DiplomaAward");
 		header.DiplomaAwardObject = Award(header.DiplomaAwardContainer);
 		header.SouvenirAwardContainer = Scenes.Child(header.gameObject, "SouvenirAward");
@@ -226,8 +214,8 @@ public static class QuizScenes
 		header.x2Object = Scenes.Child(header.gameObject, "x2");
 		header.GrayDiplomaSprite = Scenes.Child(header.gameObject, "GrayDiploma").AddComponent<SpriteRenderer>();
 		header.AnimateDiplomaSprite = Scenes.Child(header.gameObject, "AnimateDiploma").AddComponent<SpriteRenderer>();
-		header.GrayDiplomaSprites = Blanks("GrayDiploma", 3);
-		header.SuccessDiplomaSprites = Blanks("SuccessDiploma", 3);
+		header.GrayDiplomaSprites = JobScenes.Blanks("GrayDiploma", 3);
+		header.SuccessDiplomaSprites = JobScenes.Blanks("SuccessDiploma", 3);
 		return header;
 	}
 
@@ -259,9 +247,7 @@ public static class QuizScenes
 	// buttons and a description field) and the close button.
 	public static void ReportQuestionsPopup()
 	{
-		var root = new GameObject("ReportQuestionsPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("ReportQuestionsPopup");
 		var popup = root.AddComponent<ReportQuestionsPopup>();
 		popup.QuestionsList = Scenes.Child(root, "List");
 		popup.QuestionsList.transform.localPosition = new Vector3(0, 0, -3);
@@ -270,10 +256,10 @@ public static class QuizScenes
 		popup.ReportedQuestionTemplate.transform.localPosition = new Vector3(0, 3, 0);
 		var row = popup.ReportedQuestionTemplate.AddComponent<ReportedQuestionListObject>();
 		row.ReportQuestionsController = popup;
-		row.QuestionText = JobScenes.Text(row.gameObject, "Question");
+		row.QuestionText = CityScenes.Text(row.gameObject, "Question");
 		row.QuestionImage = Image(row.gameObject, "Image", new Vector2(1, 1));
 		var description = JobScenes.Button<ReportQuestionInputField>(row.gameObject, "Description", new Vector3(0, -0.5f, -1));
-		description.tmp = row.UserDescription = JobScenes.Text(description.gameObject, "Text");
+		description.tmp = row.UserDescription = CityScenes.Text(description.gameObject, "Text");
 		description.DefaultLabel = Scenes.Child(description.gameObject, "Label");
 		row.Buttons = Scenes.Child(row.gameObject, "Buttons");
 		JobScenes.Button<ReportQuestionListButton>(row.Buttons, "WrongAnswer", new Vector3(-1.5f, -1.5f, -1)).QuestionListObject = row;
@@ -290,27 +276,26 @@ public static class QuizScenes
 	// calls Hidden, with the text and image layouts and their banners, four answers, game ticket, and the timer.
 	public static void SingleQuestion()
 	{
-		var root = new GameObject("SingleQuestion");
-		root.SetActive(false);
+		var root = Scenes.Root("SingleQuestion");
 		var game = root.AddComponent<SingleQuestionController>();
 		game.ObjectToDestroy = root;
 		var timer = Scenes.Child(root, "GameTimer");
-		JobScenes.Text(timer, "Text");
+		CityScenes.Text(timer, "Text");
 		game.GameTimer = timer.AddComponent<GameTimerScript>();
 		game.Content = Scenes.Child(root, "Content", false);
 		game.Content.transform.localPosition = new Vector3(0, 0, -3);
 		game.Content.AddComponent<Animator>();
 		game.Content.AddComponent<SingleQuestionContent>().Controller = game;
 		AnimationEventHost.Add(game.Content, 0.5f, "Shown");
-		AnimatorEvent.Add(game.Content, "Hide", 0.5f, "Hidden");
-		game.nameText = JobScenes.Text(game.Content, "Name").gameObject;
+		AnimationEventHost.Add(game.Content, 0.5f, "Hidden", AnimationEventHost.Cues.Trigger, "Hide");
+		game.nameText = CityScenes.Text(game.Content, "Name").gameObject;
 		game.questionObject = Scenes.Child(game.Content, "TextQuestion");
-		game.questionText = JobScenes.Text(game.questionObject, "Text").gameObject;
+		game.questionText = CityScenes.Text(game.questionObject, "Text").gameObject;
 		game.TextQuestionGlobal = Scenes.Child(game.questionObject, "Global", false);
 		game.TextQuestionCountry = Scenes.Child(game.questionObject, "Country", false);
 		game.TextQuestionCity = Scenes.Child(game.questionObject, "City", false);
 		game.imageQuestionObject = Scenes.Child(game.Content, "ImageQuestion");
-		game.shortQuestionText = JobScenes.Text(game.imageQuestionObject, "Text").gameObject;
+		game.shortQuestionText = CityScenes.Text(game.imageQuestionObject, "Text").gameObject;
 		game.imageObject = Image(game.imageQuestionObject, "Image", new Vector2(4, 2));
 		game.ImageLoadingObject = Scenes.Child(game.imageQuestionObject, "Loading");
 		game.ImageQuestionGlobal = Scenes.Child(game.imageQuestionObject, "Global", false);
@@ -331,9 +316,7 @@ public static class QuizScenes
 	// the scratch particles and the close button.
 	public static void Triss()
 	{
-		var root = new GameObject("TrissPopup");
-		root.SetActive(false);
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("TrissPopup");
 		var game = root.AddComponent<TrissGameController>();
 		game.Content = Scenes.Child(root, "Content");
 		game.Content.transform.localPosition = new Vector3(0, 0, -3);
@@ -349,7 +332,7 @@ public static class QuizScenes
 			var square = Scenes.Child(game.Content, "Square" + (i + 1)).AddComponent<TrissSquare>();
 			square.transform.localPosition = new Vector3(-2 + 2 * (i % 3), 2 - 2 * (i / 3), 0);
 			square.Image = Image(square.gameObject, "Image", new Vector2(1, 1));
-			square.Amount = JobScenes.Text(square.gameObject, "Amount");
+			square.Amount = CityScenes.Text(square.gameObject, "Amount");
 			square.WinObject = Scenes.Child(square.gameObject, "Win");
 			square.WinObject.AddComponent<AlphaScript>();
 			square.WinParticleObject = Particles(square.gameObject, "WinParticles", true);
@@ -378,38 +361,5 @@ public static class QuizScenes
 		game.CloseButton = close.AddComponent<TrissCloseButton>();
 		game.CloseButton.TrissController = game;
 		root.SetActive(true);
-	}
-}
-
-// The host's part of an animation clip started by an Animator trigger (or, with no trigger, by enabling the Animator):
-// Delay seconds later, calls Function.
-public class AnimatorEvent : MonoBehaviour
-{
-	public string Trigger;
-	public float Delay;
-	public string Function;
-	bool started;
-
-	public static void Add(GameObject go, string trigger, float delay, string function)
-	{
-		var host = go.AddComponent<AnimatorEvent>();
-		host.Trigger = trigger;
-		host.Delay = delay;
-		host.Function = function;
-	}
-
-	void Update()
-	{
-		var animator = GetComponent<Animator>();
-		if (started || !(Trigger == null ? animator.enabled : animator.WasTriggered(Trigger)))
-			return;
-		started = true;
-		StartCoroutine(play());
-	}
-
-	IEnumerator play()
-	{
-		yield return new WaitForSeconds(Delay);
-		SendMessage(Function);
 	}
 }

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 // The registration screen's buttons in SplashScene, the TextPopup scene and the SimplePopup prefab, wired as the editor would.
@@ -50,7 +49,7 @@ public static class RegistrationScenes
 	static RestoreInputField Field(GameObject parent, string name, float y, bool password)
 	{
 		var field = Button(parent, name, 0, y).AddComponent<RestoreInputField>();
-		field.tmp = Text(field.gameObject, "Text");
+		field.tmp = CityScenes.Text(field.gameObject, "Text");
 		field.Password = password;
 		field.KeybordType = password ? TouchScreenKeyboardType.Default : TouchScreenKeyboardType.EmailAddress;
 		field.ErrorBackground = Scenes.Child(field.gameObject, "ErrorBackground");
@@ -58,32 +57,26 @@ public static class RegistrationScenes
 		return field;
 	}
 
-	static TextMeshPro Text(GameObject parent, string name)
-	{
-		return Scenes.Child(parent, name).AddComponent<TextMeshPro>();
-	}
-
 	// Root "TextPopup": TextPopupScript with its hidden content (title, message, one OK or Yes/No buttons).
 	static void TextPopup()
 	{
-		var root = new GameObject("TextPopup");
-		root.SetActive(false);
+		var root = Scenes.Root("TextPopup");
 		var popup = root.AddComponent<TextPopupScript>();
 		popup.Content = Scenes.Child(root, "Content", false);
 		popup.Content.AddComponent<Animator>();
-		popup.TitleText = Text(popup.Content, "Title");
-		popup.MessageText = Text(popup.Content, "Message");
+		popup.TitleText = CityScenes.Text(popup.Content, "Title");
+		popup.MessageText = CityScenes.Text(popup.Content, "Message");
 		popup.OneButtonsContainer = Scenes.Child(popup.Content, "OneButton");
 		var ok = Button(popup.OneButtonsContainer, "OkButton", 0, -1.5f);
 		ok.AddComponent<TextPopupYesButton>().TextPopupScript = popup;
-		popup.OkButtonText = Text(ok, "Text");
+		popup.OkButtonText = CityScenes.Text(ok, "Text");
 		popup.TwoButtonsContainer = Scenes.Child(popup.Content, "TwoButtons");
 		var yes = Button(popup.TwoButtonsContainer, "YesButton", -1, -1.5f);
 		yes.AddComponent<TextPopupYesButton>().TextPopupScript = popup;
-		popup.YesButtonText = Text(yes, "Text");
+		popup.YesButtonText = CityScenes.Text(yes, "Text");
 		var no = Button(popup.TwoButtonsContainer, "NoButton", 1, -1.5f);
 		no.AddComponent<TextPopupNoButton>().TextPopupScript = popup;
-		popup.NoButtonText = Text(no, "Text");
+		popup.NoButtonText = CityScenes.Text(no, "Text");
 		root.SetActive(true);
 	}
 
@@ -93,11 +86,11 @@ public static class RegistrationScenes
 		var go = new GameObject("SimplePopup");
 		go.transform.position = new Vector3(0, 0, -7);
 		var handler = go.AddComponent<SimplePopupHandler>();
-		handler.titleTextMesh = Text(go, "Title").gameObject;
-		handler.textTextMesh = Text(go, "Text").gameObject;
+		handler.titleTextMesh = CityScenes.Text(go, "Title").gameObject;
+		handler.textTextMesh = CityScenes.Text(go, "Text").gameObject;
 		var button = Button(go, "Button", 0, -1.5f);
 		button.AddComponent<SetInactiveOnClick>().objectToSetInactive = go;
-		handler.buttonTextMesh = Text(button, "Text").gameObject;
+		handler.buttonTextMesh = CityScenes.Text(button, "Text").gameObject;
 		return go;
 	}
 }

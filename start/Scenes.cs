@@ -55,11 +55,41 @@ public static class Scenes
 		return go;
 	}
 
+	public static GameObject Child(GameObject parent, string name, Vector3 localPosition, bool active = true)
+	{
+		var go = Child(parent, name, active);
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	// A scene's root, inactive while it is built (its builder activates it once wired).
+	public static GameObject Root(string name)
+	{
+		var root = new GameObject(name);
+		root.SetActive(false);
+		return root;
+	}
+
+	// A popup scene's root: Root with the Popup that shows it.
+	public static GameObject Popup(string name, bool allowShow = true)
+	{
+		var root = Root(name);
+		root.AddComponent<Popup>().AllowShow = allowShow;
+		return root;
+	}
+
+	// A game scene's root (Root) and the camera rig beside it.
+	public static GameObject GameRoot(string name)
+	{
+		var root = Root(name);
+		Cameras();
+		return root;
+	}
+
 	// Root "SplashScene": StartupScript, the Ixsavel splash, logo, registration (buttons hidden) and loading objects; the camera rig.
 	public static void Splash()
 	{
-		var root = new GameObject("SplashScene");
-		root.SetActive(false);
+		var root = Root("SplashScene");
 		var startup = root.AddComponent<StartupScript>();
 		var ixsavel = Child(root, "Ixsavel");
 		ixsavel.AddComponent<SpriteRenderer>();
@@ -77,8 +107,7 @@ public static class Scenes
 	// Root "LoadingScene": LoadingSceneScript with its interstitial ad (inactive until a regular load wakes it).
 	public static void Loading()
 	{
-		var root = new GameObject("LoadingScene");
-		root.SetActive(false);
+		var root = Root("LoadingScene");
 		var ad = Child(root, "InterstitialAd", false).AddComponent<BpInterstitialAd>();
 		ad.AntennaAnimator = Child(ad.gameObject, "Antenna").AddComponent<Animator>();
 		ad.AntennaAnimator.enabled = false;

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 // The shops, item store, buy-item, item packages and backpack popups, wired as the editor would.
@@ -17,28 +16,6 @@ public static class ShopScenes
 		EngineLoop.RegisterScene("ItemsPackagePopup", ItemsPackage);
 		EngineLoop.RegisterScene("BackpackPopup", Backpack);
 		EngineLoop.RegisterScene("BackpackItemPopup", BackpackItemPopup);
-	}
-
-	static GameObject Popup(string name)
-	{
-		var root = new GameObject(name);
-		root.SetActive(false);
-		root.AddComponent<Popup>();
-		return root;
-	}
-
-	static GameObject Button(GameObject parent, string name, Vector3 localPosition, bool active = true)
-	{
-		var go = Scenes.Child(parent, name, active);
-		go.transform.localPosition = localPosition;
-		go.AddComponent<BoxCollider2D>();
-		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
-		return go;
-	}
-
-	static TextMeshPro Text(GameObject parent, string name)
-	{
-		return CityScenes.Text(parent, name);
 	}
 
 	static Sprite[] Sprites(int count)
@@ -64,15 +41,14 @@ public static class ShopScenes
 		go.AddComponent<Animator>();
 		var completed = go.AddComponent<ShopPurchaseCompletedScript>();
 		completed.SuccessParticles = Scenes.Child(go, "Particles").AddComponent<ParticleSystem>();
-		Button(go, "CloseButton", new Vector3(0, -2, -1)).AddComponent<ShopPurchaseCompletedClose>().PurchaseCompletedContainer = completed;
+		CityScenes.Button(go, "CloseButton", new Vector3(0, -2, -1)).AddComponent<ShopPurchaseCompletedClose>().PurchaseCompletedContainer = completed;
 		return completed;
 	}
 
 	// Root "ShopPopUpScene": ShopPopupScript with coin, ticket and free tabs, one row template each, and its panels.
 	static void ShopPopup()
 	{
-		var root = new GameObject("ShopPopUpScene");
-		root.SetActive(false);
+		var root = Scenes.Root("ShopPopUpScene");
 		var shop = root.AddComponent<ShopPopupScript>();
 		var content = shop.Content = Scenes.Child(root, "Content");
 		content.transform.localPosition = new Vector3(0, -15, 0);
@@ -84,17 +60,17 @@ public static class ShopScenes
 		shop.CoinShopItemSprites = Sprites(4);
 		shop.TicketShopItemSprites = Sprites(4);
 
-		var coinsTab = Button(content, "CoinsTab", new Vector3(-2, 4, -1));
+		var coinsTab = CityScenes.Button(content, "CoinsTab", new Vector3(-2, 4, -1));
 		coinsTab.AddComponent<ShopCoinsTabButtonScript>().ShopPopup = shop;
 		shop.CoinsTab = coinsTab.GetComponent<SpriteRenderer>();
-		var ticketsTab = Button(content, "TicketsTab", new Vector3(0, 4, -1));
+		var ticketsTab = CityScenes.Button(content, "TicketsTab", new Vector3(0, 4, -1));
 		ticketsTab.AddComponent<ShopTicketsTabButtonScript>().ShopPopup = shop;
 		shop.TicketsTab = ticketsTab.GetComponent<SpriteRenderer>();
-		var freeTab = Button(content, "FreeTab", new Vector3(2, 4, -1));
+		var freeTab = CityScenes.Button(content, "FreeTab", new Vector3(2, 4, -1));
 		freeTab.AddComponent<ShopFreeTabButtonScript>().ShopPopup = shop;
 		shop.FreeTab = freeTab.GetComponent<SpriteRenderer>();
 		var badge = Scenes.Child(freeTab, "FreeNotifications").AddComponent<ShopPopupFreeNotifications>();
-		badge.Text = Text(badge.gameObject, "Count");
+		badge.Text = CityScenes.Text(badge.gameObject, "Count");
 		badge.Animator = badge.gameObject.AddComponent<Animator>();
 		badge.Animator.enabled = false;
 
@@ -103,9 +79,9 @@ public static class ShopScenes
 		shop.FreeItemsContainer = Scenes.Child(content, "FreeItems");
 		shop.CoinsItemTemplate = ShopItem(shop, shop.CoinItemsContainer, "CoinsItem");
 		shop.TicketsItemTemplate = ShopItem(shop, shop.TicketItemsContainer, "TicketsItem");
-		Button(shop.FreeItemsContainer, "Offerwall", new Vector3(0, 2, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Offerwall;
-		Button(shop.FreeItemsContainer, "Video", new Vector3(0, 0, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Video;
-		Button(content, "CloseButton", new Vector3(3, 5, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
+		CityScenes.Button(shop.FreeItemsContainer, "Offerwall", new Vector3(0, 2, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Offerwall;
+		CityScenes.Button(shop.FreeItemsContainer, "Video", new Vector3(0, 0, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Video;
+		CityScenes.Button(content, "CloseButton", new Vector3(3, 5, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
 		root.SetActive(true);
 	}
 
@@ -115,21 +91,21 @@ public static class ShopScenes
 		go.transform.localPosition = new Vector3(0, 2, -1);
 		var item = go.AddComponent<ShopItemScript>();
 		item.ShopPopup = shop;
-		item.ItemNameText = Text(go, "Name");
-		item.ItemAmountText = Text(go, "Amount");
-		item.ItemPriceText = Text(go, "Price");
+		item.ItemNameText = CityScenes.Text(go, "Name");
+		item.ItemAmountText = CityScenes.Text(go, "Amount");
+		item.ItemPriceText = CityScenes.Text(go, "Price");
 		item.ItemImage = Scenes.Child(go, "Image").AddComponent<SpriteRenderer>();
 		item.ItemGreenRibbon = Scenes.Child(go, "GreenRibbon", false);
 		item.ItemPurpleRibbon = Scenes.Child(go, "PurpleRibbon", false);
-		item.ItemRibbonText = Text(go, "RibbonText");
-		Button(go, "BuyButton", new Vector3(2, 0, -1)).AddComponent<ShopItemBuyButtonScript>().ShopItem = item;
+		item.ItemRibbonText = CityScenes.Text(go, "RibbonText");
+		CityScenes.Button(go, "BuyButton", new Vector3(2, 0, -1)).AddComponent<ShopItemBuyButtonScript>().ShopItem = item;
 		return go;
 	}
 
 	// Root "CoinShopPopup": the older coin shop, its tile template, confirmation, bought and low-tickets panels.
 	static void CoinShop()
 	{
-		var root = Popup("CoinShopPopup");
+		var root = Scenes.Popup("CoinShopPopup");
 		var shop = root.AddComponent<CoinShopController>();
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
@@ -138,32 +114,32 @@ public static class ShopScenes
 		var tile = Scenes.Child(shop.ShopItemsContainer, "CoinShopItem", false);
 		var item = tile.AddComponent<CoinShopItemScript>();
 		item.Controller = shop;
-		item.ItemNameText = Text(tile, "Name");
-		item.ItemCostGainText = Text(tile, "CostGain");
+		item.ItemNameText = CityScenes.Text(tile, "Name");
+		item.ItemCostGainText = CityScenes.Text(tile, "CostGain");
 		item.ItemImage = Scenes.Child(tile, "Image").AddComponent<SpriteRenderer>();
-		item.ItemBuyButton = Button(tile, "BuyButton", new Vector3(0, -1, -1));
+		item.ItemBuyButton = CityScenes.Button(tile, "BuyButton", new Vector3(0, -1, -1));
 		item.ItemBuyButton.AddComponent<CoinShopBuyButton>().coinShopItem = item;
-		item.ItemTicketCostText = Text(tile, "TicketCost");
+		item.ItemTicketCostText = CityScenes.Text(tile, "TicketCost");
 		item.ItemTagImage = Scenes.Child(tile, "Tag");
-		item.ItemTagText = Text(item.ItemTagImage, "TagText");
+		item.ItemTagText = CityScenes.Text(item.ItemTagImage, "TagText");
 		shop.CoinShopItemPrefab = tile;
 		shop.warningLowTicketsPopUp = Scenes.Child(root, "LowTicketsWarning", false);
 
 		shop.popUpBuyConfirmation = Scenes.Child(root, "BuyConfirmation", false);
 		var confirmation = shop.popUpBuyConfirmation.AddComponent<BuyConfirmationPopupScript>();
 		confirmation.CoinShopController = shop;
-		confirmation.ItemNameText = Text(shop.popUpBuyConfirmation, "Name");
-		confirmation.ItemCoinsText = Text(shop.popUpBuyConfirmation, "Coins");
-		confirmation.ItemPriceText = Text(shop.popUpBuyConfirmation, "Price");
+		confirmation.ItemNameText = CityScenes.Text(shop.popUpBuyConfirmation, "Name");
+		confirmation.ItemCoinsText = CityScenes.Text(shop.popUpBuyConfirmation, "Coins");
+		confirmation.ItemPriceText = CityScenes.Text(shop.popUpBuyConfirmation, "Price");
 		confirmation.ItemSprite = Scenes.Child(shop.popUpBuyConfirmation, "Image").AddComponent<SpriteRenderer>();
-		confirmation.buyButton = Button(shop.popUpBuyConfirmation, "BuyButton", new Vector3(0, -2, -2)).AddComponent<CoinShopBuyButtonFinal>();
+		confirmation.buyButton = CityScenes.Button(shop.popUpBuyConfirmation, "BuyButton", new Vector3(0, -2, -2)).AddComponent<CoinShopBuyButtonFinal>();
 		confirmation.buyButton.BuyConfirmation = confirmation;
 
 		shop.popUpItemBought = Scenes.Child(root, "ItemBought", false);
 		var bought = shop.popUpItemBought.AddComponent<CoinsBoughtPopupScript>();
 		bought.CoinShopController = shop;
-		bought.ItemNameText = Text(shop.popUpItemBought, "Name");
-		bought.ItemCoinsText = Text(shop.popUpItemBought, "Coins");
+		bought.ItemNameText = CityScenes.Text(shop.popUpItemBought, "Name");
+		bought.ItemCoinsText = CityScenes.Text(shop.popUpItemBought, "Coins");
 		bought.ItemSprite = Scenes.Child(shop.popUpItemBought, "Image").AddComponent<SpriteRenderer>();
 		root.SetActive(true);
 	}
@@ -171,7 +147,7 @@ public static class ShopScenes
 	// Root "TicketShopPopup": the older ticket shop, its tile template, confirmation and bought panels.
 	static void TicketShop()
 	{
-		var root = Popup("TicketShopPopup");
+		var root = Scenes.Popup("TicketShopPopup");
 		var shop = root.AddComponent<TicketShopController>();
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
@@ -180,31 +156,31 @@ public static class ShopScenes
 		var tile = Scenes.Child(shop.ShopItemsContainer, "TicketShopItem", false);
 		var item = tile.AddComponent<TicketShopItemScript>();
 		item.Controller = shop;
-		item.ItemNameText = Text(tile, "Name");
-		item.ItemTicketGainText = Text(tile, "TicketGain");
+		item.ItemNameText = CityScenes.Text(tile, "Name");
+		item.ItemTicketGainText = CityScenes.Text(tile, "TicketGain");
 		item.ItemImage = Scenes.Child(tile, "Image").AddComponent<SpriteRenderer>();
-		item.ItemBuyButton = Button(tile, "BuyButton", new Vector3(0, -1, -1));
+		item.ItemBuyButton = CityScenes.Button(tile, "BuyButton", new Vector3(0, -1, -1));
 		item.ItemBuyButton.AddComponent<TicketShopBuyButton>().ticketShopItem = item;
-		item.ItemCostText = Text(tile, "Cost");
+		item.ItemCostText = CityScenes.Text(tile, "Cost");
 		item.ItemTagImage = Scenes.Child(tile, "Tag");
-		item.ItemTagText = Text(item.ItemTagImage, "TagText");
+		item.ItemTagText = CityScenes.Text(item.ItemTagImage, "TagText");
 		shop.TicketShopItemPrefab = tile;
 
 		shop.popUpBuyConfirmation = Scenes.Child(root, "BuyConfirmation", false);
 		var confirmation = shop.popUpBuyConfirmation.AddComponent<BuyTicketsConfirmationPopupScript>();
 		confirmation.TicketShopController = shop;
-		confirmation.ItemNameText = Text(shop.popUpBuyConfirmation, "Name");
-		confirmation.ItemTicketsText = Text(shop.popUpBuyConfirmation, "Tickets");
-		confirmation.ItemPriceText = Text(shop.popUpBuyConfirmation, "Price");
+		confirmation.ItemNameText = CityScenes.Text(shop.popUpBuyConfirmation, "Name");
+		confirmation.ItemTicketsText = CityScenes.Text(shop.popUpBuyConfirmation, "Tickets");
+		confirmation.ItemPriceText = CityScenes.Text(shop.popUpBuyConfirmation, "Price");
 		confirmation.ItemSprite = Scenes.Child(shop.popUpBuyConfirmation, "Image").AddComponent<SpriteRenderer>();
-		confirmation.buyButton = Button(shop.popUpBuyConfirmation, "BuyButton", new Vector3(0, -2, -2)).AddComponent<TicketShopBuyButtonFinal>();
+		confirmation.buyButton = CityScenes.Button(shop.popUpBuyConfirmation, "BuyButton", new Vector3(0, -2, -2)).AddComponent<TicketShopBuyButtonFinal>();
 		confirmation.buyButton.BuyConfirmation = confirmation;
 
 		shop.popUpItemBought = Scenes.Child(root, "ItemBought", false);
 		var bought = shop.popUpItemBought.AddComponent<TicketsBoughtPopupScript>();
 		bought.TicketShopController = shop;
-		bought.ItemNameText = Text(shop.popUpItemBought, "Name");
-		bought.ItemTicketsText = Text(shop.popUpItemBought, "Tickets");
+		bought.ItemNameText = CityScenes.Text(shop.popUpItemBought, "Name");
+		bought.ItemTicketsText = CityScenes.Text(shop.popUpItemBought, "Tickets");
 		bought.ItemSprite = Scenes.Child(shop.popUpItemBought, "Image").AddComponent<SpriteRenderer>();
 		root.SetActive(true);
 	}
@@ -212,16 +188,16 @@ public static class ShopScenes
 	// Roots "NotEnoughCoinsPopup" / "NotEnoughTicketsPopup": the two offers (enough, valueable) with their buy buttons.
 	static void NotEnough(bool coins)
 	{
-		var root = Popup(coins ? "NotEnoughCoinsPopup" : "NotEnoughTicketsPopup");
+		var root = Scenes.Popup(coins ? "NotEnoughCoinsPopup" : "NotEnoughTicketsPopup");
 		var container = Scenes.Child(root, "Container", false);
 		var loading = Scenes.Child(root, "Loading", false);
 		var cancelled = Panel(root, "PurchaseCancelled");
 		var completed = Completed(root);
-		var current = Text(container, "CurrentAmount");
+		var current = CityScenes.Text(container, "CurrentAmount");
 		var enough = Scenes.Child(container, "Enough");
 		var valueable = Scenes.Child(container, "Valueable");
-		var enoughButton = Button(enough, "BuyButton", new Vector3(-2, -2, -1));
-		var valueableButton = Button(valueable, "BuyButton", new Vector3(2, -2, -1));
+		var enoughButton = CityScenes.Button(enough, "BuyButton", new Vector3(-2, -2, -1));
+		var valueableButton = CityScenes.Button(valueable, "BuyButton", new Vector3(2, -2, -1));
 		if (coins)
 		{
 			var popup = root.AddComponent<NotEnoughCoinsPopupScript>();
@@ -231,13 +207,13 @@ public static class ShopScenes
 			popup.PurchaseCompletedContainer = completed;
 			popup.CurrentAmountText = current;
 			popup.ProductImages = Sprites(3);
-			popup.EnoughItemNameText = Text(enough, "Name");
-			popup.EnoughItemCoinsText = Text(enough, "Coins");
-			popup.EnoughItemPriceText = Text(enough, "Price");
+			popup.EnoughItemNameText = CityScenes.Text(enough, "Name");
+			popup.EnoughItemCoinsText = CityScenes.Text(enough, "Coins");
+			popup.EnoughItemPriceText = CityScenes.Text(enough, "Price");
 			popup.EnoughItemSprite = Scenes.Child(enough, "Image").AddComponent<SpriteRenderer>();
-			popup.ValueableItemNameText = Text(valueable, "Name");
-			popup.ValueableItemCoinsText = Text(valueable, "Coins");
-			popup.ValueableItemPriceText = Text(valueable, "Price");
+			popup.ValueableItemNameText = CityScenes.Text(valueable, "Name");
+			popup.ValueableItemCoinsText = CityScenes.Text(valueable, "Coins");
+			popup.ValueableItemPriceText = CityScenes.Text(valueable, "Price");
 			popup.ValueableItemSprite = Scenes.Child(valueable, "Image").AddComponent<SpriteRenderer>();
 			var buy = enoughButton.AddComponent<NotEnoughCoinsBuyButtonScript>();
 			buy.NotEnoughCoinsPopup = popup;
@@ -253,13 +229,13 @@ public static class ShopScenes
 			popup.PurchaseCompletedContainer = completed;
 			popup.CurrentAmountText = current;
 			popup.ProductImages = Sprites(3);
-			popup.EnoughItemNameText = Text(enough, "Name");
-			popup.EnoughItemTicketsText = Text(enough, "Tickets");
-			popup.EnoughItemPriceText = Text(enough, "Price");
+			popup.EnoughItemNameText = CityScenes.Text(enough, "Name");
+			popup.EnoughItemTicketsText = CityScenes.Text(enough, "Tickets");
+			popup.EnoughItemPriceText = CityScenes.Text(enough, "Price");
 			popup.EnoughItemSprite = Scenes.Child(enough, "Image").AddComponent<SpriteRenderer>();
-			popup.ValueableItemNameText = Text(valueable, "Name");
-			popup.ValueableItemTicketsText = Text(valueable, "Tickets");
-			popup.ValueableItemPriceText = Text(valueable, "Price");
+			popup.ValueableItemNameText = CityScenes.Text(valueable, "Name");
+			popup.ValueableItemTicketsText = CityScenes.Text(valueable, "Tickets");
+			popup.ValueableItemPriceText = CityScenes.Text(valueable, "Price");
 			popup.ValueableItemSprite = Scenes.Child(valueable, "Image").AddComponent<SpriteRenderer>();
 			var buy = enoughButton.AddComponent<NotEnoughTicketsBuyButtonScript>();
 			buy.NotEnoughTicketsPopup = popup;
@@ -273,7 +249,7 @@ public static class ShopScenes
 	// the selected-item panel and the confirmation, no-space and no-coins panels.
 	static void Store()
 	{
-		var root = Popup("StorePopup");
+		var root = Scenes.Popup("StorePopup");
 		var store = root.AddComponent<StoreController>();
 		var content = store.Content = Scenes.Child(root, "Content", false);
 		store.RecommendedItems = StoreSlots(store, content, "Recommended", 3);
@@ -285,15 +261,15 @@ public static class ShopScenes
 		store.storeItemLink.SetActive(false);
 
 		var selected = Scenes.Child(content, "Selected");
-		store.SelectedItemName = Text(selected, "Name");
-		store.SelectedItemDescription = Text(selected, "Description");
-		store.SelectedItemPrice = Text(selected, "Price");
+		store.SelectedItemName = CityScenes.Text(selected, "Name");
+		store.SelectedItemDescription = CityScenes.Text(selected, "Description");
+		store.SelectedItemPrice = CityScenes.Text(selected, "Price");
 		store.SelectedItemImage = Scenes.Child(selected, "Image");
 		store.SelectedItemImage.AddComponent<SpriteRenderer>();
 		store.SelectedItemCoinsImage = Scenes.Child(selected, "Coins", false);
 		store.SelectedItemTypeImage = Scenes.Child(selected, "Type", false);
 		store.SelectedItemTypeImage.AddComponent<SpriteRenderer>();
-		store.BuyButtonActive = Button(selected, "BuyButton", new Vector3(3, 0, -1), false);
+		store.BuyButtonActive = CityScenes.Button(selected, "BuyButton", new Vector3(3, 0, -1), false);
 		store.BuyButtonActive.AddComponent<StoreBuyButton>().Controller = store;
 		store.BuyButtonInactive = Scenes.Child(selected, "BuyButtonInactive");
 
@@ -302,10 +278,10 @@ public static class ShopScenes
 		var popup = store.popUpBuyConfirmation = Scenes.Child(root, "BuyConfirmation", false);
 		var confirmation = popup.AddComponent<StoreBuyConfirmationPopupScript>();
 		confirmation.Controller = store;
-		confirmation.ItemNameText = Text(popup, "Name");
-		confirmation.ItemPriceText = Text(popup, "Price");
+		confirmation.ItemNameText = CityScenes.Text(popup, "Name");
+		confirmation.ItemPriceText = CityScenes.Text(popup, "Price");
 		confirmation.ItemSprite = Scenes.Child(popup, "Image").AddComponent<SpriteRenderer>();
-		confirmation.buyButton = Button(popup, "BuyButton", new Vector3(0, -2, -2)).AddComponent<StoreBuyButtonFinal>();
+		confirmation.buyButton = CityScenes.Button(popup, "BuyButton", new Vector3(0, -2, -2)).AddComponent<StoreBuyButtonFinal>();
 		confirmation.buyButton.BuyConfirmation = confirmation;
 		root.SetActive(true);
 	}
@@ -323,56 +299,42 @@ public static class ShopScenes
 
 	static GameObject StoreItem(StoreController store, GameObject parent, string name, Vector3 localPosition)
 	{
-		var go = Button(parent, name, localPosition);
+		var go = CityScenes.Button(parent, name, localPosition);
 		var item = go.AddComponent<StoreItemScript>();
 		item.Controller = store;
 		item.ItemImageObject = Scenes.Child(go, "Image").AddComponent<SpriteRenderer>();
 		item.ItemTypeImageObject = Scenes.Child(go, "Type").AddComponent<SpriteRenderer>();
-		item.ItemNameText = Text(go, "Name");
-		item.ItemCostText = Text(go, "Cost");
+		item.ItemNameText = CityScenes.Text(go, "Name");
+		item.ItemCostText = CityScenes.Text(go, "Cost");
 		return go;
 	}
 
 	// Root "TouristCenterStorePopup": the older weather store with its coin label, slots and tile template.
 	static void WeatherStore()
 	{
-		var root = Popup("TouristCenterStorePopup");
+		var root = Scenes.Popup("TouristCenterStorePopup");
 		var store = root.AddComponent<TouristCenterStorePopup>();
-		store.Coins = Text(root, "Coins");
+		store.Coins = CityScenes.Text(root, "Coins");
 		store.ShopContainer = Scenes.Child(root, "Shop", false);
 		store.ItemsContainer = Scenes.Child(store.ShopContainer, "Items");
 		store.Positions = new[] { new Vector3(-2, 1, -1), new Vector3(2, 1, -1), new Vector3(-2, -2, -1), new Vector3(2, -2, -1) };
-		var tile = Button(store.ItemsContainer, "Item", Vector3.zero, false);
+		var tile = CityScenes.Button(store.ItemsContainer, "Item", Vector3.zero, false);
 		tile.AddComponent<TouristCenterStoreItem>().Image = CityScenes.Image(tile);
 		store.ItemTemplate = tile;
 		root.SetActive(true);
 	}
 
-	// The item slot with its buy, bought and amount symbols.
-	static StreetItemButton StreetItem(GameObject parent)
-	{
-		var go = Scenes.Child(parent, "Item");
-		var item = go.AddComponent<StreetItemButton>();
-		item.ImageScript = CityScenes.Image(go);
-		item.BuySymbol = Scenes.Child(go, "Buy", false);
-		item.BuySymbol.AddComponent<Animator>();
-		item.BoughtSymbol = Scenes.Child(go, "Bought", false);
-		item.AmountSymbol = Scenes.Child(go, "Amount", false);
-		item.AmountText = Text(item.AmountSymbol, "AmountText");
-		return item;
-	}
-
 	// Root "BuyItemPopup": BuyItemPopup with the item slot, description, price, loading cover and buy button.
 	static void BuyItem()
 	{
-		var root = Popup("BuyItemPopup");
+		var root = Scenes.Popup("BuyItemPopup");
 		var popup = root.AddComponent<BuyItemPopup>();
-		popup.ItemContainer = StreetItem(root);
-		popup.ItemDescriptionText = Text(root, "Description");
-		popup.ItemPriceText = Text(root, "Price");
+		popup.ItemContainer = SleepScenes.StreetItem(Scenes.Child(root, "Item"));
+		popup.ItemDescriptionText = CityScenes.Text(root, "Description");
+		popup.ItemPriceText = CityScenes.Text(root, "Price");
 		popup.LoadingContainer = Scenes.Child(root, "Loading", false);
 		popup.LoadingContainer.AddComponent<SpriteRenderer>();
-		popup.BuyButton = Button(root, "BuyButton", new Vector3(0, -2, -1), false);
+		popup.BuyButton = CityScenes.Button(root, "BuyButton", new Vector3(0, -2, -1), false);
 		popup.BuyButton.AddComponent<BuyItemPopupBuyButton>().BuyItem = popup;
 		root.SetActive(true);
 	}
@@ -380,7 +342,7 @@ public static class ShopScenes
 	// Root "ItemsPackagePopup": two package pages (small, medium) in a swiped list, loading cover and panels.
 	static void ItemsPackage()
 	{
-		var root = Popup("ItemsPackagePopup");
+		var root = Scenes.Popup("ItemsPackagePopup");
 		var popup = root.AddComponent<ItemsPackagePopup>();
 		popup.PopupContent = Scenes.Child(root, "Content", false);
 		popup.LoadingContainer = Scenes.Child(root, "Loading");
@@ -400,7 +362,7 @@ public static class ShopScenes
 			item.PackagesController = popup;
 			item.IAPType = types[i];
 			item.PackageImage = CityScenes.Image(Scenes.Child(page, "Image"));
-			item.BuyButton = Button(page, "BuyButton", new Vector3(0, -3, -1)).AddComponent<ItemsPackageBuyButton>();
+			item.BuyButton = CityScenes.Button(page, "BuyButton", new Vector3(0, -3, -1)).AddComponent<ItemsPackageBuyButton>();
 		}
 		root.SetActive(true);
 	}
@@ -408,10 +370,10 @@ public static class ShopScenes
 	// The city menu's timed-offer button: the countdown, opening ItemsPackagePopup (hidden until CurrencyManager sets it).
 	public static ItemsPackageCityMenuButton PackageButton(GameObject menu)
 	{
-		var go = Button(menu, "ItemsPackageButton", new Vector3(2.2f, 3, 0), false);
+		var go = CityScenes.Button(menu, "ItemsPackageButton", new Vector3(2.2f, 3, 0), false);
 		go.AddComponent<OpenPopupButton>().SceneToOpen = "ItemsPackagePopup";
 		var button = go.AddComponent<ItemsPackageCityMenuButton>();
-		button.TimerText = Text(go, "Timer");
+		button.TimerText = CityScenes.Text(go, "Timer");
 		return button;
 	}
 
@@ -419,50 +381,49 @@ public static class ShopScenes
 	// upgrade bar (BackpackUpgradeController with BackpackUpgradeButton).
 	static void Backpack()
 	{
-		var root = Popup("BackpackPopup");
-		root.GetComponent<Popup>().AllowShow = false;
+		var root = Scenes.Popup("BackpackPopup", false);
 		var backpack = root.AddComponent<BackpackController>();
 		var content = backpack.Content = Scenes.Child(root, "Content", false);
 		backpack.Tutorial = Scenes.Child(root, "Tutorial", false);
 		backpack.ItemsContainer = Scenes.Child(content, "Items");
 		backpack.ItemsContainer.AddComponent<ListScrollScript>().enabled = false;
-		var cell = Button(backpack.ItemsContainer, "BackpackItem", Vector3.zero, false);
+		var cell = CityScenes.Button(backpack.ItemsContainer, "BackpackItem", Vector3.zero, false);
 		cell.AddComponent<AlphaScript>();
 		var item = cell.AddComponent<BackpackItem>();
 		item.LoadingIcon = Scenes.Child(cell, "LoadingIcon");
 		item.ItemImage = CityScenes.Image(Scenes.Child(cell, "Image"));
-		item.ItemName = Text(cell, "Name");
-		item.ItemAmountText = Text(cell, "Amount");
+		item.ItemName = CityScenes.Text(cell, "Name");
+		item.ItemAmountText = CityScenes.Text(cell, "Amount");
 		backpack.BackpackItem = cell;
 
 		var bar = Scenes.Child(content, "Upgrade");
 		bar.transform.localPosition = new Vector3(0, 4, -1);
 		var upgrade = backpack.UpgradeBackpackObject = bar.AddComponent<BackpackUpgradeController>();
-		upgrade.CurrentItemsText = Text(bar, "CurrentItems");
+		upgrade.CurrentItemsText = CityScenes.Text(bar, "CurrentItems");
 		upgrade.BagImage = CityScenes.Image(Scenes.Child(bar, "Bag"));
 		upgrade.UpgradeIcon = Scenes.Child(bar, "UpgradeIcon", false);
 		upgrade.BackpackFullIcon = Scenes.Child(bar, "FullIcon", false);
 		upgrade.CheckMarkIcon = Scenes.Child(bar, "CheckMark", false);
-		Button(bar, "UpgradeButton", new Vector3(3, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
+		CityScenes.Button(bar, "UpgradeButton", new Vector3(3, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
 		root.SetActive(true);
 	}
 
 	// Root "BackpackItemPopup": BackpackItemPopUp with the item slot, texts, energy amount and the use and sell buttons.
 	static void BackpackItemPopup()
 	{
-		var root = Popup("BackpackItemPopup");
+		var root = Scenes.Popup("BackpackItemPopup");
 		var popup = root.AddComponent<BackpackItemPopUp>();
-		popup.ItemContainer = StreetItem(root);
-		popup.ItemNameText = Text(root, "Name");
-		popup.ItemDescriptionText = Text(root, "Description");
-		popup.ItemPriceText = Text(root, "Price");
+		popup.ItemContainer = SleepScenes.StreetItem(Scenes.Child(root, "Item"));
+		popup.ItemNameText = CityScenes.Text(root, "Name");
+		popup.ItemDescriptionText = CityScenes.Text(root, "Description");
+		popup.ItemPriceText = CityScenes.Text(root, "Price");
 		popup.LoadingContainer = Scenes.Child(root, "Loading", false);
-		popup.UseButton = Button(root, "UseButton", new Vector3(-2, -2, -1), false);
+		popup.UseButton = CityScenes.Button(root, "UseButton", new Vector3(-2, -2, -1), false);
 		popup.UseButton.AddComponent<BackpackUseButton>().BackpackItemPopUp = popup;
-		popup.UseText = Text(popup.UseButton, "UseText");
+		popup.UseText = CityScenes.Text(popup.UseButton, "UseText");
 		popup.EnergyAmountContainer = Scenes.Child(popup.UseButton, "Energy");
-		popup.EnergyAmountText = Text(popup.EnergyAmountContainer, "EnergyText");
-		popup.SellButton = Button(root, "SellButton", new Vector3(2, -2, -1), false);
+		popup.EnergyAmountText = CityScenes.Text(popup.EnergyAmountContainer, "EnergyText");
+		popup.SellButton = CityScenes.Button(root, "SellButton", new Vector3(2, -2, -1), false);
 		popup.SellButton.AddComponent<BackpackSellButton>().BackpackItemPopUp = popup;
 		root.SetActive(true);
 	}

@@ -16,27 +16,6 @@ public static class SleepScenes
 		EngineLoop.RegisterResource("GlobalResources/Fireworks/Rocket", RocketPrefab);
 	}
 
-	static GameObject Popup(string name, bool allowShow = true)
-	{
-		var root = new GameObject(name);
-		root.SetActive(false);
-		root.AddComponent<Popup>().AllowShow = allowShow;
-		return root;
-	}
-
-	static GameObject Button(GameObject parent, string name, Vector3 localPosition, bool active = true)
-	{
-		var go = Scenes.Child(parent, name, active);
-		go.transform.localPosition = localPosition;
-		go.AddComponent<BoxCollider2D>();
-		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
-		return go;
-	}
-
-	static TextMeshPro Text(GameObject parent, string name) => CityScenes.Text(parent, name);
-
-	static AudioSource Sound(GameObject parent, string name) => Scenes.Child(parent, name).AddComponent<AudioSource>();
-
 	// The city's part: the tutorial guide (empty chain: Rome's chain is editor data), the fireworks show over the map,
 	// the settings and energy popup buttons in the menu, the dial's weather effects and the push manager.
 	public static void CityPieces(GameObject root, CityController city)
@@ -67,11 +46,11 @@ public static class SleepScenes
 		fireworks.Sound2 = show.AddComponent<AudioSource>();
 
 		var menu = root.transform.Find("CityMenu").gameObject;
-		var settings = Button(menu, "SettingsButton", new Vector3(2.2f, 4.5f, 0));
+		var settings = CityScenes.Button(menu, "SettingsButton", new Vector3(2.2f, 4.5f, 0));
 		var open = settings.AddComponent<OpenPopupButton>();
 		open.SceneToOpen = "SettingsPopup";
 		open.SetPosition = false;
-		var energy = Button(menu, "EnergyButton", new Vector3(0, 4.5f, 0));
+		var energy = CityScenes.Button(menu, "EnergyButton", new Vector3(0, 4.5f, 0));
 		var energyButton = energy.AddComponent<EnergyPopupButton>();
 		energyButton.BoxCollider = energy.GetComponent<BoxCollider2D>();
 		energyButton.BoxCollider.enabled = false;
@@ -96,32 +75,32 @@ public static class SleepScenes
 	// The newspaper's native ad card: picture, title, text and call to action, faded in once filled.
 	public static NewsPopupAd NewsAd(GameObject parent)
 	{
-		var go = Button(parent, "NewsAd", new Vector3(0, -3, -0.2f));
+		var go = CityScenes.Button(parent, "NewsAd", new Vector3(0, -3, -0.2f));
 		go.AddComponent<AlphaScript>();
 		var ad = go.AddComponent<NewsPopupAd>();
 		ad.Image = CityScenes.Image(Scenes.Child(go, "Image"));
-		ad.AdTitle = Text(go, "Title");
-		ad.AdText = Text(go, "Text");
-		ad.AdCallToAction = Text(go, "CallToAction");
+		ad.AdTitle = CityScenes.Text(go, "Title");
+		ad.AdText = CityScenes.Text(go, "Text");
+		ad.AdCallToAction = CityScenes.Text(go, "CallToAction");
 		return ad;
 	}
 
 	// Root "HotelPopUpScene": HotelPopUpController with the three rooms' price and energy texts and sleep buttons; hidden until the prices arrive.
 	static void Hotel()
 	{
-		var root = Popup("HotelPopUpScene", false);
+		var root = Scenes.Popup("HotelPopUpScene", false);
 		var hotel = root.AddComponent<HotelPopUpController>();
 		hotel.Content = Scenes.Child(root, "Content", false);
 		var types = new[] { SleepTypes.Hotel1Star, SleepTypes.Hotel3Star, SleepTypes.Hotel5Star };
 		var texts = new TextMeshPro[6];
 		for (int i = 0; i < 3; i++)
 		{
-			var room = Button(hotel.Content, types[i].ToString(), new Vector3(-2 + i * 2, 0, -0.5f));
+			var room = CityScenes.Button(hotel.Content, types[i].ToString(), new Vector3(-2 + i * 2, 0, -0.5f));
 			var button = room.AddComponent<SleepInHotelButton>();
 			button.Controller = hotel;
 			button.SleepType = types[i];
-			texts[i * 2] = Text(room, "Price");
-			texts[i * 2 + 1] = Text(room, "Energy");
+			texts[i * 2] = CityScenes.Text(room, "Price");
+			texts[i * 2 + 1] = CityScenes.Text(room, "Energy");
 		}
 		hotel.Room1StarPrice = texts[0];
 		hotel.Room1StarEnergy = texts[1];
@@ -135,27 +114,27 @@ public static class SleepScenes
 	// Root "SleepOnStreetPopUpScene": SleepOnStreetController with energy and risk texts, the two protection items and the sleep button.
 	static void Street()
 	{
-		var root = Popup("SleepOnStreetPopUpScene", false);
+		var root = Scenes.Popup("SleepOnStreetPopUpScene", false);
 		var street = root.AddComponent<SleepOnStreetController>();
 		street.Content = Scenes.Child(root, "Content", false);
-		street.EnergyText = Text(street.Content, "Energy");
-		street.RobberyText = Text(street.Content, "Risk");
-		street.LeftItem = StreetItem(street.Content, "LeftItem", -1.5f);
-		street.RightItem = StreetItem(street.Content, "RightItem", 1.5f);
-		Button(street.Content, "SleepButton", new Vector3(0, -2.5f, -0.5f)).AddComponent<SleepOnStreetButton>().Controller = street;
+		street.EnergyText = CityScenes.Text(street.Content, "Energy");
+		street.RobberyText = CityScenes.Text(street.Content, "Risk");
+		street.LeftItem = StreetItem(CityScenes.Button(street.Content, "LeftItem", new Vector3(-1.5f, 0, -0.5f)));
+		street.RightItem = StreetItem(CityScenes.Button(street.Content, "RightItem", new Vector3(1.5f, 0, -0.5f)));
+		CityScenes.Button(street.Content, "SleepButton", new Vector3(0, -2.5f, -0.5f)).AddComponent<SleepOnStreetButton>().Controller = street;
 		root.SetActive(true);
 	}
 
-	static StreetItemButton StreetItem(GameObject parent, string name, float x)
+	// The item slot on go (the buy item popups' and the street's protection items) with its buy, bought and amount symbols.
+	public static StreetItemButton StreetItem(GameObject go)
 	{
-		var go = Button(parent, name, new Vector3(x, 0, -0.5f));
 		var item = go.AddComponent<StreetItemButton>();
 		item.ImageScript = CityScenes.Image(go);
 		item.BuySymbol = Scenes.Child(go, "Buy", false);
 		item.BuySymbol.AddComponent<Animator>();
 		item.BoughtSymbol = Scenes.Child(go, "Bought", false);
 		item.AmountSymbol = Scenes.Child(go, "Amount", false);
-		item.AmountText = Text(item.AmountSymbol, "AmountText");
+		item.AmountText = CityScenes.Text(item.AmountSymbol, "AmountText");
 		return item;
 	}
 
@@ -163,10 +142,10 @@ public static class SleepScenes
 	// (3 s, played on awake) runs; then the loss shows.
 	static void Robbed()
 	{
-		var root = Popup("RobbedPopup");
+		var root = Scenes.Popup("RobbedPopup");
 		var robbed = root.AddComponent<RobbedPopupScript>();
 		robbed.Content = Scenes.Child(root, "Content", false);
-		robbed.Text = Text(robbed.Content, "Text");
+		robbed.Text = CityScenes.Text(robbed.Content, "Text");
 		robbed.RobbedItemImage = CityScenes.Image(Scenes.Child(robbed.Content, "Item"));
 		robbed.CoinSprite = new Sprite();
 		robbed.Character = Scenes.Child(root, "Robber", false);
@@ -175,9 +154,9 @@ public static class SleepScenes
 		animation.RobbedPopup = robbed;
 		animation.Character = robbed.Character;
 		AnimationEventHost.Add(robbed.Character, 1.5f, "RobbedAnimationComplete");
-		robbed.Laugh = Sound(root, "Laugh");
-		robbed.Puew = Sound(root, "Puew");
-		robbed.RobbedMusic = Sound(root, "RobbedMusic");
+		robbed.Laugh = JobScenes.Sound(root, "Laugh");
+		robbed.Puew = JobScenes.Sound(root, "Puew");
+		robbed.RobbedMusic = JobScenes.Sound(root, "RobbedMusic");
 		robbed.RobbedMusic.clip = new AudioClip { length = 3f };
 		robbed.RobbedMusic.Play();
 		root.SetActive(true);
@@ -187,7 +166,7 @@ public static class SleepScenes
 	// items and their progress bar; hidden until the server data arrives.
 	static void Energy()
 	{
-		var root = Popup("EnergyPopup", false);
+		var root = Scenes.Popup("EnergyPopup", false);
 		var energy = root.AddComponent<EnergyPopupScript>();
 		energy.Content = Scenes.Child(root, "Content", false);
 		var templates = Scenes.Child(root, "Templates", false);
@@ -202,23 +181,23 @@ public static class SleepScenes
 			energy.WeatherForecasts[i].transform.localPosition = new Vector3(-2 + i, 3, 0);
 		}
 		energy.SunEnergyItemButton = EnergyItem(energy.Content, "SunItem", new Vector3(-2, 1, -0.5f));
-		energy.SunText = Text(energy.Content, "SunText");
+		energy.SunText = CityScenes.Text(energy.Content, "SunText");
 		energy.RainEnergyItemButton = EnergyItem(energy.Content, "RainItem", new Vector3(0, 1, -0.5f));
-		energy.RainText = Text(energy.Content, "RainText");
+		energy.RainText = CityScenes.Text(energy.Content, "RainText");
 		energy.SnowEnergyItemButton = EnergyItem(energy.Content, "SnowItem", new Vector3(2, 1, -0.5f));
-		energy.SnowText = Text(energy.Content, "SnowText");
+		energy.SnowText = CityScenes.Text(energy.Content, "SnowText");
 		energy.MaxEnergyItemButtons = new[] { EnergyItem(energy.Content, "MaxItem0", new Vector3(-2, -2, -0.5f)),
 			EnergyItem(energy.Content, "MaxItem1", new Vector3(0, -2, -0.5f)), EnergyItem(energy.Content, "MaxItem2", new Vector3(2, -2, -0.5f)) };
 		energy.ProgressBarContainer = Scenes.Child(energy.Content, "Progress", false);
 		energy.ProgressBar = Scenes.Child(energy.ProgressBarContainer, "Bar");
 		energy.ProgressBar.transform.localScale = new Vector3(1, 0.001f, 1);
-		energy.ProgressBarText = Text(energy.Content, "ProgressText");
+		energy.ProgressBarText = CityScenes.Text(energy.Content, "ProgressText");
 		root.SetActive(true);
 	}
 
 	static EnergyPopupItemButton EnergyItem(GameObject parent, string name, Vector3 localPosition)
 	{
-		var go = Button(parent, name, localPosition);
+		var go = CityScenes.Button(parent, name, localPosition);
 		var item = go.AddComponent<EnergyPopupItemButton>();
 		item.ImageScript = CityScenes.Image(go);
 		item.Button = go.GetComponent<SpriteRenderer>();
@@ -233,13 +212,13 @@ public static class SleepScenes
 	// and a first-visit intro overlay.
 	static void Settings()
 	{
-		var root = Popup("SettingsPopup");
+		var root = Scenes.Popup("SettingsPopup");
 		var settings = root.AddComponent<SettingsPopup>();
 		settings.Content = Scenes.Child(root, "Content", false);
 		var content = settings.Content;
 		var menu = Scenes.Child(content, "Menu");
 		var animator = menu.AddComponent<Animator>();
-		Button(content, "ExpandButton", new Vector3(2, 4, -0.5f)).AddComponent<SettingsExpandButton>().SettingsAnimator = animator;
+		CityScenes.Button(content, "ExpandButton", new Vector3(2, 4, -0.5f)).AddComponent<SettingsExpandButton>().SettingsAnimator = animator;
 
 		var sound = Scenes.Child(menu, "Sound");
 		sound.transform.localPosition = new Vector3(0, 2, -0.5f);
@@ -252,45 +231,38 @@ public static class SleepScenes
 		musicSettings.Slider = Slider(music);
 		musicSettings.MusicOffSymbol = Scenes.Child(music, "Off", false);
 
-		var notifications = Button(menu, "Notifications", new Vector3(-2, -1, -0.5f)).AddComponent<NotificationSettings>();
+		var notifications = CityScenes.Button(menu, "Notifications", new Vector3(-2, -1, -0.5f)).AddComponent<NotificationSettings>();
 		notifications.CheckMark = Scenes.Child(notifications.gameObject, "CheckMark", false);
 
-		var language = Button(menu, "Language", new Vector3(0, -1, -0.5f)).AddComponent<LanguageSettings>();
-		language.SwedishFlag = Button(language.gameObject, "sv", new Vector3(0, 0, -0.1f));
+		var language = CityScenes.Button(menu, "Language", new Vector3(0, -1, -0.5f)).AddComponent<LanguageSettings>();
+		language.SwedishFlag = CityScenes.Button(language.gameObject, "sv", new Vector3(0, 0, -0.1f));
 		language.SwedishFlag.AddComponent<LanguageChooser>().Controller = language;
 		language.SwedishFlag.GetComponent<LanguageChooser>().LanguageCode = "sv";
-		language.EnglishFlag = Button(language.gameObject, "en", new Vector3(0, 0, -0.1f));
+		language.EnglishFlag = CityScenes.Button(language.gameObject, "en", new Vector3(0, 0, -0.1f));
 		language.EnglishFlag.AddComponent<LanguageChooser>().Controller = language;
 		language.EnglishFlag.GetComponent<LanguageChooser>().LanguageCode = "en";
 
 		var badges = Scenes.Child(content, "Badges");
 		var total = badges.AddComponent<SettingsTotalNotifications>();
-		total.Text = Text(badges, "Total");
+		total.Text = CityScenes.Text(badges, "Total");
 		total.Animator = total.Text.gameObject.AddComponent<Animator>();
 		var facebook = Scenes.Child(badges, "Facebook").AddComponent<SettingsFacebookNotifications>();
-		facebook.Text = Text(facebook.gameObject, "Count");
+		facebook.Text = CityScenes.Text(facebook.gameObject, "Count");
 		facebook.Animator = facebook.gameObject.AddComponent<Animator>();
 		var achievements = Scenes.Child(badges, "Achievements").AddComponent<SettingsAchievementNotifications>();
-		achievements.Text = Text(achievements.gameObject, "Count");
+		achievements.Text = CityScenes.Text(achievements.gameObject, "Count");
 		achievements.Animator = achievements.gameObject.AddComponent<Animator>();
 
 		IntroOverlay(root, "Settings", 2);
 		root.SetActive(true);
 	}
 
+	// A volume slider (0 to 100) on parent.
 	static SliderScript Slider(GameObject parent)
 	{
-		var slider = parent.AddComponent<SliderScript>();
+		var slider = CityScenes.Slider(parent, -0.1f);
 		slider.MaxValue = 100;
-		slider.ValueText = Text(parent, "Value");
-		slider.BackgroundSprite = Scenes.Child(parent, "Background").AddComponent<SpriteRenderer>();
-		slider.BackgroundSprite.sprite = Sprite.Create(new Texture2D(400, 50), new Rect(0, 0, 400, 50), new Vector2(0.5f, 0.5f));
-		slider.ValueSprite = Scenes.Child(parent, "Fill");
-		var knob = Scenes.Child(parent, "Knob");
-		knob.transform.localPosition = new Vector3(0, 0, -0.1f);
-		knob.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-		slider.SliderButton = knob.AddComponent<SliderButtonScript>();
-		slider.SliderButton.Slider = slider;
+		slider.SliderButton.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
 		return slider;
 	}
 
@@ -329,7 +301,7 @@ public static class SleepScenes
 		bubble.ContentImage.AddComponent<SpriteRenderer>().sprite = bubble.ContentSprite;
 		bubble.TopImage = Scenes.Child(bubble.Container, "Top");
 		bubble.BottomImage = Scenes.Child(bubble.Container, "Bottom");
-		bubble.Text = Text(bubble.Content, "Text");
+		bubble.Text = CityScenes.Text(bubble.Content, "Text");
 		bubble.Container.AddComponent<SpeechBubbleTextButton>().SpeechBubble = bubble;
 		return go;
 	}

@@ -33,27 +33,6 @@ public static class TravelScenes
 		}
 	}
 
-	static GameObject Root(string name)
-	{
-		var root = new GameObject(name);
-		root.SetActive(false);
-		return root;
-	}
-
-	static GameObject At(GameObject parent, string name, Vector3 localPosition, bool active = true)
-	{
-		var go = Scenes.Child(parent, name, active);
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
-	static T Button<T>(GameObject parent, string name, Vector3 localPosition, bool active = true) where T : Component
-	{
-		var button = JobScenes.Button<T>(parent, name, localPosition);
-		button.gameObject.SetActive(active);
-		return button;
-	}
-
 	static SpriteRenderer Sprite(GameObject parent, string name, bool active = true)
 	{
 		var sprite = Scenes.Child(parent, name, active).AddComponent<SpriteRenderer>();
@@ -64,7 +43,7 @@ public static class TravelScenes
 	// A dark full-screen backdrop with its collider, faded by AlphaScript.
 	static GameObject Backdrop(GameObject parent)
 	{
-		var background = At(parent, "Background", new Vector3(0, 0, 1));
+		var background = Scenes.Child(parent, "Background", new Vector3(0, 0, 1));
 		background.AddComponent<SpriteRenderer>().sprite = new Sprite();
 		background.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
 		background.AddComponent<AlphaScript>();
@@ -75,16 +54,15 @@ public static class TravelScenes
 	// their buttons, and the ticket confirmation popup (below the screen until a ticket is bought).
 	public static void TravelCenterPopup()
 	{
-		var root = Root("TravelCenter");
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("TravelCenter");
 		var center = root.AddComponent<TravelCenter>();
 		center.Tutorial = Scenes.Child(root, "Tutorial", false);
 		center.Coins = CityScenes.Text(root, "Coins");
-		var info = At(root, "InformationPopup", new Vector3(0, -15, -3));
+		var info = Scenes.Child(root, "InformationPopup", new Vector3(0, -15, -3));
 		center.InformationPopup = info.AddComponent<TravelCenterInformationPopupScript>();
 		center.InformationPopup.Background = Backdrop(info);
-		Button<TravelCenterInformationPopupCloseButton>(info, "CloseButton", new Vector3(3, 3, -1)).Popup = center.InformationPopup;
-		Button<TravelCenterShowInfoButton>(root, "InfoButton", new Vector3(3, 4, -1)).TravelCenter = center;
+		JobScenes.Button<TravelCenterInformationPopupCloseButton>(info, "CloseButton", new Vector3(3, 3, -1)).Popup = center.InformationPopup;
+		JobScenes.Button<TravelCenterShowInfoButton>(root, "InfoButton", new Vector3(3, 4, -1)).TravelCenter = center;
 
 		var strip = Scenes.Child(root, "Billboards");
 		center.Billboards = strip.AddComponent<TravelCenterBillboardsScript>();
@@ -93,12 +71,12 @@ public static class TravelScenes
 		string[] types = { "Flight", "Train", "Boat", "Bus" };
 		for (int i = 0; i < 4; i++)
 		{
-			var billboard = At(strip, types[i] + "Billboard", new Vector3(i * 12, 0, 0)).AddComponent<TravelCenterBillboardScript>();
+			var billboard = Scenes.Child(strip, types[i] + "Billboard", new Vector3(i * 12, 0, 0)).AddComponent<TravelCenterBillboardScript>();
 			billboard.TravelCenter = center;
 			billboard.TicketPrefab = TicketTemplate(billboard.gameObject, center);
 			billboard.ButtonActiveSprite = new Sprite();
 			billboard.ButtonInactiveSprite = new Sprite();
-			buttons[i] = billboard.BillboardButton = At(root, types[i] + "Button", new Vector3(-3 + i * 2, -6, -1));
+			buttons[i] = billboard.BillboardButton = Scenes.Child(root, types[i] + "Button", new Vector3(-3 + i * 2, -6, -1));
 			var button = Scenes.Child(buttons[i], "Button");
 			button.AddComponent<SpriteRenderer>();
 			button.AddComponent<CircleCollider2D>();
@@ -119,7 +97,7 @@ public static class TravelScenes
 	// One route row (inactive template): flag, names, departure, cost with coin/ticket symbol, buy/priority/travel-now buttons.
 	static GameObject TicketTemplate(GameObject billboard, TravelCenter center)
 	{
-		var ticket = At(billboard, "Ticket", new Vector3(0, 3, -0.5f), false);
+		var ticket = Scenes.Child(billboard, "Ticket", new Vector3(0, 3, -0.5f), false);
 		var item = ticket.AddComponent<TravelCenterItemScript>();
 		item.FlagImage = CityScenes.Image(Scenes.Child(ticket, "Flag"));
 		item.DestinationAirportName = CityScenes.Text(ticket, "AirportCode");
@@ -129,13 +107,13 @@ public static class TravelScenes
 		item.CoinsSymbol = Scenes.Child(ticket, "CoinsSymbol");
 		item.TicketSymbol = Scenes.Child(ticket, "TicketSymbol", false);
 		item.UnlockIcon = Scenes.Child(ticket, "UnlockIcon", false);
-		var buy = Button<TravelCenterItemBuyButtonScript>(ticket, "BuyButton", new Vector3(2.5f, 0, -0.5f));
+		var buy = JobScenes.Button<TravelCenterItemBuyButtonScript>(ticket, "BuyButton", new Vector3(2.5f, 0, -0.5f));
 		buy.TravelCenterItem = item;
 		item.PurchaseButton = buy.gameObject;
-		var prio = Button<TravelCenterItemPrioButtonScript>(ticket, "PrioButton", new Vector3(2.5f, 0, -0.5f), false);
+		var prio = JobScenes.Button<TravelCenterItemPrioButtonScript>(ticket, "PrioButton", new Vector3(2.5f, 0, -0.5f), false);
 		prio.TravelCenterItem = item;
 		item.PurchasePrioButton = prio.gameObject;
-		var now = Button<TravelCenterItemTravelNowButtonScript>(ticket, "TravelNowButton", new Vector3(2.5f, 0, -0.5f), false);
+		var now = JobScenes.Button<TravelCenterItemTravelNowButtonScript>(ticket, "TravelNowButton", new Vector3(2.5f, 0, -0.5f), false);
 		now.TravelItem = item;
 		item.TravelNowButton = now.gameObject;
 		return ticket;
@@ -143,7 +121,7 @@ public static class TravelScenes
 
 	static TravelCenterConfirmationPopupScript Confirmation(GameObject root, TravelCenter center)
 	{
-		var go = At(root, "ConfirmationPopup", new Vector3(0, -15, -5));
+		var go = Scenes.Child(root, "ConfirmationPopup", new Vector3(0, -15, -5));
 		var popup = go.AddComponent<TravelCenterConfirmationPopupScript>();
 		popup.TravelCenter = center;
 		popup.Background = Backdrop(go);
@@ -161,29 +139,28 @@ public static class TravelScenes
 		popup.CardSpriteRenderer = Sprite(go, "Card");
 		popup.HasCardObject = Scenes.Child(go, "HasCard", false);
 		popup.BuyCardObject = Scenes.Child(go, "BuyCard", false);
-		popup.ItemButton = Button<BuyTicketItemButton>(popup.BuyCardObject, "BuyCardButton", new Vector3(0, -2, -1));
+		popup.ItemButton = JobScenes.Button<BuyTicketItemButton>(popup.BuyCardObject, "BuyCardButton", new Vector3(0, -2, -1));
 		popup.ItemButton.Popup = popup;
 		popup.PremiumCardSprite = popup.FlightCardSprite = popup.TrainCardSprite = popup.BoatCardSprite = popup.BusCardSprite = new Sprite();
 		popup.OwnedButtonBackground = Sprite(go, "OwnedButtonBackground");
 		popup.ButtonBackground = Sprite(go, "ButtonBackground");
 		popup.Button = Sprite(go, "Button");
-		Button<BuyTicketYesButton>(go, "YesButton", new Vector3(1.5f, -3, -1)).Popup = popup;
-		Button<BuyTicketCloseButton>(go, "CloseButton", new Vector3(3, 3, -1)).Popup = popup;
+		JobScenes.Button<BuyTicketYesButton>(go, "YesButton", new Vector3(1.5f, -3, -1)).Popup = popup;
+		JobScenes.Button<BuyTicketCloseButton>(go, "CloseButton", new Vector3(3, 3, -1)).Popup = popup;
 		return popup;
 	}
 
 	// Root "TravelCenterPopUp": the older TravelCenterScript with one tab a transport type, each a grid of ticket cards.
 	public static void OldTravelCenterPopup()
 	{
-		var root = Root("TravelCenterPopUp");
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("TravelCenterPopUp");
 		var center = root.AddComponent<TravelCenterScript>();
 		center.currentCoins = CityScenes.Text(root, "Coins").gameObject;
 		center.currentBpTickets = CityScenes.Text(root, "Tickets").gameObject;
 		center.Content = Scenes.Child(root, "Content", false);
 		center.InsufficientFundsPopup = Scenes.Child(root, "InsufficientFunds", false);
 		center.ConfirmationPopup = Scenes.Child(root, "ConfirmationPopup", false);
-		var card = At(root, "TicketCard", new Vector3(0, 0, -1), false);
+		var card = Scenes.Child(root, "TicketCard", new Vector3(0, 0, -1), false);
 		card.AddComponent<BoxCollider2D>();
 		var ticket = card.AddComponent<TravelCenterPopUpTicket>();
 		ticket.ticketPurchased = Scenes.Child(card, "Purchased", false);
@@ -196,7 +173,7 @@ public static class TravelScenes
 		string[] types = { "flight", "train", "boat", "bus" };
 		for (int i = 0; i < 4; i++)
 		{
-			tabs[i] = At(center.Content, types[i] + "Tab", new Vector3(-3 + i * 2, 4, 0));
+			tabs[i] = Scenes.Child(center.Content, types[i] + "Tab", new Vector3(-3 + i * 2, 4, 0));
 			tabs[i].AddComponent<BoxCollider2D>();
 			var look = tabs[i].AddComponent<PopUpTabScript>();
 			look.ActiveObjects = new[] { Scenes.Child(tabs[i], "Active") };
@@ -228,7 +205,7 @@ public static class TravelScenes
 		ready.TicketTypeImageRound = Sprite(ready.gameObject, "TicketTypeRound");
 		ready.flightSprite = ready.trainSprite = ready.boatSprite = ready.busSprite = new Sprite();
 		ready.flightTicketSprite = ready.trainTicketSprite = ready.boatTicketSprite = ready.busTicketSprite = new Sprite();
-		Button<DepartureTravelNowButton>(ready.gameObject, "TravelNowButton", new Vector3(0, 0, -1)).DepartureTicketReady = ready;
+		JobScenes.Button<DepartureTravelNowButton>(ready.gameObject, "TravelNowButton", new Vector3(0, 0, -1)).DepartureTicketReady = ready;
 		system.TicketReady = ready.gameObject;
 
 		var waiting = Scenes.Child(go, "TicketWaiting", false).AddComponent<DepartureTicketWaitingScript>();
@@ -239,7 +216,7 @@ public static class TravelScenes
 		waiting.Countdown = Scenes.Child(waiting.gameObject, "Countdown").AddComponent<DepartureTicketCountdownScript>();
 		waiting.Countdown.WaitingScript = waiting;
 		waiting.Countdown.CountDownText = CityScenes.Text(waiting.Countdown.gameObject, "Text");
-		waiting.Upgrade = Button<DepartureTicketUpgradeScript>(waiting.gameObject, "UpgradeButton", new Vector3(1.5f, 0, -1));
+		waiting.Upgrade = JobScenes.Button<DepartureTicketUpgradeScript>(waiting.gameObject, "UpgradeButton", new Vector3(1.5f, 0, -1));
 		waiting.Upgrade.DepartureSystem = system;
 		system.TicketWaiting = waiting.gameObject;
 		return go;
@@ -248,21 +225,19 @@ public static class TravelScenes
 	// Root "DeparturePurchasePrioPopup": the priority offer (hidden until the price is loaded) and its buy button.
 	public static void PurchasePrioPopup()
 	{
-		var root = Root("DeparturePurchasePrioPopup");
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("DeparturePurchasePrioPopup");
 		var prio = root.AddComponent<DeparturePurchasePrioScript>();
 		prio.Content = Scenes.Child(root, "Content", false);
 		prio.DescriptionText = CityScenes.Text(prio.Content, "Description", "Leave for [0], [1] now for [2] tickets");
 		prio.TicketsPriceText = CityScenes.Text(prio.Content, "Price");
-		Button<DeparturePurchasePrioButtonScript>(prio.Content, "BuyButton", new Vector3(0, -2, -1)).PurchasePrio = prio;
+		JobScenes.Button<DeparturePurchasePrioButtonScript>(prio.Content, "BuyButton", new Vector3(0, -2, -1)).PurchasePrio = prio;
 		root.SetActive(true);
 	}
 
 	// Root "DepartureReadyPopup": the ready ticket (hidden until loaded) with its transport picture and TravelNowButton.
 	public static void ReadyPopup()
 	{
-		var root = Root("DepartureReadyPopup");
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("DepartureReadyPopup");
 		var ready = root.AddComponent<DepartureReadyPopupScript>();
 		ready.Content = Scenes.Child(root, "Content", false);
 		ready.DescriptionText = CityScenes.Text(ready.Content, "Description", "Travel to [0], [1]?");
@@ -271,15 +246,14 @@ public static class TravelScenes
 		ready.trainSprite = new Sprite();
 		ready.boatSprite = new Sprite();
 		ready.busSprite = new Sprite();
-		Button<TravelNowButton>(ready.Content, "TravelNowButton", new Vector3(0, -2, -1)).DepartureReadyPopup = ready;
+		JobScenes.Button<TravelNowButton>(ready.Content, "TravelNowButton", new Vector3(0, -2, -1)).DepartureReadyPopup = ready;
 		root.SetActive(true);
 	}
 
 	// Root "UnlockCityPopup": the city name and its unlock price.
 	public static void UnlockPopup()
 	{
-		var root = Root("UnlockCityPopup");
-		root.AddComponent<Popup>();
+		var root = Scenes.Popup("UnlockCityPopup");
 		var unlock = root.AddComponent<UnlockCityPopup>();
 		unlock.NameText = CityScenes.Text(root, "Name");
 		unlock.PriceText = CityScenes.Text(root, "Price");
@@ -291,7 +265,7 @@ public static class TravelScenes
 	public static void Arriving(string scene)
 	{
 		Scenes.Cameras();
-		var root = Root("ArrivalCity");
+		var root = Scenes.Root("ArrivalCity");
 		var arriving = root.AddComponent<ArrivingToCity>();
 		arriving.touristCenterSceneName = "TouristCenter";
 		arriving.ZoomPosition = new Vector3(0, 1, 0);
@@ -322,7 +296,7 @@ public static class TravelScenes
 	{
 		var rig = Scenes.Cameras();
 		rig.PerspectiveCamera.transform.position = new Vector3(0, 0, -30);
-		var root = Root("GlobeScene");
+		var root = Scenes.Root("GlobeScene");
 		var globe = root.AddComponent<GlobeScript>();
 		globe.GlobeSize = 5;
 		var earth = Scenes.Child(root, "Earth");
@@ -340,7 +314,7 @@ public static class TravelScenes
 		globe.GlobeLocations = new GlobeLocationScript[Cities.Length];
 		for (int i = 0; i < Cities.Length; i++)
 		{
-			var location = At(surface, Cities[i].scene, Cities[i].direction).AddComponent<GlobeLocationScript>();
+			var location = Scenes.Child(surface, Cities[i].scene, Cities[i].direction).AddComponent<GlobeLocationScript>();
 			location.LocationId = Cities[i].id;
 			location.Globe = globe;
 			globe.GlobeLocations[i] = location;
@@ -349,11 +323,11 @@ public static class TravelScenes
 		globe.GlobeUI = Scenes.Child(root, "GlobeUI");
 		globe.GlobeUI.transform.localPosition = new Vector3(0, 0, -10);
 		var ui = globe.GlobeUI;
-		globe.BackButton = Button<GlobeBackButtonScript>(ui, "BackButton", new Vector3(-2.2f, 4.5f, 0)).gameObject;
+		globe.BackButton = JobScenes.Button<GlobeBackButtonScript>(ui, "BackButton", new Vector3(-2.2f, 4.5f, 0)).gameObject;
 		globe.Popup = LocationPopup(ui);
 		globe.CityList = CityList(ui, globe);
-		Button<GlobeCityListButtonScript>(ui, "CityListButton", new Vector3(2.2f, 4.5f, 0)).GlobeCityList = globe.CityList;
-		Button<GlobeShowLocationButton>(ui, "ShowLocationButton", new Vector3(2.2f, -4.5f, 0)).Globe = globe;
+		JobScenes.Button<GlobeCityListButtonScript>(ui, "CityListButton", new Vector3(2.2f, 4.5f, 0)).GlobeCityList = globe.CityList;
+		JobScenes.Button<GlobeShowLocationButton>(ui, "ShowLocationButton", new Vector3(2.2f, -4.5f, 0)).Globe = globe;
 		globe.GlobeMonitorUI = Scenes.Child(root, "GlobeMonitorUI", false);
 		globe.PlayersNowText = CityScenes.Text(globe.GlobeMonitorUI, "PlayersNow");
 		globe.PlayersTodayText = CityScenes.Text(globe.GlobeMonitorUI, "PlayersToday");
@@ -379,7 +353,7 @@ public static class TravelScenes
 		globe.PathTemplate = traveler.PathTemplate = Scenes.Child(root, "PathTemplate", false);
 		traveler.TripPathsContainer = Scenes.Child(surface, "TripPaths");
 		traveler.TripPathsContainer.AddComponent<AlphaScript>();
-		Button<GlobeShowTripButton>(ui, "ShowTripButton", new Vector3(-2.2f, -4.5f, 0)).TripObject = traveler.TripPathsContainer.GetComponent<AlphaScript>();
+		JobScenes.Button<GlobeShowTripButton>(ui, "ShowTripButton", new Vector3(-2.2f, -4.5f, 0)).TripObject = traveler.TripPathsContainer.GetComponent<AlphaScript>();
 		traveler.TripPathDefaultFlightTemplate = traveler.TripPathDefaultTrainTemplate = traveler.TripPathDefaultBoatTemplate = traveler.TripPathDefaultBusTemplate = Sprite(root, "TripPathTemplate", false).gameObject;
 		traveler.TripPathFlightTemplate = traveler.TripPathTrainTemplate = traveler.TripPathBoatTemplate = traveler.TripPathBusTemplate = Sprite(root, "TripPathMarkTemplate", false).gameObject;
 		traveler.PlaneObject = Vehicle(surface, "Plane", globe);
@@ -401,8 +375,8 @@ public static class TravelScenes
 		pin.GlobeRotatorX = rotatorX;
 		pin.GlobeRotatorY = rotatorY;
 		pin.Popup = globe.Popup;
-		pin.LookAtMe = At(root, "LookAtMe", new Vector3(0, 0, -30));
-		pin.GlobeFront = At(root, "GlobeFront", new Vector3(0, 0, -5));
+		pin.LookAtMe = Scenes.Child(root, "LookAtMe", new Vector3(0, 0, -30));
+		pin.GlobeFront = Scenes.Child(root, "GlobeFront", new Vector3(0, 0, -5));
 		pin.StarsAnimator = Scenes.Child(go, "Stars").AddComponent<Animator>();
 		pin.FriendContainer = Scenes.Child(go, "Friend", false);
 		pin.FriendImage = CityScenes.Image(pin.FriendContainer);
@@ -437,7 +411,7 @@ public static class TravelScenes
 	// The location popup (closed by a tap on it): name, stars needed, coming-soon note and the unlock button.
 	static GlobeLocationPopupScript LocationPopup(GameObject ui)
 	{
-		var go = At(ui, "LocationPopup", new Vector3(0, -2, -1), false);
+		var go = Scenes.Child(ui, "LocationPopup", new Vector3(0, -2, -1), false);
 		go.AddComponent<BoxCollider2D>().size = new Vector2(5, 3);
 		var popup = go.AddComponent<GlobeLocationPopupScript>();
 		popup.NameText = CityScenes.Text(go, "Name");
@@ -445,7 +419,7 @@ public static class TravelScenes
 		popup.StarsText = CityScenes.Text(go, "Stars");
 		popup.ComingSoonContainer = Scenes.Child(go, "ComingSoon", false);
 		CityScenes.Text(popup.ComingSoonContainer, "Text");
-		var unlock = Button<GlobeLocationUnlockButton>(go, "UnlockButton", new Vector3(0, -1, -1), false);
+		var unlock = JobScenes.Button<GlobeLocationUnlockButton>(go, "UnlockButton", new Vector3(0, -1, -1), false);
 		unlock.Popup = popup;
 		unlock.PopupAnimation = go.AddComponent<Animator>();
 		popup.UnlockButton = unlock.gameObject;
@@ -455,7 +429,7 @@ public static class TravelScenes
 	// The city list sliding in from the right: a row template with icon, name, stars and progress, in a scrolling container.
 	static GlobeCityListScript CityList(GameObject ui, GlobeScript globe)
 	{
-		var list = At(ui, "CityList", new Vector3(6, 0, -1)).AddComponent<GlobeCityListScript>();
+		var list = Scenes.Child(ui, "CityList", new Vector3(6, 0, -1)).AddComponent<GlobeCityListScript>();
 		list.Measurerer = list.gameObject.AddComponent<SpriteRenderer>();
 		list.Measurerer.sprite = UnityEngine.Sprite.Create(new Texture2D(400, 1000), new Rect(0, 0, 400, 1000), new Vector2(0.5f, 0.5f));
 		list.ButtonIcon = Sprite(list.gameObject, "ButtonIcon");
@@ -464,7 +438,7 @@ public static class TravelScenes
 		list.diffY = 1.2f;
 		list.CitiesContainer = Scenes.Child(list.gameObject, "Cities");
 		list.CitiesContainer.AddComponent<ListScrollScript>().enabled = false;
-		var row = At(list.CitiesContainer, "CityTemplate", new Vector3(0, 4, -0.5f), false);
+		var row = Scenes.Child(list.CitiesContainer, "CityTemplate", new Vector3(0, 4, -0.5f), false);
 		row.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
 		var item = row.AddComponent<GlobeCityListItem>();
 		item.Globe = globe;
@@ -514,7 +488,7 @@ public static class TravelScenes
 			for (int i = 0; i <= Cities.Length; i++)
 			{
 				Vector3 direction = i < Cities.Length ? Cities[i].direction : new Vector3(0.1f, 0.3f, -1);
-				points[i] = At(group, i < Cities.Length ? Cities[i].scene : "Junction", direction.normalized * 5).AddComponent<TransportationPoint>();
+				points[i] = Scenes.Child(group, i < Cities.Length ? Cities[i].scene : "Junction", direction.normalized * 5).AddComponent<TransportationPoint>();
 				points[i].cityId = i < Cities.Length ? (int)Cities[i].id : 0;
 			}
 			points[0].nodes = new[] { points[4].gameObject, points[3].gameObject };
