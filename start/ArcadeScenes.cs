@@ -31,7 +31,7 @@ public static class ArcadeScenes
 	}
 
 	// A sprite with a box collider of the given size (taps and triggers hit it).
-	static GameObject Box(GameObject parent, string name, float x, float y, float w = 1, float h = 1, string tag = null)
+	public static GameObject Box(GameObject parent, string name, float x, float y, float w = 1, float h = 1, string tag = null)
 	{
 		var go = At(parent, name, x, y);
 		go.AddComponent<SpriteRenderer>();
@@ -64,7 +64,7 @@ public static class ArcadeScenes
 	}
 
 	// A prefab asset (outside the scene) the controller instantiates.
-	static GameObject Prefab(string name, Func<GameObject> build)
+	public static GameObject Prefab(string name, Func<GameObject> build)
 	{
 		string path = "ArcadePrefabs/" + name;
 		EngineLoop.RegisterResource(path, build);

@@ -135,7 +135,7 @@ public static class CityScenes
 		return pin;
 	}
 
-	// The HUD: coins, tickets, energy dial, backpack, globe button, and the weather button with its day/night parts.
+	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, and the weather button with its day/night parts.
 	static void Menu(GameObject root)
 	{
 		var menu = Scenes.Child(root, "CityMenu");
@@ -158,6 +158,9 @@ public static class CityScenes
 		dial.SnowEffect = Scenes.Child(energy, "SnowEffect", false);
 		dial.Text = Text(energy, "EnergyText");
 		currency.energyProgressObject = energy;
+		currency.ItemsPackageButton = ShopScenes.PackageButton(menu);
+		PassportScenes.XpButton(menu);
+		PassportScenes.ActiveQuestButton(menu);
 
 		var button = Button(menu, "WeatherButton", new Vector3(-2.2f, 4.5f, 0));
 		var weather = button.AddComponent<WeatherScript>();

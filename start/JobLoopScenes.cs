@@ -51,6 +51,7 @@ public static class JobLoopScenes
 		var detail = JobDetailPopup(news.Content);
 		news.JobPrefab = JobCard(news, detail);
 		news.JobCallContent = Phone(root, news);
+		news.NewsAd = SleepScenes.NewsAd(news.Content);
 
 		news.TutorialItem = Scenes.Child(root, "Tutorial");
 		var tutorial = news.TutorialItem.AddComponent<TutorialScript>();

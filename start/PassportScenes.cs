@@ -18,6 +18,9 @@ public static class PassportScenes
 		EngineLoop.RegisterScene("EncounterPopup", EncounterPopup);
 		EngineLoop.RegisterScene("SocialPopup", SocialPopup);
 		EngineLoop.RegisterScene("LevelUpPopup", () => CityScenes.PlainPopup("LevelUpPopup"));
+		EngineLoop.RegisterScene("Sight", Sight);
+		foreach (string landmark in new[] { "Fontana di Trevi", "Colosseum", "Leaning Tower of Pisa" })
+			EngineLoop.RegisterResource("Sight/" + landmark, () => Sprite.Create(new Texture2D(400, 300), new Rect(0, 0, 400, 300), new Vector2(0.5f, 0.5f)));
 	}
 
 	// A two-sided spread: the left and right halves the flip scales.
@@ -480,11 +483,41 @@ public static class PassportScenes
 		root.SetActive(true);
 	}
 
-	// The HUD's level button with its XP bar (CityScenes' menu has none yet).
+	// The HUD's level button with its XP bar.
 	public static XpLevelButton XpButton(GameObject menu)
 	{
-		var button = JobScenes.Button<XpLevelButton>(menu, "XpButton", new Vector3(-2.2f, 3.5f, 0));
+		var button = JobScenes.Button<XpLevelButton>(menu, "XpButton", new Vector3(0, -4.5f, 0));
 		JobScenes.Sprited(button.gameObject, "XpBar").AddComponent<XpProgressBar>();
 		return button;
+	}
+
+	// The HUD's active-quest button (opens the quest's view): its picture and unseen badge, hidden until a quest is active.
+	public static ActiveQuestButtonScript ActiveQuestButton(GameObject menu)
+	{
+		var button = JobScenes.Button<ActiveQuestButtonScript>(menu, "ActiveQuestButton", new Vector3(-2.2f, -4.5f, 0));
+		button.GetComponent<BoxCollider2D>().enabled = false;
+		button.ImageContainer = JobScenes.Sprited(button.gameObject, "Image", false);
+		button.NotificationContainer = JobScenes.Sprited(button.gameObject, "Notification", false);
+		button.PopupShouldView = true;
+		return button;
+	}
+
+	// Root "Sight" (the older sight photo scene; nothing loads it by name): "SightHandler" (SightController with its cash
+	// text, sounds, white frame and the close/share prefabs), the camera and donate buttons and the flash.
+	public static void Sight()
+	{
+		var root = Scenes.GameRoot("Sight");
+		var sight = Scenes.Child(root, "SightHandler").AddComponent<SightController>();
+		sight.soundCash = JobScenes.Sound(sight.gameObject, "Cash");
+		sight.soundCashDrop = JobScenes.Sound(sight.gameObject, "CashDrop");
+		sight.cashText = ArcadeScenes.Prefab("SightCash", () => new GameObject("Cash").AddComponent<GUIText>().gameObject).GetComponent<GUIText>();
+		sight.whiteRectSprite = JobScenes.Blank("WhiteRect");
+		sight.redCrossLink = ArcadeScenes.Prefab("SightRedCross", () => ArcadeScenes.Box(null, "RedCross", 0, 0).AddComponent<SightCloseButton>().gameObject);
+		sight.facebookShareLink = ArcadeScenes.Prefab("SightShare", () => ArcadeScenes.Box(null, "Share", 0, 0).AddComponent<SightFacebookShareButton>().gameObject);
+		JobScenes.Sprited(root, "FlashRect").GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+		JobScenes.Button<SightCameraButton>(root, "CameraButton", new Vector3(0, -4, -1)).soundCameraShutter = JobScenes.Sound(root, "Shutter");
+		var give = JobScenes.Button<SightGiveButton>(root, "GiveButton", new Vector3(2, -4, -1));
+		Scenes.Child(give.gameObject, "Value").AddComponent<TextMesh>();
+		root.SetActive(true);
 	}
 }

@@ -359,11 +359,48 @@ public class PassportTests : CityTest
 	public void LevelButtonOpensLevelUpWithThePlayersLevel()
 	{
 		load();
-		var button = PassportScenes.XpButton(GameObject.Find("CityMenu"));
-		EngineLoop.Step();
+		var button = Object.FindObjectOfType<XpLevelButton>();
 		CurrencyManager.BackpackLevel = 3;
 		tap(button.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("LevelUpPopup"), 5));
 		Assert.Equal("3", ParameterPassing.GetParameterBundle()["level"]);
+	}
+
+	[Fact]
+	public void AchievementsBadgeShowsTheUnclaimedCount()
+	{
+		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
+		load();
+		tap(GameObject.Find("SettingsButton"));
+		Assert.True(EngineLoop.RunUntil(() => opened("SettingsPopup"), 5));
+		var badge = Object.FindObjectOfType<SettingsAchievementNotifications>();
+		Assert.True(EngineLoop.RunUntil(() => badge.Text.text == "1", 3));
+		Assert.False(badge.Animator.GetBool("close"));
+	}
+
+	[Fact]
+	public void ActiveQuestButtonOpensTheQuestsView()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"active_quest\":\"0\"", "\"active_quest\":\"7\""));
+		load();
+		var button = Object.FindObjectOfType<ActiveQuestButtonScript>();
+		Assert.True(button.NotificationContainer.activeSelf);
+		tap(button.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("QuestPopUpScene"), 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_quest.php" && r.Fields["q"] == "7" && r.Fields["t"] == "VIEW");
+		Assert.False(button.NotificationContainer.activeSelf);
+	}
+
+	[Fact]
+	public void SightCameraTakesAPhotoOfTheLandmark()
+	{
+		SceneManager.LoadScene("Sight");
+		EngineLoop.Run(0.1f);
+		var landmark = GameObject.Find("ImageHolder").GetComponent<SpriteRenderer>().sprite;
+		tap(GameObject.Find("CameraButton"));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Photo") != null, 2));
+		Assert.Same(landmark, GameObject.Find("Photo").GetComponent<SpriteRenderer>().sprite);
+		tap(GameObject.Find("RedCross(Clone)"));
+		Assert.Null(GameObject.Find("Photo"));
 	}
 }

@@ -277,8 +277,7 @@ public class ShopTests : CityTest
 	public void PackageCountdownOpensThePackagesAndAPaidPackageShowsItsItem()
 	{
 		load();
-		var button = ShopScenes.PackageButton(GameObject.Find("CityMenu"));
-		CurrencyManager.Instance.ItemsPackageButton = button;
+		var button = CurrencyManager.Instance.ItemsPackageButton;
 		Server.Answer("get_user_currency", changed("get_user_currency", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
 		CurrencyManager.Instance.Refresh();
 		Assert.True(EngineLoop.RunUntil(() => button.gameObject.activeSelf, 5));

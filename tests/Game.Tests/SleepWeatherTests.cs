@@ -326,12 +326,6 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	[Fact]
 	public void NewsNativeAdWithNoFillRemovesItsCard()
 	{
-		EngineLoop.RegisterScene("JobNewsPopup", () =>
-		{
-			JobLoopScenes.News();
-			var news = GameObject.Find("JobNewsPopup").GetComponent<JobNewsController>();
-			news.NewsAd = SleepScenes.NewsAd(news.Content);
-		});
 		load();
 		tap(pin(PinPointTypes.NEWSPAPER).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("JobNewsPopup"), 5));

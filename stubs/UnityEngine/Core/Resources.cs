@@ -66,7 +66,7 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			path = Normalize(path);
-			T[] registered = loaders.Keys.Where(k => path.Length == 0 || k.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase))
+			T[] registered = loaders.Keys.Where(k => path.Length == 0 || k.Equals(path, StringComparison.OrdinalIgnoreCase) || k.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase))
 				.OrderBy(k => k, StringComparer.Ordinal).Select(k => Fit(Registered(k), typeof(T))).OfType<T>().ToArray();
 			if (registered.Length > 0)
 				return registered;
