@@ -168,7 +168,6 @@ public class LTDescr
 
 	void Apply(Transform trans, float e)
 	{
-		Vector3 v;
 		switch (kind)
 		{
 			case Kind.Move:
@@ -178,29 +177,19 @@ public class LTDescr
 				trans.localPosition = Lerp(from, to, e);
 				break;
 			case Kind.MoveX:
-				v = trans.position;
-				v.x = from.x + (to.x - from.x) * e;
-				trans.position = v;
+				trans.position = Axis(trans.position, 0, e);
 				break;
 			case Kind.MoveY:
-				v = trans.position;
-				v.y = from.y + (to.y - from.y) * e;
-				trans.position = v;
+				trans.position = Axis(trans.position, 1, e);
 				break;
 			case Kind.MoveZ:
-				v = trans.position;
-				v.z = from.z + (to.z - from.z) * e;
-				trans.position = v;
+				trans.position = Axis(trans.position, 2, e);
 				break;
 			case Kind.MoveLocalX:
-				v = trans.localPosition;
-				v.x = from.x + (to.x - from.x) * e;
-				trans.localPosition = v;
+				trans.localPosition = Axis(trans.localPosition, 0, e);
 				break;
 			case Kind.MoveLocalY:
-				v = trans.localPosition;
-				v.y = from.y + (to.y - from.y) * e;
-				trans.localPosition = v;
+				trans.localPosition = Axis(trans.localPosition, 1, e);
 				break;
 			case Kind.MovePath:
 				trans.position = path.point(e);
@@ -234,14 +223,10 @@ public class LTDescr
 				trans.localScale = Lerp(from, to, e);
 				break;
 			case Kind.ScaleX:
-				v = trans.localScale;
-				v.x = from.x + (to.x - from.x) * e;
-				trans.localScale = v;
+				trans.localScale = Axis(trans.localScale, 0, e);
 				break;
 			case Kind.ScaleY:
-				v = trans.localScale;
-				v.y = from.y + (to.y - from.y) * e;
-				trans.localScale = v;
+				trans.localScale = Axis(trans.localScale, 1, e);
 				break;
 			case Kind.Alpha:
 				Color c = fromColor;
@@ -268,6 +253,13 @@ public class LTDescr
 				}
 				break;
 		}
+	}
+
+	// The vector with one axis tweened from the start to the target.
+	Vector3 Axis(Vector3 v, int axis, float e)
+	{
+		v[axis] = from[axis] + (to[axis] - from[axis]) * e;
+		return v;
 	}
 
 	static Vector3 Lerp(Vector3 a, Vector3 b, float t)
