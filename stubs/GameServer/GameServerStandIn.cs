@@ -1,4 +1,4 @@
-// Stand-in for the game's server: answers POST /<name>.php with responses/<name>.json ({server}/ there becomes its own url), serves other files of responses/ as they are, and records each request.
+// Stand-in for the game's server: answers POST /<name>.php with responses/<name>.json, or <name>.<field>=<value>.json for a request that carries that value ({server}/ there becomes its own url), serves other files of responses/ as they are, and records each request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,7 +104,9 @@ namespace GameServer
 
 			string json;
 			lock (answers) answers.TryGetValue(endpoint, out json);
-			string file = Path.Combine(responsesFolder, endpoint + ".json");
+			// An answer for one value of a field, responses/<name>.<field>=<value>.json, comes before <name>.json.
+			string file = fields.Select(f => Path.Combine(responsesFolder, endpoint + "." + f.Key + "=" + f.Value + ".json")).FirstOrDefault(File.Exists)
+				?? Path.Combine(responsesFolder, endpoint + ".json");
 			if (json == null && File.Exists(file))
 			{
 				json = File.ReadAllText(file);

@@ -55,8 +55,11 @@ namespace UnityEngine
 		public static string inputString { get; private set; } = "";
 
 		// Host API: the state set here is what the next frame's scripts read.
+		// A press can't begin outside the screen: there is no glass there to touch.
 		public static void SetMouse(Vector3 screenPos, bool pressed, int button = 0)
 		{
+			if (pressed && !held[button] && !OnScreen(screenPos))
+				return;
 			mousePosition = screenPos;
 			if (pressed && !held[button])
 				down[button] = true;
@@ -75,7 +78,9 @@ namespace UnityEngine
 		}
 
 		// Touches stay until changed: after each frame Began/Moved become Stationary, Ended/Canceled go away.
-		public static void SetTouches(params Touch[] list) => touchList = list ?? new Touch[0];
+		public static void SetTouches(params Touch[] list) => touchList = Array.FindAll(list ?? new Touch[0], t => t.phase != TouchPhase.Began || OnScreen(t.position));
+
+		static bool OnScreen(Vector3 p) => p.x >= 0 && p.y >= 0 && p.x < Screen.width && p.y < Screen.height;
 
 		public static void PressKey(KeyCode key) => keysDown.Add(key);
 
