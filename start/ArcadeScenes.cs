@@ -22,6 +22,17 @@ public static class ArcadeScenes
 		EngineLoop.RegisterScene("Jewel", Jewel);
 	}
 
+	// A scene's root and its camera rig; the old games are laid out for a 16:9 landscape view, which their cameras draw
+	// as a band across the middle of the portrait screen.
+	static GameObject Root(string name)
+	{
+		var root = Scenes.Root(name);
+		float band = 9f * Screen.width / (16 * Screen.height);
+		foreach (Camera camera in Scenes.Cameras().GetComponentsInChildren<Camera>())
+			camera.rect = new Rect(0, 0.5f - band / 2, 1, band);
+		return root;
+	}
+
 	// A child at a world position (a loose object, such as a prefab, when parent is null).
 	static GameObject At(GameObject parent, string name, float x, float y, float z = 0)
 	{
@@ -102,7 +113,7 @@ public static class ArcadeScenes
 
 	static void Memory()
 	{
-		var root = Scenes.GameRoot("Memory");
+		var root = Root("Memory");
 		var handler = Scenes.Child(root, "GameHandler");
 		handler.AddComponent<AudioSource>();
 		var memory = handler.AddComponent<MemoryController>();
@@ -135,7 +146,7 @@ public static class ArcadeScenes
 
 	static void Pong()
 	{
-		var root = Scenes.GameRoot("Pong");
+		var root = Root("Pong");
 		var handler = Scenes.Child(root, "GameHandler");
 		var pong = Sounds(handler.AddComponent<PongController>());
 		pong.scoreLeftText = Mesh(root, "ScoreLeftText");
@@ -173,7 +184,7 @@ public static class ArcadeScenes
 
 	static void Item()
 	{
-		var root = Scenes.GameRoot("Item");
+		var root = Root("Item");
 		var handler = Scenes.Child(root, "GameHandler");
 		var item = Sounds(handler.AddComponent<ItemController>());
 		var check = JobScenes.Blank("check");
@@ -212,7 +223,7 @@ public static class ArcadeScenes
 
 	static void Remember()
 	{
-		var root = Scenes.GameRoot("Remember");
+		var root = Root("Remember");
 		var handler = Scenes.Child(root, "GameHandler");
 		var remember = Sounds(handler.AddComponent<RememberController>());
 		remember.rememberAreaLink = Prefab("RememberArea", () =>
@@ -239,7 +250,7 @@ public static class ArcadeScenes
 
 	static void Yatzy()
 	{
-		var root = Scenes.GameRoot("Yatzy");
+		var root = Root("Yatzy");
 		var yatzy = Sounds(Scenes.Child(root, "YatzyHandler").AddComponent<YatzyController>());
 		yatzy.blueSprite = JobScenes.Blank("blue");
 		yatzy.greenSprite = JobScenes.Blank("green");
@@ -287,7 +298,7 @@ public static class ArcadeScenes
 
 	static void Cross()
 	{
-		var root = Scenes.GameRoot("Cross");
+		var root = Root("Cross");
 		var handler = Scenes.Child(root, "CrossHandler");
 		handler.AddComponent<AudioSource>();
 		var cross = handler.AddComponent<CrossController>();
@@ -309,7 +320,7 @@ public static class ArcadeScenes
 
 	static void Guess()
 	{
-		var root = Scenes.GameRoot("Guess");
+		var root = Root("Guess");
 		var guess = Sounds(Scenes.Child(root, "GuessHandler").AddComponent<GuessController>());
 		guess.cashText = Gui(root, "CashText");
 		guess.livesText = Gui(root, "LivesText");
@@ -342,7 +353,7 @@ public static class ArcadeScenes
 
 	static void Hang()
 	{
-		var root = Scenes.GameRoot("Hang");
+		var root = Root("Hang");
 		var hang = Sounds(Scenes.Child(root, "HangHandler").AddComponent<HangController>());
 		hang.hangLetterFoundLink = Prefab("HangLetterFound", () =>
 		{
@@ -378,7 +389,7 @@ public static class ArcadeScenes
 
 	static void Kungen()
 	{
-		var root = Scenes.GameRoot("Kungen");
+		var root = Root("Kungen");
 		var kungen = Sounds(Scenes.Child(root, "KungenHandler").AddComponent<KungenController>());
 		kungen.cashText = Gui(root, "CashText");
 		kungen.cardLink = Prefab("KungenCard", () =>
@@ -395,7 +406,7 @@ public static class ArcadeScenes
 
 	static void Roulette()
 	{
-		var root = Scenes.GameRoot("Roulette");
+		var root = Root("Roulette");
 		var roulette = Sounds(Scenes.Child(root, "RouletteHandler").AddComponent<RouletteController>());
 		roulette.cashText = Gui(root, "CashText");
 		roulette.timerText = Gui(root, "TimerText");
@@ -443,7 +454,7 @@ public static class ArcadeScenes
 
 	static void Rock()
 	{
-		var root = Scenes.GameRoot("Rock");
+		var root = Root("Rock");
 		var rock = Sounds(Scenes.Child(root, "RockHandler").AddComponent<RockController>());
 		rock.rockSprite = JobScenes.Blank("rock");
 		rock.scissorsSprite = JobScenes.Blank("scissors");
@@ -462,7 +473,7 @@ public static class ArcadeScenes
 
 	static void Whack()
 	{
-		var root = Scenes.GameRoot("Whack");
+		var root = Root("Whack");
 		var whack = Scenes.Child(root, "WhackHandler").AddComponent<WhackController>();
 		var mole = JobScenes.Blank("mole");
 		whack.whackAreaLink = Prefab("WhackArea", () =>
@@ -481,7 +492,7 @@ public static class ArcadeScenes
 
 	static void Jewel()
 	{
-		var root = Scenes.GameRoot("Jewel");
+		var root = Root("Jewel");
 		var jewel = Sounds(Scenes.Child(root, "JewelHandler").AddComponent<JewelController>());
 		var item = Prefab("JewelItem", () =>
 		{

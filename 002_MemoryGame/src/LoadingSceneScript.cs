@@ -85,6 +85,12 @@ public class LoadingSceneScript : MonoBehaviour
 
   IEnumerator unloadScene()
   {
+    // The new scene's Start ran while LoadingScene was still active, so what it made lies here; it
+    // moves to the new scene before LoadingScene is unloaded.
+    foreach (GameObject root in gameObject.scene.GetRootGameObjects())
+      if (root != gameObject)
+        SceneManager.MoveGameObjectToScene(root, SceneManager.GetActiveScene());
+
     if (!IsFast)
     {
       yield return Yielders.Get(0.5f);

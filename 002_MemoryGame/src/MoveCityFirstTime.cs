@@ -16,7 +16,7 @@ public class MoveCityFirstTime : MonoBehaviour {
 	void Start ()
     {
 	    // The key is per scene name, so every city gets its own one-time pan.
-	    if (!PlayerPrefs.HasKey(Application.loadedLevelName + "firstmove"))
+	    if (!PlayerPrefs.HasKey(gameObject.scene.name + "firstmove"))
 	    {
             var size = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
             var camera = CameraHandler.Instance(gameObject).OrthographicCamera.GetComponent<Camera>();
@@ -29,7 +29,7 @@ public class MoveCityFirstTime : MonoBehaviour {
             StartCoroutine(AnimateToYPosition(toMove, 2));
 
             // Saved at start, so quitting mid-pan still skips the pan next time.
-            PlayerPrefs.SetInt(Application.loadedLevelName + "firstmove", 1);
+            PlayerPrefs.SetInt(gameObject.scene.name + "firstmove", 1);
             IsMoving = true;
         }
 	    else

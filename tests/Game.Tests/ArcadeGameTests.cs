@@ -4,26 +4,37 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The older and arcade mini-games, each loaded as its scene and played by taps to the result its rules give.
-public class ArcadeGameTests : GameTest
+// A game reached the player's way: Rome's job pin, whose job answers with the game's scene, the pre-job's start
+// button, then LoadingScene, which loads the game and is gone.
+public abstract class JobFromCityTest : CityTest
 {
-	public ArcadeGameTests()
+	protected JobFromCityTest()
 	{
-		Scenes.Register();
-		Screen.width = 1920;
-		Screen.height = 1080;
-		Player.language = "en";
-		Player.currentCitySceneName = "Rome";
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
+		Player.setLanguage("en");
+		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 	}
 
-	static void Load(string scene)
+	protected override bool ready()
 	{
-		SceneManager.LoadScene(scene);
-		EngineLoop.Run(0.1f);
+		return CurrencyManager.Initiated;
 	}
 
+	protected void playFromCity(string scene)
+	{
+		Server.Answer("get_city_data", response("get_city_data").Replace("\"scene_name\":\"SliceGame\"", "\"scene_name\":\"" + scene + "\""));
+		load();
+		tap(pin(PinPointTypes.JOB_GAME).gameObject);
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf, 10));
+		EngineLoop.Run(1);
+		tap(pre.StartButton);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == scene && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 20));
+	}
+}
+
+// The older and arcade mini-games, each reached from the city and played by taps to the result its rules give.
+public class ArcadeGameTests : JobFromCityTest
+{
 	static Vector3 ToScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
 	static void Tap(Vector3 world)
@@ -42,8 +53,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void MemoryPaysTheLadderByMissesAndCollectsTheSalary()
 	{
-		ParameterPassing.PutParameter("user_job_id", "77");
-		Load("Memory");
+		playFromCity("Memory");
 		Tap("StartButton");
 		MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
 		Assert.Equal(18, backs.Length);
@@ -62,7 +72,7 @@ public class ArcadeGameTests : GameTest
 
 		Assert.Equal("124", Coins());
 		Assert.Equal("124", Result("earned_cash"));
-		Assert.Equal("77", Result("user_job_id"));
+		Assert.Equal("501", Result("user_job_id"));
 		Tap("CollectSalary");
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
 	}
@@ -70,8 +80,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void PongPaysPointsAndTheWinToTheJob()
 	{
-		ParameterPassing.PutParameter("user_job_id", "5");
-		Load("Pong");
+		playFromCity("Pong");
 		Tap("StartButton");
 		var pong = Object.FindObjectOfType<PongController>();
 		var ball = GameObject.Find("PongBall");
@@ -92,14 +101,13 @@ public class ArcadeGameTests : GameTest
 		string cash = (10 * pong.scoreLeft + (pong.scoreLeft == 5 ? 50 : 0)).ToString();
 		Assert.Equal(cash, Coins());
 		Assert.Equal(cash, Result("earned_cash"));
-		Assert.Equal("5", Result("user_job_id"));
+		Assert.Equal("501", Result("user_job_id"));
 	}
 
 	[Fact]
 	public void ItemPaysHitsAndTakesMisses()
 	{
-		ParameterPassing.PutParameter("user_job_id", "9");
-		Load("Item");
+		playFromCity("Item");
 		Tap("StartButton");
 		var item = Object.FindObjectOfType<ItemController>();
 		string[] memorised = item.itemNames.ToArray();
@@ -115,13 +123,13 @@ public class ArcadeGameTests : GameTest
 
 		Assert.Equal("57", Coins());
 		Assert.Equal("57", Result("earned_cash"));
-		Assert.Equal("9", Result("user_job_id"));
+		Assert.Equal("501", Result("user_job_id"));
 	}
 
 	[Fact]
 	public void RememberPaysEachLevelUntilAWrongTap()
 	{
-		Load("Remember");
+		playFromCity("Remember");
 		Tap("StartButton");
 		var remember = Object.FindObjectOfType<RememberController>();
 		for (int level = 0; level < 2; level++)
@@ -144,7 +152,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void YatzyPaysTheCardTotalWithTheUpperBonus()
 	{
-		Load("Yatzy");
+		playFromCity("Yatzy");
 		var yatzy = Object.FindObjectOfType<YatzyController>();
 		var scores = new Dictionary<string, int>();
 		for (int turn = 0; turn < 15; turn++)
@@ -182,7 +190,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void CrossPaysTheRoundOutcome()
 	{
-		Load("Cross");
+		playFromCity("Cross");
 		var cross = Object.FindObjectOfType<CrossController>();
 		var restart = Object.FindObjectOfType<CrossRestart>();
 		CrossArea[] cells = Object.FindObjectsOfType<CrossArea>();
@@ -215,7 +223,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void GuessPaysARightAnswerAndAWrongOneCostsALife()
 	{
-		Load("Guess");
+		playFromCity("Guess");
 		var guess = Object.FindObjectOfType<GuessController>();
 		Tap(guess.answer1Text);
 		Assert.Equal("$10", guess.cashText.text);
@@ -229,7 +237,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void HangPaysLettersAndTheWordBonus()
 	{
-		Load("Hang");
+		playFromCity("Hang");
 		string[] word = Object.FindObjectsOfType<HangLetterFound>().Select(t => t.letter).ToArray();
 		HangLetter[] buttons = Object.FindObjectsOfType<HangLetter>();
 		Tap(buttons.First(b => !word.Contains(b.letter)));
@@ -243,7 +251,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void KungenPaysEachCardPutOnAnAce()
 	{
-		Load("Kungen");
+		playFromCity("Kungen");
 		EngineLoop.Run(0.5f);
 		var kungen = Object.FindObjectOfType<KungenController>();
 		KungenCard[] cards = Object.FindObjectsOfType<KungenCard>();
@@ -276,8 +284,9 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void RoulettePaysTheWinningBets()
 	{
-		Load("Roulette");
+		playFromCity("Roulette");
 		var roulette = Object.FindObjectOfType<RouletteController>();
+		Assert.True(roulette.cashText);
 		Tap("Chip10");
 		Tap("red");
 		Tap("black");
@@ -294,7 +303,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void RockPaysRoundsAndTheMatch()
 	{
-		Load("Rock");
+		playFromCity("Rock");
 		var rock = Object.FindObjectOfType<RockController>();
 		var restart = Object.FindObjectOfType<RockRestart>();
 		var opponent = GameObject.Find("RockArea2").GetComponent<SpriteRenderer>();
@@ -321,7 +330,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void WhackPaysAHitMole()
 	{
-		Load("Whack");
+		playFromCity("Whack");
 		var whack = Object.FindObjectOfType<WhackController>();
 		WhackArea[] holes = Object.FindObjectsOfType<WhackArea>();
 		Assert.True(EngineLoop.RunUntil(() => holes.Any(h => h.hasSpawn), 5));
@@ -333,7 +342,7 @@ public class ArcadeGameTests : GameTest
 	[Fact]
 	public void JewelPaysTheRunsASwapMakes()
 	{
-		Load("Jewel");
+		playFromCity("Jewel");
 		var jewel = Object.FindObjectOfType<JewelController>();
 		JewelArea[] areas = Object.FindObjectsOfType<JewelArea>();
 		Assert.True(EngineLoop.RunUntil(() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null

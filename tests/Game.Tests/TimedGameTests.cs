@@ -6,30 +6,15 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The timed job mini-games: loaded with the job's parameters, intro, countdown, play by input, the timer's end, the result.
-public class TimedGameTests : GameTest
+public class TimedGameTests : JobFromCityTest
 {
 	Camera camera;
-
-	public TimedGameTests()
-	{
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		LoadingSceneScript.CachedSceneResults = null;
-		LoadingSceneScript.SceneToLoad = null;
-		BpInterstitialAd.AdLoading = false;
-		MoveCityFirstTime.IsMoving = false;
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.setLanguage("en");
-		Player.currentCitySceneName = "Rome";
-		Scenes.Register();
-	}
 
 	// The job's scene loaded with the seven parameters as PreJobStartButton puts them.
 	T startJob<T>(string scene, int salary, int minSuccessSalary) where T : Component
 	{
 		ParameterPassing.PutParameter("job_name", "Job");
-		ParameterPassing.PutParameter("user_job_id", "77");
+		ParameterPassing.PutParameter("user_job_id", "501");
 		ParameterPassing.PutParameter("job_id", "3");
 		ParameterPassing.PutParameter("salary_per_item", salary + "");
 		ParameterPassing.PutParameter("description", "Do the job");
@@ -68,14 +53,14 @@ public class TimedGameTests : GameTest
 		EngineLoop.Run(0.5f);
 		Assert.Equal(earned, popup.Earned);
 		Assert.Equal(success, popup.Success);
-		Assert.Equal(77, popup.UserJobId);
+		Assert.Equal(501, popup.UserJobId);
 		Assert.True(popup.TitleGame.activeSelf);
 		Assert.Equal(!success, popup.GameFailContainer.activeSelf);
 		var finish = (success ? popup.EndedContainer : popup.GameFailContainer).GetComponentInChildren<JobEndedFinishButtonScript>();
 		Input.Tap(screen(finish.transform.position));
 		EngineLoop.Run(0.1f);
 		Assert.Equal(earned + "", ParameterPassing.GetResultBundle()["earned_cash"]);
-		Assert.Equal("77", ParameterPassing.GetResultBundle()["user_job_id"]);
+		Assert.Equal("501", ParameterPassing.GetResultBundle()["user_job_id"]);
 	}
 
 	T next<T>(HashSet<T> done, System.Func<T, bool> fits, float maxSeconds = 10) where T : Component
@@ -246,14 +231,17 @@ public class TimedGameTests : GameTest
 
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 30));
 		Assert.Equal(earned + "", ParameterPassing.GetResultBundle()["earned_cash"]);
-		Assert.Equal("77", ParameterPassing.GetResultBundle()["user_job_id"]);
+		Assert.Equal("501", ParameterPassing.GetResultBundle()["user_job_id"]);
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
 	}
 
 	[Fact]
 	public void MemoryDealsItsCardsAndEndsWithNoCash()
 	{
-		var game = startJob<MemoryGameGameHandler>("MemoryGame", 10, 50);
+		playFromCity("MemoryGame");
+		camera = Camera.main;
+		var game = Object.FindObjectOfType<MemoryGameGameHandler>();
+		// The card the scene holds and the three its Start deals.
 		Assert.Equal(4, Object.FindObjectsOfType<MemoryGame.GameCard>().Length);
 		startPlaying(game.IntroContainer.StartButton);
 		Assert.InRange(game.CashCounter.GameTimer.timeLeft, 29f, 30f);

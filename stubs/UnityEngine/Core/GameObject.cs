@@ -232,9 +232,11 @@ namespace UnityEngine
 			string[] parts = name.Split('/');
 			bool rooted = name.StartsWith("/");
 			var path = parts.Where(p => p.Length > 0).ToArray();
+			// One that Destroy was already called on this frame is passed over, as a scene's new camera rig takes the name of
+			// the one it destroys and the scene's Start finds the rig by name.
 			foreach (GameObject go in live)
 			{
-				if (go.destroyed || !go.activeInHierarchy || !SceneManagement.SceneManager.IsLoaded(go.sceneHandle))
+				if (go.destroyed || !go.activeInHierarchy || !SceneManagement.SceneManager.IsLoaded(go.sceneHandle) || EngineLoop.pendingDestroy.Contains(go))
 					continue;
 				Transform t = go.transform;
 				int i = path.Length - 1;

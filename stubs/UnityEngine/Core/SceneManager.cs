@@ -23,6 +23,12 @@ namespace UnityEngine.SceneManagement
 		public string name => SceneManager.names.TryGetValue(handle, out string n) ? n : null;
 		public bool isLoaded => SceneManager.IsLoaded(handle);
 		public bool IsValid() => handle != 0;
+
+		public GameObject[] GetRootGameObjects()
+		{
+			int h = handle;
+			return GameObject.live.Where(go => !go.destroyed && go.transform.parent == null && go.sceneHandle == h).ToArray();
+		}
 		public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
 		public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
 		public override bool Equals(object other) => other is Scene s && s.handle == handle;
@@ -72,6 +78,12 @@ namespace UnityEngine.SceneManagement
 				return false;
 			activeHandle = scene.handle;
 			return true;
+		}
+
+		public static void MoveGameObjectToScene(GameObject go, Scene scene)
+		{
+			if (go.transform.parent == null && IsLoaded(scene.handle))
+				go.SetScene(scene.handle);
 		}
 
 		public static Scene GetSceneByName(string name)
@@ -144,6 +156,8 @@ namespace UnityEngine.SceneManagement
 			{
 				if (builders.TryGetValue(sceneName, out Action build))
 					build();
+				else
+					Debug.LogWarning("Scene '" + sceneName + "' has no builder registered; it loads empty.");
 			}
 			finally
 			{

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera: maps screen, viewport and world points for an orthographic (or simple perspective) view.
+// Stand-in for UnityEngine.Camera: maps screen, viewport and world points for an orthographic (or simple perspective) view
+// drawn into its viewport rect of the screen.
 using System;
 
 namespace UnityEngine
@@ -9,7 +10,8 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float aspect => Screen.height == 0 ? 1f : (float)Screen.width / Screen.height;
+		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+		public float aspect => Screen.height == 0 ? 1f : Screen.width * rect.width / (Screen.height * rect.height);
 
 		public static Camera main
 		{
@@ -31,7 +33,7 @@ namespace UnityEngine
 
 		float HalfHeight(float depth) => orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 
-		public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+		public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x / Screen.width - rect.x) / rect.width, (p.y / Screen.height - rect.y) / rect.height, p.z);
 
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
@@ -54,7 +56,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 w)
 		{
 			Vector3 v = WorldToViewportPoint(w);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+			return new Vector3((rect.x + v.x * rect.width) * Screen.width, (rect.y + v.y * rect.height) * Screen.height, v.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 p)

@@ -1,5 +1,6 @@
-// Stand-in for Unity's 3D physics: sphere colliders by world bounds, Physics.Raycast, rigidbody value holders.
+// Stand-in for Unity's 3D physics: sphere colliders by world bounds, Physics.Raycast, rigidbodies moved by their velocity into trigger spheres.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -28,10 +29,43 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
+		static bool hooked;
+		static HashSet<(Rigidbody, SphereCollider)> inside = new HashSet<(Rigidbody, SphereCollider)>();
+
+		public Rigidbody()
+		{
+			if (hooked)
+				return;
+			hooked = true;
+			EngineLoop.PhysicsStep += Step;
+			EngineLoop.Resetting += () => inside.Clear();
+		}
+
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 
 		public void AddTorque(Vector3 torque) => angularVelocity += torque * Time.fixedDeltaTime;
+
+		// Each fixed step a body moves by its velocity; entering an enabled trigger sphere sends OnTriggerEnter to the body.
+		static void Step()
+		{
+			var now = new HashSet<(Rigidbody, SphereCollider)>();
+			SphereCollider[] triggers = Object.FindObjectsOfType<SphereCollider>();
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+			{
+				body.transform.position += body.velocity * Time.deltaTime;
+				foreach (SphereCollider sphere in triggers)
+				{
+					Bounds b = sphere.bounds;
+					if (!sphere.enabled || !sphere.isTrigger || sphere.gameObject == body.gameObject || (body.transform.position - b.center).magnitude > b.extents.x)
+						continue;
+					now.Add((body, sphere));
+					if (!inside.Contains((body, sphere)))
+						body.gameObject.SendMessage("OnTriggerEnter", sphere, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			inside = now;
+		}
 	}
 
 	public struct RaycastHit
