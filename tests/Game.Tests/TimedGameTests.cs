@@ -10,19 +10,10 @@ public class TimedGameTests : JobFromCityTest
 {
 	Camera camera;
 
-	// The job's scene loaded with the seven parameters as PreJobStartButton puts them.
-	T startJob<T>(string scene, int salary, int minSuccessSalary) where T : Component
+	// The job's scene reached from Rome; its job pays 5 an item and succeeds at 40.
+	T play<T>(string scene) where T : Component
 	{
-		ParameterPassing.PutParameter("job_name", "Job");
-		ParameterPassing.PutParameter("user_job_id", "501");
-		ParameterPassing.PutParameter("job_id", "3");
-		ParameterPassing.PutParameter("salary_per_item", salary + "");
-		ParameterPassing.PutParameter("description", "Do the job");
-		ParameterPassing.PutParameter("min_success_salary", minSuccessSalary + "");
-		ParameterPassing.PutParameter("job_level", "2");
-		SceneManager.LoadScene(scene);
-		EngineLoop.Step();
-		EngineLoop.Step();
+		playFromCity(scene);
 		camera = Camera.main;
 		return Object.FindObjectOfType<T>();
 	}
@@ -74,9 +65,9 @@ public class TimedGameTests : JobFromCityTest
 	[Fact]
 	public void SlicePaysPerSliceAndPunishesTheBomb()
 	{
+		var game = play<SliceController>("SliceGame");
 		// A fixed seed: the round throws its bomb within its time.
 		Random.InitState(3);
-		var game = startJob<SliceController>("SliceGame", 10, 10);
 		startPlaying(game.IntroContainer.StartButton);
 		var done = new HashSet<SliceObject>();
 		int fruit = 0, bombs = 0, cash = 0;
@@ -97,13 +88,13 @@ public class TimedGameTests : JobFromCityTest
 			cash = thrown.isObstacle ? Mathf.Max(0, cash - game.Punishment) : cash + 2 * game.CashPerSlice;
 			Assert.Equal(cash, game.CashCounter.GetCash());
 		}
-		assertJobEnded(40, cash, cash >= 10);
+		assertJobEnded(40, cash, cash >= 40);
 	}
 
 	[Fact]
 	public void FirefighterPaysSalaryTimesFireSizeAndContinues()
 	{
-		var game = startJob<FirefighterController>("Firefighter", 10, 12);
+		var game = play<FirefighterController>("Firefighter");
 		startPlaying(game.IntroContainer.StartButton);
 		FirefighterWindow window = null;
 		Assert.True(EngineLoop.RunUntil(() => (window = game.Windows.FirstOrDefault(w => w.Fire.Burning)) != null, 5));
@@ -121,7 +112,7 @@ public class TimedGameTests : JobFromCityTest
 			finger(target, TouchPhase.Ended);
 		}
 		Assert.True(EngineLoop.RunUntil(() => !window.Fire.Burning, 5));
-		int earned = (int)Mathf.Round(10 * size);
+		int earned = (int)Mathf.Round(5 * size);
 		Assert.Equal(earned, game.CashCounter.GetCash());
 
 		JobEndedPopup popup = null;
@@ -135,17 +126,17 @@ public class TimedGameTests : JobFromCityTest
 		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
 		EngineLoop.Run(11f);
 		Assert.Null(Object.FindObjectOfType<JobEndedPopup>());
-		assertJobEnded(2, earned, true);
+		assertJobEnded(2, earned, false);
 	}
 
 	[Fact]
 	public void RecyclePaysTheRightBinAndCostsTheWrongOne()
 	{
-		var game = startJob<RecycleController>("RecycleGame", 10, 15);
+		var game = play<RecycleController>("RecycleGame");
 		startPlaying(game.IntroContainer.StartButton);
 		var done = new HashSet<RecycleTrash>();
-		// Wrong bin at 0 cash (stays 0), right, right, wrong (-5), the general bin (no change).
-		int[] cash = { 0, 10, 20, 15, 15 };
+		// Wrong bin at 0 cash (stays 0), right, right, wrong (-2), the general bin (no change).
+		int[] cash = { 0, 5, 10, 8, 8 };
 		for (int i = 0; i < cash.Length; i++)
 		{
 			var trash = next(done, t => t.GetComponent<Collider2D>().enabled);
@@ -159,13 +150,13 @@ public class TimedGameTests : JobFromCityTest
 			EngineLoop.Step();
 			Assert.Equal(cash[i], game.CashCounter.GetCash());
 		}
-		assertJobEnded(30, 15, true);
+		assertJobEnded(30, 8, false);
 	}
 
 	[Fact]
 	public void ScramblePaysANewWordByItsLength()
 	{
-		var game = startJob<ScrambleController>("Scramble", 10, 6);
+		var game = play<ScrambleController>("Scramble");
 		var list = (IList)((IDictionary)MiniJSON.Json.Deserialize(game.TextAsset.text))["data"];
 		var words = new HashSet<string>(list.Cast<string>());
 		var word = trail(game.ScrambleAreas, new List<ScrambleArea>(), p => words.Contains(text(p)));
@@ -182,7 +173,7 @@ public class TimedGameTests : JobFromCityTest
 			finger(path.Last().transform.position, TouchPhase.Ended);
 		}
 		int[] cashGains = { 0, 6, 10, 15, 20, 30 };
-		assertJobEnded(61, cashGains[word.Count], true);
+		assertJobEnded(61, cashGains[word.Count], false);
 	}
 
 	static string text(List<ScrambleArea> path) => string.Concat(path.Select(a => a.Letter)).ToLower();
@@ -209,7 +200,7 @@ public class TimedGameTests : JobFromCityTest
 	[Fact]
 	public void HunterPaysAHitAndReturnsToTheCity()
 	{
-		var game = startJob<HunterController>("Hunter", 5, 0);
+		var game = play<HunterController>("Hunter");
 		var bird = next(new HashSet<HunterAnimal>(), b => b.transform.position.x > -2.3f && b.transform.position.x < 0);
 		var crosshair = Object.FindObjectOfType<HunterCrosshair>().transform;
 
@@ -238,9 +229,7 @@ public class TimedGameTests : JobFromCityTest
 	[Fact]
 	public void MemoryDealsItsCardsAndEndsWithNoCash()
 	{
-		playFromCity("MemoryGame");
-		camera = Camera.main;
-		var game = Object.FindObjectOfType<MemoryGameGameHandler>();
+		var game = play<MemoryGameGameHandler>("MemoryGame");
 		// The card the scene holds and the three its Start deals.
 		Assert.Equal(4, Object.FindObjectsOfType<MemoryGame.GameCard>().Length);
 		startPlaying(game.IntroContainer.StartButton);
