@@ -23,7 +23,8 @@ public static class PassportScenes
 			EngineLoop.RegisterResource("Sight/" + landmark, () => Sprite.Create(new Texture2D(400, 300), new Rect(0, 0, 400, 300), new Vector2(0.5f, 0.5f)));
 	}
 
-	// A two-sided spread: the left and right halves the flip scales.
+	// A two-sided spread: the left and right halves the flip scales about the spine (x 0), so each half's content lies
+	// on its own side of it.
 	static T Page<T>(GameObject parent, string name, bool active = true) where T : PassportPage
 	{
 		var go = Scenes.Child(parent, name, active);
@@ -54,10 +55,10 @@ public static class PassportScenes
 		passport.StarRibbon = Scenes.Child(root, "StarRibbon").AddComponent<PassportStarRibbon>();
 		passport.StarRibbon.StarsText = CityScenes.Text(passport.StarRibbon.gameObject, "Stars");
 		passport.StarRibbon.UnclaimedGlow = Scenes.Child(passport.StarRibbon.gameObject, "Glow", false);
-		passport.ProfileRibbon = JobScenes.Button<PassportProfileRibbon>(root, "ProfileRibbon", new Vector3(-4, 3, -2));
+		passport.ProfileRibbon = JobScenes.Button<PassportProfileRibbon>(root, "ProfileRibbon", new Vector3(-2.2f, 4.4f, -2));
 		passport.ProfileRibbon.Passport = passport;
-		JobScenes.Button<PassportLocationRibbon>(root, "LocationRibbon", new Vector3(-4, 1, -2)).Passport = passport;
-		var close = JobScenes.Button<PassportCloseButton>(root, "CloseButton", new Vector3(4, 4, -2));
+		JobScenes.Button<PassportLocationRibbon>(root, "LocationRibbon", new Vector3(-1, 4.4f, -2)).Passport = passport;
+		var close = JobScenes.Button<PassportCloseButton>(root, "CloseButton", new Vector3(2.2f, 4.4f, -2));
 		close.Passport = passport;
 		close.objectToDestroy = root;
 
@@ -75,6 +76,7 @@ public static class PassportScenes
 		item.Text = CityScenes.Text(item.gameObject, "Text");
 		item.SelectedOverlay = selectPopup.SelectItemOverlay;
 		selectPopup.SelectListItemTemplate = item.gameObject;
+		MethodButton.Add(CityScenes.Button(select, "DoneButton", new Vector3(0, -4, -1)), select, "Close");
 
 		var pages = Scenes.Child(root, "Pages");
 		var front = Page<PassportPage>(pages, "FrontPage");
@@ -92,14 +94,14 @@ public static class PassportScenes
 		page.Passport = passport;
 		var left = page.LeftPage;
 		var right = page.RightPage;
-		var image = page.ProfileImage = Scenes.Child(left, "ProfileImage").AddComponent<PassportProfileImage>();
+		var image = page.ProfileImage = Scenes.Child(left, "ProfileImage", new Vector3(-1.4f, 1, 0)).AddComponent<PassportProfileImage>();
 		image.ProfilePage = page;
 		image.DefaultSpriteRenderer = JobScenes.Sprited(image.gameObject, "Default").GetComponent<SpriteRenderer>();
 		image.FacebookImageContainer = Scenes.Child(image.gameObject, "Facebook", false);
 		image.FacebookImageLoader = CityScenes.Image(image.FacebookImageContainer);
 		image.MaleSprite = JobScenes.Blank("Male");
 		image.FemaleSprite = JobScenes.Blank("Female");
-		var small = image.SmallImage = Scenes.Child(left, "SmallImage").AddComponent<PassportSmallProfileImage>();
+		var small = image.SmallImage = Scenes.Child(left, "SmallImage", new Vector3(-2.2f, 3, 0)).AddComponent<PassportSmallProfileImage>();
 		small.DefaultSpriteRenderer = JobScenes.Sprited(small.gameObject, "Default").GetComponent<SpriteRenderer>();
 		small.FacebookImageContainer = Scenes.Child(small.gameObject, "Facebook", false);
 		small.FacebookImage = JobScenes.Sprited(small.FacebookImageContainer, "Image").GetComponent<SpriteRenderer>();
@@ -110,30 +112,30 @@ public static class PassportScenes
 		page.ProgressBar = page.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
 		JobScenes.Sprited(page.ProgressBarGreen, "Bar");
 
-		passport.NameTextField = Field(right, "Name", new Vector3(0, 2, -1));
-		passport.EmailTextField = Field(right, "Email", new Vector3(0, 1, -1));
+		passport.NameTextField = Field(right, "Name", new Vector3(1.4f, 2, -1));
+		passport.EmailTextField = Field(right, "Email", new Vector3(1.4f, 1, -1));
 		passport.NameTextField.NextTextField = passport.EmailTextField;
 		passport.EmailTextField.KeybordType = TouchScreenKeyboardType.EmailAddress;
-		var gender = passport.GenderSelect = JobScenes.Button<PassportGenderSelect>(right, "Gender", new Vector3(0, 0, -1));
+		var gender = passport.GenderSelect = JobScenes.Button<PassportGenderSelect>(right, "Gender", new Vector3(1.4f, 0, -1));
 		gender.ProfilePage = page;
 		gender.ProfileImage = image;
 		gender.Text = CityScenes.Text(gender.gameObject, "Text");
-		var nationality = passport.NationaliySelect = JobScenes.Button<PassportNationaliySelect>(right, "Nationality", new Vector3(0, -1, -1));
+		var nationality = passport.NationaliySelect = JobScenes.Button<PassportNationaliySelect>(right, "Nationality", new Vector3(1.4f, -1, -1));
 		nationality.ProfilePage = page;
 		nationality.SelectPopup = selectPopup;
 		nationality.Text = CityScenes.Text(nationality.gameObject, "Text");
-		var yob = passport.YobSelect = JobScenes.Button<PassportYobSelect>(right, "YearOfBirth", new Vector3(0, -2, -1));
+		var yob = passport.YobSelect = JobScenes.Button<PassportYobSelect>(right, "YearOfBirth", new Vector3(1.4f, -2, -1));
 		yob.ProfilePage = page;
 		yob.SelectPopup = selectPopup;
 		yob.Text = CityScenes.Text(yob.gameObject, "Text");
 
-		page.FacebookButton = JobScenes.Button<PassportConnectToFacebookButton>(right, "FacebookButton", new Vector3(-1, -3, -1)).gameObject;
+		page.FacebookButton = JobScenes.Button<PassportConnectToFacebookButton>(right, "FacebookButton", new Vector3(0.7f, -3, -1)).gameObject;
 		page.FacebookButton.GetComponent<PassportConnectToFacebookButton>().Passport = passport;
 		// Before the passport exists "Create" saves the profile; afterwards "Save" does.
-		page.CreateButton = JobScenes.Button<PassportSaveProfileButton>(right, "CreateButton", new Vector3(1, -3, -1)).gameObject;
+		page.CreateButton = JobScenes.Button<PassportSaveProfileButton>(right, "CreateButton", new Vector3(2, -3, -1)).gameObject;
 		page.CreateButton.GetComponent<PassportSaveProfileButton>().Passport = passport;
 		page.UpdateButtons = Scenes.Child(right, "UpdateButtons", false);
-		page.UpdateButtonSave = JobScenes.Button<PassportSaveProfileButton>(page.UpdateButtons, "Save", new Vector3(1, -3, -1)).gameObject;
+		page.UpdateButtonSave = JobScenes.Button<PassportSaveProfileButton>(page.UpdateButtons, "Save", new Vector3(2, -3, -1)).gameObject;
 		page.UpdateButtonSave.GetComponent<PassportSaveProfileButton>().Passport = passport;
 		page.UpdateButtonDisabled = JobScenes.Sprited(page.UpdateButtons, "SaveDisabled", false);
 		return page;
@@ -165,7 +167,7 @@ public static class PassportScenes
 		for (int i = 0; i < 3; i++)
 		{
 			var souvenir = souvenirs[i] = Scenes.Child(left, "Souvenir" + (i + 1)).AddComponent<PassportLocationSouvenir>();
-			souvenir.transform.localPosition = new Vector3(-3 + i * 1.5f, -2, -1);
+			souvenir.transform.localPosition = new Vector3(-2.4f + i, -2, -1);
 			souvenir.StarRibbon = passport.StarRibbon;
 			souvenir.PassportLocation = page;
 			souvenir.SouvenirName = CityScenes.Text(souvenir.gameObject, "Name");
@@ -186,11 +188,14 @@ public static class PassportScenes
 		page.Souvenir1 = souvenirs[0];
 		page.Souvenir2 = souvenirs[1];
 		page.Souvenir3 = souvenirs[2];
-		page.StarsContainer = Scenes.Child(right, "Stars");
+		page.StarsContainer = Scenes.Child(right, "Stars", new Vector3(1.4f, 1, -1));
 		var stars = new PassportStar[4];
 		for (int i = 0; i < 4; i++)
 		{
-			var star = stars[i] = Scenes.Child(page.StarsContainer, "Star" + (i + 1)).AddComponent<PassportStar>();
+			var star = stars[i] = Scenes.Child(page.StarsContainer, "Star" + (i + 1), new Vector3(-0.9f + i * 0.6f, 0, 0)).AddComponent<PassportStar>();
+			star.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+			star.PassportLocation = page;
+			star.StarRibbon = passport.StarRibbon;
 			star.ClaimedStar = JobScenes.Sprited(star.gameObject, "Claimed", false);
 			star.UnclaimedStar = JobScenes.Sprited(star.gameObject, "Unclaimed");
 		}
@@ -199,7 +204,7 @@ public static class PassportScenes
 		page.Star3 = stars[2];
 		page.Star4 = stars[3];
 		page.ComingSoonContainer = Scenes.Child(right, "ComingSoon", false);
-		page.LockedContainer = Scenes.Child(right, "Locked", false);
+		page.LockedContainer = Scenes.Child(right, "Locked", new Vector3(1.4f, 0, 0), false);
 		page.LockedStarsDescription = CityScenes.Text(page.LockedContainer, "Description");
 		page.LockedStars = CityScenes.Text(page.LockedContainer, "Stars");
 		JobScenes.Button<PassportLocationPageUnlockButton>(page.LockedContainer, "UnlockButton", new Vector3(0, -2, -1)).LocationPage = page;

@@ -27,6 +27,7 @@ public static class Scenes
 		ShopScenes.Register();
 		SleepScenes.Register();
 		AskForCoinsScenes.Register();
+		TouristCenterScenes.Register();
 	}
 
 	// The camera rig "Cameras" that each city and game scene holds: CameraHandler and RaycastHandler with the three cameras.

@@ -40,12 +40,14 @@ public static class TravelScenes
 		return sprite;
 	}
 
-	// A dark full-screen backdrop with its collider, faded by AlphaScript.
+	// A dark full-screen backdrop, faded by AlphaScript, with its collider (off until the popup is shown).
 	static GameObject Backdrop(GameObject parent)
 	{
 		var background = Scenes.Child(parent, "Background", new Vector3(0, 0, 1));
 		background.AddComponent<SpriteRenderer>().sprite = new Sprite();
-		background.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+		var collider = background.AddComponent<BoxCollider2D>();
+		collider.size = new Vector2(100, 100);
+		collider.enabled = false;
 		background.AddComponent<AlphaScript>();
 		return background;
 	}
@@ -61,13 +63,15 @@ public static class TravelScenes
 		var info = Scenes.Child(root, "InformationPopup", new Vector3(0, -15, -3));
 		center.InformationPopup = info.AddComponent<TravelCenterInformationPopupScript>();
 		center.InformationPopup.Background = Backdrop(info);
-		JobScenes.Button<TravelCenterInformationPopupCloseButton>(info, "CloseButton", new Vector3(3, 3, -1)).Popup = center.InformationPopup;
-		JobScenes.Button<TravelCenterShowInfoButton>(root, "InfoButton", new Vector3(3, 4, -1)).TravelCenter = center;
+		JobScenes.Button<TravelCenterInformationPopupCloseButton>(info, "CloseButton", new Vector3(2.2f, 3, -1)).Popup = center.InformationPopup;
+		JobScenes.Button<TravelCenterShowInfoButton>(root, "InfoButton", new Vector3(2.2f, 4.4f, -1)).TravelCenter = center;
 
 		var strip = Scenes.Child(root, "Billboards");
 		center.Billboards = strip.AddComponent<TravelCenterBillboardsScript>();
 		var billboards = new TravelCenterBillboardScript[4];
 		var buttons = new GameObject[4];
+		// The transport buttons along the bottom, each below its place until its billboard has shown.
+		var bar = Scenes.Child(root, "Buttons", new Vector3(0, -4.4f, -1));
 		string[] types = { "Flight", "Train", "Boat", "Bus" };
 		for (int i = 0; i < 4; i++)
 		{
@@ -76,7 +80,7 @@ public static class TravelScenes
 			billboard.TicketPrefab = TicketTemplate(billboard.gameObject, center);
 			billboard.ButtonActiveSprite = new Sprite();
 			billboard.ButtonInactiveSprite = new Sprite();
-			buttons[i] = billboard.BillboardButton = Scenes.Child(root, types[i] + "Button", new Vector3(-3 + i * 2, -6, -1));
+			buttons[i] = billboard.BillboardButton = Scenes.Child(bar, types[i] + "Button", new Vector3(-2.1f + i * 1.4f, -2, 0));
 			var button = Scenes.Child(buttons[i], "Button");
 			button.AddComponent<SpriteRenderer>();
 			button.AddComponent<CircleCollider2D>();
@@ -146,7 +150,7 @@ public static class TravelScenes
 		popup.ButtonBackground = Sprite(go, "ButtonBackground");
 		popup.Button = Sprite(go, "Button");
 		JobScenes.Button<BuyTicketYesButton>(go, "YesButton", new Vector3(1.5f, -3, -1)).Popup = popup;
-		JobScenes.Button<BuyTicketCloseButton>(go, "CloseButton", new Vector3(3, 3, -1)).Popup = popup;
+		JobScenes.Button<BuyTicketCloseButton>(go, "CloseButton", new Vector3(2.2f, 3, -1)).Popup = popup;
 		return popup;
 	}
 
@@ -250,13 +254,14 @@ public static class TravelScenes
 		root.SetActive(true);
 	}
 
-	// Root "UnlockCityPopup": the city name and its unlock price.
+	// Root "UnlockCityPopup": the city name, its unlock price and the unlock button.
 	public static void UnlockPopup()
 	{
 		var root = Scenes.Popup("UnlockCityPopup");
 		var unlock = root.AddComponent<UnlockCityPopup>();
 		unlock.NameText = CityScenes.Text(root, "Name");
 		unlock.PriceText = CityScenes.Text(root, "Price");
+		MethodButton.Add(CityScenes.Button(root, "UnlockButton", new Vector3(0, -2, -1)), root, "Unlock");
 		root.SetActive(true);
 	}
 
@@ -438,7 +443,7 @@ public static class TravelScenes
 		list.diffY = 1.2f;
 		list.CitiesContainer = Scenes.Child(list.gameObject, "Cities");
 		list.CitiesContainer.AddComponent<ListScrollScript>().enabled = false;
-		var row = Scenes.Child(list.CitiesContainer, "CityTemplate", new Vector3(0, 4, -0.5f), false);
+		var row = Scenes.Child(list.CitiesContainer, "CityTemplate", new Vector3(0, 3, -0.5f), false);
 		row.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
 		var item = row.AddComponent<GlobeCityListItem>();
 		item.Globe = globe;

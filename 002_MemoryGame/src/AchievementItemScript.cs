@@ -120,9 +120,9 @@ public class AchievementItemScript : MonoBehaviour {
 						int.TryParse(data["coins_gained"] + string.Empty, out coinsGained);
 						if(coinsGained > 0)
 						{
-							if(previousResults != null && previousResults.ContainsKey("only_show_coins"))
+							if(previousResults != null && previousResults.ContainsKey("only_show_cash"))
 							{
-								coinsGained += int.Parse(previousResults["only_show_coins"] + string.Empty);
+								coinsGained += int.Parse(previousResults["only_show_cash"] + string.Empty);
 							}
 							ParameterPassing.PutResult("only_show_cash", coinsGained + string.Empty);
 						}

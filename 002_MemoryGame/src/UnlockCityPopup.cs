@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using MiniJSON;
 using TMPro;
 using UnityEngine;
 
@@ -38,5 +40,37 @@ public class UnlockCityPopup : MonoBehaviour
 	{
 		NameText.text = LocationName;
 		PriceText.text = Price + string.Empty;
+	}
+
+	// With too few tickets the ticket shop offers the missing amount; otherwise the server unlocks the city
+	// and the city shows it as unlocked once the popups are closed.
+	public void Unlock()
+	{
+		if (Price > CurrencyManager.Tickets)
+		{
+			CurrencyManager.ShowInsufficientTicketsPopUp(Price - CurrencyManager.Tickets);
+			return;
+		}
+
+		var data = new Dictionary<string, string>();
+		data.Add("c", LocationId + string.Empty);
+		WwwManager.DoPost(WwwManager.API_URL + "unlock_location.php", data, (string results) =>
+		{
+			if (results == null)
+			{
+				return;
+			}
+			IDictionary result = (IDictionary)Json.Deserialize(results);
+			if (result.Contains("success") && (bool)result["success"] && result["code"] + string.Empty == "0")
+			{
+				IDictionary location = (IDictionary)result["data"];
+				ParameterPassing.PutResult("location_unlocked", "1");
+				ParameterPassing.PutResult("location_unlocked_id", LocationId + string.Empty);
+				ParameterPassing.PutResult("location_unlocked_name", LocationName);
+				ParameterPassing.PutResult("location_unlocked_stars_required", location["stars_required"] + string.Empty);
+				ParameterPassing.PutResult("refresh_currency", "1");
+				PopupsManager.Instance.ClosePopup(gameObject);
+			}
+		}, false);
 	}
 }
