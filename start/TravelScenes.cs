@@ -326,7 +326,7 @@ public static class TravelScenes
 		}
 
 		globe.GlobeUI = Scenes.Child(root, "GlobeUI");
-		globe.GlobeUI.transform.localPosition = new Vector3(0, 0, -10);
+		globe.GlobeUI.transform.localPosition = new Vector3(0, 0, -4);
 		var ui = globe.GlobeUI;
 		globe.BackButton = JobScenes.Button<GlobeBackButtonScript>(ui, "BackButton", new Vector3(-2.2f, 4.5f, 0)).gameObject;
 		globe.Popup = LocationPopup(ui);

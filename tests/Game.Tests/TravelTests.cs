@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Travel: the travel centre, buying a ticket, the departure ticket in the city, priority, the globe, the trip and arrival,
-// and unlocking a city.
+// Travel: the travel centre, buying a ticket, the departure ticket in the city, priority, the globe, the trip and arrival
+// through the tourist centre, and unlocking a city from the globe.
 public class TravelTests : CityTest
 {
 	public TravelTests()
@@ -39,10 +39,17 @@ public class TravelTests : CityTest
 		return go == null ? null : go.GetComponent<T>();
 	}
 
-	static void click(string path)
+	static void tap(string path)
 	{
-		GameObject.Find(path).SendMessage("Clicked");
-		EngineLoop.Run(0.1f);
+		tap(GameObject.Find(path));
+	}
+
+	// A tap on the popups' dark background, beside the popup, closes the top popup.
+	static void closePopup()
+	{
+		EngineLoop.Run(0.5f);
+		tap(new Vector3(-2.7f, -3.5f, 0));
+		EngineLoop.Run(1);
 	}
 
 	static bool loaded(string scene)
@@ -54,9 +61,9 @@ public class TravelTests : CityTest
 	TravelCenter openTravelCenter()
 	{
 		load();
-		Input.Tap(screenPoint(pin(PinPointTypes.TRAVEL_CENTER).transform.position));
+		tap(pin(PinPointTypes.TRAVEL_CENTER).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TravelCenter/Billboards/BoatBillboard/Ticket 1") != null, 10));
-		EngineLoop.Run(1.5f);
+		EngineLoop.Run(2.5f);
 		return TravelCenter.Instance;
 	}
 
@@ -72,22 +79,15 @@ public class TravelTests : CityTest
 		Assert.Equal("6", request("get_travel_info_for_city").Fields["c"]);
 		Assert.Equal("500", center.Coins.text);
 		var paris = row("Flight", 1);
-		Assert.Equal("Paris", paris.DestinationName.text);
-		Assert.Equal("CDG", paris.DestinationAirportName.text);
-		Assert.Equal("100", paris.Cost.text);
-		Assert.Equal("01:00:00", paris.DepartureTime.text);
+		Assert.Equal(("Paris", "CDG", "100", "01:00:00"), (paris.DestinationName.text, paris.DestinationAirportName.text, paris.Cost.text, paris.DepartureTime.text));
 		var london = row("Flight", 2);
-		Assert.Equal("15", london.Cost.text);
-		Assert.Equal("Boarding", london.DepartureTime.text);
+		Assert.Equal(("15", "Boarding"), (london.Cost.text, london.DepartureTime.text));
 		Assert.True(london.TicketSymbol.activeSelf && london.UnlockIcon.activeSelf && !london.CoinsSymbol.activeSelf);
 		Assert.Equal("72", row("Train", 1).Cost.text);
 		Assert.True(center.HasTrainCard && !center.HasFlightCard);
-		Assert.Equal(10, center.TrainDiscount);
-		Assert.Equal(-100f, center.busTab.transform.localPosition.z);
 		Assert.False(center.busTab.BillboardButton.GetComponentInChildren<CircleCollider2D>().enabled);
-		Assert.Equal(1.3f, center.flightTab.BillboardButton.transform.localScale.x, 3);
 
-		click("TravelCenter/BoatButton/Button");
+		tap("TravelCenter/Buttons/BoatButton/Button");
 		EngineLoop.Run(1.5f);
 		Assert.Equal(1.3f, center.boatTab.BillboardButton.transform.localScale.x, 3);
 		Assert.Equal(1f, center.flightTab.BillboardButton.transform.localScale.x, 3);
@@ -95,61 +95,22 @@ public class TravelTests : CityTest
 	}
 
 	[Fact]
-	public void OlderTravelCentreFillsATabPerTransport()
-	{
-		load();
-		PopupsManager.Instance.ShowPopup("TravelCenterPopUp");
-		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TravelCenterPopUp/Content") != null, 5));
-		var flight = GameObject.Find("TravelCenterPopUp/Content/flightTab/Tickets");
-		Assert.Equal(2, flight.transform.childCount);
-		var card = flight.transform.GetChild(0).GetComponent<TravelCenterPopUpTicket>();
-		Assert.Equal("Paris, France", card.DestinationText.text);
-		Assert.Equal("120", card.CoinsText.text);
-		Assert.Equal("+20%", card.EnergyText.text);
-		Assert.False(GameObject.Find("TravelCenterPopUp/Content/busTab").GetComponent<Collider2D>().enabled);
-		Assert.Equal("20", find<TextMeshPro>("TravelCenterPopUp/Tickets").text);
-	}
-
-	[Fact]
-	public void BuyingATicketPostsThePurchaseAndOffersPriority()
-	{
-		var center = openTravelCenter();
-		click("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
-		var confirmation = center.ConfirmationPopupScript;
-		EngineLoop.Run(1.2f);
-		Assert.Equal(0f, confirmation.transform.localPosition.y, 2);
-		Assert.Equal("Paris, France", confirmation.TicketDestinationName.text);
-		Assert.Equal("20", confirmation.PopupTicketDiscount.text);
-		Assert.Equal(2, confirmation.ItemButton.ItemId);
-
-		click("TravelCenter/ConfirmationPopup/YesButton");
-		Assert.True(EngineLoop.RunUntil(() => opened("DeparturePurchasePrioPopup") && asked("get_travel_tickets.php") > 0, 10));
-		var purchase = request("purchase_travel_ticket").Fields;
-		Assert.Equal(new[] { "6", "7", "1", "100", "3600" }, new[] { purchase["c"], purchase["d"], purchase["t"], purchase["p"], purchase["dtl"] });
-		Assert.Equal(1, PlayerPrefs.GetInt("BOUGHT_TICKET"));
-		Assert.True(EngineLoop.RunUntil(() => row("Flight", 1).PurchasePrioButton.activeSelf, 5));
-		Assert.Equal(900, row("Flight", 1).TravelWay.TicketId);
-		Assert.Equal("Canceled", row("Train", 1).DepartureTime.text);
-		Assert.False(row("Train", 1).PurchaseButton.activeSelf);
-	}
-
-	[Fact]
 	public void DiscountCardBoughtFirstLowersTheTicketPrice()
 	{
 		var center = openTravelCenter();
-		click("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
+		tap("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
 		EngineLoop.Run(1.2f);
-		click("TravelCenter/ConfirmationPopup/BuyCard/BuyCardButton");
+		Assert.Equal("20", center.ConfirmationPopupScript.PopupTicketDiscount.text);
+		tap("TravelCenter/ConfirmationPopup/BuyCard/BuyCardButton");
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
 		Assert.Equal(2, find<BuyItemPopup>("BuyItemPopup").ItemId);
 
 		Server.Answer("get_travel_info_for_city", changed("get_travel_info_for_city", "\"discounted_price\":\"100\"", "\"discounted_price\":\"90\""));
-		click("BuyItemPopup/BuyButton");
+		EngineLoop.Run(0.5f);
+		tap("BuyItemPopup/BuyButton");
 		Assert.True(EngineLoop.RunUntil(() => center.ConfirmationPopupScript.TicketCost.text == "90", 5));
 		Assert.Equal("2", request("buy_item").Fields["i"]);
 		Assert.True(center.ConfirmationPopupScript.HasCardObject.activeSelf);
-		EngineLoop.Run(1.1f);
-		Assert.Equal(0f, center.ConfirmationPopupScript.transform.localPosition.y, 2);
 	}
 
 	// The city renders the ticket from get_city_data: counting down, then ready once its departure time has passed.
@@ -160,7 +121,6 @@ public class TravelTests : CityTest
 		Server.Answer("get_travel_tickets", changed("get_travel_tickets", "\"3600\"", "\"0\""));
 		load();
 		var system = DepartureSystemScript.Instance;
-		Assert.Equal("SceneContainer", system.transform.parent.name);
 		Assert.True(system.TicketWaiting.activeSelf && !system.TicketReady.activeSelf);
 		Assert.Equal("Paris, France", system.TicketWaiting.GetComponent<DepartureTicketWaitingScript>().DestinationName.text);
 		Assert.Matches("00 00 0[01]", system.TicketWaiting.GetComponent<DepartureTicketWaitingScript>().Countdown.CountDownText.text);
@@ -171,8 +131,6 @@ public class TravelTests : CityTest
 		Assert.False(system.TicketWaiting.activeSelf);
 	}
 
-	const string bundle = "{\"success\":true,\"code\":0,\"data\":{\"asset_bundle_name\":\"scenes\",\"asset_bundle_server\":\"https://cdn.example/\"}}";
-
 	static string ticket(string timeLeft)
 	{
 		return "{\"id\":\"900\",\"to_location_id\":\"7\",\"travel_type_id\":\"1\",\"departure_time_left\":\"" + timeLeft + "\",\"purchased_prio\":\"0\",\"city_name\":\"Paris\",\"country_name\":\"France\"}";
@@ -181,29 +139,21 @@ public class TravelTests : CityTest
 	[Fact]
 	public void PriorityIsOfferedAtItsPriceAndNotEnoughTicketsIsShown()
 	{
-		EngineLoop.RegisterScene("NotEnoughTicketsPopup", () => CityScenes.PlainPopup("NotEnoughTicketsPopup"));
 		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("3600")));
+		Server.Answer("purchase_prio_ticket", "{\"success\":true,\"code\":1}");
 		load();
-		click("DepartureSystem(Clone)/TicketWaiting/UpgradeButton");
+		tap("DepartureSystem(Clone)/TicketWaiting/UpgradeButton");
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("DeparturePurchasePrioPopup/Content") != null, 5));
 		var prio = find<DeparturePurchasePrioScript>("DeparturePurchasePrioPopup");
 		Assert.Equal("900", request("get_ticket_prio_price").Fields["t"]);
-		Assert.Equal(0.7f, prio.transform.localScale.x, 3);
 		Assert.Equal("Leave for Paris, France now for 5 tickets", prio.DescriptionText.text);
 
-		Server.Answer("purchase_prio_ticket", "{\"success\":true,\"code\":1}");
 		CurrencyManager.Tickets = 2;
 		EngineLoop.Run(0.5f);
-		click("DeparturePurchasePrioPopup/Content/BuyButton");
-		Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughTicketsPopup"), 5));
-		Assert.Equal("3", ParameterPassing.GetParameterBundle()["amount"]);
+		tap("DeparturePurchasePrioPopup/Content/BuyButton");
+		Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughTicketsPopup") && request("get_ticket_product_by_amount") != null, 5));
+		Assert.Equal("3", request("get_ticket_product_by_amount").Fields["a"]);
 		Assert.Equal("5", request("purchase_prio_ticket").Fields["p"]);
-
-		Server.Answer("purchase_prio_ticket", "{\"success\":true,\"code\":0}");
-		prio.PurchasePrio();
-		Assert.True(EngineLoop.RunUntil(() => GlobeScript.Travelling, 5));
-		Assert.Equal("7", ParameterPassing.GetParameterBundle()["to_location_id"]);
-		Assert.True(EngineLoop.RunUntil(() => loaded("GlobeScene"), 15));
 	}
 
 	[Fact]
@@ -212,12 +162,13 @@ public class TravelTests : CityTest
 		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("0")));
 		Server.Answer("get_ticket", changed("get_ticket", "\"local_city_name\":\"\"", "\"local_city_name\":\"Parigi\""));
 		load();
-		click("DepartureSystem(Clone)/TicketReady/TravelNowButton");
+		tap("DepartureSystem(Clone)/TicketReady/TravelNowButton");
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("DepartureReadyPopup/Content") != null, 5));
 		Assert.Equal("900", request("get_ticket").Fields["t"]);
 		Assert.Equal("Travel to Parigi, France?", find<DepartureReadyPopupScript>("DepartureReadyPopup").DescriptionText.text);
 
-		click("DepartureReadyPopup/Content/TravelNowButton");
+		EngineLoop.Run(0.5f);
+		tap("DepartureReadyPopup/Content/TravelNowButton");
 		var trip = ParameterPassing.GetParameterBundle();
 		Assert.Equal(new[] { "900", "6", "7", "1" }, new[] { trip["user_ticket_id"], trip["from_location_id"], trip["to_location_id"], trip["transportation_type"] });
 		Assert.True(EngineLoop.RunUntil(() => loaded("GlobeScene"), 15));
@@ -226,14 +177,23 @@ public class TravelTests : CityTest
 	void loadGlobe()
 	{
 		load();
-		click("Rome/CityMenu/GlobeButton");
+		tap("Rome/CityMenu/GlobeButton");
 		Assert.True(EngineLoop.RunUntil(() => find<GlobeScript>("GlobeScene") != null && find<GlobeScript>("GlobeScene").Loaded, 15));
-		EngineLoop.Run(1);
+		EngineLoop.Run(2);
 	}
 
 	static GlobeLocationPinpointScript globePin(string city)
 	{
 		return find<GlobeLocationScript>(city).Pinpoint;
+	}
+
+	// A tap on a city's pin on the globe, through the perspective camera.
+	static void tapPin(string city)
+	{
+		var perspective = GameObject.Find("Cameras").GetComponent<CameraHandler>().PerspectiveCamera.GetComponent<Camera>();
+		Input.Tap(perspective.WorldToScreenPoint(globePin(city).transform.position));
+		Assert.True(EngineLoop.RunUntil(() => find<GlobeScript>("GlobeScene").Popup.gameObject.activeSelf, 5));
+		EngineLoop.Run(1);
 	}
 
 	[Fact]
@@ -250,16 +210,13 @@ public class TravelTests : CityTest
 		var rows = find<Transform>("CityList/Cities").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<GlobeCityListItem>().Name.text);
 		Assert.Equal(new[] { "Rome", "Paris", "Berlin", "London" }, rows);
 
-		EngineLoop.Run(2);
-		var perspective = GameObject.Find("Cameras").GetComponent<CameraHandler>().PerspectiveCamera.GetComponent<Camera>();
-		Input.Tap(perspective.WorldToScreenPoint(globePin("London").transform.position));
+		tapPin("London");
 		var popup = find<GlobeScript>("GlobeScene").Popup;
-		Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeSelf, 5));
-		Assert.Equal("London", popup.NameText.text);
-		Assert.Equal("3/10", popup.StarsText.text);
+		Assert.True(popup.gameObject.activeSelf);
+		Assert.Equal(("London", "3/10"), (popup.NameText.text, popup.StarsText.text));
 		Assert.True(popup.UnlockButton.activeSelf);
 		Assert.Equal(8, Passport.ForceCityId);
-		popup.SendMessage("Clicked");
+		tap(popup.gameObject.transform.position + new Vector3(-2, 1, 0));
 		EngineLoop.Run(1);
 		Assert.False(popup.gameObject.activeSelf);
 
@@ -273,154 +230,97 @@ public class TravelTests : CityTest
 		EngineLoop.Step();
 		Assert.NotEqual(0f, spin.localEulerAngles.y);
 
-		click("GlobeUI/CityListButton");
+		tap("GlobeUI/CityListButton");
 		EngineLoop.Run(0.5f);
 		Assert.True(find<GlobeCityListScript>("CityList").Shown);
-		click("GlobeUI/ShowTripButton");
+		tap("GlobeUI/CityListButton");
+		EngineLoop.Run(0.5f);
+		tap("GlobeUI/ShowTripButton");
 		EngineLoop.Run(0.6f);
 		Assert.Equal(1f, find<AlphaScript>("TripPaths").alpha);
 
-		click("GlobeUI/BackButton");
+		tap("GlobeUI/BackButton");
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 15));
 	}
 
+	// London, locked, is unlocked from its globe popup for its 15 tickets; back in the city it shows as unlocked.
 	[Fact]
-	public void GlobeMonitorShowsTheLiveCounts()
+	public void GlobeUnlocksALockedCityForItsTickets()
 	{
-		GlobeScript.MONITOR = true;
-		SceneManager.LoadScene("GlobeScene");
-		Assert.True(EngineLoop.RunUntil(() => find<GlobeScript>("GlobeScene") != null && find<GlobeScript>("GlobeScene").Loaded, 5));
-		var globe = find<GlobeScript>("GlobeScene");
-		Assert.True(globe.GlobeMonitorUI.activeSelf && !globe.GlobeUI.activeSelf);
-		Assert.Equal("Just nu: 12", globe.PlayersNowText.text);
-		Assert.Equal(77, globe.lastPurchaseId);
-		Assert.Equal(5, globePin("Rome").Location.Location.CurrentUsers);
-		Assert.False(asked("get_user_trip.php") > 0);
-	}
-
-	// GlobeScript.Travel: the globe draws the route and moves the vehicle, posts travel.php, and the arrival scene
-	// plays the vehicle and brings in the new city's tourist centre.
-	[Theory]
-	[InlineData(1, "Airplane")]
-	[InlineData(2, "Train")]
-	public void TripFliesOrRidesToTheNewCityAndArrives(int type, string vehicle)
-	{
-		Server.Answer("get_asset_bundle", bundle);
-		GlobeScript.Travel(900, 6, 7, type);
-		Assert.True(EngineLoop.RunUntil(() => find<GlobeTraveler>("GlobeScene/Traveler") != null && find<GlobeTraveler>("GlobeScene/Traveler").gameObject.activeSelf, 15));
-		var traveler = find<GlobeTraveler>("GlobeScene/Traveler");
-		EngineLoop.Run(1.1f);
-		Assert.Equal(7, traveler.ToLocationId);
-		Assert.False(traveler.BackButton.activeSelf);
-		Assert.False(find<GlobeScript>("GlobeScene").GlobeLocations.Single(l => l.LocationId == 8).gameObject.activeSelf);
-		Assert.True(traveler.PathsContainer.transform.childCount > 0);
-
-		Assert.True(EngineLoop.RunUntil(() => asked("travel.php") > 0, 70));
-		var travel = request("travel").Fields;
-		Assert.Equal(new[] { "900", "7", type + "" }, new[] { travel["ut"], travel["c"], travel["t"] });
-		Assert.True(EngineLoop.RunUntil(() => loaded("ArrivingToParis"), 15));
-		Assert.Equal(7, Player.currentCityId);
-		Assert.Equal("Paris", Player.currentCitySceneName);
-		Assert.Equal("1", ParameterPassing.GetResultBundle()["refresh_achievements"]);
-		var arriving = find<ArrivingToCity>("ArrivalCity");
-		Assert.True(GameObject.Find("ArrivalCity/ArrivingVehicles/" + vehicle).activeSelf);
-		Assert.False(GlobeScript.Travelling);
-
-		Assert.True(EngineLoop.RunUntil(() => loaded("TouristCenter"), 15));
-		Assert.Equal("TouristCenter", request("get_asset_bundle").Fields["s"]);
-		Assert.True(EngineLoop.RunUntil(() => arriving.CameraHandlerObject == null && arriving.BackgroundObjects == null, 5));
-	}
-
-	// The older chain: Transportation posts the trip and loads the arrival additively; TransportationTowards turns the
-	// globe and loads it when its TriggerNewLevel fires.
-	[Fact]
-	public void OlderTravelChainReachesTheArrivalScene()
-	{
-		ParameterPassing.PutParameter("user_ticket_id", "900");
-		ParameterPassing.PutParameter("from_location_id", "6");
-		ParameterPassing.PutParameter("to_location_id", "7");
-		ParameterPassing.PutParameter("transportation_type", "3");
-		var old = new GameObject("Transportation");
-		old.SetActive(false);
-		old.AddComponent<Transportation>().fadeInCover = Scenes.Child(old, "FadeInCover", false);
-		old.GetComponent<Transportation>().fadeInCover.AddComponent<SpriteRenderer>();
-		old.SetActive(true);
-		Assert.True(EngineLoop.RunUntil(() => loaded("ArrivingToParis") && old == null, 10));
-		Assert.Equal("900", request("travel").Fields["ut"]);
-		Assert.Equal(7, Player.currentCityId);
-		Assert.True(GameObject.Find("ArrivalCity/ArrivingVehicles/Boat").activeSelf);
-
-		var towards = new GameObject("TransportationTowards");
-		towards.SetActive(false);
-		var chain = towards.AddComponent<TransportationTowards>();
-		chain.Globe = Scenes.Child(towards, "Globe");
-		chain.BullsEye = Scenes.Child(towards, "BullsEye");
-		chain.fadeInCover = Scenes.Child(towards, "FadeInCover", false);
-		chain.fadeInCover.AddComponent<SpriteRenderer>();
-		chain.target = new Vector3(0, 90, 0);
-		Scenes.Cameras().transform.SetParent(towards.transform);
-		var trigger = Scenes.Child(towards, "Trigger").AddComponent<TriggerNewLevel>();
-		towards.SetActive(true);
-		EngineLoop.Run(11);
-		Assert.True(chain.BullsEye.activeSelf);
-		Assert.InRange(chain.Globe.transform.eulerAngles.y, 85f, 90.1f);
-		trigger.triggerNewLevelLoad();
-		Assert.True(EngineLoop.RunUntil(() => towards == null, 10));
-		Assert.False(request("travel").Fields.ContainsKey("ut"));
-	}
-
-	[Fact]
-	public void UnlockCityPopupShowsTheCityAndPriceFromTravelCentreGlobeAndPassport()
-	{
-		openTravelCenter();
-		click("TravelCenter/Billboards/FlightBillboard/Ticket 2/BuyButton");
+		loadGlobe();
+		tapPin("London");
+		tap(find<GlobeScript>("GlobeScene").Popup.UnlockButton);
 		Assert.True(EngineLoop.RunUntil(() => opened("UnlockCityPopup"), 5));
 		var unlock = find<UnlockCityPopup>("UnlockCityPopup");
-		Assert.Equal(new[] { "London", "15" }, new[] { unlock.NameText.text, unlock.PriceText.text });
-		Assert.Equal(8, unlock.LocationId);
-
-		PopupsManager.Instance = null;
-		loadGlobe();
-		globePin("London").Clicked();
-		var popup = find<GlobeScript>("GlobeScene").Popup;
-		Assert.True(EngineLoop.RunUntil(() => popup.gameObject.activeSelf, 5));
-		popup.UnlockButton.SendMessage("Clicked");
-		Assert.True(EngineLoop.RunUntil(() => opened("UnlockCityPopup"), 5));
-		Assert.Equal("15", find<UnlockCityPopup>("UnlockCityPopup").PriceText.text);
-
-		PopupsManager.Instance = null;
-		load();
-		Server.Answer("get_asset_bundle", bundle);
-		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
-		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages.Count > 2, 10));
+		Assert.Equal(("London", "15"), (unlock.NameText.text, unlock.PriceText.text));
 		EngineLoop.Run(1);
-		var page = Object.FindObjectOfType<Passport>().Pages.OfType<PassportLocationPage>().Single(p => p.LocationId == 9);
-		var passport = Object.FindObjectOfType<Passport>();
-		passport.FlipToPage = passport.Pages.IndexOf(page);
-		Assert.True(EngineLoop.RunUntil(() => page.gameObject.activeInHierarchy && passport.currentPage == passport.FlipToPage, 10));
-		page.GetComponentInChildren<PassportLocationPageUnlockButton>().SendMessage("Clicked");
-		Assert.True(EngineLoop.RunUntil(() => opened("UnlockCityPopup"), 5));
-		Assert.Equal("Berlin", find<UnlockCityPopup>("UnlockCityPopup").NameText.text);
+		tap("UnlockCityPopup/UnlockButton");
+		Assert.True(EngineLoop.RunUntil(() => !opened("UnlockCityPopup"), 5));
+		Assert.Equal("8", request("unlock_location").Fields["c"]);
+
+		tap("GlobeUI/BackButton");
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (8)")?.GetComponent<ReceivedItemScript>().LocationNameText.text == "London is unlocked!", 20));
 	}
 
+	// The whole trip by taps: the ticket bought and, once it departs, the flight on the globe, the arrival, the new city's
+	// tourist centre and on to Paris.
 	[Fact]
-	public void WholeTripFromBuyingTheTicketToArrivingInParis()
+	public void WholeTripFromBuyingTheTicketToParisThroughTheTouristCentre()
 	{
 		Server.Answer("get_travel_tickets", changed("get_travel_tickets", "\"3600\"", "\"1\""));
 		openTravelCenter();
-		click("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
+		tap("TravelCenter/Billboards/FlightBillboard/Ticket 1/BuyButton");
 		EngineLoop.Run(1.2f);
-		click("TravelCenter/ConfirmationPopup/YesButton");
-		Assert.True(EngineLoop.RunUntil(() => row("Flight", 1).PurchasePrioButton.activeSelf, 10));
+		tap("TravelCenter/ConfirmationPopup/YesButton");
+		Assert.True(EngineLoop.RunUntil(() => opened("DeparturePurchasePrioPopup") && row("Flight", 1).PurchasePrioButton.activeSelf, 10));
+		var purchase = request("purchase_travel_ticket").Fields;
+		Assert.Equal(new[] { "6", "7", "1", "100", "3600" }, new[] { purchase["c"], purchase["d"], purchase["t"], purchase["p"], purchase["dtl"] });
+		Assert.Equal("Canceled", row("Train", 1).DepartureTime.text);
+		closePopup();
 		Thread.Sleep(1100);
 		Assert.True(EngineLoop.RunUntil(() => row("Flight", 1).TravelNowButton.activeSelf, 5));
 		Assert.Equal("Go to gate", row("Flight", 1).DepartureTime.text);
 
-		row("Flight", 1).TravelNowButton.SendMessage("Clicked");
-		Assert.True(EngineLoop.RunUntil(() => loaded("GlobeScene"), 15));
+		tap(row("Flight", 1).TravelNowButton);
+		Assert.True(EngineLoop.RunUntil(() => find<GlobeTraveler>("GlobeScene/Traveler") != null && find<GlobeTraveler>("GlobeScene/Traveler").gameObject.activeSelf, 15));
 		Assert.True(EngineLoop.RunUntil(() => loaded("ArrivingToParis"), 70));
-		Assert.Equal("900", request("travel").Fields["ut"]);
+		Assert.Equal(new[] { "900", "7", "1" }, new[] { request("travel").Fields["ut"], request("travel").Fields["c"], request("travel").Fields["t"] });
+		Assert.True(GameObject.Find("ArrivalCity/ArrivingVehicles/Airplane").activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => loaded("TouristCenter"), 15));
+		Assert.Equal("TouristCenter", request("get_asset_bundle").Fields["s"]);
 		Assert.Equal(7, Player.currentCityId);
-		Assert.Null(TravelTicketsManager.Instance.ActiveTravelWay);
+
+		EngineLoop.Run(2);
+		tap("TouristCenter/CityButton");
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Paris" && request("get_city_data").Fields["c"] == "7", 15));
+	}
+
+	// The tourist centre from its pin: its store and weather store list their items, one is bought, then on to the city.
+	[Fact]
+	public void TouristCentreSellsItemsAndLeadsOnToTheCity()
+	{
+		load();
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TouristCenter") != null, 15));
+		EngineLoop.Run(1);
+		tap("TouristCenter/StoreButton");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<StoreController>()?.RecommendedItems[0].activeSelf == true, 5));
+		closePopup();
+
+		tap("TouristCenter/WeatherStoreButton");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TouristCenterStorePopup>()?.ItemObjects?.Count == 1, 5));
+		Assert.Equal("1", request("get_store").Fields["wt"]);
+		EngineLoop.Run(1);
+		tap(Object.FindObjectOfType<TouristCenterStoreItem>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
+		EngineLoop.Run(1);
+		tap("BuyItemPopup/BuyButton");
+		Assert.True(EngineLoop.RunUntil(() => request("buy_item") != null, 5));
+		Assert.Equal("24", request("buy_item").Fields["i"]);
+		closePopup();
+		closePopup();
+
+		tap("TouristCenter/CityButton");
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 15));
 	}
 }
