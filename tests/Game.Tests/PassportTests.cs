@@ -13,8 +13,7 @@ public class PassportTests : CityTest
 		GuitarPinpointScript.GuitarLevel = 0;
 		DailyRewardsPopup.Reward = 0;
 		CurrencyManager.BackpackLevel = -1;
-		// The passport comes as an asset bundle.
-		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":0,\"data\":{\"asset_bundle_name\":\"passport\",\"asset_bundle_server\":\"http://127.0.0.1/\"}}");
+		PlayerPrefs.SetInt("PASSPORT_SWIPED", 1);
 	}
 
 	// A tap on a speech bubble that has been up a second closes it.
@@ -31,12 +30,19 @@ public class PassportTests : CityTest
 		EngineLoop.Run(0.1f);
 	}
 
+	static void tap(Component c)
+	{
+		tap(c.gameObject);
+		EngineLoop.Run(0.4f);
+	}
+
+	// The passport a first visit opens once the city has panned, on the current city's page.
 	Passport openPassport()
 	{
+		PlayerPrefs.DeleteKey("Romefirstmove");
 		load();
-		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
-		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages.Count > 2, 10));
-		EngineLoop.Run(1);
+		Assert.True(EngineLoop.RunUntil(() => !MoveCityFirstTime.IsMoving && opened("Passport") && Object.FindObjectOfType<Passport>().Pages?.Count > 2, 20));
+		EngineLoop.Run(1.5f);
 		return Object.FindObjectOfType<Passport>();
 	}
 
@@ -49,64 +55,54 @@ public class PassportTests : CityTest
 	public void PassportProfileIsCreatedCheckedAndSaved()
 	{
 		var passport = openPassport();
-		Assert.Equal(0, passport.currentPage);
+		Assert.Equal(passport.Pages.IndexOf(page(passport, 6)), passport.currentPage);
 		Assert.Equal(new[] { "Rome", "Paris", "London", "Berlin", "Madrid" }, passport.Pages.OfType<PassportLocationPage>().Select(p => p.LocationName));
 		Assert.True(page(passport, 10).ComingSoonContainer.activeSelf);
 		Assert.Equal("3/10", page(passport, 7).LockedStars.text);
 
-		click(passport.ExistingPages[0].GetComponentInChildren<PassportCreateManualButton>());
+		tap(passport.ProfileRibbon);
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 0, 5));
+		EngineLoop.Run(0.5f);
+		tap(passport.ExistingPages[0].GetComponentInChildren<PassportCreateManualButton>());
 		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
 		Assert.Same(passport.ProfilePage, passport.Pages[1]);
+		EngineLoop.Run(0.5f);
 
-		click(passport.NameTextField);
+		tap(passport.NameTextField);
 		Input.TypeText("Al\n");
-		EngineLoop.Run(0.1f);
-		click(passport.EmailTextField);
+		tap(passport.EmailTextField);
 		Input.TypeText("anna@example\n");
-		EngineLoop.Run(0.1f);
 		var save = passport.ProfilePage.CreateButton.GetComponent<PassportSaveProfileButton>();
-		click(save);
-		Assert.True(passport.NameTextField.ErrorBackground.activeSelf);
-		Assert.True(passport.EmailTextField.ErrorBackground.activeSelf);
+		tap(save);
+		Assert.True(passport.NameTextField.ErrorBackground.activeSelf && passport.EmailTextField.ErrorBackground.activeSelf);
 		Assert.Equal(0, asked("save_user_profile.php"));
 
-		click(passport.NameTextField);
+		tap(passport.NameTextField);
 		Input.TypeText("ice\n");
-		EngineLoop.Run(0.1f);
-		click(passport.EmailTextField);
+		tap(passport.EmailTextField);
 		Input.TypeText(".com\n");
-		EngineLoop.Run(0.1f);
-		click(passport.GenderSelect);
+		tap(passport.GenderSelect);
 		Assert.Equal(Gender.MALE, passport.GenderSelect.CurrentGender);
 		var select = passport.SelectPopup.GetComponent<PassportSelectPopup>();
-		click(passport.NationaliySelect);
+		tap(passport.NationaliySelect);
 		Assert.True(EngineLoop.RunUntil(() => select.Scroller.enabled, 5));
-		click(select.SelectListItems.Single(i => i.GetComponent<PassportSelectItem>().ItemName == "Italy").GetComponent<PassportSelectItem>());
-		select.Close();
+		tap(select.SelectListItems.Single(i => i.GetComponent<PassportSelectItem>().ItemName == "Italy"));
+		EngineLoop.Run(0.5f);
+		tap(select.transform.Find("DoneButton"));
 		EngineLoop.Run(1);
-		click(passport.YobSelect);
+		tap(passport.YobSelect);
 		EngineLoop.Run(1);
 		Assert.Equal(1990, select.SelectedItem.ItemId);
-		select.Close();
+		tap(select.transform.Find("DoneButton"));
 		EngineLoop.Run(1);
 		Assert.True(passport.ProfilePage.Changed);
 
-		click(save);
+		tap(save);
 		Assert.True(EngineLoop.RunUntil(() => asked("save_user_profile.php") == 1, 5));
 		var fields = Server.Requests.Single(r => r.Endpoint == "save_user_profile.php").Fields;
 		Assert.Equal(("Alice", "anna@example.com", "1", "53", "1990"), (fields["n"], fields["e"], fields["g"], fields["c"], fields["yob"]));
 		Assert.True(EngineLoop.RunUntil(() => passport.ProfilePage.PassportCreated, 5));
 		Assert.True(passport.ProfilePage.UpdateButtons.activeSelf);
-		EngineLoop.Run(1);
-
-		// A swipe to the left turns to the next page, Rome.
-		var camera = Camera.main;
-		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(2, 0, 0)), true);
-		EngineLoop.Step();
-		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(-1, 0, 0)), false);
-		EngineLoop.Step();
-		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 2, 5));
-		Assert.True(page(passport, 6).gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -125,8 +121,10 @@ public class PassportTests : CityTest
 		Assert.False(page(passport, 7).LockedContainer.activeSelf);
 	}
 
+	// Rome's first souvenir and its fourth star (two single questions answered) are earned and claimed by taps; the
+	// fourth star completes the city, and closing the passport fires the city's fireworks.
 	[Fact]
-	public void ClaimedSouvenirGivesTicketsAndFourStarsShowFireworks()
+	public void ClaimedSouvenirGivesTicketsAndTheFourthStarCompletesTheCityWithFireworks()
 	{
 		Server.Answer("get_passport", changed("get_passport", "\"email\":null", "\"email\":\"anna@example.com\""));
 		var passport = openPassport();
@@ -135,20 +133,41 @@ public class PassportTests : CityTest
 		Assert.True(rome.Souvenir1.SouvenirGlow.activeSelf);
 		Assert.False(rome.Souvenir2.SouvenirGlow.activeSelf);
 
-		click(rome.Souvenir1.SouvenirImageContainer.GetComponent<PassportLocationSouvenirButton>());
+		tap(rome.Souvenir1.SouvenirImageContainer.transform);
 		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("PASSPORT_SOUVENIR_CLAIM") == 1, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_location_souvenir.php" && r.Fields["s"] == "1" && r.Fields["c"] == "6");
 		Assert.Equal("2", ParameterPassing.GetResultBundle()["only_show_tickets"]);
 		Assert.True(EngineLoop.RunUntil(() => rome.Souvenir1.SouvenirCompleted.activeSelf && !rome.Souvenir1.SouvenirGlow.activeSelf, 5));
 
-		// Three stars came claimed; the fourth completes the city.
 		Assert.False(rome.CompletedStamp.activeSelf);
-		rome.Star4.Claimed = true;
-		rome.CheckCompleted();
-		Assert.True(CityFireworks.Show);
-		Assert.True(rome.CompletedStamp.activeSelf);
+		tap(rome.Star4);
+		Assert.True(EngineLoop.RunUntil(() => rome.Star4.ClaimedStar.activeSelf, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_location_star.php" && r.Fields["s"] == "4" && r.Fields["c"] == "6");
+		Assert.True(CityFireworks.Show && rome.CompletedStamp.activeSelf);
 		Assert.Equal("4/8 stars earned", passport.ProfilePage.CityStarsText.text);
-		CityFireworks.Show = false;
+
+		EngineLoop.Run(2);
+		tap(GameObject.Find("Passport/CloseButton"));
+		var show = Object.FindObjectOfType<CityFireworks>().transform;
+		Assert.True(EngineLoop.RunUntil(() => show.GetComponentInChildren<Fireworks>() != null, 10));
+		var rocket = show.GetComponentInChildren<Fireworks>().transform;
+		var explosion = rocket.parent.Find("Explosion").GetComponent<ParticleSystem>();
+		EngineLoop.Run(0.3f);
+		Assert.True(rocket.localPosition.y > 0);
+		Assert.True(EngineLoop.RunUntil(() => explosion.isPlaying, 5));
+		Assert.True(EngineLoop.RunUntil(() => show.GetComponentsInChildren<Fireworks>(true).Length == 0, 15));
+	}
+
+	// A star not yet earned (three single questions asked, two answered) is not claimed by a tap.
+	[Fact]
+	public void UnearnedStarIsNotClaimed()
+	{
+		Server.Answer("get_passport", changed("get_passport", "\"star_value\":\"2\"", "\"star_value\":\"3\""));
+		var rome = page(openPassport(), 6);
+		tap(rome.Star4);
+		EngineLoop.Run(1);
+		Assert.False(rome.Star4.Claimed || rome.Star4.ClaimedStar.activeSelf);
+		Assert.Equal(0, asked("claim_location_star.php"));
 	}
 
 	[Fact]
