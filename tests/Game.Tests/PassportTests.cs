@@ -109,9 +109,14 @@ public class PassportTests : CityTest
 	public void FriendsPassportOpensOnTheirCityWithoutProfile()
 	{
 		load();
-		ParameterPassing.PutParameter("force_current_location", "1");
-		ParameterPassing.PutParameter("friend_id", "10001");
-		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
+		// Facebook (a stand-in) never signs in, so the walker is given the friend its friends list would give.
+		var person = Object.FindObjectsOfType<WalkingPersonScript>()[0];
+		person.SetFacebookFriend("10001", "Anna Smith");
+		Assert.True(EngineLoop.RunUntil(() => person.Pinpoint.activeSelf, 10));
+		tap(person.Pinpoint.transform);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("FriendPopupScene/Content") != null, 10));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("FriendPopupScene/Content/PassportButton").transform);
 		Assert.True(EngineLoop.RunUntil(() => opened("Passport"), 10));
 		var passport = Object.FindObjectOfType<Passport>();
 		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
@@ -119,6 +124,10 @@ public class PassportTests : CityTest
 		Assert.False(passport.ProfileRibbon.gameObject.activeSelf);
 		Assert.Equal(1, passport.minPage);
 		Assert.False(page(passport, 7).LockedContainer.activeSelf);
+		// A friend's earned star is not the player's to claim.
+		EngineLoop.Run(1);
+		tap(page(passport, 6).Star4);
+		Assert.Equal(0, asked("claim_location_star.php"));
 	}
 
 	// Rome's first souvenir and its fourth star (two single questions answered) are earned and claimed by taps; the
@@ -170,6 +179,43 @@ public class PassportTests : CityTest
 		Assert.Equal(0, asked("claim_location_star.php"));
 	}
 
+	// Paris, a swipe on from Rome, is locked: its unlock button offers it for its price in tickets (the player has 20).
+	// With enough it is unlocked and, once the passport is closed, the city shows it; with too few the ticket shop
+	// offers the missing amount.
+	[Theory]
+	[InlineData("15")]
+	[InlineData("200")]
+	public void LockedCityIsUnlockedFromItsPassportPage(string price)
+	{
+		Server.Answer("get_passport", changed("get_passport", "\"unlock_price\":\"200\"", "\"unlock_price\":\"" + price + "\""));
+		var passport = openPassport();
+		var camera = Camera.main;
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(2, 0, 0)), true);
+		EngineLoop.Step();
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(-1, 0, 0)), false);
+		EngineLoop.Step();
+		var paris = page(passport, 7);
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == passport.Pages.IndexOf(paris), 5));
+		EngineLoop.Run(1);
+		tap(paris.LockedContainer.GetComponentInChildren<PassportLocationPageUnlockButton>());
+		Assert.True(EngineLoop.RunUntil(() => opened("UnlockCityPopup"), 5));
+		Assert.Equal(("Paris", price), (GameObject.Find("UnlockCityPopup").GetComponent<UnlockCityPopup>().NameText.text, GameObject.Find("UnlockCityPopup").GetComponent<UnlockCityPopup>().PriceText.text));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("UnlockCityPopup/UnlockButton"));
+		if (price == "200")
+		{
+			Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughTicketsPopup") && asked("get_ticket_product_by_amount.php") == 1, 5));
+			Assert.Equal("180", Server.Requests.Single(r => r.Endpoint == "get_ticket_product_by_amount.php").Fields["a"]);
+			Assert.Equal(0, asked("unlock_location.php"));
+			return;
+		}
+		Assert.True(EngineLoop.RunUntil(() => !opened("UnlockCityPopup"), 5));
+		Assert.Equal("7", Server.Requests.Single(r => r.Endpoint == "unlock_location.php").Fields["c"]);
+		EngineLoop.Run(1);
+		tap(GameObject.Find("Passport/CloseButton"));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (7)")?.GetComponent<ReceivedItemScript>().LocationNameText.text == "Paris is unlocked!", 10));
+	}
+
 	[Fact]
 	public void SightPinOpensSouvenirAndPlayStartsItsJob()
 	{
@@ -217,27 +263,27 @@ public class PassportTests : CityTest
 		Assert.Equal(SightPinPointStatus.Completed, sight.GetComponent<SightSeeingPinPoint>().Status);
 	}
 
+	// Two jobs reach both achievements (made 50 coins each); claimed one after the other, the rewards add up to 100.
 	[Fact]
-	public void AchievementReachedByStatsIsClaimed()
+	public void TwoAchievementsReachedByStatsAreClaimedAndTheirCoinsAddUp()
 	{
 		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
+		Server.Answer("get_achievements", changed("get_achievements", "\"4\"", "\"2\"").Replace("\"coins_gained\":\"0\"", "\"coins_gained\":\"50\""));
 		load();
-		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 1, 5));
+		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 2, 5));
 		Assert.NotNull(GameObject.Find("ReceivedAchievementScript (First job)"));
 
+		// Nothing in the start's settings popup opens the achievements yet (its ResetTutorialButton is not built).
 		AchievementsPopup.Show();
 		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup") && GameObject.Find("AchievementsPopup/Content") != null, 5));
-		var rows = Object.FindObjectsOfType<AchievementItemScript>();
-		var first = rows.Single(r => r.TitleText.text == "First job");
-		Assert.True(first.ClaimContainer.activeSelf);
-		Assert.Equal("50%", rows.Single(r => r.TitleText.text == "Hard worker").ProgressText.text);
-
-		click(first.GetComponentInChildren<AchievementItemClaimScript>());
-		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_achievement.php" && r.Fields["a"] == "1");
-		Assert.Equal("50", ParameterPassing.GetResultBundle()["only_show_cash"]);
-		Assert.Equal(0, AchievementsManager.Instance.UnclaimedCount);
-		Assert.True(EngineLoop.RunUntil(() => first.CompletedContainer.activeSelf, 5));
+		EngineLoop.Run(1);
+		var rows = Object.FindObjectsOfType<AchievementItemScript>().Where(r => r.ClaimContainer.activeSelf).ToArray();
+		Assert.Equal(2, rows.Length);
+		foreach (var row in rows)
+			tap(row.GetComponentInChildren<AchievementItemClaimScript>());
+		Assert.True(EngineLoop.RunUntil(() => asked("claim_achievement.php") == 2 && AchievementsManager.Instance.UnclaimedCount == 0, 5));
+		Assert.Equal("100", ParameterPassing.GetResultBundle()["only_show_cash"]);
+		Assert.True(EngineLoop.RunUntil(() => rows[0].CompletedContainer.activeSelf, 5));
 	}
 
 	[Fact]
@@ -407,6 +453,7 @@ public class PassportTests : CityTest
 		tap(button.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("QuestPopUpScene"), 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_quest.php" && r.Fields["q"] == "7" && r.Fields["t"] == "VIEW");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<QuestPopupScript>()?.QuestViewContainer.activeSelf == true, 5));
 		Assert.False(button.NotificationContainer.activeSelf);
 	}
 

@@ -280,6 +280,7 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	public void InterstitialWithNoFillFallsBackAndTheSceneStillLoads()
 	{
 		Server.Answer("get_city_data", changed("get_city_data", "\"ads_per_day\":\"0\"", "\"ads_per_day\":\"3\""));
+		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":1}");
 		load();
 		// On Android, as StartupScript does. The Widespace classes set up in static constructors, once a process: if an
 		// earlier test ran them off Android, do here what they do on Android.
