@@ -24,12 +24,6 @@ public class PassportTests : CityTest
 		tap(Object.FindObjectsOfType<SpeechBubble>().Single(b => b.transform.position.x < 20).Container);
 	}
 
-	static void click(Component c)
-	{
-		c.SendMessage("Clicked");
-		EngineLoop.Run(0.1f);
-	}
-
 	static void tap(Component c)
 	{
 		tap(c.gameObject);
@@ -229,7 +223,8 @@ public class PassportTests : CityTest
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_souvenir.php" && r.Fields["s"] == "11");
 		Assert.Equal("10", popup.EnergyCostText.text);
 
-		click(popup.StartButton.GetComponent<SouvenirButtonScript>());
+		EngineLoop.Run(0.5f);
+		tap(popup.StartButton.transform);
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetParameterBundle()?.ContainsKey("job_id") == true, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "apply_to_souvenir.php" && r.Fields["s"] == "11" && r.Fields["use_tickets"] == "1");
 		Assert.Equal(18, CurrencyManager.Tickets);
@@ -302,7 +297,7 @@ public class PassportTests : CityTest
 		Assert.Equal("00:00:00", guitar.Countdown.text);
 		Assert.True(EngineLoop.RunUntil(() => guitar.ReadyButton.activeSelf, 5));
 
-		click(guitar.ReadyButton.GetComponent<GuitarClaimButton>());
+		tap(guitar.ReadyButton.transform);
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle()?.ContainsKey("only_show_tickets") == true, 5));
 		Assert.Equal("3", ParameterPassing.GetResultBundle()["only_show_tickets"]);
 		Assert.Equal(1, asked("claim_guitar.php"));
@@ -313,10 +308,10 @@ public class PassportTests : CityTest
 	public void GuitarUpgradeOffersTheNextGuitar()
 	{
 		load();
-		PopupsManager.Instance.ShowPopup("GuitarPopup");
+		tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.GUITAR).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("GuitarPopup") && Object.FindObjectOfType<GuitarPopupScript>().ButtonsContainer.activeSelf, 5));
 		EngineLoop.Run(0.5f);
-		click(Object.FindObjectOfType<GuitarUpgradeButton>());
+		tap(Object.FindObjectOfType<GuitarUpgradeButton>());
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
 		Assert.Contains(Server.Requests, r => r.Fields.TryGetValue("i", out var item) && item == "41");
 	}
@@ -360,7 +355,8 @@ public class PassportTests : CityTest
 		// Accepting puts the quest's next character on the map; delivering to it gives the reward.
 		Server.Answer("get_quests", "{\"success\":true,\"code\":0,\"active_quest\":\"7\",\"data\":{\"id\":\"7\",\"position_x\":\"-1\",\"position_y\":\"1\",\"position_z\":\"-1\",\"character_image_url\":\"\"}}");
 		Server.Answer("get_quest", changed("get_quest", "\"PICKUP\"", "\"DROPOFF\""));
-		click(quest.GetComponentInChildren<QuestButtonScript>());
+		EngineLoop.Run(0.5f);
+		tap(quest.GetComponentInChildren<QuestButtonScript>());
 		Assert.True(EngineLoop.RunUntil(() => !opened("QuestPopUpScene") && asked("get_quests.php") == 1, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "accept_quest.php" && r.Fields["q"] == "7");
 		EngineLoop.Run(1);
@@ -407,14 +403,14 @@ public class PassportTests : CityTest
 	public void SocialPopupRatesTheAppPerVersion()
 	{
 		load();
-		PopupsManager.Instance.ShowPopup("SocialPopup");
+		tap(Object.FindObjectsOfType<WalkingPersonScript>().Single(p => p.SocialPinpoint.activeSelf).SocialPinpoint);
 		Assert.True(EngineLoop.RunUntil(() => opened("SocialPopup"), 5));
 		var rate = Object.FindObjectOfType<RateButton>();
 		EngineLoop.Run(0.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("SeenSocialPopup" + Application.version));
-		click(rate);
+		tap(rate);
 		Assert.True(rate.RateStarsContainer.GetComponent<Animator>().GetBool("ShowStars"));
-		click(rate.Stars[3].GetComponent<RateStar>());
+		tap(rate.Stars[3].transform);
 		Assert.Equal(4, PlayerPrefs.GetInt("APP_RATED" + Application.version));
 		Assert.Contains(Application.OpenedURLs, u => u.Contains("play.google.com"));
 		Assert.NotEqual(rate.Stars[3].GetComponent<SpriteRenderer>().color, rate.Stars[4].GetComponent<SpriteRenderer>().color);
