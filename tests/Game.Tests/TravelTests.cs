@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading;
 using GameServer;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -295,7 +294,8 @@ public class TravelTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Paris" && request("get_city_data").Fields["c"] == "7", 15));
 	}
 
-	// The tourist centre from its pin: its store and weather store list their items, one is bought, then on to the city.
+	// The tourist centre from its pin: its store and weather store list their items, one is bought, the newspaper opens
+	// inside it, then on to the city.
 	[Fact]
 	public void TouristCentreSellsItemsAndLeadsOnToTheCity()
 	{
@@ -318,6 +318,10 @@ public class TravelTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => request("buy_item") != null, 5));
 		Assert.Equal("24", request("buy_item").Fields["i"]);
 		closePopup();
+		closePopup();
+
+		tap("TouristCenter/NewspaperButton");
+		Assert.True(EngineLoop.RunUntil(() => find<JobNewsController>("JobNewsPopup")?.InsideTouristCenter == true, 5));
 		closePopup();
 
 		tap("TouristCenter/CityButton");
