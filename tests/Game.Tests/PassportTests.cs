@@ -13,8 +13,7 @@ public class PassportTests : CityTest
 		GuitarPinpointScript.GuitarLevel = 0;
 		DailyRewardsPopup.Reward = 0;
 		CurrencyManager.BackpackLevel = -1;
-		// The passport comes as an asset bundle.
-		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":0,\"data\":{\"asset_bundle_name\":\"passport\",\"asset_bundle_server\":\"http://127.0.0.1/\"}}");
+		PlayerPrefs.SetInt("PASSPORT_SWIPED", 1);
 	}
 
 	// A tap on a speech bubble that has been up a second closes it.
@@ -25,18 +24,19 @@ public class PassportTests : CityTest
 		tap(Object.FindObjectsOfType<SpeechBubble>().Single(b => b.transform.position.x < 20).Container);
 	}
 
-	static void click(Component c)
+	static void tap(Component c)
 	{
-		c.SendMessage("Clicked");
-		EngineLoop.Run(0.1f);
+		tap(c.gameObject);
+		EngineLoop.Run(0.4f);
 	}
 
+	// The passport a first visit opens once the city has panned, on the current city's page.
 	Passport openPassport()
 	{
+		PlayerPrefs.DeleteKey("Romefirstmove");
 		load();
-		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
-		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages.Count > 2, 10));
-		EngineLoop.Run(1);
+		Assert.True(EngineLoop.RunUntil(() => !MoveCityFirstTime.IsMoving && opened("Passport") && Object.FindObjectOfType<Passport>().Pages?.Count > 2, 20));
+		EngineLoop.Run(1.5f);
 		return Object.FindObjectOfType<Passport>();
 	}
 
@@ -49,73 +49,68 @@ public class PassportTests : CityTest
 	public void PassportProfileIsCreatedCheckedAndSaved()
 	{
 		var passport = openPassport();
-		Assert.Equal(0, passport.currentPage);
+		Assert.Equal(passport.Pages.IndexOf(page(passport, 6)), passport.currentPage);
 		Assert.Equal(new[] { "Rome", "Paris", "London", "Berlin", "Madrid" }, passport.Pages.OfType<PassportLocationPage>().Select(p => p.LocationName));
 		Assert.True(page(passport, 10).ComingSoonContainer.activeSelf);
 		Assert.Equal("3/10", page(passport, 7).LockedStars.text);
 
-		click(passport.ExistingPages[0].GetComponentInChildren<PassportCreateManualButton>());
+		tap(passport.ProfileRibbon);
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 0, 5));
+		EngineLoop.Run(0.5f);
+		tap(passport.ExistingPages[0].GetComponentInChildren<PassportCreateManualButton>());
 		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
 		Assert.Same(passport.ProfilePage, passport.Pages[1]);
+		EngineLoop.Run(0.5f);
 
-		click(passport.NameTextField);
+		tap(passport.NameTextField);
 		Input.TypeText("Al\n");
-		EngineLoop.Run(0.1f);
-		click(passport.EmailTextField);
+		tap(passport.EmailTextField);
 		Input.TypeText("anna@example\n");
-		EngineLoop.Run(0.1f);
 		var save = passport.ProfilePage.CreateButton.GetComponent<PassportSaveProfileButton>();
-		click(save);
-		Assert.True(passport.NameTextField.ErrorBackground.activeSelf);
-		Assert.True(passport.EmailTextField.ErrorBackground.activeSelf);
+		tap(save);
+		Assert.True(passport.NameTextField.ErrorBackground.activeSelf && passport.EmailTextField.ErrorBackground.activeSelf);
 		Assert.Equal(0, asked("save_user_profile.php"));
 
-		click(passport.NameTextField);
+		tap(passport.NameTextField);
 		Input.TypeText("ice\n");
-		EngineLoop.Run(0.1f);
-		click(passport.EmailTextField);
+		tap(passport.EmailTextField);
 		Input.TypeText(".com\n");
-		EngineLoop.Run(0.1f);
-		click(passport.GenderSelect);
+		tap(passport.GenderSelect);
 		Assert.Equal(Gender.MALE, passport.GenderSelect.CurrentGender);
 		var select = passport.SelectPopup.GetComponent<PassportSelectPopup>();
-		click(passport.NationaliySelect);
+		tap(passport.NationaliySelect);
 		Assert.True(EngineLoop.RunUntil(() => select.Scroller.enabled, 5));
-		click(select.SelectListItems.Single(i => i.GetComponent<PassportSelectItem>().ItemName == "Italy").GetComponent<PassportSelectItem>());
-		select.Close();
+		tap(select.SelectListItems.Single(i => i.GetComponent<PassportSelectItem>().ItemName == "Italy"));
+		EngineLoop.Run(0.5f);
+		tap(select.transform.Find("DoneButton"));
 		EngineLoop.Run(1);
-		click(passport.YobSelect);
+		tap(passport.YobSelect);
 		EngineLoop.Run(1);
 		Assert.Equal(1990, select.SelectedItem.ItemId);
-		select.Close();
+		tap(select.transform.Find("DoneButton"));
 		EngineLoop.Run(1);
 		Assert.True(passport.ProfilePage.Changed);
 
-		click(save);
+		tap(save);
 		Assert.True(EngineLoop.RunUntil(() => asked("save_user_profile.php") == 1, 5));
 		var fields = Server.Requests.Single(r => r.Endpoint == "save_user_profile.php").Fields;
 		Assert.Equal(("Alice", "anna@example.com", "1", "53", "1990"), (fields["n"], fields["e"], fields["g"], fields["c"], fields["yob"]));
 		Assert.True(EngineLoop.RunUntil(() => passport.ProfilePage.PassportCreated, 5));
 		Assert.True(passport.ProfilePage.UpdateButtons.activeSelf);
-		EngineLoop.Run(1);
-
-		// A swipe to the left turns to the next page, Rome.
-		var camera = Camera.main;
-		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(2, 0, 0)), true);
-		EngineLoop.Step();
-		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(-1, 0, 0)), false);
-		EngineLoop.Step();
-		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 2, 5));
-		Assert.True(page(passport, 6).gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void FriendsPassportOpensOnTheirCityWithoutProfile()
 	{
 		load();
-		ParameterPassing.PutParameter("force_current_location", "1");
-		ParameterPassing.PutParameter("friend_id", "10001");
-		PopupsManager.Instance.ShowAssetBundlePopup("Passport");
+		// Facebook (a stand-in) never signs in, so the walker is given the friend its friends list would give.
+		var person = Object.FindObjectsOfType<WalkingPersonScript>()[0];
+		person.SetFacebookFriend("10001", "Anna Smith");
+		Assert.True(EngineLoop.RunUntil(() => person.Pinpoint.activeSelf, 10));
+		tap(person.Pinpoint.transform);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("FriendPopupScene/Content") != null, 10));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("FriendPopupScene/Content/PassportButton").transform);
 		Assert.True(EngineLoop.RunUntil(() => opened("Passport"), 10));
 		var passport = Object.FindObjectOfType<Passport>();
 		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
@@ -123,10 +118,16 @@ public class PassportTests : CityTest
 		Assert.False(passport.ProfileRibbon.gameObject.activeSelf);
 		Assert.Equal(1, passport.minPage);
 		Assert.False(page(passport, 7).LockedContainer.activeSelf);
+		// A friend's earned star is not the player's to claim.
+		EngineLoop.Run(1);
+		tap(page(passport, 6).Star4);
+		Assert.Equal(0, asked("claim_location_star.php"));
 	}
 
+	// Rome's first souvenir and its fourth star (two single questions answered) are earned and claimed by taps; the
+	// fourth star completes the city, and closing the passport fires the city's fireworks.
 	[Fact]
-	public void ClaimedSouvenirGivesTicketsAndFourStarsShowFireworks()
+	public void ClaimedSouvenirGivesTicketsAndTheFourthStarCompletesTheCityWithFireworks()
 	{
 		Server.Answer("get_passport", changed("get_passport", "\"email\":null", "\"email\":\"anna@example.com\""));
 		var passport = openPassport();
@@ -135,20 +136,78 @@ public class PassportTests : CityTest
 		Assert.True(rome.Souvenir1.SouvenirGlow.activeSelf);
 		Assert.False(rome.Souvenir2.SouvenirGlow.activeSelf);
 
-		click(rome.Souvenir1.SouvenirImageContainer.GetComponent<PassportLocationSouvenirButton>());
+		tap(rome.Souvenir1.SouvenirImageContainer.transform);
 		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("PASSPORT_SOUVENIR_CLAIM") == 1, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_location_souvenir.php" && r.Fields["s"] == "1" && r.Fields["c"] == "6");
 		Assert.Equal("2", ParameterPassing.GetResultBundle()["only_show_tickets"]);
 		Assert.True(EngineLoop.RunUntil(() => rome.Souvenir1.SouvenirCompleted.activeSelf && !rome.Souvenir1.SouvenirGlow.activeSelf, 5));
 
-		// Three stars came claimed; the fourth completes the city.
 		Assert.False(rome.CompletedStamp.activeSelf);
-		rome.Star4.Claimed = true;
-		rome.CheckCompleted();
-		Assert.True(CityFireworks.Show);
-		Assert.True(rome.CompletedStamp.activeSelf);
+		tap(rome.Star4);
+		Assert.True(EngineLoop.RunUntil(() => rome.Star4.ClaimedStar.activeSelf, 5));
+		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_location_star.php" && r.Fields["s"] == "4" && r.Fields["c"] == "6");
+		Assert.True(CityFireworks.Show && rome.CompletedStamp.activeSelf);
 		Assert.Equal("4/8 stars earned", passport.ProfilePage.CityStarsText.text);
-		CityFireworks.Show = false;
+
+		EngineLoop.Run(2);
+		tap(GameObject.Find("Passport/CloseButton"));
+		var show = Object.FindObjectOfType<CityFireworks>().transform;
+		Assert.True(EngineLoop.RunUntil(() => show.GetComponentInChildren<Fireworks>() != null, 10));
+		var rocket = show.GetComponentInChildren<Fireworks>().transform;
+		var explosion = rocket.parent.Find("Explosion").GetComponent<ParticleSystem>();
+		EngineLoop.Run(0.3f);
+		Assert.True(rocket.localPosition.y > 0);
+		Assert.True(EngineLoop.RunUntil(() => explosion.isPlaying, 5));
+		Assert.True(EngineLoop.RunUntil(() => show.GetComponentsInChildren<Fireworks>(true).Length == 0, 15));
+	}
+
+	// A star not yet earned (three single questions asked, two answered) is not claimed by a tap.
+	[Fact]
+	public void UnearnedStarIsNotClaimed()
+	{
+		Server.Answer("get_passport", changed("get_passport", "\"star_value\":\"2\"", "\"star_value\":\"3\""));
+		var rome = page(openPassport(), 6);
+		tap(rome.Star4);
+		EngineLoop.Run(1);
+		Assert.False(rome.Star4.Claimed || rome.Star4.ClaimedStar.activeSelf);
+		Assert.Equal(0, asked("claim_location_star.php"));
+	}
+
+	// Paris, a swipe on from Rome, is locked: its unlock button offers it for its price in tickets (the player has 20).
+	// With enough it is unlocked and, once the passport is closed, the city shows it; with too few the ticket shop
+	// offers the missing amount.
+	[Theory]
+	[InlineData("15")]
+	[InlineData("200")]
+	public void LockedCityIsUnlockedFromItsPassportPage(string price)
+	{
+		Server.Answer("get_passport", changed("get_passport", "\"unlock_price\":\"200\"", "\"unlock_price\":\"" + price + "\""));
+		var passport = openPassport();
+		var camera = Camera.main;
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(2, 0, 0)), true);
+		EngineLoop.Step();
+		Input.SetMouse(camera.WorldToScreenPoint(new Vector3(-1, 0, 0)), false);
+		EngineLoop.Step();
+		var paris = page(passport, 7);
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == passport.Pages.IndexOf(paris), 5));
+		EngineLoop.Run(1);
+		tap(paris.LockedContainer.GetComponentInChildren<PassportLocationPageUnlockButton>());
+		Assert.True(EngineLoop.RunUntil(() => opened("UnlockCityPopup"), 5));
+		Assert.Equal(("Paris", price), (GameObject.Find("UnlockCityPopup").GetComponent<UnlockCityPopup>().NameText.text, GameObject.Find("UnlockCityPopup").GetComponent<UnlockCityPopup>().PriceText.text));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("UnlockCityPopup/UnlockButton"));
+		if (price == "200")
+		{
+			Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughTicketsPopup") && asked("get_ticket_product_by_amount.php") == 1, 5));
+			Assert.Equal("180", Server.Requests.Single(r => r.Endpoint == "get_ticket_product_by_amount.php").Fields["a"]);
+			Assert.Equal(0, asked("unlock_location.php"));
+			return;
+		}
+		Assert.True(EngineLoop.RunUntil(() => !opened("UnlockCityPopup"), 5));
+		Assert.Equal("7", Server.Requests.Single(r => r.Endpoint == "unlock_location.php").Fields["c"]);
+		EngineLoop.Run(1);
+		tap(GameObject.Find("Passport/CloseButton"));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (7)")?.GetComponent<ReceivedItemScript>().LocationNameText.text == "Paris is unlocked!", 10));
 	}
 
 	[Fact]
@@ -164,7 +223,8 @@ public class PassportTests : CityTest
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_souvenir.php" && r.Fields["s"] == "11");
 		Assert.Equal("10", popup.EnergyCostText.text);
 
-		click(popup.StartButton.GetComponent<SouvenirButtonScript>());
+		EngineLoop.Run(0.5f);
+		tap(popup.StartButton.transform);
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetParameterBundle()?.ContainsKey("job_id") == true, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "apply_to_souvenir.php" && r.Fields["s"] == "11" && r.Fields["use_tickets"] == "1");
 		Assert.Equal(18, CurrencyManager.Tickets);
@@ -198,27 +258,27 @@ public class PassportTests : CityTest
 		Assert.Equal(SightPinPointStatus.Completed, sight.GetComponent<SightSeeingPinPoint>().Status);
 	}
 
+	// Two jobs reach both achievements (made 50 coins each); claimed one after the other, the rewards add up to 100.
 	[Fact]
-	public void AchievementReachedByStatsIsClaimed()
+	public void TwoAchievementsReachedByStatsAreClaimedAndTheirCoinsAddUp()
 	{
 		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
+		Server.Answer("get_achievements", changed("get_achievements", "\"4\"", "\"2\"").Replace("\"coins_gained\":\"0\"", "\"coins_gained\":\"50\""));
 		load();
-		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 1, 5));
+		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 2, 5));
 		Assert.NotNull(GameObject.Find("ReceivedAchievementScript (First job)"));
 
+		// Nothing in the start's settings popup opens the achievements yet (its ResetTutorialButton is not built).
 		AchievementsPopup.Show();
 		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup") && GameObject.Find("AchievementsPopup/Content") != null, 5));
-		var rows = Object.FindObjectsOfType<AchievementItemScript>();
-		var first = rows.Single(r => r.TitleText.text == "First job");
-		Assert.True(first.ClaimContainer.activeSelf);
-		Assert.Equal("50%", rows.Single(r => r.TitleText.text == "Hard worker").ProgressText.text);
-
-		click(first.GetComponentInChildren<AchievementItemClaimScript>());
-		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "claim_achievement.php" && r.Fields["a"] == "1");
-		Assert.Equal("50", ParameterPassing.GetResultBundle()["only_show_cash"]);
-		Assert.Equal(0, AchievementsManager.Instance.UnclaimedCount);
-		Assert.True(EngineLoop.RunUntil(() => first.CompletedContainer.activeSelf, 5));
+		EngineLoop.Run(1);
+		var rows = Object.FindObjectsOfType<AchievementItemScript>().Where(r => r.ClaimContainer.activeSelf).ToArray();
+		Assert.Equal(2, rows.Length);
+		foreach (var row in rows)
+			tap(row.GetComponentInChildren<AchievementItemClaimScript>());
+		Assert.True(EngineLoop.RunUntil(() => asked("claim_achievement.php") == 2 && AchievementsManager.Instance.UnclaimedCount == 0, 5));
+		Assert.Equal("100", ParameterPassing.GetResultBundle()["only_show_cash"]);
+		Assert.True(EngineLoop.RunUntil(() => rows[0].CompletedContainer.activeSelf, 5));
 	}
 
 	[Fact]
@@ -237,7 +297,7 @@ public class PassportTests : CityTest
 		Assert.Equal("00:00:00", guitar.Countdown.text);
 		Assert.True(EngineLoop.RunUntil(() => guitar.ReadyButton.activeSelf, 5));
 
-		click(guitar.ReadyButton.GetComponent<GuitarClaimButton>());
+		tap(guitar.ReadyButton.transform);
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle()?.ContainsKey("only_show_tickets") == true, 5));
 		Assert.Equal("3", ParameterPassing.GetResultBundle()["only_show_tickets"]);
 		Assert.Equal(1, asked("claim_guitar.php"));
@@ -248,10 +308,10 @@ public class PassportTests : CityTest
 	public void GuitarUpgradeOffersTheNextGuitar()
 	{
 		load();
-		PopupsManager.Instance.ShowPopup("GuitarPopup");
+		tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.GUITAR).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("GuitarPopup") && Object.FindObjectOfType<GuitarPopupScript>().ButtonsContainer.activeSelf, 5));
 		EngineLoop.Run(0.5f);
-		click(Object.FindObjectOfType<GuitarUpgradeButton>());
+		tap(Object.FindObjectOfType<GuitarUpgradeButton>());
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
 		Assert.Contains(Server.Requests, r => r.Fields.TryGetValue("i", out var item) && item == "41");
 	}
@@ -295,7 +355,8 @@ public class PassportTests : CityTest
 		// Accepting puts the quest's next character on the map; delivering to it gives the reward.
 		Server.Answer("get_quests", "{\"success\":true,\"code\":0,\"active_quest\":\"7\",\"data\":{\"id\":\"7\",\"position_x\":\"-1\",\"position_y\":\"1\",\"position_z\":\"-1\",\"character_image_url\":\"\"}}");
 		Server.Answer("get_quest", changed("get_quest", "\"PICKUP\"", "\"DROPOFF\""));
-		click(quest.GetComponentInChildren<QuestButtonScript>());
+		EngineLoop.Run(0.5f);
+		tap(quest.GetComponentInChildren<QuestButtonScript>());
 		Assert.True(EngineLoop.RunUntil(() => !opened("QuestPopUpScene") && asked("get_quests.php") == 1, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "accept_quest.php" && r.Fields["q"] == "7");
 		EngineLoop.Run(1);
@@ -342,14 +403,14 @@ public class PassportTests : CityTest
 	public void SocialPopupRatesTheAppPerVersion()
 	{
 		load();
-		PopupsManager.Instance.ShowPopup("SocialPopup");
+		tap(Object.FindObjectsOfType<WalkingPersonScript>().Single(p => p.SocialPinpoint.activeSelf).SocialPinpoint);
 		Assert.True(EngineLoop.RunUntil(() => opened("SocialPopup"), 5));
 		var rate = Object.FindObjectOfType<RateButton>();
 		EngineLoop.Run(0.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("SeenSocialPopup" + Application.version));
-		click(rate);
+		tap(rate);
 		Assert.True(rate.RateStarsContainer.GetComponent<Animator>().GetBool("ShowStars"));
-		click(rate.Stars[3].GetComponent<RateStar>());
+		tap(rate.Stars[3].transform);
 		Assert.Equal(4, PlayerPrefs.GetInt("APP_RATED" + Application.version));
 		Assert.Contains(Application.OpenedURLs, u => u.Contains("play.google.com"));
 		Assert.NotEqual(rate.Stars[3].GetComponent<SpriteRenderer>().color, rate.Stars[4].GetComponent<SpriteRenderer>().color);
@@ -388,6 +449,7 @@ public class PassportTests : CityTest
 		tap(button.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("QuestPopUpScene"), 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_quest.php" && r.Fields["q"] == "7" && r.Fields["t"] == "VIEW");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<QuestPopupScript>()?.QuestViewContainer.activeSelf == true, 5));
 		Assert.False(button.NotificationContainer.activeSelf);
 	}
 
