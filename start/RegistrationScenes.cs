@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 // The registration screen's buttons in SplashScene, the TextPopup scene and the SimplePopup prefab, wired as the editor would.
@@ -10,7 +11,7 @@ public static class RegistrationScenes
 	}
 
 	// "Buttons" (hidden until GoToRegistration): quick start, Facebook, the login view and the restore view, which
-	// stands off screen to the right until the Animator slides it in.
+	// stands off screen to the right until the Animator slides it in (ViewSlide).
 	public static RegistrationButtonsController Buttons(StartupScript startup)
 	{
 		var registration = startup.registrationObject.GetComponent<RegistrationScript>();
@@ -34,6 +35,9 @@ public static class RegistrationScenes
 		send.Controller = controller;
 		send.InputField = Field(restore, "EmailField", 2.5f, false);
 		Button(restore, "BackButton", 0, 0.5f).AddComponent<StartScreenBackButton>().ButtonsController = controller;
+		var slide = buttons.AddComponent<ViewSlide>();
+		slide.Login = login.transform;
+		slide.Restore = restore.transform;
 		return controller;
 	}
 
@@ -92,5 +96,20 @@ public static class RegistrationScenes
 		button.AddComponent<SetInactiveOnClick>().objectToSetInactive = go;
 		handler.buttonTextMesh = CityScenes.Text(button, "Text").gameObject;
 		return go;
+	}
+}
+
+// The host's part of the registration Animator's clips: the last SwitchTo trigger puts the restore view, or the login
+// view, on screen and the other one off it.
+public class ViewSlide : MonoBehaviour
+{
+	public Transform Login;
+	public Transform Restore;
+
+	void Update()
+	{
+		bool restore = GetComponent<Animator>().Triggers.LastOrDefault(t => t.StartsWith("SwitchTo")) == "SwitchToRestoreView";
+		Login.localPosition = new Vector3(restore ? -6 : 0, 0, 0);
+		Restore.localPosition = new Vector3(restore ? 0 : 6, 0, 0);
 	}
 }

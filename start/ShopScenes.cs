@@ -386,6 +386,7 @@ public static class ShopScenes
 		var content = backpack.Content = Scenes.Child(root, "Content", false);
 		backpack.Tutorial = Scenes.Child(root, "Tutorial", false);
 		backpack.ItemsContainer = Scenes.Child(content, "Items");
+		backpack.ItemsContainer.transform.localScale = Vector3.one * 0.5f;
 		backpack.ItemsContainer.AddComponent<ListScrollScript>().enabled = false;
 		var cell = CityScenes.Button(backpack.ItemsContainer, "BackpackItem", Vector3.zero, false);
 		cell.AddComponent<AlphaScript>();
