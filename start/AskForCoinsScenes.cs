@@ -44,7 +44,7 @@ public static class AskForCoinsScenes
 		ask.FriendContainer = List(ask.Content, "Friends", 1.5f);
 		ask.AskScrollScript = ask.FriendContainer.GetComponent<ListScrollScript>();
 		var request = Scenes.Child(ask.FriendContainer, "RequestTemplate", false).AddComponent<AskForCoinsRequestItem>();
-		request.transform.localPosition = new Vector3(-6, 0, 0);
+		request.transform.localPosition = new Vector3(-2, 0, 0);
 		request.AskForCoins = ask;
 		request.NameText = CityScenes.Text(request.gameObject, "Name");
 		request.DetailsText = CityScenes.Text(request.gameObject, "Details");
@@ -53,7 +53,7 @@ public static class AskForCoinsScenes
 		ask.RequestTemplate = request.gameObject;
 
 		var friend = Scenes.Child(ask.FriendContainer, "FriendTemplate", false).AddComponent<AskForCoinsFriendItem>();
-		friend.transform.localPosition = new Vector3(-6, 0, 0);
+		friend.transform.localPosition = new Vector3(-2, 0, 0);
 		friend.AskForCoins = ask;
 		friend.NameText = CityScenes.Text(friend.gameObject, "Name");
 		friend.DetailsText = CityScenes.Text(friend.gameObject, "Details");
@@ -68,7 +68,7 @@ public static class AskForCoinsScenes
 		ask.InvitableFriendsContainer = List(ask.Content, "InvitableFriends", -2.5f);
 		ask.InviteScrollScript = ask.InvitableFriendsContainer.GetComponent<ListScrollScript>();
 		var invitable = Scenes.Child(ask.InvitableFriendsContainer, "InvitableFriendTemplate", false).AddComponent<AskForCoinsInvitableFriendItem>();
-		invitable.transform.localPosition = new Vector3(-6, 0, 0);
+		invitable.transform.localPosition = new Vector3(-2, 0, 0);
 		invitable.AskForCoins = ask;
 		invitable.NameText = CityScenes.Text(invitable.gameObject, "Name");
 		invitable.ProfileImage = Profile(invitable.gameObject);
@@ -91,7 +91,8 @@ public static class AskForCoinsScenes
 		root.SetActive(true);
 	}
 
-	// Root "AskForCoinsSend": the asking friend's picture, name, message and coins, the amount slider and the send button.
+	// Root "AskForCoinsSend": the asking friend's picture, name, message and coins, the amount slider, the send button
+	// and the decline button (HangUp).
 	public static void Send()
 	{
 		var root = Scenes.Popup("AskForCoinsSend");
@@ -102,7 +103,8 @@ public static class AskForCoinsScenes
 		send.UserInfoText = CityScenes.Text(send.Content, "UserInfo");
 		send.ProfileImage = Profile(send.Content);
 		send.Slider = CityScenes.Slider(Scenes.Child(send.Content, "Slider"), -1);
-		JobScenes.Button<AskForCoinsSendYesButton>(send.Content, "SendButton", new Vector3(0, -3, -1)).Send = send;
+		JobScenes.Button<AskForCoinsSendYesButton>(send.Content, "SendButton", new Vector3(-1, -3, -1)).Send = send;
+		MethodButton.Add(CityScenes.Button(send.Content, "DeclineButton", new Vector3(1, -3, -1)), root, "HangUp");
 		root.SetActive(true);
 	}
 }

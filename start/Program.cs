@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// The host: points the game at the server (API_URL, else the stand-in started here; REGISTERED=1 makes its player a
+// The host, a phone (Android): points the game at the server (API_URL, else the stand-in started here; REGISTERED=1 makes its player a
 // registered one), loads SplashScene and runs the loop.
 string apiUrl = Environment.GetEnvironmentVariable("API_URL");
 GameServerStandIn server = null;
@@ -21,6 +21,7 @@ if (!float.TryParse(Environment.GetEnvironmentVariable("GAME_SECONDS"), NumberSt
 
 WwwManager.API_URL = apiUrl.EndsWith("/") ? apiUrl : apiUrl + "/";
 Console.WriteLine("[start] API_URL " + WwwManager.API_URL + ", running " + seconds + " s of game time");
+Application.platform = RuntimePlatform.Android;
 Scenes.Register();
 SceneManager.LoadScene("SplashScene");
 EngineLoop.Run(seconds);

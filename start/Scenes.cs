@@ -104,13 +104,15 @@ public static class Scenes
 		root.SetActive(true);
 	}
 
-	// Root "LoadingScene": LoadingSceneScript with its interstitial ad (inactive until a regular load wakes it).
+	// Root "LoadingScene": LoadingSceneScript with its interstitial ad (inactive until a regular load wakes it) and, on
+	// the phone, the Widespace SDK that answers it.
 	public static void Loading()
 	{
 		var root = Root("LoadingScene");
 		var ad = Child(root, "InterstitialAd", false).AddComponent<BpInterstitialAd>();
 		ad.AntennaAnimator = Child(ad.gameObject, "Antenna").AddComponent<Animator>();
 		ad.AntennaAnimator.enabled = false;
+		ad.gameObject.AddComponent<Widespace.WidespaceSdk>();
 		root.AddComponent<LoadingSceneScript>().InterstitialAd = ad;
 		root.SetActive(true);
 	}

@@ -1,9 +1,10 @@
 using System.Linq;
+using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-// Asking friends for coins and answering their requests, from Rome, with the Facebook stand-in never logged in.
+// Asking friends for coins and answering their requests, from Rome, signed in to the Facebook stand-in. No button that
+// opens the popup is among the sources (the editor's), so the tests show it as that button would.
 public class AskForCoinsTests : CityTest
 {
 	public AskForCoinsTests()
@@ -12,74 +13,67 @@ public class AskForCoinsTests : CityTest
 		load();
 	}
 
-	static void click(Component button)
+	static T tile<T>() where T : Component
 	{
-		button.SendMessage("Clicked");
-		EngineLoop.Run(0.2f);
+		return Object.FindObjectsOfType<T>().Single(t => t.gameObject.activeInHierarchy);
 	}
 
-	static T open<T>(string popup) where T : MonoBehaviour
+	static void openFriends()
 	{
-		PopupsManager.Instance.ShowPopup(popup);
-		Assert.True(EngineLoop.RunUntil(() => opened(popup) && GameObject.Find(popup + "/Content") != null, 5));
+		PopupsManager.Instance.ShowPopup("AskForCoins");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<AskForCoinsInvitableFriendItem>().Count(t => t.gameObject.activeInHierarchy) == 2, 5));
 		EngineLoop.Run(1);
-		return GameObject.Find(popup).GetComponent<T>();
 	}
 
-	// The request tile's click (AskForCoinsScript.Respond) puts these and opens the send popup.
+	// Ben's request tile opens the send popup.
 	static AskForCoinsSendScript openRequest()
 	{
-		ParameterPassing.PutParameter("AskForCoins_ObjectId", "555000");
-		ParameterPassing.PutParameter("AskForCoins_FacebookId", "10002");
-		ParameterPassing.PutParameter("AskForCoins_Name", "Ben Jones");
-		ParameterPassing.PutParameter("AskForCoins_RequestedCoins", "100");
-		ParameterPassing.PutParameter("AskForCoins_FBRequestId", "900007");
-		ParameterPassing.PutParameter("AskForCoins_RequestId", "7");
-		ParameterPassing.PutParameter("AskForCoins_UserCoins", "40");
-		return open<AskForCoinsSendScript>("AskForCoinsSend");
+		openFriends();
+		tap(tile<AskForCoinsRequestButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("AskForCoinsSend") && GameObject.Find("AskForCoinsSend/Content") != null, 5));
+		EngineLoop.Run(1);
+		return Object.FindObjectOfType<AskForCoinsSendScript>();
 	}
 
 	static TextPopupScript confirmSend(AskForCoinsSendScript send)
 	{
-		click(send.GetComponentInChildren<AskForCoinsSendYesButton>());
+		tap(send.GetComponentInChildren<AskForCoinsSendYesButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
 		EngineLoop.Run(0.2f);
 		return Object.FindObjectOfType<TextPopupScript>();
 	}
 
 	[Fact]
-	public void FriendsListNeedsFacebookAndClosesWhenLoginIsCancelled()
+	public void FriendsListNeedsFacebookAndClosesWhenLoginIsRefused()
 	{
+		FB.RefuseLogIn = true;
+		FB.LogOut();
 		PopupsManager.Instance.ShowPopup("AskForCoins");
-		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("AskForCoins").isLoaded, 5));
-		EngineLoop.Run(1);
+		EngineLoop.Run(2);
 		Assert.Null(Object.FindObjectOfType<AskForCoinsScript>());
 		Assert.Empty(PopupsManager.Instance.Popups);
-		Assert.False(PopupsManager.Instance.backgroundVisible);
-		Assert.Equal(0, asked("save_facebook_user.php"));
 		Assert.Equal(0, asked("get_call_friends.php"));
 	}
 
 	[Fact]
-	public void AskingAFriendClosesWithoutRequestWhenPublishLoginIsCancelled()
+	public void AskingAFriendSendsTheAppRequestAndStoresIt()
 	{
-		// The friend tile's click (AskForCoinsScript.Ask) puts these and opens the ask popup.
-		ParameterPassing.PutParameter("AskForCoins_ObjectId", "555000");
-		ParameterPassing.PutParameter("AskForCoins_FacebookId", "10001");
-		ParameterPassing.PutParameter("AskForCoins_Name", "Anna Smith");
-		ParameterPassing.PutParameter("AskForCoins_UserCoins", "2500");
-		var confirm = open<AskForCoinsConfirmScript>("AskForCoinsConfirm");
-		Assert.Equal("Anna Smith:", confirm.NameText.text);
-		Assert.Equal("Anna Smith has 2500 coins", confirm.UserInfoText.text);
-		Assert.Equal(1000, confirm.Slider.MaxValue);
+		openFriends();
+		Assert.Equal("10001,10002", Server.Requests.Last(r => r.Endpoint == "get_call_friends.php").Fields["f"]);
+		tap(tile<AskForCoinsFriendButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("AskForCoinsConfirm") && GameObject.Find("AskForCoinsConfirm/Content") != null, 5));
+		EngineLoop.Run(1);
+		var confirm = Object.FindObjectOfType<AskForCoinsConfirmScript>();
+		Assert.Equal("Anna Smith has 250 coins", confirm.UserInfoText.text);
+		Assert.Equal(250, confirm.Slider.MaxValue);
 
-		click(confirm.GetComponentInChildren<AskForCoinsConfirmYesButton>());
+		tap(confirm.GetComponentInChildren<AskForCoinsConfirmYesButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => !opened("AskForCoinsConfirm"), 5));
-		Assert.Equal(0, asked("sent_requests.php"));
+		Assert.Equal("10001", Server.Requests.Single(r => r.Endpoint == "sent_requests.php").Fields["t"]);
 	}
 
 	[Fact]
-	public void SendingCoinsIsConfirmedThenStaysOpenWhenPublishLoginIsCancelled()
+	public void SendingCoinsSendsThemAndAcceptsTheRequest()
 	{
 		var send = openRequest();
 		Assert.Equal(100, send.Slider.MaxValue);
@@ -99,19 +93,17 @@ public class AskForCoinsTests : CityTest
 
 		var popup = confirmSend(send);
 		Assert.Equal("Send 100 coins to Ben Jones?", popup.MessageText.text);
-		int refreshes = asked("get_user_currency.php");
-		click(popup.YesButtonText.GetComponentInParent<TextPopupYesButton>());
-		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
-		EngineLoop.Run(1);
-		Assert.True(opened("AskForCoinsSend"));
-		Assert.Equal(0, asked("accept_request.php"));
+		tap(popup.YesButtonText.GetComponentInParent<TextPopupYesButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => !opened("AskForCoinsSend"), 5));
+		var accept = Server.Requests.Single(r => r.Endpoint == "accept_request.php");
+		Assert.Equal(new[] { "7", "100" }, new[] { accept.Fields["r"], accept.Fields["a"] });
 	}
 
 	[Fact]
 	public void SendingCalledOffClosesThePopup()
 	{
 		var popup = confirmSend(openRequest());
-		click(popup.NoButtonText.GetComponentInParent<TextPopupNoButton>());
+		tap(popup.NoButtonText.GetComponentInParent<TextPopupNoButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => !opened("AskForCoinsSend"), 5));
 		Assert.Equal(0, asked("accept_request.php"));
 	}
@@ -119,8 +111,7 @@ public class AskForCoinsTests : CityTest
 	[Fact]
 	public void DecliningARequestTellsTheServerAndCloses()
 	{
-		// No decline button class is among the sources; the editor's button calls HangUp.
-		openRequest().HangUp();
+		tap(openRequest().transform.Find("Content/DeclineButton").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => !opened("AskForCoinsSend"), 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "decline_request.php" && r.Fields["r"] == "7");
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook Unity SDK (Facebook.Unity): initialises, is never logged in; every call answers cancelled or with an error.
+// Stand-in for the Facebook Unity SDK (Facebook.Unity): signs in a stand-in user with a small list of friends at once (or, with FB.RefuseLogIn or FB_REFUSE=1, refuses as a cancelled dialog); requests, deletes and shares succeed.
 using System;
 using System.Collections.Generic;
 
@@ -57,64 +57,56 @@ namespace Facebook.Unity
 	{
 		public static AccessToken CurrentAccessToken
 		{
-			get { return null; }
+			get { return FB.IsLoggedIn ? new AccessToken { UserId = FB.UserId } : null; }
 		}
 
 		public string UserId { get; private set; }
 	}
 
-	class NoServiceResult : IGraphResult, ILoginResult, IShareResult, IAppRequestResult
+	// A result: cancelled, or the answer's JSON (an app request's also its id and recipients).
+	class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult
 	{
-		readonly bool cancelled;
-
-		public NoServiceResult(bool cancelled)
+		public Result(bool cancelled, string json = "{}", string requestId = null, IEnumerable<string> to = null)
 		{
-			this.cancelled = cancelled;
+			Cancelled = cancelled;
+			RawResult = cancelled ? string.Empty : json;
+			RequestID = requestId;
+			To = to;
 		}
 
 		public string Error
 		{
-			get { return cancelled ? null : "Facebook is not available"; }
+			get { return null; }
 		}
 
 		public IDictionary<string, object> ResultDictionary
 		{
-			get { return new Dictionary<string, object>(); }
+			get { return (IDictionary<string, object>)MiniJSON.Json.Deserialize(Cancelled ? "{}" : RawResult); }
 		}
 
-		public string RawResult
-		{
-			get { return string.Empty; }
-		}
-
-		public bool Cancelled
-		{
-			get { return cancelled; }
-		}
-
-		public string RequestID
-		{
-			get { return null; }
-		}
-
-		public IEnumerable<string> To
-		{
-			get { return null; }
-		}
+		public string RawResult { get; private set; }
+		public bool Cancelled { get; private set; }
+		public string RequestID { get; private set; }
+		public IEnumerable<string> To { get; private set; }
 	}
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
+		// The stand-in user and the friends Graph knows.
+		public const string UserId = "10000";
+		const string Me = "{\"id\":\"10000\",\"first_name\":\"Sam\",\"last_name\":\"Walker\",\"email\":\"sam@example.com\",\"gender\":\"male\"}";
+		const string Friends = "{\"data\":[{\"id\":\"10001\",\"name\":\"Anna Smith\",\"picture\":{\"data\":{\"is_silhouette\":true,\"url\":\"\"}}},{\"id\":\"10002\",\"name\":\"Ben Jones\",\"picture\":{\"data\":{\"is_silhouette\":true,\"url\":\"\"}}}]}";
 
-		public static bool IsLoggedIn
-		{
-			get { return false; }
-		}
+		// Host setting: the login dialog is cancelled, as by a player who closes it.
+		public static bool RefuseLogIn = Environment.GetEnvironmentVariable("FB_REFUSE") == "1";
+		static int requests;
+
+		public static bool IsInitialized { get; private set; }
+		public static bool IsLoggedIn { get; private set; }
 
 		static FB()
 		{
-			UnityEngine.EngineLoop.Resetting += () => IsInitialized = false;
+			UnityEngine.EngineLoop.Resetting += () => IsInitialized = IsLoggedIn = RefuseLogIn = false;
 		}
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -132,6 +124,7 @@ namespace Facebook.Unity
 
 		public static void LogOut()
 		{
+			IsLoggedIn = false;
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
@@ -140,39 +133,44 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			Answer(callback, true);
+			IsLoggedIn = !RefuseLogIn;
+			Answer(callback, new Result(RefuseLogIn));
 		}
 
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			Answer(callback, true);
+			LogInWithReadPermissions(permissions, callback);
 		}
 
+		// Graph: "me" and "me/friends" or "me/invitable_friends" (the same small list); any other query, e.g. deleting a
+		// request, succeeds.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			Answer(callback, false);
+			string json = query.StartsWith("me?") ? Me : query.StartsWith("me/") ? Friends : "{\"success\":true}";
+			Answer(callback, new Result(false, json));
 		}
 
 		public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			Answer(callback, false);
+			AppRequest(message, to, null, null, null, data, title, callback);
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			Answer(callback, false);
+			string id = "9000" + ++requests;
+			Answer(callback, new Result(false, "{\"request\":\"" + id + "\"}", id, to));
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			Answer(callback, false);
+			Answer(callback, new Result(false, "{\"posted\":true}"));
 		}
 
-		static void Answer<T>(FacebookDelegate<T> callback, bool cancelled) where T : IResult
+		static void Answer<T>(FacebookDelegate<T> callback, Result result) where T : IResult
 		{
 			if (callback != null)
 			{
-				callback((T)(IResult)new NoServiceResult(cancelled));
+				callback((T)(IResult)result);
 			}
 		}
 
@@ -180,12 +178,12 @@ namespace Facebook.Unity
 		{
 			public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IResult> callback = null)
 			{
-				Answer(callback, false);
+				Answer(callback, new Result(false));
 			}
 
 			public static void RefreshCurrentAccessToken(FacebookDelegate<IResult> callback = null)
 			{
-				Answer(callback, false);
+				Answer(callback, new Result(!IsLoggedIn));
 			}
 		}
 	}
