@@ -11,6 +11,19 @@ public static class JobLoopScenes
 		EngineLoop.RegisterScene("PostJobPopUpScene", PostJob);
 		EngineLoop.RegisterScene("ResumePopup", Resume);
 		EngineLoop.RegisterScene("ResumeJobPopup", ResumeJob);
+		foreach (string share in new[] { "FacebookShareLoading", "FacebookShareCancelled", "FacebookShareCompleted" })
+			EngineLoop.RegisterResource("GlobalResources/Facebook/" + share, () => ShareNotice(share));
+	}
+
+	// A Facebook share's notice (loading, cancelled, completed) in front of the popups; its clip removes it after 2 s.
+	static Object ShareNotice(string name)
+	{
+		var go = new GameObject(name);
+		go.transform.position = new Vector3(0, 0, -7);
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<DestroyEvent>();
+		AnimationEventHost.Add(go, 2, "Destroy");
+		return go;
 	}
 
 	// A tappable child (sprite and collider) in front of its parent.
@@ -136,10 +149,11 @@ public static class JobLoopScenes
 		return popup;
 	}
 
-	// "JobCall" (inactive): the phone dialling a number with 13 key highlights, its sounds and texts, the speech bubble.
+	// "JobCall" (inactive): the phone dialling a number with 13 key highlights, its sounds and texts, the speech bubble;
+	// in front of the popups' dark background, which would take its tap.
 	static GameObject Phone(GameObject root, JobNewsController news)
 	{
-		var go = Scenes.Child(root, "JobCall", false);
+		var go = Scenes.Child(root, "JobCall", new Vector3(0, 0, -6), false);
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>().size = new Vector2(6, 10);
 		var call = go.AddComponent<JobCallController>();

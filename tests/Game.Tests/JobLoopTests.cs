@@ -59,9 +59,10 @@ public class JobLoopTests : CityTest
 	// Taps the card, then the detail popup's apply button, with the roll the next Random.value gives.
 	static void apply(int i, int seed)
 	{
-		click(card(i).gameObject);
+		tap(card(i).gameObject);
 		EngineLoop.Run(0.5f);
 		var button = Object.FindObjectOfType<JobNewsJobApplyButton>();
+		// Sent, not tapped: frames between a tap and its Clicked may draw from Random first.
 		Random.InitState(seed);
 		button.SendMessage("Clicked");
 	}
@@ -134,7 +135,7 @@ public class JobLoopTests : CityTest
 		apply(1, 0);
 		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
 		Assert.True(EngineLoop.RunUntil(() => call.gameObject.activeInHierarchy, 2));
-		click(call.gameObject);
+		tap(call.gameObject);
 		Assert.Equal(3f, Time.timeScale);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_jobs.php") == 1, 20));
 		Assert.Equal(1f, Time.timeScale);
@@ -263,6 +264,8 @@ public class JobLoopTests : CityTest
 		Assert.Equal("66", post.PostJobValuesObject.TotalValueObject.text);
 		Assert.Equal("10%", post.PostJobValuesObject.SalaryWalletPercentObject.text);
 		Assert.Equal("http://www.travelplay.example/shares/jobs/?i=21&l=" + WwwManager.LOCALE_ID + "&s=1", post.FbShareButton.GetComponent<PostJobFacebookShareButtonScript>().Url);
+		tap(post.FbShareButton);
+		Assert.NotNull(GameObject.Find("FacebookShareCompleted(Clone)"));
 
 		EngineLoop.RegisterScene("BuyItemPopup", () => CityScenes.PlainPopup("BuyItemPopup"));
 		click(post.UpgradeWalletButton.gameObject);
@@ -311,13 +314,12 @@ public class JobLoopTests : CityTest
 		Assert.True(job.FailedStamp.activeSelf);
 		Assert.Equal("FailDiploma2", job.Diploma.sprite.name);
 
-		// The friends' toplist: never signed in, so the connect button leaves it not connected.
-		Assert.True(job.Toplist.NotConnectedContainer.activeSelf);
-		click(job.Toplist.NotConnectedContainer.GetComponentInChildren<JobToplistConnectButton>().gameObject);
-		EngineLoop.Run(1);
-		Assert.True(job.Toplist.NotConnectedContainer.activeSelf);
-		Assert.False(job.Toplist.ConnectedContainer.activeSelf);
-		Assert.Equal(0, asked("get_job_facebook_friends.php"));
+		// The friends' toplist: connecting signs in and ranks the friends' earnings, the player's row marked.
+		tap(job.Toplist.NotConnectedContainer.GetComponentInChildren<JobToplistConnectButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<JobToplistFriendItem>().Length == 3, 5));
+		Assert.Equal("10001,10002", last("get_job_facebook_friends.php").Fields["f"]);
+		var me = Object.FindObjectsOfType<JobToplistFriendItem>().Single(f => f.MeBackground.activeSelf);
+		Assert.Equal(new[] { "2.", "Sam Walker" }, new[] { me.PositionText.text, me.NameText.text });
 	}
 
 	[Fact]

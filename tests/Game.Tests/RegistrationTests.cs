@@ -160,8 +160,20 @@ public class RegistrationTests : GameTest
 	}
 
 	[Fact]
-	public void CancelledFacebookLoginReturnsToRegistration()
+	public void FacebookLoginSendsTheProfileAndLogsIn()
 	{
+		showRegistration();
+		tap(button("FacebookButton"));
+		Assert.True(EngineLoop.RunUntil(() => asked("check_registration.php") == 2, 10));
+		var login = Server.Requests.Single(r => r.Endpoint == "login_facebook.php");
+		Assert.Equal(new[] { "10000", "sam@example.com", "Sam", "Walker", "male" }, new[] { "fb_id", "email", "first_name", "last_name", "gender" }.Select(f => login.Fields[f]));
+		Assert.Equal(1, PlayerPrefs.GetInt("JUST_LOGGED_IN"));
+	}
+
+	[Fact]
+	public void RefusedFacebookLoginReturnsToRegistration()
+	{
+		Facebook.Unity.FB.RefuseLogIn = true;
 		showRegistration();
 		int requests = Server.Requests.Count;
 		tap(button("FacebookButton"));
@@ -183,15 +195,15 @@ public class RegistrationTests : GameTest
 		return settings;
 	}
 
+	// The Settings popup holds no FacebookLoginSettings yet (another builder's); until it does, its two objects stand here.
 	[Fact]
-	public void CancelledFacebookConnectStaysLoggedOut()
+	public void FacebookConnectLaterSavesTheUser()
 	{
 		var settings = facebookSettings(false);
 		settings.SendMessage("Clicked");
-		EngineLoop.Run(1);
-		Assert.True(settings.transform.Find("LoggedOut").gameObject.activeSelf);
-		Assert.False(settings.transform.Find("LoggedIn").gameObject.activeSelf);
-		Assert.Equal(0, asked("save_facebook_user.php"));
+		Assert.True(EngineLoop.RunUntil(() => settings.transform.Find("LoggedIn").gameObject.activeSelf, 5));
+		Assert.Equal("10000", Server.Requests.Single(r => r.Endpoint == "save_facebook_user.php").Fields["fbid"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("FBConnected"));
 	}
 
 	[Fact]
