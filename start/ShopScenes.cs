@@ -33,6 +33,14 @@ public static class ShopScenes
 		return go;
 	}
 
+	// The purchase-cancelled panel with its close button (HidePurchaseCancelled on the popup's root).
+	static GameObject Cancelled(GameObject root)
+	{
+		var go = Panel(root, "PurchaseCancelled");
+		MethodButton.Add(CityScenes.Button(go, "CloseButton", new Vector3(0, -3, -2)), root, "HidePurchaseCancelled");
+		return go;
+	}
+
 	// The "thank you" panel waiting below the screen, with its particles and close button.
 	static ShopPurchaseCompletedScript Completed(GameObject parent)
 	{
@@ -53,7 +61,7 @@ public static class ShopScenes
 		var content = shop.Content = Scenes.Child(root, "Content");
 		content.transform.localPosition = new Vector3(0, -15, 0);
 		shop.LoadingContainer = Scenes.Child(root, "Loading");
-		shop.PurchaseCancelledContainer = Panel(root, "PurchaseCancelled");
+		shop.PurchaseCancelledContainer = Cancelled(root);
 		shop.PurchaseCompletedContainer = Completed(root);
 		shop.ActiveTabSprite = new Sprite();
 		shop.InactiveTabSprite = new Sprite();
@@ -191,7 +199,7 @@ public static class ShopScenes
 		var root = Scenes.Popup(coins ? "NotEnoughCoinsPopup" : "NotEnoughTicketsPopup");
 		var container = Scenes.Child(root, "Container", false);
 		var loading = Scenes.Child(root, "Loading", false);
-		var cancelled = Panel(root, "PurchaseCancelled");
+		var cancelled = Cancelled(root);
 		var completed = Completed(root);
 		var current = CityScenes.Text(container, "CurrentAmount");
 		var enough = Scenes.Child(container, "Enough");

@@ -77,9 +77,11 @@ public class ShopTests : CityTest
 	{
 		load();
 		var popup = shop("coins");
-		click(rows(popup.CoinItemsContainer)[0].GetComponentInChildren<ShopItemBuyButtonScript>());
+		tap(rows(popup.CoinItemsContainer)[0].GetComponentInChildren<ShopItemBuyButtonScript>().gameObject);
 		Assert.True(popup.PurchaseCancelledContainer.activeSelf);
 		Assert.False(popup.PurchaseCancelledContainer.GetComponent<Animator>().GetBool("close"));
+		tap(popup.PurchaseCancelledContainer.transform.Find("CloseButton").gameObject);
+		Assert.True(popup.PurchaseCancelledContainer.GetComponent<Animator>().GetBool("close"));
 
 		var restore = new GameObject("RestorePurchases");
 		restore.AddComponent<Animator>();
@@ -182,10 +184,12 @@ public class ShopTests : CityTest
 		Assert.Equal(coins ? "Pile of coins" : "Ticket book", root.transform.Find("Container/Enough/Name").GetComponent<TMPro.TextMeshPro>().text);
 		Assert.Equal("$0.01", root.transform.Find("Container/Valueable/Price").GetComponent<TMPro.TextMeshPro>().text);
 
-		var enough = root.transform.Find("Container/Enough/BuyButton");
-		click(enough);
-		Assert.True(root.transform.Find("PurchaseCancelled").gameObject.activeSelf);
+		tap(root.transform.Find("Container/Enough/BuyButton").gameObject);
+		var cancelled = root.transform.Find("PurchaseCancelled").gameObject;
+		Assert.True(cancelled.activeSelf);
 		Assert.Empty(requests("purchase_product.php"));
+		tap(cancelled.transform.Find("CloseButton").gameObject);
+		Assert.True(cancelled.GetComponent<Animator>().GetBool("close"));
 
 		StandardPurchasingModule.AnswerPaidForTest = true;
 		click(root.transform.Find("Container/Valueable/BuyButton"));
@@ -356,18 +360,17 @@ public class ShopTests : CityTest
 	}
 
 	[Fact]
-	public void UsingAnItemWithASceneOpensIt()
+	public void LotteryTicketFromTheBackpackOpensTriss()
 	{
-		EngineLoop.RegisterScene("TrissPopup", () => CityScenes.PlainPopup("TrissPopup"));
-		Server.Answer("get_item_info", changed("get_item_info", "\"consumable\":\"0\"", "\"consumable\":\"1\"").Replace("\"scene_name\":\"\"", "\"scene_name\":\"TrissPopup\""));
 		load();
 		var controller = backpack();
-		click(cells(controller)[2]);
+		tap(cells(controller)[2].gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("BackpackItemPopup") && GameObject.Find("BackpackItemPopup/UseButton") != null, 5));
 		var item = GameObject.Find("BackpackItemPopup").GetComponent<BackpackItemPopUp>();
+		Assert.Equal("Lottery ticket", item.ItemNameText.text);
 		Assert.False(item.EnergyAmountContainer.activeSelf);
 		EngineLoop.Run(0.5f);
-		click(item.UseButton.GetComponent<BackpackUseButton>());
+		tap(item.UseButton);
 		Assert.True(EngineLoop.RunUntil(() => opened("TrissPopup"), 5));
 		Assert.Equal("24", requests("consume_item.php").Single().Fields["i"]);
 		Assert.Equal("1", ParameterPassing.GetResultBundle()["item_bought"]);
