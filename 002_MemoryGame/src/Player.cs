@@ -74,6 +74,7 @@ public static class Player {
 		// The localization language is changed only if that language exists.
 		if (LocalizationManager.HasLanguage(languageLong)) {
 			LocalizationManager.CurrentLanguage = languageLong;
+			WwwManager.LOCALE_ID = null;
 		}
 	}
 

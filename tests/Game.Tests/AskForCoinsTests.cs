@@ -9,7 +9,6 @@ public class AskForCoinsTests : CityTest
 {
 	public AskForCoinsTests()
 	{
-		FacebookMethods.ReadSessionOpen = FacebookMethods.PublishSessionOpen = false;
 		load();
 	}
 

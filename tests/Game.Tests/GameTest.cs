@@ -15,6 +15,9 @@ public abstract class GameTest : IDisposable
 		WwwManager.API_URL = Server.Url;
 		WwwManager.UID = null;
 		MoveCityFirstTime.IsMoving = false;
+		Player.setLanguage("en");
+		Player.Name = null;
+		FacebookMethods.ReadSessionOpen = FacebookMethods.PublishSessionOpen = false;
 	}
 
 	public void Dispose()

@@ -14,7 +14,6 @@ public class JobLoopTests : CityTest
 		JobNewsController.OpenedInTouristCenter = false;
 		JobEndedPopup.GameController = null;
 		LoadingSceneScript.SceneToLoad = null;
-		Player.setLanguage("en");
 		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 	}
 

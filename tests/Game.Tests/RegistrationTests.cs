@@ -18,9 +18,7 @@ public class RegistrationTests : GameTest
 		BpInterstitialAd.AdLoading = false;
 		BackpackerManager.Instance = null;
 		PopupsManager.Instance = null;
-		FacebookMethods.ReadSessionOpen = false;
 		MoveCityFirstTime.IsMoving = KeyboardManager.Open = false;
-		Player.setLanguage("en");
 		Scenes.Register();
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization: English only; terms are read from Resources/Localization/terms.txt (one Term=Text a line).
+// Stand-in for I2 Localization: a language for each terms file in Resources/Localization (terms.txt English, terms.<Language>.txt the others; one Term=Text a line); a term a language lacks is read in English.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,46 +7,60 @@ namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
+		static string currentLanguage = "English";
 		static Dictionary<string, string> terms;
+
+		static LocalizationManager()
+		{
+			UnityEngine.EngineLoop.Resetting += () => CurrentLanguage = "English";
+		}
 
 		public static string CurrentLanguage
 		{
-			get { return "English"; }
-			set { }
+			get { return currentLanguage; }
+			set
+			{
+				currentLanguage = value;
+				terms = null;
+			}
 		}
 
 		public static bool HasLanguage(string language)
 		{
-			return language == "English";
+			return File.Exists(TermsFile(language));
+		}
+
+		static string TermsFile(string language)
+		{
+			return Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", language == "English" ? "terms.txt" : "terms." + language + ".txt");
 		}
 
 		internal static string Translate(string term)
 		{
 			if (terms == null)
 			{
-				terms = Load();
+				terms = new Dictionary<string, string>();
+				Load("English");
+				Load(currentLanguage);
 			}
 			string text;
 			return term != null && terms.TryGetValue(term, out text) ? text : term;
 		}
 
-		static Dictionary<string, string> Load()
+		static void Load(string language)
 		{
-			var result = new Dictionary<string, string>();
-			string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", "terms.txt");
-			if (!File.Exists(path))
+			if (!HasLanguage(language))
 			{
-				return result;
+				return;
 			}
-			foreach (string line in File.ReadAllLines(path))
+			foreach (string line in File.ReadAllLines(TermsFile(language)))
 			{
 				int eq = line.IndexOf('=');
 				if (eq > 0 && !line.StartsWith("#"))
 				{
-					result[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Replace("\\n", "\n");
+					terms[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Replace("\\n", "\n");
 				}
 			}
-			return result;
 		}
 	}
 
