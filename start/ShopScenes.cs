@@ -89,7 +89,7 @@ public static class ShopScenes
 		shop.TicketsItemTemplate = ShopItem(shop, shop.TicketItemsContainer, "TicketsItem");
 		CityScenes.Button(shop.FreeItemsContainer, "Offerwall", new Vector3(0, 2, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Offerwall;
 		CityScenes.Button(shop.FreeItemsContainer, "Video", new Vector3(0, 0, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Video;
-		CityScenes.Button(content, "CloseButton", new Vector3(3, 5, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
+		CityScenes.Button(content, "CloseButton", new Vector3(2.4f, 4.8f, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
 		root.SetActive(true);
 	}
 
@@ -118,7 +118,9 @@ public static class ShopScenes
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
 		shop.Container = Scenes.Child(root, "Container", false);
-		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items");
+		// The tiles' columns (5.55 apart) fit the screen's width.
+		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items", new Vector3(-2.2f, 1, 0));
+		shop.ShopItemsContainer.transform.localScale = Vector3.one * 0.4f;
 		var tile = Scenes.Child(shop.ShopItemsContainer, "CoinShopItem", false);
 		var item = tile.AddComponent<CoinShopItemScript>();
 		item.Controller = shop;
@@ -160,7 +162,9 @@ public static class ShopScenes
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
 		shop.Container = Scenes.Child(root, "Container", false);
-		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items");
+		// The tiles' columns (6.94 apart) fit the screen's width.
+		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items", new Vector3(-2.2f, 1, 0));
+		shop.ShopItemsContainer.transform.localScale = Vector3.one * 0.32f;
 		var tile = Scenes.Child(shop.ShopItemsContainer, "TicketShopItem", false);
 		var item = tile.AddComponent<TicketShopItemScript>();
 		item.Controller = shop;
@@ -277,7 +281,7 @@ public static class ShopScenes
 		store.SelectedItemCoinsImage = Scenes.Child(selected, "Coins", false);
 		store.SelectedItemTypeImage = Scenes.Child(selected, "Type", false);
 		store.SelectedItemTypeImage.AddComponent<SpriteRenderer>();
-		store.BuyButtonActive = CityScenes.Button(selected, "BuyButton", new Vector3(3, 0, -1), false);
+		store.BuyButtonActive = CityScenes.Button(selected, "BuyButton", new Vector3(2, 0, -1), false);
 		store.BuyButtonActive.AddComponent<StoreBuyButton>().Controller = store;
 		store.BuyButtonInactive = Scenes.Child(selected, "BuyButtonInactive");
 
@@ -299,7 +303,7 @@ public static class ShopScenes
 		var slots = new GameObject[count];
 		for (int i = 0; i < count; i++)
 		{
-			slots[i] = StoreItem(store, content, name + i, new Vector3(-3 + i * 3, name == "Recommended" ? 4 : name == "Popular" ? 2 : 0, -1));
+			slots[i] = StoreItem(store, content, name + i, new Vector3(-2 + i * 2, name == "Recommended" ? 4 : name == "Popular" ? 2 : 0, -1));
 			slots[i].SetActive(false);
 		}
 		return slots;
@@ -413,7 +417,7 @@ public static class ShopScenes
 		upgrade.UpgradeIcon = Scenes.Child(bar, "UpgradeIcon", false);
 		upgrade.BackpackFullIcon = Scenes.Child(bar, "FullIcon", false);
 		upgrade.CheckMarkIcon = Scenes.Child(bar, "CheckMark", false);
-		CityScenes.Button(bar, "UpgradeButton", new Vector3(3, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
+		CityScenes.Button(bar, "UpgradeButton", new Vector3(2, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
 		root.SetActive(true);
 	}
 

@@ -33,10 +33,11 @@ public class ShopTests : CityTest
 		return GameObject.Find(popup).GetComponent<T>();
 	}
 
+	// A tap on the button, then a moment.
 	static void click(Component button)
 	{
-		button.SendMessage("Clicked");
-		EngineLoop.Run(0.2f);
+		tap(button.gameObject);
+		EngineLoop.Run(0.1f);
 	}
 
 	static ShopItemScript[] rows(GameObject container)
@@ -396,7 +397,9 @@ public class ShopTests : CityTest
 		Assert.Equal("Umbrella", received.ItemName.text);
 		ParameterPassing.PutResult("refresh_currency", "1");
 		int refreshes = requests("get_user_currency.php").Length;
-		click(received.ItemObject.GetComponent<ReceivedItemObjectScript>());
+		// Sent: the received item (the city's builder) stands behind the popups' background.
+		received.ItemObject.SendMessage("Clicked");
+		EngineLoop.Run(0.2f);
 		Assert.True(EngineLoop.RunUntil(() => received == null, 5));
 		Assert.Null(ParameterPassing.GetResultBundle());
 		Assert.True(requests("get_user_currency.php").Length >= refreshes + 2);
