@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 // The host, a phone (Android): points the game at the server (API_URL, else the stand-in started here; REGISTERED=1 makes its player a
-// registered one), loads SplashScene and runs the loop.
+// registered one), loads SplashScene and runs the loop. FB_REFUSE=1 makes the Facebook stand-in refuse the sign-in.
 string apiUrl = Environment.GetEnvironmentVariable("API_URL");
 GameServerStandIn server = null;
 if (string.IsNullOrEmpty(apiUrl))

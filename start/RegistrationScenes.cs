@@ -11,7 +11,7 @@ public static class RegistrationScenes
 	}
 
 	// "Buttons" (hidden until GoToRegistration): quick start, Facebook, the login view and the restore view, which
-	// stands off screen to the right until the Animator slides it in (ViewSlide).
+	// stands off screen to the right until the Animator slides it in (RegistrationViewSlide).
 	public static RegistrationButtonsController Buttons(StartupScript startup)
 	{
 		var registration = startup.registrationObject.GetComponent<RegistrationScript>();
@@ -35,7 +35,7 @@ public static class RegistrationScenes
 		send.Controller = controller;
 		send.InputField = Field(restore, "EmailField", 2.5f, false);
 		Button(restore, "BackButton", 0, 0.5f).AddComponent<StartScreenBackButton>().ButtonsController = controller;
-		var slide = buttons.AddComponent<ViewSlide>();
+		var slide = buttons.AddComponent<RegistrationViewSlide>();
 		slide.Login = login.transform;
 		slide.Restore = restore.transform;
 		return controller;
@@ -101,7 +101,7 @@ public static class RegistrationScenes
 
 // The host's part of the registration Animator's clips: the last SwitchTo trigger puts the restore view, or the login
 // view, on screen and the other one off it.
-public class ViewSlide : MonoBehaviour
+public class RegistrationViewSlide : MonoBehaviour
 {
 	public Transform Login;
 	public Transform Restore;
