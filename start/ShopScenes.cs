@@ -33,6 +33,14 @@ public static class ShopScenes
 		return go;
 	}
 
+	// The purchase-cancelled panel with its close button (HidePurchaseCancelled on the popup's root).
+	static GameObject Cancelled(GameObject root)
+	{
+		var go = Panel(root, "PurchaseCancelled");
+		MethodButton.Add(CityScenes.Button(go, "CloseButton", new Vector3(0, -3, -2)), root, "HidePurchaseCancelled");
+		return go;
+	}
+
 	// The "thank you" panel waiting below the screen, with its particles and close button.
 	static ShopPurchaseCompletedScript Completed(GameObject parent)
 	{
@@ -53,7 +61,7 @@ public static class ShopScenes
 		var content = shop.Content = Scenes.Child(root, "Content");
 		content.transform.localPosition = new Vector3(0, -15, 0);
 		shop.LoadingContainer = Scenes.Child(root, "Loading");
-		shop.PurchaseCancelledContainer = Panel(root, "PurchaseCancelled");
+		shop.PurchaseCancelledContainer = Cancelled(root);
 		shop.PurchaseCompletedContainer = Completed(root);
 		shop.ActiveTabSprite = new Sprite();
 		shop.InactiveTabSprite = new Sprite();
@@ -81,7 +89,7 @@ public static class ShopScenes
 		shop.TicketsItemTemplate = ShopItem(shop, shop.TicketItemsContainer, "TicketsItem");
 		CityScenes.Button(shop.FreeItemsContainer, "Offerwall", new Vector3(0, 2, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Offerwall;
 		CityScenes.Button(shop.FreeItemsContainer, "Video", new Vector3(0, 0, -1)).AddComponent<ShopItemFreeButton>().ButtonType = FreeButtonType.Video;
-		CityScenes.Button(content, "CloseButton", new Vector3(3, 5, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
+		CityScenes.Button(content, "CloseButton", new Vector3(2.4f, 4.8f, -1)).AddComponent<CloseShopButtonScript>().ShopPopup = shop;
 		root.SetActive(true);
 	}
 
@@ -110,7 +118,9 @@ public static class ShopScenes
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
 		shop.Container = Scenes.Child(root, "Container", false);
-		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items");
+		// The tiles' columns (5.55 apart) fit the screen's width.
+		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items", new Vector3(-2.2f, 1, 0));
+		shop.ShopItemsContainer.transform.localScale = Vector3.one * 0.4f;
 		var tile = Scenes.Child(shop.ShopItemsContainer, "CoinShopItem", false);
 		var item = tile.AddComponent<CoinShopItemScript>();
 		item.Controller = shop;
@@ -152,7 +162,9 @@ public static class ShopScenes
 		shop.activeBuyButtonSprite = new Sprite();
 		shop.inactiveBuyButtonSprite = new Sprite();
 		shop.Container = Scenes.Child(root, "Container", false);
-		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items");
+		// The tiles' columns (6.94 apart) fit the screen's width.
+		shop.ShopItemsContainer = Scenes.Child(shop.Container, "Items", new Vector3(-2.2f, 1, 0));
+		shop.ShopItemsContainer.transform.localScale = Vector3.one * 0.32f;
 		var tile = Scenes.Child(shop.ShopItemsContainer, "TicketShopItem", false);
 		var item = tile.AddComponent<TicketShopItemScript>();
 		item.Controller = shop;
@@ -191,7 +203,7 @@ public static class ShopScenes
 		var root = Scenes.Popup(coins ? "NotEnoughCoinsPopup" : "NotEnoughTicketsPopup");
 		var container = Scenes.Child(root, "Container", false);
 		var loading = Scenes.Child(root, "Loading", false);
-		var cancelled = Panel(root, "PurchaseCancelled");
+		var cancelled = Cancelled(root);
 		var completed = Completed(root);
 		var current = CityScenes.Text(container, "CurrentAmount");
 		var enough = Scenes.Child(container, "Enough");
@@ -269,7 +281,7 @@ public static class ShopScenes
 		store.SelectedItemCoinsImage = Scenes.Child(selected, "Coins", false);
 		store.SelectedItemTypeImage = Scenes.Child(selected, "Type", false);
 		store.SelectedItemTypeImage.AddComponent<SpriteRenderer>();
-		store.BuyButtonActive = CityScenes.Button(selected, "BuyButton", new Vector3(3, 0, -1), false);
+		store.BuyButtonActive = CityScenes.Button(selected, "BuyButton", new Vector3(2, 0, -1), false);
 		store.BuyButtonActive.AddComponent<StoreBuyButton>().Controller = store;
 		store.BuyButtonInactive = Scenes.Child(selected, "BuyButtonInactive");
 
@@ -291,7 +303,7 @@ public static class ShopScenes
 		var slots = new GameObject[count];
 		for (int i = 0; i < count; i++)
 		{
-			slots[i] = StoreItem(store, content, name + i, new Vector3(-3 + i * 3, name == "Recommended" ? 4 : name == "Popular" ? 2 : 0, -1));
+			slots[i] = StoreItem(store, content, name + i, new Vector3(-2 + i * 2, name == "Recommended" ? 4 : name == "Popular" ? 2 : 0, -1));
 			slots[i].SetActive(false);
 		}
 		return slots;
@@ -386,6 +398,7 @@ public static class ShopScenes
 		var content = backpack.Content = Scenes.Child(root, "Content", false);
 		backpack.Tutorial = Scenes.Child(root, "Tutorial", false);
 		backpack.ItemsContainer = Scenes.Child(content, "Items");
+		backpack.ItemsContainer.transform.localScale = Vector3.one * 0.5f;
 		backpack.ItemsContainer.AddComponent<ListScrollScript>().enabled = false;
 		var cell = CityScenes.Button(backpack.ItemsContainer, "BackpackItem", Vector3.zero, false);
 		cell.AddComponent<AlphaScript>();
@@ -404,7 +417,7 @@ public static class ShopScenes
 		upgrade.UpgradeIcon = Scenes.Child(bar, "UpgradeIcon", false);
 		upgrade.BackpackFullIcon = Scenes.Child(bar, "FullIcon", false);
 		upgrade.CheckMarkIcon = Scenes.Child(bar, "CheckMark", false);
-		CityScenes.Button(bar, "UpgradeButton", new Vector3(3, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
+		CityScenes.Button(bar, "UpgradeButton", new Vector3(2, 0, 0)).AddComponent<BackpackUpgradeButton>().ButtonController = upgrade;
 		root.SetActive(true);
 	}
 
