@@ -175,9 +175,10 @@ public static class CityScenes
 		weather.NightOverlay = Scenes.Child(root, "NightOverlay", false);
 		weather.NightOverlay.AddComponent<SpriteRenderer>().color = new Color(0, 0, 0.2f, 0.6f);
 		weather.soundRain = button.AddComponent<AudioSource>();
+		// The suggested item flies to (3, -3); its picture sits left of that, on screen.
 		var suggested = Scenes.Child(menu, "SuggestedWeatherItem");
 		weather.SuggestedWeatherItem = suggested.AddComponent<SuggestedWeatherItem>();
-		weather.SuggestedWeatherItem.ItemObject = Scenes.Child(suggested, "Item", false);
+		weather.SuggestedWeatherItem.ItemObject = Scenes.Child(suggested, "Item", new Vector3(-0.6f, 0, 0), false);
 		weather.SuggestedWeatherItem.ItemHalo = Scenes.Child(suggested, "Halo");
 		weather.SuggestedWeatherItem.Image = Image(weather.SuggestedWeatherItem.ItemObject);
 		weather.SuggestedWeatherItem.Image.gameObject.AddComponent<BoxCollider2D>();

@@ -54,10 +54,10 @@ public static class QuizScenes
 		var answers = new SortDragItem[4];
 		for (int i = 0; i < 4; i++)
 		{
-			boxes[i] = JobScenes.Button<SortBox>(root, "Box" + (i + 1), new Vector3(-3 + 2 * i, 1, 0));
+			boxes[i] = JobScenes.Button<SortBox>(root, "Box" + (i + 1), new Vector3(-2.4f + 1.6f * i, 1, 0));
 			boxes[i].GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
 			boxes[i].Position = i + 1;
-			answers[i] = JobScenes.Button<SortDragItem>(root, "Answer" + (i + 1), new Vector3(-3 + 2 * i, -2, -1));
+			answers[i] = JobScenes.Button<SortDragItem>(root, "Answer" + (i + 1), new Vector3(-2.4f + 1.6f * i, -2, -1));
 			answers[i].gameObject.AddComponent<Animator>();
 			answers[i].gameObject.AddComponent<AlphaScript>();
 			answers[i].Controller = game;
@@ -116,7 +116,8 @@ public static class QuizScenes
 	// the question card template, four answers, game ticket, timer, cash container with coins, progress bar, intro.
 	public static void Question()
 	{
-		Scenes.Cameras();
+		// The quiz is seen at 100 pixels a unit (19.2 units high): the game puts the report flag at x 5.21.
+		Scenes.Cameras().OrthographicCamera.GetComponent<Camera>().orthographicSize = 9.6f;
 		var root = Scenes.Root("Question");
 		var handler = Scenes.Child(root, "QuestionHandler");
 		var game = handler.AddComponent<QuestionController>();
