@@ -85,6 +85,7 @@ public static class CityScenes
 		go.transform.localPosition = localPosition;
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>();
+		go.AddComponent<PinHideClip>();
 		Scenes.Child(go, "Sprite").AddComponent<SpriteRenderer>().sprite = new Sprite();
 		var pin = go.AddComponent<PinPointScript>();
 		pin.PinpointType = type;
@@ -342,5 +343,14 @@ public static class CityScenes
 		quest.ShadowImage = Scenes.Child(quest.Content, "Shadow").AddComponent<SpriteRenderer>();
 		Pin(go, PinPointTypes.QUEST, Vector3.zero);
 		return go;
+	}
+}
+
+// The host's part of a pin's hide clip, which shrinks the pin away: while its Animator's "hide" is on, the pin takes no taps.
+public class PinHideClip : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		GetComponent<BoxCollider2D>().enabled = !GetComponent<Animator>().GetBool("hide");
 	}
 }

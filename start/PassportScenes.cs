@@ -48,6 +48,7 @@ public static class PassportScenes
 		var tutorial = passport.Tutorial.AddComponent<TutorialScript>();
 		tutorial.TutorialChain = new TutorialChainItem[0];
 		tutorial.Character = Scenes.Child(passport.Tutorial, "Character").AddComponent<TutorialCharacterScript>();
+		JobScenes.Sprited(root, "PassportFinger").AddComponent<PassportFinger>().PlayerPrefKey = "PASSPORT_SWIPED";
 		passport.StampSprites = new[] { JobScenes.Blank("Stamps_Arrived_6") };
 		passport.SightSprites = new[] { JobScenes.Blank("Passport_Sight_6_1_0"), JobScenes.Blank("Passport_Sight_6_1_1") };
 

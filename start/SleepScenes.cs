@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -16,7 +17,7 @@ public static class SleepScenes
 		EngineLoop.RegisterResource("GlobalResources/Fireworks/Rocket", RocketPrefab);
 	}
 
-	// The city's part: the tutorial guide (empty chain: Rome's chain is editor data), the fireworks show over the map,
+	// The city's part: the tutorial guide (Rome's intro chain), the fireworks show over the map,
 	// the settings and energy popup buttons in the menu, the dial's weather effects and the push manager.
 	public static void CityPieces(GameObject root, CityController city)
 	{
@@ -25,7 +26,7 @@ public static class SleepScenes
 		city.Tutorial = tutorial.AddComponent<TutorialScript>();
 		city.Tutorial.City = CityEnum.Rome;
 		city.Tutorial.SpeechBubblePosition = new Vector3(0, 1, -0.5f);
-		city.Tutorial.TutorialChain = new TutorialChainItem[0];
+		city.Tutorial.TutorialChain = RomeChain(root.transform.Find("SceneContainer/City/PinPoints").gameObject);
 		var character = Scenes.Child(tutorial, "Character");
 		character.transform.localPosition = new Vector3(0, -5, 0);
 		character.AddComponent<SpriteRenderer>().sprite = new Sprite();
@@ -70,6 +71,44 @@ public static class SleepScenes
 		suggested.ItemObject.SetActive(true);
 		suggested.ItemObject.AddComponent<SuggestedWeatherItemButton>().WeatherItem = suggested;
 		new GameObject("GCMManager").AddComponent<GCMManager>();
+	}
+
+	// Rome's intro chain, in the order the game's checks allow: the tourist center first (applying for a job there unlocks
+	// the job pins and the newspaper), the job, after a job the single questions, after one answered the sights, the
+	// quest and the guitar, when tired the night's beds, from the second day the travel center. Each bubble that names a
+	// pin unlocks its type as it opens (so the pin shows before it is highlighted) and lets only that pin take a tap; the
+	// menus come with the bubbles as they close.
+	static TutorialChainItem[] RomeChain(GameObject pins)
+	{
+		return new[]
+		{
+			Item("ROME_INTRO_WELCOME", null, 0, 0, Part("ROME_INTRO_WELCOME_1", null, "MENU_COINS;MENU_ENERGY;MENU_SETTINGS"),
+				Part("ROME_INTRO_WELCOME_2", "TOURIST_CENTER_UNLOCKED", null, pins, PinPointTypes.TOURIST_CENTER)),
+			Item("ROME_INTRO_JOB", "JOB_GAME_UNLOCKED", 0, 0, Part("ROME_INTRO_JOB_1", null, "MENU_XP;MENU_TICKETS", pins, PinPointTypes.JOB_GAME, PinPointTypes.JOB_QUIZ)),
+			Item("ROME_INTRO_SINGLE_QUESTION", "HAS_PLAYED_JOB", 0, 0, Part("ROME_INTRO_SINGLE_QUESTION_1", "SINGLEQUESTION_UNLOCKED", "MENU_STORE", pins, PinPointTypes.SINGLEQUESTION)),
+			Item("ROME_INTRO_SIGHT", "ANSWERED_SINGLE_QUESTION", 0, 0, Part("ROME_INTRO_SIGHT_1", "SIGHT_UNLOCKED;QUEST_UNLOCKED;GUITAR_UNLOCKED", "MENU_STARS;MENU_PASSPORT;MENU_LETTER", pins, PinPointTypes.SIGHT)),
+			Item("ROME_INTRO_SLEEP", null, 0, 30, Part("ROME_INTRO_SLEEP_1", "HOTEL_UNLOCKED;SLEEP_ON_STREET_UNLOCKED", "MENU_WEATHER")),
+			Item("ROME_INTRO_TRAVEL", null, 2, 0, Part("ROME_INTRO_TRAVEL_1", "TRAVEL_CENTER_UNLOCKED", null, pins, PinPointTypes.TRAVEL_CENTER)),
+		};
+	}
+
+	// A chain item shown from day minDays on, and with energy > 0 only once the energy is at most that.
+	static TutorialChainItem Item(string key, string requires, int minDays, int energy, params TutorialChainItemPart[] parts)
+	{
+		return new TutorialChainItem { TutorialChainItemKey = key, RequiresPlayerPref = requires, MinDays = minDays, RequiresEnergy = energy > 0, Energy = energy, Parts = parts };
+	}
+
+	// A bubble with the text term "Rome tutorial/<term>"; preKeys are set as it opens, keys as it closes. With pin types,
+	// the first shown pin of them is highlighted and alone takes taps.
+	static TutorialChainItemPart Part(string term, string preKeys, string keys, GameObject pins = null, params PinPointTypes[] types)
+	{
+		var part = new TutorialChainItemPart { SpeechBubbleText = "Rome tutorial/" + term, PlayerPrefPreKey = preKeys, PlayerPrefKey = keys };
+		if (pins != null)
+		{
+			part.HighlightedObjects = pins.GetComponentsInChildren<PinPointScript>(true).Where(p => types.Contains(p.PinpointType)).Select(p => p.gameObject).ToArray();
+			part.HighlightBlocksOther = part.AutoHideHighlight = true;
+		}
+		return part;
 	}
 
 	// The newspaper's native ad card: picture, title, text and call to action, faded in once filled.

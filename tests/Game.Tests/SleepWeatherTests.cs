@@ -139,6 +139,7 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"rain\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"1.2\"}");
 		Server.Answer("get_item_info", changed("get_item_info", "{\"name\"", "{\"id\":\"12\",\"name\""));
 		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 		load();
 		EngineLoop.Run(1);
 		Assert.Equal(0, asked("get_item_info.php"));
@@ -229,36 +230,31 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	}
 
 	[Fact]
-	public void TutorialHighlightLetsOnlyTheHighlightedButtonBeTapped()
+	public void LockedJobPinTakesNoTapUntilTheChainLeadsToIt()
 	{
-		// Rome's chain is editor data: here a bubble that highlights the settings button, then one that waits for a flag.
-		EngineLoop.RegisterScene("Rome", () =>
-		{
-			var city = CityScenes.City("Rome", 6);
-			var settings = GameObject.Find("CityMenu/SettingsButton");
-			city.Tutorial.TutorialChain = new[]
-			{
-				new TutorialChainItem { TutorialChainItemKey = "INTRO_SETTINGS", Parts = new[] { new TutorialChainItemPart { SpeechBubbleText = "Hi [PLAYER_NAME]!", SpeechBubbleTextIsI2 = false, PlayerPrefKey = "MENU_SETTINGS", HighlightBlocksOther = true, HighlightedObjects = new[] { settings } } } },
-				new TutorialChainItem { TutorialChainItemKey = "INTRO_NEXT", RequiresPlayerPref = "OPENED_ENERGY", Parts = new[] { new TutorialChainItemPart { SpeechBubbleText = "Next" } } },
-			};
-		});
+		// A guest who has had the welcome and visited the tourist center, not yet applied for a job.
 		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		PlayerPrefs.SetInt("ROME_INTRO_WELCOME_PART", 2);
+		PlayerPrefs.SetInt("TOURIST_CENTER_UNLOCKED", 1);
 		load();
-		Assert.True(EngineLoop.RunUntil(() => TutorialScript.Instance.TutorialHighlights.Count == 1 && TutorialCharacterScript.Shown, 5));
-		Assert.Equal("Hi Backpacker!", GameObject.Find("SpeechBubble").GetComponent<SpeechBubble>().BubbleText);
-		Assert.Equal(1, PlayerPrefs.GetInt("INTRO_SETTINGS_PART"));
-		Assert.NotNull(GameObject.Find("HighlightObject(Clone)"));
-
-		EngineLoop.Run(1.1f);
-		tap(GameObject.Find("CityMenu/WeatherButton"));
+		var job = pin(PinPointTypes.JOB_GAME);
+		tap(job.gameObject);
 		EngineLoop.Run(1);
-		Assert.Null(SceneLoadingScript.Instance);
-		Assert.Equal(1, PlayerPrefs.GetInt("MENU_SETTINGS"));
-		Assert.Equal(0, PlayerPrefs.GetInt("INTRO_NEXT_PART"));
+		Assert.False(opened("PreJobPopUpScene"));
+		Assert.False(TutorialCharacterScript.Shown);
 
-		tap(GameObject.Find("CityMenu/SettingsButton"));
-		Assert.True(EngineLoop.RunUntil(() => opened("SettingsPopup") && TutorialScript.Instance.TutorialHighlights.Count == 0, 5));
-		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HighlightObject(Clone)") == null, 2));
+		// Applying for a job in the tourist center unlocks the job pins; back in the city (loaded afresh) the guide points at it.
+		PlayerPrefs.SetInt("JOB_GAME_UNLOCKED", 1);
+		CurrencyManager.Initiated = false;
+		JobsManager.Instance = null;
+		PopupsManager.Instance = null;
+		load();
+		job = pin(PinPointTypes.JOB_GAME);
+		Assert.True(EngineLoop.RunUntil(() => job.GetComponent<TutorialHighlight>() != null && TutorialCharacterScript.Shown, 5));
+		Assert.Equal("You got a job! Tap it to start working.", GameObject.Find("SpeechBubble").GetComponent<SpeechBubble>().BubbleText);
+		EngineLoop.Run(1.1f);
+		tap(job.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("PreJobPopUpScene") && PlayerPrefs.GetInt("MENU_XP") == 1, 5));
 	}
 
 	[Fact]
