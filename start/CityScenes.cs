@@ -136,7 +136,8 @@ public static class CityScenes
 		return pin;
 	}
 
-	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, and the weather button with its day/night parts.
+	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, the coin and ticket
+	// shops, résumé and ask-for-coins buttons, and the weather button with its day/night parts.
 	static void Menu(GameObject root)
 	{
 		var menu = Scenes.Child(root, "CityMenu");
@@ -149,7 +150,7 @@ public static class CityScenes
 		currency.ticketSymbolObject = Scenes.Child(menu, "TicketSymbol");
 		currency.globeButtonObject = Button(menu, "GlobeButton", new Vector3(2.2f, -4.5f, 0));
 		currency.globeButtonObject.AddComponent<GlobeButtonScript>();
-		currency.BackpackerBag = Image(Scenes.Child(menu, "Backpack"));
+		currency.BackpackerBag = Image(OpenPopup(MenuItem(menu, "Backpack", new Vector3(-2.2f, -2, 0), "MENU_BACKPACK"), "BackpackPopup"));
 		currency.CoinsRain = Scenes.Child(menu, "CoinsRain", false).AddComponent<ParticleSystem>();
 		currency.CoinsGainGlow = Scenes.Child(menu, "CoinsGainGlow").AddComponent<ParticleSystem>();
 		var energy = Scenes.Child(menu, "Energy");
@@ -162,6 +163,11 @@ public static class CityScenes
 		currency.ItemsPackageButton = ShopScenes.PackageButton(menu);
 		PassportScenes.XpButton(menu);
 		PassportScenes.ActiveQuestButton(menu);
+		var coinShop = MenuItem(menu, "CoinShopButton", new Vector3(-2.2f, 2, 0), "MENU_COINS");
+		coinShop.AddComponent<CoinShopButtonScript>().FreeSprite = Faded(coinShop, "Free", true).GetComponent<SpriteRenderer>();
+		MenuItem(menu, "TicketShopButton", new Vector3(2.2f, 2, 0), "MENU_TICKETS").AddComponent<TicketShopButtonScript>();
+		OpenPopup(MenuItem(menu, "ResumeButton", new Vector3(2.2f, -2, 0), "MENU_XP"), "ResumePopup");
+		OpenPopup(MenuItem(menu, "AskForCoinsButton", new Vector3(-2.2f, 0, 0), "MENU_LETTER"), "AskForCoins");
 
 		var button = Button(menu, "WeatherButton", new Vector3(-2.2f, 4.5f, 0));
 		var weather = button.AddComponent<WeatherScript>();
@@ -198,6 +204,20 @@ public static class CityScenes
 		var go = Scenes.Child(parent, name, localPosition, active);
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
+		return go;
+	}
+
+	// A HUD button hidden (CityMenuItem) until its MENU_* key is set.
+	static GameObject MenuItem(GameObject menu, string name, Vector3 localPosition, string key)
+	{
+		var go = Button(menu, name, localPosition);
+		go.AddComponent<CityMenuItem>().RequiresPlayerPref = key;
+		return go;
+	}
+
+	static GameObject OpenPopup(GameObject go, string scene)
+	{
+		go.AddComponent<OpenPopupButton>().SceneToOpen = scene;
 		return go;
 	}
 

@@ -124,6 +124,26 @@ public class CityTests : CityTest
 	}
 
 	[Fact]
+	public void MenuButtonsOpenTheShopsBackpackResumeAndAskForCoins()
+	{
+		load();
+		foreach (var (button, popup) in new[] { ("Backpack", "BackpackPopup"), ("ResumeButton", "ResumePopup"), ("AskForCoinsButton", "AskForCoins"),
+			("CoinShopButton", "ShopPopUpScene"), ("TicketShopButton", "ShopPopUpScene") })
+		{
+			tap(GameObject.Find("CityMenu/" + button));
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(popup).isLoaded, 5), popup);
+			EngineLoop.Run(1);
+			var shop = Object.FindObjectOfType<ShopPopupScript>();
+			Assert.Equal(button == "CoinShopButton", shop != null && shop.CoinsTab.sprite == shop.ActiveTabSprite);
+			if (shop != null)
+				shop.GetComponentInChildren<CloseShopButtonScript>().SendMessage("Clicked");
+			else
+				PopupsManager.Instance.ClosePopup();
+			EngineLoop.Run(1.5f);
+		}
+	}
+
+	[Fact]
 	public void TouristCenterPinLoadsItsScene()
 	{
 		load();
