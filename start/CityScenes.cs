@@ -283,7 +283,7 @@ public static class CityScenes
 		friend.ProgressBar = friend.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
 		Scenes.Child(friend.ProgressBarGreen, "Bar");
 
-		var slider = friend.Slider = Slider(Scenes.Child(content, "Slider"), 0);
+		var slider = friend.Slider = Slider(Scenes.Child(content, "Slider"), -1);
 		slider.UsesText = false;
 
 		var send = Scenes.Child(content, "SendButton");

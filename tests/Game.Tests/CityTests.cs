@@ -207,10 +207,19 @@ public class CityTests : CityTest
 		Assert.Equal(250, friend.Slider.MaxValue);
 		Assert.Equal("125", friend.AmountText.text);
 
+		// The knob dragged to the right end: all the coins the slider allows.
+		EngineLoop.Run(1);
+		var knob = friend.Slider.SliderButton.transform.position;
+		foreach (var (x, pressed) in new[] { (0f, true), (2.5f, true), (2.5f, false) })
+		{
+			Input.SetMouse(screenPoint(knob + new Vector3(x, 0, 0)), pressed);
+			EngineLoop.Step();
+		}
+		Assert.Equal(250, friend.Slider.GetValue());
 		int refreshes = asked("get_user_currency.php");
-		friend.GetComponentInChildren<FriendPopupSendButton>().SendMessage("Clicked");
+		tap(friend.GetComponentInChildren<FriendPopupSendButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "125");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "250");
 	}
 
 	[Fact]
