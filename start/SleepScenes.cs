@@ -247,8 +247,8 @@ public static class SleepScenes
 		return item;
 	}
 
-	// Root "SettingsPopup": the expandable menu with sound and music sliders, notifications, language flags, the badges
-	// and a first-visit intro overlay.
+	// Root "SettingsPopup": the expandable menu with sound and music sliders, notifications, language flags (behind the
+	// Language button until it slides them out), the badges and a first-visit intro overlay.
 	static void Settings()
 	{
 		var root = Scenes.Popup("SettingsPopup");
@@ -274,10 +274,10 @@ public static class SleepScenes
 		notifications.CheckMark = Scenes.Child(notifications.gameObject, "CheckMark", false);
 
 		var language = CityScenes.Button(menu, "Language", new Vector3(0, -1, -0.5f)).AddComponent<LanguageSettings>();
-		language.SwedishFlag = CityScenes.Button(language.gameObject, "sv", new Vector3(0, 0, -0.1f));
+		language.SwedishFlag = CityScenes.Button(language.gameObject, "sv", new Vector3(0, 0, 0.1f));
 		language.SwedishFlag.AddComponent<LanguageChooser>().Controller = language;
 		language.SwedishFlag.GetComponent<LanguageChooser>().LanguageCode = "sv";
-		language.EnglishFlag = CityScenes.Button(language.gameObject, "en", new Vector3(0, 0, -0.1f));
+		language.EnglishFlag = CityScenes.Button(language.gameObject, "en", new Vector3(0, 0, 0.1f));
 		language.EnglishFlag.AddComponent<LanguageChooser>().Controller = language;
 		language.EnglishFlag.GetComponent<LanguageChooser>().LanguageCode = "en";
 

@@ -224,7 +224,11 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.True(EngineLoop.RunUntil(() => asked("unregister_gcm.php") == 1, 5));
 		Assert.Equal(0, PlayerPrefs.GetInt("ACCEPTED_PUSH"));
 
-		popup.GetComponentsInChildren<LanguageChooser>().Single(l => l.LanguageCode == "sv").SendMessage("Clicked");
+		var language = popup.GetComponentInChildren<LanguageSettings>();
+		tap(language.gameObject);
+		Assert.Equal("en", Player.language);
+		EngineLoop.Run(0.3f);
+		tap(language.SwedishFlag);
 		Assert.Equal("sv", Player.language);
 		Assert.Equal("2", popup.GetComponentInChildren<SettingsFacebookNotifications>().Text.text);
 	}
