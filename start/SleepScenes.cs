@@ -248,7 +248,8 @@ public static class SleepScenes
 	}
 
 	// Root "SettingsPopup": the expandable menu with sound and music sliders, notifications, language flags (behind the
-	// Language button until it slides them out), the badges and a first-visit intro overlay.
+	// Language button until it slides them out), restore purchases, Facebook login and achievements rows, the badges and
+	// a first-visit intro overlay.
 	static void Settings()
 	{
 		var root = Scenes.Popup("SettingsPopup");
@@ -280,6 +281,14 @@ public static class SleepScenes
 		language.EnglishFlag = CityScenes.Button(language.gameObject, "en", new Vector3(0, 0, 0.1f));
 		language.EnglishFlag.AddComponent<LanguageChooser>().Controller = language;
 		language.EnglishFlag.GetComponent<LanguageChooser>().LanguageCode = "en";
+
+		var restore = CityScenes.Button(menu, "RestorePurchases", new Vector3(-2, -2.5f, -0.5f)).AddComponent<RestorePurchasesSettings>();
+		restore.gameObject.AddComponent<Animator>();
+		restore.RestoreIcon = Scenes.Child(restore.gameObject, "RestoreIcon");
+		var facebookLogin = CityScenes.Button(menu, "FacebookLogin", new Vector3(0, -2.5f, -0.5f)).AddComponent<FacebookLoginSettings>();
+		facebookLogin.LoggedInObject = Scenes.Child(facebookLogin.gameObject, "LoggedIn", false);
+		facebookLogin.LoggedOutObject = Scenes.Child(facebookLogin.gameObject, "LoggedOut");
+		CityScenes.Button(menu, "AchievementsButton", new Vector3(2, -2.5f, -0.5f)).AddComponent<ResetTutorialButton>();
 
 		var badges = Scenes.Child(content, "Badges");
 		var total = badges.AddComponent<SettingsTotalNotifications>();

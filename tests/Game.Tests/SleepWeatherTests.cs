@@ -234,6 +234,27 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	}
 
 	[Fact]
+	public void SettingsRestoreUnpaidShowFacebookRowAndOpenAchievements()
+	{
+		PlayerPrefs.SetInt("Settings_IntroOverlay", 1);
+		load();
+		tap(GameObject.Find("CityMenu/SettingsButton"));
+		shown("SettingsPopup");
+		var popup = GameObject.Find("SettingsPopup");
+		Assert.True(popup.GetComponentInChildren<FacebookLoginSettings>().LoggedOutObject.activeSelf);
+
+		var restore = popup.GetComponentInChildren<RestorePurchasesSettings>();
+		tap(restore.gameObject);
+		Assert.False(restore.GetComponent<Animator>().enabled);
+		EngineLoop.Run(0.5f);
+		Assert.True(restore.GetComponent<Animator>().enabled);
+		Assert.Equal(500, CurrencyManager.Coins);
+
+		tap(popup.GetComponentInChildren<ResetTutorialButton>().gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup"), 5));
+	}
+
+	[Fact]
 	public void LockedJobPinTakesNoTapUntilTheChainLeadsToIt()
 	{
 		// A guest who has had the welcome and visited the tourist center, not yet applied for a job.
