@@ -40,8 +40,9 @@ public static class CityScenes
 	}
 
 	// Root <sceneName>: CityController; SceneContainer (drag/pinch) holding the map "City" with the weather background,
-	// "PinPoints" (one pin a PinPointTypes value but QUEST, which comes from the quest prefab) and walking people;
-	// "CityMenu" with CurrencyManager and WeatherScript. The camera rig "Cameras" is a root of its own.
+	// "PinPoints" (one pin a PinPointTypes value but QUEST, which comes from the quest prefab, and a second single question),
+	// walking people, traffic and balloons; the music; "CityMenu" with CurrencyManager and WeatherScript. The camera rig
+	// "Cameras" is a root of its own.
 	public static CityController City(string sceneName, int cityId)
 	{
 		Scenes.Cameras();
@@ -72,7 +73,10 @@ public static class CityScenes
 				i++;
 			}
 		}
+		// refreshPinpoints asks for two single questions.
+		Pin(pins, PinPointTypes.SINGLEQUESTION, new Vector3(-1, 2, -1));
 		People(map);
+		Life(root, map);
 		Menu(root);
 		SleepScenes.CityPieces(root, city);
 		root.SetActive(true);
@@ -104,6 +108,7 @@ public static class CityScenes
 	static void People(GameObject map)
 	{
 		var people = Scenes.Child(map, "People");
+		people.AddComponent<WalkingPeopleController>();
 		var area = people.AddComponent<BoxCollider2D>();
 		area.size = new Vector2(5, 8);
 		area.isTrigger = true;
@@ -125,6 +130,42 @@ public static class CityScenes
 			person.SocialPinpoint = PersonPin(go, "SocialPin");
 			person.SocialPinpoint.AddComponent<WalkingPersonSocialPinpointScript>().SocialExclamationMark = Scenes.Child(person.SocialPinpoint, "Exclamation");
 		}
+	}
+
+	// The city's life: traffic (one route across the map, one car), the music with its noise and owl, and a balloon now and then.
+	static void Life(GameObject root, GameObject map)
+	{
+		var traffic = Scenes.Child(map, "Traffic").AddComponent<TrafficController>();
+		traffic.VehiclesContainer = Scenes.Child(traffic.gameObject, "Vehicles");
+		var route = Scenes.Child(traffic.gameObject, "Route");
+		foreach (var point in new[] { new Vector3(-3, -4, 0), new Vector3(0, -2, 0), new Vector3(3, 0, 0) })
+			Scenes.Child(route, "Point", point);
+		traffic.Routes = new[] { route };
+		traffic.Vehicles = new[] { ArcadeScenes.Prefab("CityCar", () =>
+		{
+			var car = new GameObject("Car");
+			car.AddComponent<SpriteRenderer>();
+			var vehicle = car.AddComponent<TrafficVehicleScript>();
+			vehicle.UpRight = vehicle.DownRight = vehicle.DownLeft = vehicle.UpLeft = new Sprite();
+			return car;
+		}) };
+
+		var music = Scenes.Child(root, "CityMusic").AddComponent<CityMusic>();
+		music.Clips = new[] { new AudioClip() };
+		music.Source = music.gameObject.AddComponent<AudioSource>();
+		music.NoiceSource = music.gameObject.AddComponent<AudioSource>();
+		music.OwlSource = music.gameObject.AddComponent<AudioSource>();
+		music.Source.loop = music.NoiceSource.loop = music.OwlSource.loop = true;
+
+		var balloons = Scenes.Child(map, "Balloons").AddComponent<RandomObjectInstantiator>();
+		balloons.parent = balloons.gameObject;
+		balloons.objects = new[] { ArcadeScenes.Prefab("CityBalloon", () =>
+		{
+			var balloon = new GameObject("Balloon");
+			balloon.AddComponent<SpriteRenderer>().sprite = new Sprite();
+			return balloon;
+		}) };
+		balloons.interval = 20;
 	}
 
 	static GameObject PersonPin(GameObject person, string name)

@@ -187,7 +187,7 @@ public class PinPointManager : MonoBehaviour
 			}
 			else
 			{
-				activePinpoint = pinPoints.FirstOrDefault(x => x.PinpointType == type);
+				activePinpoint = pinPoints.FirstOrDefault(x => x.PinpointType == type && x.ObjectId == 0L) ?? pinPoints.FirstOrDefault(x => x.PinpointType == type);
 			}
 		}
 

@@ -144,6 +144,17 @@ public class CityTests : CityTest
 	}
 
 	[Fact]
+	public void TrafficDrivesItsRouteWhileTheDayMusicPlays()
+	{
+		load();
+		var car = Object.FindObjectOfType<TrafficVehicleScript>();
+		var from = car.transform.localPosition;
+		EngineLoop.Run(1);
+		Assert.True(car.transform.localPosition.x > from.x && car.transform.localPosition.y > from.y);
+		Assert.True(CityMusic.Instance.Source.isPlaying);
+	}
+
+	[Fact]
 	public void TouristCenterPinLoadsItsScene()
 	{
 		load();

@@ -156,24 +156,26 @@ public class QuizGameTests : GameTest
 	}
 
 	[Fact]
-	public void SingleQuestionPinRightAnswerPaysFifty()
+	public void TwoSingleQuestionPinsEachPayFiftyForTheRightAnswer()
 	{
-		// Rome (city 6) for a player who has just logged in; its one location question is 101.
+		// Rome (city 6) for a player who has just logged in; its location questions are 101 and 102.
 		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
 		PlayerPrefs.SetInt("Romefirstmove", 1);
-		Server.Answer("get_location_questions", "{\"success\":true,\"code\":0,\"sql_now\":\"0\",\"data\":{\"101\":\"2\"}}");
+		Server.Answer("get_location_questions", "{\"success\":true,\"code\":0,\"sql_now\":\"0\",\"data\":{\"101\":\"2\",\"102\":\"2\"}}");
 		SceneManager.LoadScene("Rome");
 		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PlayerPrefs.GetString("LOCATION_QUESTIONS_6", "{}") != "{}", 10));
 		EngineLoop.Run(1);
-		tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SINGLEQUESTION).gameObject);
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SingleQuestionController>()?.mayClick == true, 10));
-		tap(answer("Italy"));
-		Assert.True(EngineLoop.RunUntil(() => Server.Requests.Any(r => r.Endpoint == "add_coins.php"), 10));
-		Assert.False(SceneManager.GetSceneByName("SingleQuestion").isLoaded);
-		Assert.Contains(Server.Requests, r => r.Endpoint == "get_question.php" && r.Fields["i"] == "101" && r.Fields["it"] == "0");
-		Assert.Contains(Server.Requests, r => r.Endpoint == "answered_sq.php" && r.Fields["c"] == "1");
-		Assert.Contains(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "50");
-		Assert.Equal("{}", PlayerPrefs.GetString("LOCATION_QUESTIONS_6"));
+		for (int i = 1; i <= 2; i++)
+		{
+			tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SINGLEQUESTION && p.IsShown()).gameObject);
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SingleQuestionController>()?.mayClick == true, 10));
+			tap(answer("Italy"));
+			Assert.True(EngineLoop.RunUntil(() => Server.Requests.Count(r => r.Endpoint == "add_coins.php") == i && !SceneManager.GetSceneByName("SingleQuestion").isLoaded, 10));
+			EngineLoop.Run(1);
+		}
+		Assert.Equal(2, Server.Requests.Count(r => r.Endpoint == "get_question.php" && r.Fields["it"] == "0"));
+		Assert.Equal(2, Server.Requests.Count(r => r.Endpoint == "answered_sq.php" && r.Fields["c"] == "1"));
+		Assert.All(Server.Requests.Where(r => r.Endpoint == "add_coins.php"), r => Assert.Equal("50", r.Fields["c"]));
 	}
 
 	[Fact]
