@@ -58,6 +58,8 @@ public class LaunchTests : GameTest
 		Assert.Equal(DayTime.Night, timeWhileLoading);
 		Assert.Equal("sv", Player.language);
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_asset_bundle.php" && r.Fields["s"] == "Rome");
+		// The guide greets the auto-logged-in player.
+		Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown && PlayerPrefs.GetInt("ROME_INTRO_WELCOME_PART") == 1, 10));
 	}
 
 	[Fact]
