@@ -17,6 +17,7 @@ public class LaunchTests : GameTest
 		LoadingSceneScript.IsFast = false;
 		BpInterstitialAd.AdLoading = false;
 		BackpackerManager.Instance = null;
+		TutorialCharacterScript.Shown = false;
 		Player.setLanguage("en");
 		Player.timeStatus = DayTime.NONE;
 		Scenes.Register();
