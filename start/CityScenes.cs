@@ -40,8 +40,9 @@ public static class CityScenes
 	}
 
 	// Root <sceneName>: CityController; SceneContainer (drag/pinch) holding the map "City" with the weather background,
-	// "PinPoints" (one pin a PinPointTypes value but QUEST, which comes from the quest prefab) and walking people;
-	// "CityMenu" with CurrencyManager and WeatherScript. The camera rig "Cameras" is a root of its own.
+	// "PinPoints" (one pin a PinPointTypes value but QUEST, which comes from the quest prefab, and a second single question),
+	// walking people, traffic and balloons; the music; "CityMenu" with CurrencyManager and WeatherScript. The camera rig
+	// "Cameras" is a root of its own.
 	public static CityController City(string sceneName, int cityId)
 	{
 		Scenes.Cameras();
@@ -72,7 +73,10 @@ public static class CityScenes
 				i++;
 			}
 		}
+		// refreshPinpoints asks for two single questions.
+		Pin(pins, PinPointTypes.SINGLEQUESTION, new Vector3(-1, 2, -1));
 		People(map);
+		Life(root, map);
 		Menu(root);
 		SleepScenes.CityPieces(root, city);
 		root.SetActive(true);
@@ -85,6 +89,7 @@ public static class CityScenes
 		go.transform.localPosition = localPosition;
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>();
+		go.AddComponent<PinHideClip>();
 		Scenes.Child(go, "Sprite").AddComponent<SpriteRenderer>().sprite = new Sprite();
 		var pin = go.AddComponent<PinPointScript>();
 		pin.PinpointType = type;
@@ -103,6 +108,7 @@ public static class CityScenes
 	static void People(GameObject map)
 	{
 		var people = Scenes.Child(map, "People");
+		people.AddComponent<WalkingPeopleController>();
 		var area = people.AddComponent<BoxCollider2D>();
 		area.size = new Vector2(5, 8);
 		area.isTrigger = true;
@@ -126,6 +132,42 @@ public static class CityScenes
 		}
 	}
 
+	// The city's life: traffic (one route across the map, one car), the music with its noise and owl, and a balloon now and then.
+	static void Life(GameObject root, GameObject map)
+	{
+		var traffic = Scenes.Child(map, "Traffic").AddComponent<TrafficController>();
+		traffic.VehiclesContainer = Scenes.Child(traffic.gameObject, "Vehicles");
+		var route = Scenes.Child(traffic.gameObject, "Route");
+		foreach (var point in new[] { new Vector3(-3, -4, 0), new Vector3(0, -2, 0), new Vector3(3, 0, 0) })
+			Scenes.Child(route, "Point", point);
+		traffic.Routes = new[] { route };
+		traffic.Vehicles = new[] { ArcadeScenes.Prefab("CityCar", () =>
+		{
+			var car = new GameObject("Car");
+			car.AddComponent<SpriteRenderer>();
+			var vehicle = car.AddComponent<TrafficVehicleScript>();
+			vehicle.UpRight = vehicle.DownRight = vehicle.DownLeft = vehicle.UpLeft = new Sprite();
+			return car;
+		}) };
+
+		var music = Scenes.Child(root, "CityMusic").AddComponent<CityMusic>();
+		music.Clips = new[] { new AudioClip() };
+		music.Source = music.gameObject.AddComponent<AudioSource>();
+		music.NoiceSource = music.gameObject.AddComponent<AudioSource>();
+		music.OwlSource = music.gameObject.AddComponent<AudioSource>();
+		music.Source.loop = music.NoiceSource.loop = music.OwlSource.loop = true;
+
+		var balloons = Scenes.Child(map, "Balloons").AddComponent<RandomObjectInstantiator>();
+		balloons.parent = balloons.gameObject;
+		balloons.objects = new[] { ArcadeScenes.Prefab("CityBalloon", () =>
+		{
+			var balloon = new GameObject("Balloon");
+			balloon.AddComponent<SpriteRenderer>().sprite = new Sprite();
+			return balloon;
+		}) };
+		balloons.interval = 20;
+	}
+
 	static GameObject PersonPin(GameObject person, string name)
 	{
 		var pin = Scenes.Child(person, name, false);
@@ -135,7 +177,8 @@ public static class CityScenes
 		return pin;
 	}
 
-	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, and the weather button with its day/night parts.
+	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, the coin and ticket
+	// shops, résumé and ask-for-coins buttons, and the weather button with its day/night parts.
 	static void Menu(GameObject root)
 	{
 		var menu = Scenes.Child(root, "CityMenu");
@@ -148,7 +191,7 @@ public static class CityScenes
 		currency.ticketSymbolObject = Scenes.Child(menu, "TicketSymbol");
 		currency.globeButtonObject = Button(menu, "GlobeButton", new Vector3(2.2f, -4.5f, 0));
 		currency.globeButtonObject.AddComponent<GlobeButtonScript>();
-		currency.BackpackerBag = Image(Scenes.Child(menu, "Backpack"));
+		currency.BackpackerBag = Image(OpenPopup(MenuItem(menu, "Backpack", new Vector3(-2.2f, -2, 0), "MENU_BACKPACK"), "BackpackPopup"));
 		currency.CoinsRain = Scenes.Child(menu, "CoinsRain", false).AddComponent<ParticleSystem>();
 		currency.CoinsGainGlow = Scenes.Child(menu, "CoinsGainGlow").AddComponent<ParticleSystem>();
 		var energy = Scenes.Child(menu, "Energy");
@@ -161,6 +204,11 @@ public static class CityScenes
 		currency.ItemsPackageButton = ShopScenes.PackageButton(menu);
 		PassportScenes.XpButton(menu);
 		PassportScenes.ActiveQuestButton(menu);
+		var coinShop = MenuItem(menu, "CoinShopButton", new Vector3(-2.2f, 2, 0), "MENU_COINS");
+		coinShop.AddComponent<CoinShopButtonScript>().FreeSprite = Faded(coinShop, "Free", true).GetComponent<SpriteRenderer>();
+		MenuItem(menu, "TicketShopButton", new Vector3(2.2f, 2, 0), "MENU_TICKETS").AddComponent<TicketShopButtonScript>();
+		OpenPopup(MenuItem(menu, "ResumeButton", new Vector3(2.2f, -2, 0), "MENU_XP"), "ResumePopup");
+		OpenPopup(MenuItem(menu, "AskForCoinsButton", new Vector3(-2.2f, 0, 0), "MENU_LETTER"), "AskForCoins");
 
 		var button = Button(menu, "WeatherButton", new Vector3(-2.2f, 4.5f, 0));
 		var weather = button.AddComponent<WeatherScript>();
@@ -175,9 +223,10 @@ public static class CityScenes
 		weather.NightOverlay = Scenes.Child(root, "NightOverlay", false);
 		weather.NightOverlay.AddComponent<SpriteRenderer>().color = new Color(0, 0, 0.2f, 0.6f);
 		weather.soundRain = button.AddComponent<AudioSource>();
+		// The suggested item flies to (3, -3); its picture sits left of that, on screen.
 		var suggested = Scenes.Child(menu, "SuggestedWeatherItem");
 		weather.SuggestedWeatherItem = suggested.AddComponent<SuggestedWeatherItem>();
-		weather.SuggestedWeatherItem.ItemObject = Scenes.Child(suggested, "Item", false);
+		weather.SuggestedWeatherItem.ItemObject = Scenes.Child(suggested, "Item", new Vector3(-0.6f, 0, 0), false);
 		weather.SuggestedWeatherItem.ItemHalo = Scenes.Child(suggested, "Halo");
 		weather.SuggestedWeatherItem.Image = Image(weather.SuggestedWeatherItem.ItemObject);
 		weather.SuggestedWeatherItem.Image.gameObject.AddComponent<BoxCollider2D>();
@@ -196,6 +245,20 @@ public static class CityScenes
 		var go = Scenes.Child(parent, name, localPosition, active);
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
+		return go;
+	}
+
+	// A HUD button hidden (CityMenuItem) until its MENU_* key is set.
+	static GameObject MenuItem(GameObject menu, string name, Vector3 localPosition, string key)
+	{
+		var go = Button(menu, name, localPosition);
+		go.AddComponent<CityMenuItem>().RequiresPlayerPref = key;
+		return go;
+	}
+
+	static GameObject OpenPopup(GameObject go, string scene)
+	{
+		go.AddComponent<OpenPopupButton>().SceneToOpen = scene;
 		return go;
 	}
 
@@ -261,7 +324,7 @@ public static class CityScenes
 		friend.ProgressBar = friend.ProgressBarGreen.AddComponent<PassportStarProgressBar>();
 		Scenes.Child(friend.ProgressBarGreen, "Bar");
 
-		var slider = friend.Slider = Slider(Scenes.Child(content, "Slider"), 0);
+		var slider = friend.Slider = Slider(Scenes.Child(content, "Slider"), -1);
 		slider.UsesText = false;
 
 		var send = Scenes.Child(content, "SendButton");
@@ -341,5 +404,14 @@ public static class CityScenes
 		quest.ShadowImage = Scenes.Child(quest.Content, "Shadow").AddComponent<SpriteRenderer>();
 		Pin(go, PinPointTypes.QUEST, Vector3.zero);
 		return go;
+	}
+}
+
+// The host's part of a pin's hide clip, which shrinks the pin away: while its Animator's "hide" is on, the pin takes no taps.
+public class PinHideClip : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		GetComponent<BoxCollider2D>().enabled = !GetComponent<Animator>().GetBool("hide");
 	}
 }

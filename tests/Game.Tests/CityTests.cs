@@ -124,6 +124,37 @@ public class CityTests : CityTest
 	}
 
 	[Fact]
+	public void MenuButtonsOpenTheShopsBackpackResumeAndAskForCoins()
+	{
+		load();
+		foreach (var (button, popup) in new[] { ("Backpack", "BackpackPopup"), ("ResumeButton", "ResumePopup"), ("AskForCoinsButton", "AskForCoins"),
+			("CoinShopButton", "ShopPopUpScene"), ("TicketShopButton", "ShopPopUpScene") })
+		{
+			tap(GameObject.Find("CityMenu/" + button));
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(popup).isLoaded, 5), popup);
+			EngineLoop.Run(1);
+			var shop = Object.FindObjectOfType<ShopPopupScript>();
+			Assert.Equal(button == "CoinShopButton", shop != null && shop.CoinsTab.sprite == shop.ActiveTabSprite);
+			if (shop != null)
+				shop.GetComponentInChildren<CloseShopButtonScript>().SendMessage("Clicked");
+			else
+				PopupsManager.Instance.ClosePopup();
+			EngineLoop.Run(1.5f);
+		}
+	}
+
+	[Fact]
+	public void TrafficDrivesItsRouteWhileTheDayMusicPlays()
+	{
+		load();
+		var car = Object.FindObjectOfType<TrafficVehicleScript>();
+		var from = car.transform.localPosition;
+		EngineLoop.Run(1);
+		Assert.True(car.transform.localPosition.x > from.x && car.transform.localPosition.y > from.y);
+		Assert.True(CityMusic.Instance.Source.isPlaying);
+	}
+
+	[Fact]
 	public void TouristCenterPinLoadsItsScene()
 	{
 		load();
@@ -187,10 +218,19 @@ public class CityTests : CityTest
 		Assert.Equal(250, friend.Slider.MaxValue);
 		Assert.Equal("125", friend.AmountText.text);
 
+		// The knob dragged to the right end: all the coins the slider allows.
+		EngineLoop.Run(1);
+		var knob = friend.Slider.SliderButton.transform.position;
+		foreach (var (x, pressed) in new[] { (0f, true), (2.5f, true), (2.5f, false) })
+		{
+			Input.SetMouse(screenPoint(knob + new Vector3(x, 0, 0)), pressed);
+			EngineLoop.Step();
+		}
+		Assert.Equal(250, friend.Slider.GetValue());
 		int refreshes = asked("get_user_currency.php");
-		friend.GetComponentInChildren<FriendPopupSendButton>().SendMessage("Clicked");
+		tap(friend.GetComponentInChildren<FriendPopupSendButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "125");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "250");
 	}
 
 	[Fact]
