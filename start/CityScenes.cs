@@ -345,10 +345,12 @@ public static class CityScenes
 		root.SetActive(true);
 	}
 
-	// The reward that flies to the HUD: item picture, coins and tickets showers, and the unlocked location card.
+	// The reward that flies to the HUD: item picture, coins and tickets showers, and the unlocked location card. It stands
+	// in front of the popups (z -5), as its sorting order draws it.
 	static Object ReceivedItemPrefab()
 	{
 		var go = new GameObject("ReceivedItem");
+		go.transform.position = new Vector3(0, 0, -8);
 		go.AddComponent<AlphaScript>();
 		var item = go.AddComponent<ReceivedItemScript>();
 		item.AnimationTarget = Scenes.Child(go, "Target");

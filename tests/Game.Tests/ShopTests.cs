@@ -24,13 +24,36 @@ public class ShopTests : CityTest
 		return Server.Requests.Where(r => r.Endpoint == endpoint).ToArray();
 	}
 
+	// The older shops: no button or code of the game opens them, so the tests show them as a button would.
 	static T open<T>(string popup) where T : Component
 	{
 		PopupsManager.Instance.ShowPopup(popup);
-		Assert.True(EngineLoop.RunUntil(() => opened(popup), 5));
+		return shown<T>();
+	}
+
+	static T shown<T>() where T : Component
+	{
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<T>() != null, 15));
 		// PopupsManager takes no other popup for 0.4 s after one opened.
 		EngineLoop.Run(0.5f);
-		return GameObject.Find(popup).GetComponent<T>();
+		return Object.FindObjectOfType<T>();
+	}
+
+	// A HUD button of the city's menu, then the popup it opens.
+	static T menu<T>(string button) where T : Component
+	{
+		tap(GameObject.Find("CityMenu/" + button));
+		return shown<T>();
+	}
+
+	// The tourist centre from its pin, then one of its store buttons.
+	static T touristCenter<T>(string button) where T : Component
+	{
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TouristCenter/" + button) != null, 15));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("TouristCenter/" + button));
+		return shown<T>();
 	}
 
 	// A tap on the button, then a moment.
@@ -47,9 +70,9 @@ public class ShopTests : CityTest
 
 	ShopPopupScript shop(string tab)
 	{
-		new GameObject("ShopButton").AddComponent(tab == "coins" ? typeof(CoinShopButtonScript) : typeof(TicketShopButtonScript)).SendMessage("Clicked");
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ShopPopupScript>() != null && !Object.FindObjectOfType<ShopPopupScript>().LoadingContainer.activeSelf, 10));
-		return Object.FindObjectOfType<ShopPopupScript>();
+		var popup = menu<ShopPopupScript>(tab == "coins" ? "CoinShopButton" : "TicketShopButton");
+		Assert.True(EngineLoop.RunUntil(() => !popup.LoadingContainer.activeSelf, 10));
+		return popup;
 	}
 
 	[Fact]
@@ -83,12 +106,18 @@ public class ShopTests : CityTest
 		Assert.False(popup.PurchaseCancelledContainer.GetComponent<Animator>().GetBool("close"));
 		tap(popup.PurchaseCancelledContainer.transform.Find("CloseButton").gameObject);
 		Assert.True(popup.PurchaseCancelledContainer.GetComponent<Animator>().GetBool("close"));
+		Assert.Empty(requests("purchase_product.php"));
+		Assert.Equal(500, CurrencyManager.Coins);
+	}
 
-		var restore = new GameObject("RestorePurchases");
-		restore.AddComponent<Animator>();
-		var settings = restore.AddComponent<RestorePurchasesSettings>();
-		settings.RestoreIcon = Scenes.Child(restore, "Icon");
-		click(settings);
+	[Fact]
+	public void UnpaidRestoreFromSettingsGrantsNothing()
+	{
+		PlayerPrefs.SetInt("Settings_IntroOverlay", 1);
+		load();
+		var restore = menu<SettingsPopup>("SettingsButton").GetComponentInChildren<RestorePurchasesSettings>();
+		tap(restore.gameObject);
+		Assert.False(restore.GetComponent<Animator>().enabled);
 		EngineLoop.Run(1);
 		Assert.True(restore.GetComponent<Animator>().enabled);
 		Assert.Empty(requests("purchase_product.php"));
@@ -206,7 +235,7 @@ public class ShopTests : CityTest
 	{
 		Server.Answer("buy_item", "{\"success\":true,\"code\":" + code + ",\"data\":null}");
 		load();
-		var store = open<StoreController>("StorePopup");
+		var store = touristCenter<StoreController>("StoreButton");
 		Assert.True(EngineLoop.RunUntil(() => store.itemsLink.GetComponentsInChildren<StoreItemScript>().Length == 2, 5));
 		var request = requests("get_store.php").Single();
 		Assert.Equal(((int)Player.weather).ToString(), request.Fields["weather"]);
@@ -237,12 +266,15 @@ public class ShopTests : CityTest
 		}
 	}
 
+	// The older weather store's answer: one umbrella tile.
+	const string WeatherStoreAnswer = "{\"success\":true,\"code\":0,\"data\":[{\"id\":\"21\",\"item_id\":\"21\",\"image_url\":\"{server}/image_game.png\",\"pivot_x\":\"0.5\",\"pivot_y\":\"0.5\",\"item_bought\":\"0\"}]}";
+
 	[Fact]
 	public void WeatherStoreTileBoughtThroughBuyItemPopupIsRemoved()
 	{
-		Server.Answer("get_store", "{\"success\":true,\"code\":0,\"data\":[{\"id\":\"21\",\"item_id\":\"21\",\"image_url\":\"{server}/image_game.png\",\"pivot_x\":\"0.5\",\"pivot_y\":\"0.5\",\"item_bought\":\"0\"}]}");
+		Server.Answer("get_store", WeatherStoreAnswer);
 		load();
-		var store = open<TouristCenterStorePopup>("TouristCenterStorePopup");
+		var store = touristCenter<TouristCenterStorePopup>("WeatherStoreButton");
 		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects.Count == 1, 5));
 		Assert.Equal(((int)Player.weather).ToString(), requests("get_store.php").Single().Fields["wt"]);
 		Assert.Equal("500", store.Coins.text);
@@ -261,12 +293,12 @@ public class ShopTests : CityTest
 	[Fact]
 	public void FullBackpackOffersTheNextBackpackFirst()
 	{
+		foreach (string endpoint in new[] { "get_city_data", "get_user_currency" })
+			Server.Answer(endpoint, changed(endpoint, "\"owned_items_size\":\"2\",\"next_backpack_id\":\"2\"", "\"owned_items_size\":\"10\",\"next_backpack_id\":\"3\""));
 		load();
-		CurrencyManager.OwnedItemsSize = CurrencyManager.BackpackCapacity = 10;
-		CurrencyManager.NextBackpackId = 3;
-		BuyItemPopup.ShowBuyItemPopup(21, false);
+		tap(menu<EnergyPopupScript>("EnergyButton").SunEnergyItemButton.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
-		Assert.Equal(new[] { "21", "3" }, requests("get_item_info.php").Select(r => r.Fields["i"]));
+		Assert.Equal(new[] { "17", "3" }, requests("get_item_info.php").Select(r => r.Fields["i"]));
 		var buy = GameObject.Find("BuyItemPopup").GetComponent<BuyItemPopup>();
 		Assert.Equal("Your backpack is full. Buy a bigger backpack to make room.", buy.ItemDescriptionText.text);
 
@@ -274,17 +306,16 @@ public class ShopTests : CityTest
 		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
 		Assert.True(EngineLoop.RunUntil(() => requests("get_item_info.php").Length == 3, 5));
 		Assert.Equal("3", requests("buy_item.php").Single().Fields["i"]);
-		Assert.Equal("21", requests("get_item_info.php")[2].Fields["i"]);
+		Assert.Equal("17", requests("get_item_info.php")[2].Fields["i"]);
 		Assert.True(EngineLoop.RunUntil(() => buy.ItemDescriptionText.text == "Keeps you dry in the rain.", 3));
 	}
 
 	[Fact]
 	public void PackageCountdownOpensThePackagesAndAPaidPackageShowsItsItem()
 	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
 		load();
 		var button = CurrencyManager.Instance.ItemsPackageButton;
-		Server.Answer("get_user_currency", changed("get_user_currency", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
-		CurrencyManager.Instance.Refresh();
 		Assert.True(EngineLoop.RunUntil(() => button.gameObject.activeSelf, 5));
 		Assert.StartsWith("01:59:", button.TimerText.text);
 
@@ -306,7 +337,7 @@ public class ShopTests : CityTest
 
 	BackpackController backpack()
 	{
-		var controller = open<BackpackController>("BackpackPopup");
+		var controller = menu<BackpackController>("Backpack");
 		Assert.True(EngineLoop.RunUntil(() => cells(controller).Length == 9, 5));
 		return controller;
 	}
@@ -391,15 +422,14 @@ public class ShopTests : CityTest
 	[Fact]
 	public void ReceivedItemFliesToTheBagAndHandsOnTheResults()
 	{
+		ParameterPassing.PutResult("only_show_item", "21");
 		load();
-		var received = ReceivedItemScript.ReceivedItem(21);
+		var received = Object.FindObjectOfType<ReceivedItemScript>();
 		Assert.True(EngineLoop.RunUntil(() => received.ItemContainer.activeSelf, 5));
 		Assert.Equal("Umbrella", received.ItemName.text);
 		ParameterPassing.PutResult("refresh_currency", "1");
 		int refreshes = requests("get_user_currency.php").Length;
-		// Sent: the received item (the city's builder) stands behind the popups' background.
-		received.ItemObject.SendMessage("Clicked");
-		EngineLoop.Run(0.2f);
+		tap(received.ItemObject);
 		Assert.True(EngineLoop.RunUntil(() => received == null, 5));
 		Assert.Null(ParameterPassing.GetResultBundle());
 		Assert.True(requests("get_user_currency.php").Length >= refreshes + 2);
@@ -410,9 +440,10 @@ public class ShopTests : CityTest
 	[InlineData(ReceivedItemType.TICKETS)]
 	public void ReceivedCoinsAndTicketsShowerThenRefreshTheCurrency(ReceivedItemType type)
 	{
+		ParameterPassing.PutResult(type == ReceivedItemType.COINS ? "only_show_cash" : "only_show_tickets", "40");
 		load();
 		int refreshes = requests("get_user_currency.php").Length;
-		var received = ReceivedItemScript.ReceivedItem(40, type);
+		var received = Object.FindObjectOfType<ReceivedItemScript>();
 		var summary = type == ReceivedItemType.COINS ? received.ReceivedCoins.CoinsSummary : received.ReceivedTickets.TicketsSummary;
 		Assert.True(EngineLoop.RunUntil(() => requests("get_user_currency.php").Length > refreshes, 8));
 		Assert.True(EngineLoop.RunUntil(() => summary.activeSelf, 8));
