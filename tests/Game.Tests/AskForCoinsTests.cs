@@ -1,10 +1,10 @@
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
-// Asking friends for coins and answering their requests, from Rome, signed in to the Facebook stand-in. No button that
-// opens the popup is among the sources (the editor's), so the tests show it as that button would.
+// Asking friends for coins and answering their requests, from Rome's ask-for-coins button, signed in to the Facebook stand-in.
 public class AskForCoinsTests : CityTest
 {
 	public AskForCoinsTests()
@@ -19,7 +19,7 @@ public class AskForCoinsTests : CityTest
 
 	static void openFriends()
 	{
-		PopupsManager.Instance.ShowPopup("AskForCoins");
+		tap(GameObject.Find("CityMenu/AskForCoinsButton"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<AskForCoinsInvitableFriendItem>().Count(t => t.gameObject.activeInHierarchy) == 2, 5));
 		EngineLoop.Run(1);
 	}
@@ -47,8 +47,11 @@ public class AskForCoinsTests : CityTest
 	{
 		FB.RefuseLogIn = true;
 		FB.LogOut();
-		PopupsManager.Instance.ShowPopup("AskForCoins");
+		bool shown = false;
+		SceneManager.sceneLoaded += (scene, mode) => shown |= scene.name == "AskForCoins";
+		tap(GameObject.Find("CityMenu/AskForCoinsButton"));
 		EngineLoop.Run(2);
+		Assert.True(shown);
 		Assert.Null(Object.FindObjectOfType<AskForCoinsScript>());
 		Assert.Empty(PopupsManager.Instance.Popups);
 		Assert.Equal(0, asked("get_call_friends.php"));
