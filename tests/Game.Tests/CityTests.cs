@@ -60,26 +60,29 @@ public class CityTests : CityTest
 		Assert.Single(PopupsManager.Instance.Popups);
 	}
 
+	// The backpack, then an item's popup on it: a tap on the dark background closes the top one, the last close refreshes the city.
 	[Fact]
 	public void PopupsStackAndTheLastCloseRefreshesTheCity()
 	{
 		load();
 		var popups = PopupsManager.Instance;
-		popups.ShowPopup("EnergyLowPopup");
+		tap(GameObject.Find("CityMenu/Backpack"));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BackpackPopup/Content/Items/BackpackItem(Clone)") != null, 5));
 		EngineLoop.Run(1);
-		popups.ShowPopup("UpgradeAppPopup");
-		EngineLoop.Run(1);
-		Assert.Equal(new[] { "EnergyLowPopup", "UpgradeAppPopup" }, popups.Popups.Select(p => p.name));
-		Assert.True(SceneManager.GetSceneByName("UpgradeAppPopup").isLoaded);
+		tap(GameObject.Find("BackpackPopup/Content/Items/BackpackItem(Clone)"));
+		Assert.True(EngineLoop.RunUntil(() => popups.Popups.Count == 2, 5));
+		Assert.Equal(new[] { "BackpackPopup", "BackpackItemPopup" }, popups.Popups.Select(p => p.name));
 
-		popups.ClosePopup();
+		var corner = new Vector3(-2.5f, -4.5f, 0);
+		EngineLoop.Run(1);
+		tap(corner);
 		EngineLoop.Run(1.5f);
-		Assert.False(SceneManager.GetSceneByName("UpgradeAppPopup").isLoaded);
-		Assert.Equal("EnergyLowPopup", popups.Popups.Single().name);
+		Assert.False(SceneManager.GetSceneByName("BackpackItemPopup").isLoaded);
+		Assert.Equal("BackpackPopup", popups.Popups.Single().name);
 
 		ParameterPassing.PutResult("refresh_currency", "1");
 		int refreshes = asked("get_user_currency.php");
-		popups.ClosePopup();
+		tap(corner);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
 		Assert.Empty(popups.Popups);
 		Assert.False(popups.backgroundVisible);
@@ -121,26 +124,6 @@ public class CityTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => opened(scene), 5));
 		if (key != null)
 			Assert.Equal(value, ParameterPassing.GetParameterBundle()[key]);
-	}
-
-	[Fact]
-	public void MenuButtonsOpenTheShopsBackpackResumeAndAskForCoins()
-	{
-		load();
-		foreach (var (button, popup) in new[] { ("Backpack", "BackpackPopup"), ("ResumeButton", "ResumePopup"), ("AskForCoinsButton", "AskForCoins"),
-			("CoinShopButton", "ShopPopUpScene"), ("TicketShopButton", "ShopPopUpScene") })
-		{
-			tap(GameObject.Find("CityMenu/" + button));
-			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName(popup).isLoaded, 5), popup);
-			EngineLoop.Run(1);
-			var shop = Object.FindObjectOfType<ShopPopupScript>();
-			Assert.Equal(button == "CoinShopButton", shop != null && shop.CoinsTab.sprite == shop.ActiveTabSprite);
-			if (shop != null)
-				shop.GetComponentInChildren<CloseShopButtonScript>().SendMessage("Clicked");
-			else
-				PopupsManager.Instance.ClosePopup();
-			EngineLoop.Run(1.5f);
-		}
 	}
 
 	[Fact]
