@@ -187,16 +187,16 @@ public class CityTests : CityTest
 	[Fact]
 	public void FriendPinOpensFriendPopupAndSendsCoins()
 	{
+		PlayerPrefs.SetInt("FBConnected", 1);
 		load();
-		var people = Object.FindObjectsOfType<WalkingPersonScript>();
-		Assert.Single(people, p => p.SocialPinpoint.activeSelf);
-		var person = people[0];
-		person.SetFacebookFriend("10001", "Anna Smith");
+		// The city's friends (Anna, James) walk as walkers of their gender; a walker left over gets the social pin.
+		Assert.True(EngineLoop.RunUntil(() => asked("get_city_facebook_friends.php") == 1, 5));
+		var person = Object.FindObjectsOfType<WalkingPersonScript>().First(p => p.AssignedFacebook);
 		Assert.True(EngineLoop.RunUntil(() => person.Pinpoint.activeSelf, 10));
 		tap(person.Pinpoint);
 		Assert.True(EngineLoop.RunUntil(() => opened("FriendPopupScene") && GameObject.Find("FriendPopupScene/Content") != null, 10));
 		var friend = GameObject.Find("FriendPopupScene").GetComponent<FriendPopupScript>();
-		Assert.Contains(Server.Requests, r => r.Endpoint == "get_friend_info.php" && r.Fields["f"] == "10001");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_friend_info.php" && r.Fields["f"] == person.FacebookId);
 		Assert.Equal("Anna Smith", friend.FriendNameText.text);
 		Assert.Equal(250, friend.Slider.MaxValue);
 		Assert.Equal("125", friend.AmountText.text);
@@ -213,7 +213,7 @@ public class CityTests : CityTest
 		int refreshes = asked("get_user_currency.php");
 		tap(friend.GetComponentInChildren<FriendPopupSendButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_currency.php") > refreshes, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == "10001" && r.Fields["c"] == "250");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "send_coins.php" && r.Fields["f"] == person.FacebookId && r.Fields["c"] == "250");
 	}
 
 	[Fact]
