@@ -144,7 +144,6 @@ public class ShopTests : CityTest
 	public void FreeVideoWithoutAdsSaysThereAreNone()
 	{
 		load();
-		CurrencyManager.MaxVideosPerDay = 3;
 		var popup = shop("coins");
 		click(popup.FreeTab);
 		Assert.Same(popup.ActiveTabSprite, popup.FreeTab.sprite);
