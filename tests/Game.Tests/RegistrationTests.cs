@@ -181,36 +181,4 @@ public class RegistrationTests : GameTest
 		Assert.Equal(2, startup.ButtonsController.GetComponent<Animator>().Triggers.Count(t => t == "ShowStartScreenButtons"));
 		Assert.Equal(requests, Server.Requests.Count);
 	}
-
-	GameObject facebookSettings(bool connected)
-	{
-		PlayerPrefs.SetInt("FBConnected", connected ? 1 : 0);
-		var settings = new GameObject("FacebookLoginSettings");
-		var script = settings.AddComponent<FacebookLoginSettings>();
-		script.LoggedInObject = Scenes.Child(settings, "LoggedIn");
-		script.LoggedOutObject = Scenes.Child(settings, "LoggedOut");
-		EngineLoop.Step();
-		return settings;
-	}
-
-	// The Settings popup holds no FacebookLoginSettings yet (another builder's); until it does, its two objects stand here.
-	[Fact]
-	public void FacebookConnectLaterSavesTheUser()
-	{
-		var settings = facebookSettings(false);
-		settings.SendMessage("Clicked");
-		Assert.True(EngineLoop.RunUntil(() => settings.transform.Find("LoggedIn").gameObject.activeSelf, 5));
-		Assert.Equal("10000", Server.Requests.Single(r => r.Endpoint == "save_facebook_user.php").Fields["fbid"]);
-		Assert.Equal(1, PlayerPrefs.GetInt("FBConnected"));
-	}
-
-	[Fact]
-	public void FacebookLogOutClearsPrefsAndRestarts()
-	{
-		PlayerPrefs.SetString("uid", "555");
-		facebookSettings(true).SendMessage("Clicked");
-		Assert.False(PlayerPrefs.HasKey("FBConnected"));
-		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScene" && PlayerPrefs.HasKey("uid"), 20));
-		Assert.Equal("100001", PlayerPrefs.GetString("uid"));
-	}
 }
