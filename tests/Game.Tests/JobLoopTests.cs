@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The job loop from the city: newspaper, apply and call, pre-job, start, the game's end, the salary, the résumé.
-public class JobLoopTests : CityTest
+public class JobLoopTests : JobFromCityTest
 {
 	public JobLoopTests()
 	{
@@ -14,12 +14,6 @@ public class JobLoopTests : CityTest
 		JobNewsController.OpenedInTouristCenter = false;
 		JobEndedPopup.GameController = null;
 		LoadingSceneScript.SceneToLoad = null;
-		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
-	}
-
-	protected override bool ready()
-	{
-		return CurrencyManager.Initiated;
 	}
 
 	// The default answer with one value changed, which must be there.
@@ -38,12 +32,6 @@ public class JobLoopTests : CityTest
 
 	GameServer.ServerRequest last(string endpoint) => Server.Requests.Last(r => r.Endpoint == endpoint);
 
-	static void click(GameObject button)
-	{
-		button.SendMessage("Clicked");
-		EngineLoop.Run(0.1f);
-	}
-
 	// The newspaper opened from its pin, with its cards listed.
 	JobNewsController openNewspaper()
 	{
@@ -55,18 +43,18 @@ public class JobLoopTests : CityTest
 
 	static JobNewsJobPrefab card(int i) => GameObject.Find("Job " + i).GetComponent<JobNewsJobPrefab>();
 
-	// Taps the card, then the detail popup's apply button, with the roll the next Random.value gives.
+	// Taps the card, then the detail popup's apply button, seeded just before the frame of the release, which rolls.
 	static void apply(int i, int seed)
 	{
 		tap(card(i).gameObject);
 		EngineLoop.Run(0.5f);
-		var button = Object.FindObjectOfType<JobNewsJobApplyButton>();
-		// Sent, not tapped: frames between a tap and its Clicked may draw from Random first.
+		Input.Tap(screenPoint(Object.FindObjectOfType<JobNewsJobApplyButton>().transform.position));
+		EngineLoop.Step();
 		Random.InitState(seed);
-		button.SendMessage("Clicked");
+		EngineLoop.Step();
 	}
 
-	// A seed whose first values all lie in [min, max).
+	// A seed whose first values all lie in [min, max): a walking person turning in the same frame draws three first.
 	static int seed(float min, float max, int count = 1)
 	{
 		for (int s = 0; ; s++)
@@ -92,7 +80,7 @@ public class JobLoopTests : CityTest
 		Assert.True(news.NewNewspaperContainer.activeSelf);
 		Assert.Equal("3", news.NewNewspaperPriceText.text);
 
-		click(news.NewNewspaperContainer.GetComponentInChildren<JobNewNewspaperButton>().gameObject);
+		tap(news.NewNewspaperContainer.GetComponentInChildren<JobNewNewspaperButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_jobs_for_city.php") == 2, 5));
 		Assert.Equal("-3", last("add_tickets.php").Fields["t"]);
 		Assert.Equal("1", last("get_jobs_for_city.php").Fields["nk"]);
@@ -106,7 +94,7 @@ public class JobLoopTests : CityTest
 		Assert.Equal(4, CurrencyManager.BackpackerDay);
 		openNewspaper();
 		// Chain level 2: chance 0.5, halved on day 4; a roll of 0.2 fails.
-		apply(2, seed(0.17f, 0.25f));
+		apply(2, seed(0.17f, 0.25f, 4));
 		var cook = card(2);
 		Assert.Equal(1, PlayerPrefs.GetInt("JobCallFailed_4_31"));
 		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
@@ -117,45 +105,29 @@ public class JobLoopTests : CityTest
 
 		int tickets = asked("add_tickets.php");
 		int roll = seed(0.25f, 1, 8);
-		click(cook.CallAgainButton.gameObject);
+		tap(cook.CallAgainButton.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => { Random.InitState(roll); return asked("apply_to_job.php") == 1; }, 5));
 		Assert.Equal("-2", Server.Requests.Where(r => r.Endpoint == "add_tickets.php").Skip(tickets).First().Fields["t"]);
 		Assert.Equal("31", last("apply_to_job.php").Fields["j"]);
 		Assert.False(PlayerPrefs.HasKey("JobCallFailed_4_31"));
 	}
 
-	[Fact]
-	public void TappedCallFastForwardsAndTheJobGetsItsCityPin()
+	// The pre-job of the job on the city's job pin, its job in.
+	PreJobController preJob()
 	{
-		cityWithoutJobs();
-		load();
-		openNewspaper();
-		CurrencyManager.BackpackerDay = 1;
-		apply(1, 0);
-		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
-		Assert.True(EngineLoop.RunUntil(() => call.gameObject.activeInHierarchy, 2));
-		tap(call.gameObject);
-		Assert.Equal(3f, Time.timeScale);
-		Assert.True(EngineLoop.RunUntil(() => asked("get_user_jobs.php") == 1, 20));
-		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal("21", last("apply_to_job.php").Fields["j"]);
-		Assert.Equal(1, PlayerPrefs.GetInt("JOB_GAME_UNLOCKED"));
-		Assert.True(EngineLoop.RunUntil(() => !SceneManager.GetSceneByName("JobNewsPopup").isLoaded && pin(PinPointTypes.JOB_GAME).ObjectId == 601, 5));
-		Assert.Equal("Firefighter", JobsManager.GetJob(601).SceneName);
+		tap(pin(PinPointTypes.JOB_GAME).gameObject);
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.Job != null, 10));
+		EngineLoop.Run(1);
+		return pre;
 	}
 
 	[Fact]
 	public void PreJobCostsEnergyTimesWeatherAndAnEnergyItemUnlocksStart()
 	{
-		Server.Answer("get_city_data", changed("get_city_data", "\"energy_items\":\"0\"", "\"energy_items\":\"1\"").Replace("\"weather_energy_factor\":\"1\"", "\"weather_energy_factor\":\"1.5\""));
-		Server.Answer("get_job", changed("get_job", "\"energy\":\"10\"", "\"energy\":\"60\""));
+		Server.Answer("get_city_data", changed("get_city_data", "\"energy_items\":\"0\"", "\"energy_items\":\"1\"").Replace("\"weather_energy_factor\":\"1\"", "\"weather_energy_factor\":\"1.5\"").Replace("\"energy\":\"10\"", "\"energy\":\"60\"").Replace("\"local_boss_description\":\"\"", "\"local_boss_description\":\"Be quick!\""));
 		load();
-		ParameterPassing.PutParameter("select_user_job_id", "601");
-		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
-		PreJobController pre = null;
-		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.Job != null, 10));
-		EngineLoop.Run(0.5f);
-		Assert.Equal("601", last("get_job.php").Fields["j"]);
+		var pre = preJob();
 		Assert.Equal("90", pre.energyCostText.text);
 		Assert.False(pre.StartButton.activeSelf);
 		Assert.True(pre.EnergyUpgradeButton.gameObject.activeSelf);
@@ -163,7 +135,7 @@ public class JobLoopTests : CityTest
 		Assert.Equal("You are out of energy. Use an item from your backpack to go on.", pre.JobDescription.text);
 
 		Server.Answer("get_user_currency", changed("get_user_currency", "\"energy\":\"80\"", "\"energy\":\"100\""));
-		click(pre.EnergyUpgradeButton.gameObject);
+		tap(pre.EnergyUpgradeButton.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => pre.StartButton.activeSelf, 10));
 		Assert.Equal("0", last("consume_item.php").Fields["i"]);
 		Assert.Equal("1", ParameterPassing.GetResultBundle()["item_consumed"]);
@@ -177,28 +149,22 @@ public class JobLoopTests : CityTest
 	{
 		Server.Answer("start_job", "{\"success\":true,\"code\":1,\"data\":null}");
 		load();
-		ParameterPassing.PutParameter("select_user_job_id", "601");
-		PopupsManager.Instance.ShowPopup("PreJobPopUpScene");
-		PreJobController pre = null;
-		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf, 10));
+		var pre = preJob();
 		var start = pre.StartButton.GetComponent<PreJobStartButton>();
-		click(start.gameObject);
+		tap(start.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => start.mayClick, 5));
-		Assert.Equal("601", last("start_job.php").Fields["j"]);
+		Assert.Equal("501", last("start_job.php").Fields["j"]);
 		EngineLoop.Run(2);
 		Assert.Equal("Rome", SceneManager.GetActiveScene().name);
 		Assert.Null(ParameterPassing.GetParameterBundle());
 	}
 
-	// The Firefighter job scene as the start button loads it; its round of 30 s runs out unplayed.
+	// The Firefighter job from the city's job pin; its round of 30 s runs out unplayed.
 	FirefighterController endFailedFirefighter()
 	{
-		foreach (var p in new[] { ("job_name", "Firefighter"), ("user_job_id", "601"), ("job_id", "21"), ("salary_per_item", "10"), ("description", ""), ("min_success_salary", "12"), ("job_level", "1") })
-			ParameterPassing.PutParameter(p.Item1, p.Item2);
-		SceneManager.LoadScene("Firefighter");
-		EngineLoop.Run(0.1f);
+		playFromCity("Firefighter");
 		var game = Object.FindObjectOfType<FirefighterController>();
-		click(game.IntroContainer.StartButton.gameObject);
+		tap(game.IntroContainer.StartButton.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() != null, 40));
 		EngineLoop.Run(1);
 		return game;
@@ -211,12 +177,12 @@ public class JobLoopTests : CityTest
 		var game = endFailedFirefighter();
 		var ended = Object.FindObjectOfType<JobEndedPopup>();
 		Assert.True(ended.GameFailContainer.activeSelf);
-		click(ended.GameFailContainer.GetComponentInChildren<JobEndedBuyContinueButtonScript>().gameObject);
+		tap(ended.GameFailContainer.GetComponentInChildren<JobEndedBuyContinueButtonScript>().gameObject);
 		BuyContinueScript buy = null;
 		Assert.True(EngineLoop.RunUntil(() => (buy = Object.FindObjectOfType<BuyContinueScript>()) != null && buy.ContinuePriceText.text == "5", 5));
 		Assert.Equal("21", last("get_continue_price.php").Fields["j"]);
 
-		click(buy.GetComponentInChildren<BuyContinueButtonScript>().gameObject);
+		tap(buy.GetComponentInChildren<BuyContinueButtonScript>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() == null, 5));
 		Assert.Equal("-5", last("add_tickets.php").Fields["t"]);
 		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
@@ -225,14 +191,18 @@ public class JobLoopTests : CityTest
 	[Fact]
 	public void OldGameTryAgainSpendsATicketAndResetsTheGame()
 	{
-		ParameterPassing.PutParameter("user_job_id", "77");
-		SceneManager.LoadScene("Memory");
-		EngineLoop.Run(0.1f);
+		playFromCity("Memory");
 		var memory = Object.FindObjectOfType<MemoryController>();
-		memory.afterGameContainer.SetActive(true);
-		memory.afterGameContainer.GetComponent<AfterMiniGamePopUp>().SetNumberOfCoins(30);
-		Assert.Equal("30", memory.afterGameContainer.GetComponent<AfterMiniGamePopUp>().numberOfCoinsObjects[0].text);
-		click(memory.afterGameContainer.GetComponentInChildren<AfterMiniGameTryAgainTicketButton>().gameObject);
+		tap(GameObject.Find("StartButton"));
+		var backs = Object.FindObjectsOfType<MemoryCardBack>();
+		foreach (var pair in backs.GroupBy(b => b.cardFront.GetComponent<MemoryCard>().imageName))
+		{
+			tap(pair.First().gameObject);
+			tap(pair.Last().gameObject);
+			EngineLoop.Run(1.6f);
+		}
+		Assert.True(memory.afterGameContainer.activeSelf);
+		tap(memory.afterGameContainer.GetComponentInChildren<AfterMiniGameTryAgainTicketButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("add_tickets.php") == 1, 5));
 		Assert.Equal("-1", last("add_tickets.php").Fields["t"]);
 		EngineLoop.Run(1);
@@ -266,16 +236,18 @@ public class JobLoopTests : CityTest
 		tap(post.FbShareButton);
 		Assert.NotNull(GameObject.Find("FacebookShareCompleted(Clone)"));
 
-		EngineLoop.RegisterScene("BuyItemPopup", () => CityScenes.PlainPopup("BuyItemPopup"));
-		click(post.UpgradeWalletButton.gameObject);
-		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
+		tap(post.UpgradeWalletButton.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
 		Assert.Equal("41", ParameterPassing.GetParameterBundle()["item_id"]);
-		ParameterPassing.PutResult("item_bought", "1");
 		EngineLoop.Run(0.5f);
-		PopupsManager.Instance.ClosePopup();
+		tap(GameObject.Find("BuyItemPopup/BuyButton"));
+		Assert.True(EngineLoop.RunUntil(() => !opened("BuyItemPopup"), 5));
+		Assert.Equal("41", last("buy_item.php").Fields["i"]);
 		Assert.True(EngineLoop.RunUntil(() => post.UpgradeWalletButton.HaveMaximumWalletIcon.activeSelf, 5));
 
-		click(post.AcceptSalaryButton);
+		// The post-job slides back in once the buy popup is gone.
+		EngineLoop.Run(1);
+		tap(post.AcceptSalaryButton);
 		Assert.True(EngineLoop.RunUntil(() => !SceneManager.GetSceneByName("PostJobPopUpScene").isLoaded, 5));
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (66)") != null, 5));
 	}
@@ -283,8 +255,9 @@ public class JobLoopTests : CityTest
 	[Fact]
 	public void ResumeListsChainsAndJobsSortsAndShowsAJob()
 	{
+		PlayerPrefs.SetInt("MENU_XP", 1);
 		load();
-		ResumePopup.Show();
+		tap(GameObject.Find("CityMenu/ResumeButton"));
 		ResumePopup resume = null;
 		Assert.True(EngineLoop.RunUntil(() => (resume = Object.FindObjectOfType<ResumePopup>()) != null && resume.Content.activeSelf, 10));
 		EngineLoop.Run(1.5f);
@@ -298,13 +271,15 @@ public class JobLoopTests : CityTest
 
 		var guide = Object.FindObjectsOfType<ResumeJobScript>().Single(j => j.Name.text == "Guide");
 		Assert.Equal(0.4f, guide.GetComponent<AlphaScript>().alpha);
-		click(resume.GetComponentsInChildren<ResumeSortButton>().Single(b => b.SortOrder == ResumePopupOrder.Diploma).gameObject);
+		tap(resume.GetComponentsInChildren<ResumeSortButton>().Single(b => b.SortOrder == ResumePopupOrder.Diploma).gameObject);
 		EngineLoop.Run(1);
 		Assert.True(EngineLoop.RunUntil(() => names().Length == 3 && Object.FindObjectOfType<ResumeChainJobScript>() != null, 5));
 		Assert.Equal(new[] { "Firefighter", "Baker", "Guide" }, names());
 
+		// The rows slide back in.
+		EngineLoop.Run(1);
 		var cook = Object.FindObjectOfType<ResumeChainJobScript>().GetComponentsInChildren<ResumeChainJobButtonScript>().Single(b => b.Job == 2);
-		click(cook.gameObject);
+		tap(cook.gameObject);
 		ResumeJobPopup job = null;
 		Assert.True(EngineLoop.RunUntil(() => (job = Object.FindObjectOfType<ResumeJobPopup>()) != null && job.Content.activeSelf, 10));
 		Assert.Equal("31", last("get_job_locations.php").Fields["j"]);
@@ -329,28 +304,35 @@ public class JobLoopTests : CityTest
 		openNewspaper();
 		CurrencyManager.BackpackerDay = 1;
 		apply(1, 0);
-		Assert.True(EngineLoop.RunUntil(() => pin(PinPointTypes.JOB_GAME).ObjectId == 601 && !SceneManager.GetSceneByName("JobNewsPopup").isLoaded, 30));
+		// A tapped call fast-forwards; the job applied for gets the city's job pin.
+		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
+		Assert.True(EngineLoop.RunUntil(() => call.gameObject.activeInHierarchy, 2));
+		tap(call.gameObject);
+		Assert.Equal(3f, Time.timeScale);
+		Assert.True(EngineLoop.RunUntil(() => asked("get_user_jobs.php") == 1, 20));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("21", last("apply_to_job.php").Fields["j"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("JOB_GAME_UNLOCKED"));
+		Assert.True(EngineLoop.RunUntil(() => pin(PinPointTypes.JOB_GAME).ObjectId == 601 && !SceneManager.GetSceneByName("JobNewsPopup").isLoaded, 5));
 
-		tap(pin(PinPointTypes.JOB_GAME).gameObject);
-		PreJobController pre = null;
-		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf, 10));
+		var pre = preJob();
 		Assert.Equal("Firefighter", pre.JobName.text);
 		Assert.Equal("10", pre.energyCostText.text);
-		click(pre.StartButton);
+		tap(pre.StartButton);
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Firefighter", 20));
 		Assert.Equal("601", last("start_job.php").Fields["j"]);
 
 		EngineLoop.Run(0.5f);
 		var game = Object.FindObjectOfType<FirefighterController>();
 		Assert.Equal(10, game.SalaryPerItem);
-		click(game.IntroContainer.StartButton.gameObject);
+		tap(game.IntroContainer.StartButton.gameObject);
 		EngineLoop.Run(4);
 		game.AddCash(1.5f);
 		JobEndedPopup ended = null;
 		Assert.True(EngineLoop.RunUntil(() => (ended = Object.FindObjectOfType<JobEndedPopup>()) != null, 40));
 		EngineLoop.Run(1);
 		Assert.True(ended.Success);
-		click(ended.EndedContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
+		tap(ended.EndedContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => asked("save_job_earnings.php") == 1, 30));
 		Assert.Equal("Rome", SceneManager.GetActiveScene().name);
