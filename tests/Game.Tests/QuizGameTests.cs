@@ -4,32 +4,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The server-fed mini-games, each played by input from its start to its own result.
-public class QuizGameTests : GameTest
+// The server-fed mini-games, each reached from the city and played by input from its start to its own result.
+public class QuizGameTests : JobFromCityTest
 {
 	public QuizGameTests()
 	{
-		SceneLoadingScript.Instance = null;
-		SceneLoadingScript.IsShown = SceneLoadingScript.IsHiding = false;
-		PopupsManager.Instance = null;
 		ReportQuestion.Instance = null;
 		ReportQuestion.QuestionsToReport.Clear();
-		CityController.Instance = null;
-		CityController.LocationQuestions = null;
-		CityController.PushRegistered = true;
-		CurrencyManager.Instance = null;
-		CurrencyManager.Initiated = CurrencyManager.ShouldRefresh = CurrencyManager.HasShownEnergyLowPopUp = false;
-		PinPointManager.Instance = null;
-		PinPointScript.MouseDown = WalkingPersonScript.MouseDown = MoveCityFirstTime.IsMoving = false;
-		EncountersManager.NextEncounter = null;
-		AchievementsManager.Instance = null;
-		BackpackerManager.Instance = null;
-		ParametersManager.Instance = null;
-		PlayerPrefs.SetString("uid", "100001");
-		ParameterPassing.ClearParameters();
-		ParameterPassing.ClearResults();
-		Player.currentCitySceneName = "Rome";
-		Scenes.Register();
 	}
 
 	static void drag(GameObject go, Vector3 to)
@@ -42,14 +23,10 @@ public class QuizGameTests : GameTest
 		EngineLoop.Step();
 	}
 
-	// The pre-job's parameters, the game scene, then the intro's start button once the server's job is in.
-	static void playJob(string scene, string salary)
+	// The city's job (5 an item, a success from 40) in the game's scene, then the intro's start button once the server's job is in.
+	void playJob(string scene)
 	{
-		foreach (var p in new[] { ("job_name", "Guide"), ("description", "Show the way"), ("job_id", "7"), ("user_job_id", "77"),
-			("salary_per_item", salary), ("min_success_salary", "25"), ("job_level", "1") })
-			ParameterPassing.PutParameter(p.Item1, p.Item2);
-		SceneManager.LoadScene(scene);
-		EngineLoop.Step();
+		playFromCity(scene);
 		startIntro();
 	}
 
@@ -70,9 +47,9 @@ public class QuizGameTests : GameTest
 	}
 
 	[Fact]
-	public void SortPaysAQuarterSalaryPerCorrectBox()
+	public void SortPaysAQuarterSalaryPerCorrectBoxCutPerSet()
 	{
-		playJob("SortGame", "20");
+		playJob("SortGame");
 		var game = Object.FindObjectOfType<SortGameController>();
 		var boxes = new[] { game.Box1, game.Box2, game.Box3, game.Box4 };
 		var items = new[] { game.Answer1, game.Answer2, game.Answer3, game.Answer4 };
@@ -86,15 +63,16 @@ public class QuizGameTests : GameTest
 				drag(items[i].gameObject, boxes[targets[set][i] - 1].transform.position);
 		}
 		Assert.True(EngineLoop.RunUntil(() => popupShown("JobEndedPopup"), 20));
-		Assert.Equal("30", ParameterPassing.GetParameterBundle()["job_earned"]);
-		Assert.Equal("1", ParameterPassing.GetParameterBundle()["job_success"]);
-		Assert.Contains(Server.Requests, r => r.Endpoint == "get_sort_game_job.php" && r.Fields["i"] == "7");
+		// 4 x 1.25, then 2 x 1.25 cut to 2: short of 40.
+		Assert.Equal("7", ParameterPassing.GetParameterBundle()["job_earned"]);
+		Assert.Equal("0", ParameterPassing.GetParameterBundle()["job_success"]);
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_sort_game_job.php" && r.Fields["i"] == "21");
 	}
 
 	[Fact]
 	public void ImageGamePaysSalaryForTheNamedArea()
 	{
-		playJob("ImageGame", "20");
+		playJob("ImageGame");
 		var game = Object.FindObjectOfType<ImageGameController>();
 		// Asked for the tower: tapped right; asked for the bridge: the tower tapped again.
 		foreach (string asked in new[] { "The tower", "The bridge" })
@@ -104,14 +82,14 @@ public class QuizGameTests : GameTest
 			tap(GameObject.Find("The tower"));
 		}
 		Assert.True(EngineLoop.RunUntil(() => popupShown("JobEndedPopup"), 20));
-		Assert.Equal("20", ParameterPassing.GetParameterBundle()["job_earned"]);
+		Assert.Equal("5", ParameterPassing.GetParameterBundle()["job_earned"]);
 		Assert.Contains(Server.Requests, r => r.Endpoint == "image_game.png");
 	}
 
 	[Fact]
 	public void QuestionJobAllRightDoublesCashAndSendsTheReport()
 	{
-		playJob("Question", "10");
+		playJob("Question");
 		var game = Object.FindObjectOfType<QuestionController>();
 		Assert.True(EngineLoop.RunUntil(() => game.mayClick, 20));
 		tap(ReportQuestion.Instance);
@@ -131,11 +109,14 @@ public class QuizGameTests : GameTest
 	[Fact]
 	public void SouvenirQuizWithAWrongAnswerReturnsToTheCity()
 	{
-		ParameterPassing.PutParameter("souvenir_id", "9");
-		ParameterPassing.PutParameter("job_id", "7");
-		ParameterPassing.PutParameter("souvenir_item_image_url", Server.Url + "image_game.png");
-		SceneManager.LoadScene("Question");
-		EngineLoop.Step();
+		// The sight pin's souvenir popup, its start button.
+		load();
+		tap(pin(PinPointTypes.SIGHT).gameObject);
+		SouvenirPopupScript popup = null;
+		Assert.True(EngineLoop.RunUntil(() => (popup = Object.FindObjectOfType<SouvenirPopupScript>()) != null && popup.StartButton.activeSelf, 5));
+		EngineLoop.Run(0.5f);
+		tap(popup.StartButton);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Question" && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 20));
 		startIntro();
 		var game = Object.FindObjectOfType<QuestionController>();
 		Assert.True(EngineLoop.RunUntil(() => game.mayClick, 20));
@@ -150,7 +131,7 @@ public class QuizGameTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SceneLoadingScript>() != null, 20));
 		Assert.Equal("Rome", Object.FindObjectOfType<SceneLoadingScript>().SceneToLoad);
 		var results = ParameterPassing.GetResultBundle();
-		Assert.Equal("9", results["souvenir_id"]);
+		Assert.Equal("11", results["souvenir_id"]);
 		Assert.Equal("10", results["earned_cash"]);
 		Assert.Equal("1", results["correct_answers"]);
 	}
@@ -158,13 +139,10 @@ public class QuizGameTests : GameTest
 	[Fact]
 	public void TwoSingleQuestionPinsEachPayFiftyForTheRightAnswer()
 	{
-		// Rome (city 6) for a player who has just logged in; its location questions are 101 and 102.
-		PlayerPrefs.SetInt("JUST_LOGGED_IN", 1);
-		PlayerPrefs.SetInt("Romefirstmove", 1);
+		// Rome's location questions are 101 and 102.
 		Server.Answer("get_location_questions", "{\"success\":true,\"code\":0,\"sql_now\":\"0\",\"data\":{\"101\":\"2\",\"102\":\"2\"}}");
-		SceneManager.LoadScene("Rome");
-		Assert.True(EngineLoop.RunUntil(() => PinPointManager.Instance != null && PlayerPrefs.GetString("LOCATION_QUESTIONS_6", "{}") != "{}", 10));
-		EngineLoop.Run(1);
+		load();
+		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("LOCATION_QUESTIONS_6", "{}") != "{}", 10));
 		for (int i = 1; i <= 2; i++)
 		{
 			tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SINGLEQUESTION && p.IsShown()).gameObject);
@@ -179,10 +157,19 @@ public class QuizGameTests : GameTest
 	}
 
 	[Fact]
-	public void TrissScratchedShowsTheServersWin()
+	public void LotteryTicketsTrissScratchedShowsTheServersWin()
 	{
-		Scenes.Cameras();
-		PopupsManager.Instance.ShowPopup("TrissPopup");
+		// The backpack's lottery ticket, used.
+		PlayerPrefs.SetInt("MENU_BACKPACK", 1);
+		load();
+		tap(GameObject.Find("CityMenu/Backpack"));
+		BackpackItem[] cells = null;
+		Assert.True(EngineLoop.RunUntil(() => (cells = Object.FindObjectsOfType<BackpackItem>().Where(c => c.ItemName.text == "Lottery ticket").ToArray()).Length == 1, 5));
+		EngineLoop.Run(1);
+		tap(cells[0].gameObject);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BackpackItemPopup/UseButton") != null, 5));
+		EngineLoop.Run(0.5f);
+		tap(GameObject.Find("BackpackItemPopup/UseButton"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TrissGameController>()?.ScratchEnabled == true, 10));
 		var game = Object.FindObjectOfType<TrissGameController>();
 		foreach (TrissSquare square in game.TrissSquares)
