@@ -325,19 +325,18 @@ public class JobLoopTests : JobFromCityTest
 		EngineLoop.Run(0.5f);
 		var game = Object.FindObjectOfType<FirefighterController>();
 		Assert.Equal(10, game.SalaryPerItem);
+		// The round runs out with no fire put out.
 		tap(game.IntroContainer.StartButton.gameObject);
-		EngineLoop.Run(4);
-		game.AddCash(1.5f);
 		JobEndedPopup ended = null;
 		Assert.True(EngineLoop.RunUntil(() => (ended = Object.FindObjectOfType<JobEndedPopup>()) != null, 40));
 		EngineLoop.Run(1);
-		Assert.True(ended.Success);
-		tap(ended.EndedContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
+		Assert.False(ended.Success);
+		tap(ended.GameFailContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => asked("save_job_earnings.php") == 1, 30));
 		Assert.Equal("Rome", SceneManager.GetActiveScene().name);
 		var save = last("save_job_earnings.php");
 		Assert.Equal("601", save.Fields["j"]);
-		Assert.Equal("15", save.Fields["e"]);
+		Assert.Equal("0", save.Fields["e"]);
 	}
 }
