@@ -501,9 +501,11 @@ public static class ArcadeScenes
 			go.AddComponent<JewelItem>();
 			return go;
 		});
+		// The controller lays the board out from the area prefab's place, to the right of and above it: the prefab sits
+		// at the view's lower left so all ten columns and six rows are on screen.
 		jewel.crossAreaLink = Prefab("JewelArea", () =>
 		{
-			var go = new GameObject("JewelArea");
+			var go = At(null, "JewelArea", -6.9f, -2);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.2f);
 			go.GetComponent<BoxCollider2D>().isTrigger = true;
 			go.AddComponent<JewelArea>().jewelItemLink = item;
