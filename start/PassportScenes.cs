@@ -508,8 +508,9 @@ public static class PassportScenes
 		return button;
 	}
 
-	// Root "Sight" (the older sight photo scene; nothing loads it by name): "SightHandler" (SightController with its cash
-	// text, sounds, white frame and the close/share prefabs), the camera and donate buttons and the flash.
+	// Root "Sight" (the older sight photo scene, a souvenir's job when the souvenir names it): "SightHandler"
+	// (SightController with its cash text, sounds, white frame and the close/share prefabs), the camera and donate buttons
+	// and the flash.
 	public static void Sight()
 	{
 		var root = Scenes.GameRoot("Sight");

@@ -99,22 +99,25 @@ public class PassportTests : CityTest
 		Assert.True(passport.ProfilePage.UpdateButtons.activeSelf);
 	}
 
+	// Signed in to Facebook: a friend walks the city; their pin, popup and passport button open their passport.
 	[Fact]
 	public void FriendsPassportOpensOnTheirCityWithoutProfile()
 	{
+		PlayerPrefs.SetInt("FBConnected", 1);
 		load();
-		// Facebook (a stand-in) never signs in, so the walker is given the friend its friends list would give.
-		var person = Object.FindObjectsOfType<WalkingPersonScript>()[0];
-		person.SetFacebookFriend("10001", "Anna Smith");
-		Assert.True(EngineLoop.RunUntil(() => person.Pinpoint.activeSelf, 10));
-		tap(person.Pinpoint.transform);
-		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("FriendPopupScene/Content") != null, 10));
+		WalkingPersonScript friend = null;
+		Assert.True(EngineLoop.RunUntil(() => (friend = Object.FindObjectsOfType<WalkingPersonScript>().FirstOrDefault(w => w.AssignedFacebook)) != null && friend.Pinpoint.activeSelf, 10));
+		Assert.Equal("10001,10002", Server.Requests.Single(r => r.Endpoint == "get_city_facebook_friends.php").Fields["f"]);
+		EngineLoop.Run(0.5f);
+		tap(friend.Pinpoint.transform);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("FriendPopupScene/Content") != null && asked("get_friend_info.php") == 1, 10));
+		Assert.Equal(friend.FacebookId, Server.Requests.Single(r => r.Endpoint == "get_friend_info.php").Fields["f"]);
 		EngineLoop.Run(1);
 		tap(GameObject.Find("FriendPopupScene/Content/PassportButton").transform);
 		Assert.True(EngineLoop.RunUntil(() => opened("Passport"), 10));
 		var passport = Object.FindObjectOfType<Passport>();
 		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == 1, 5));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "get_passport.php" && r.Fields["f"] == "10001");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "get_passport.php" && r.Fields["f"] == friend.FacebookId);
 		Assert.False(passport.ProfileRibbon.gameObject.activeSelf);
 		Assert.Equal(1, passport.minPage);
 		Assert.False(page(passport, 7).LockedContainer.activeSelf);
@@ -210,9 +213,11 @@ public class PassportTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (7)")?.GetComponent<ReceivedItemScript>().LocationNameText.text == "Paris is unlocked!", 10));
 	}
 
+	// The sight's souvenir job is the photo scene: its camera takes a photo of the landmark.
 	[Fact]
 	public void SightPinOpensSouvenirAndPlayStartsItsJob()
 	{
+		Server.Answer("get_souvenir", changed("get_souvenir", "\"Question\"", "\"Sight\""));
 		load();
 		var sight = Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SIGHT);
 		Assert.Equal(SightPinPointStatus.Unlocked, sight.GetComponent<SightSeeingPinPoint>().Status);
@@ -230,7 +235,15 @@ public class PassportTests : CityTest
 		Assert.Equal(18, CurrencyManager.Tickets);
 		var passed = ParameterPassing.GetParameterBundle();
 		Assert.Equal(("11", "31", "Colosseum"), (passed["souvenir_id"], passed["job_id"], passed["souvenir_sprite_name"]));
-		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Question", 10));
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Sight" && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 10));
+
+		EngineLoop.Run(1);
+		var landmark = GameObject.Find("ImageHolder").GetComponent<SpriteRenderer>().sprite;
+		tap(GameObject.Find("CameraButton"));
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Photo") != null, 2));
+		Assert.Same(landmark, GameObject.Find("Photo").GetComponent<SpriteRenderer>().sprite);
+		tap(GameObject.Find("RedCross(Clone)"));
+		Assert.Null(GameObject.Find("Photo"));
 	}
 
 	[Fact]
@@ -258,18 +271,26 @@ public class PassportTests : CityTest
 		Assert.Equal(SightPinPointStatus.Completed, sight.GetComponent<SightSeeingPinPoint>().Status);
 	}
 
-	// Two jobs reach both achievements (made 50 coins each); claimed one after the other, the rewards add up to 100.
+	// Two jobs reach both achievements (made 50 coins each): the settings popup's badge counts them; claimed one after the
+	// other from its achievements button, the rewards add up to 100.
 	[Fact]
 	public void TwoAchievementsReachedByStatsAreClaimedAndTheirCoinsAddUp()
 	{
 		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
 		Server.Answer("get_achievements", changed("get_achievements", "\"4\"", "\"2\"").Replace("\"coins_gained\":\"0\"", "\"coins_gained\":\"50\""));
+		// A player who has seen the settings popup's intro.
+		PlayerPrefs.SetInt("Settings_IntroOverlay", 1);
 		load();
 		Assert.True(EngineLoop.RunUntil(() => AchievementsManager.Instance.UnclaimedCount == 2, 5));
 		Assert.NotNull(GameObject.Find("ReceivedAchievementScript (First job)"));
 
-		// Nothing in the start's settings popup opens the achievements yet (its ResetTutorialButton is not built).
-		AchievementsPopup.Show();
+		tap(GameObject.Find("SettingsButton"));
+		Assert.True(EngineLoop.RunUntil(() => opened("SettingsPopup"), 5));
+		var badge = Object.FindObjectOfType<SettingsAchievementNotifications>();
+		Assert.True(EngineLoop.RunUntil(() => badge.Text.text == "2", 3));
+		Assert.False(badge.Animator.GetBool("close"));
+		EngineLoop.Run(1);
+		tap(Object.FindObjectOfType<ResetTutorialButton>());
 		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup") && GameObject.Find("AchievementsPopup/Content") != null, 5));
 		EngineLoop.Run(1);
 		var rows = Object.FindObjectsOfType<AchievementItemScript>().Where(r => r.ClaimContainer.activeSelf).ToArray();
@@ -330,9 +351,12 @@ public class PassportTests : CityTest
 		Assert.True(popup.DayScripts[2].TomorrowContainer.activeSelf);
 		Assert.Equal("75", ParameterPassing.GetResultBundle()["only_show_cash"]);
 
-		PopupsManager.Instance.ClosePopup();
+		// A tap on the popups' dark background closes it; the city opened again the same day asks no more.
+		EngineLoop.Run(0.5f);
+		tap(new Vector3(-2.7f, -3.5f, 0));
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedItemScript (75)") != null, 5));
-		BackpackerManager.Instance.LogActivity();
+		load();
+		Assert.True(EngineLoop.RunUntil(() => asked("get_city_data.php") == 2, 5));
 		EngineLoop.Run(1);
 		Assert.Equal(1, asked("activity.php"));
 		Assert.False(opened("DailyRewardsPopup"));
@@ -428,18 +452,6 @@ public class PassportTests : CityTest
 	}
 
 	[Fact]
-	public void AchievementsBadgeShowsTheUnclaimedCount()
-	{
-		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
-		load();
-		tap(GameObject.Find("SettingsButton"));
-		Assert.True(EngineLoop.RunUntil(() => opened("SettingsPopup"), 5));
-		var badge = Object.FindObjectOfType<SettingsAchievementNotifications>();
-		Assert.True(EngineLoop.RunUntil(() => badge.Text.text == "1", 3));
-		Assert.False(badge.Animator.GetBool("close"));
-	}
-
-	[Fact]
 	public void ActiveQuestButtonOpensTheQuestsView()
 	{
 		Server.Answer("get_city_data", changed("get_city_data", "\"active_quest\":\"0\"", "\"active_quest\":\"7\""));
@@ -451,18 +463,5 @@ public class PassportTests : CityTest
 		Assert.Contains(Server.Requests, r => r.Endpoint == "get_quest.php" && r.Fields["q"] == "7" && r.Fields["t"] == "VIEW");
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<QuestPopupScript>()?.QuestViewContainer.activeSelf == true, 5));
 		Assert.False(button.NotificationContainer.activeSelf);
-	}
-
-	[Fact]
-	public void SightCameraTakesAPhotoOfTheLandmark()
-	{
-		SceneManager.LoadScene("Sight");
-		EngineLoop.Run(0.1f);
-		var landmark = GameObject.Find("ImageHolder").GetComponent<SpriteRenderer>().sprite;
-		tap(GameObject.Find("CameraButton"));
-		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Photo") != null, 2));
-		Assert.Same(landmark, GameObject.Find("Photo").GetComponent<SpriteRenderer>().sprite);
-		tap(GameObject.Find("RedCross(Clone)"));
-		Assert.Null(GameObject.Find("Photo"));
 	}
 }
