@@ -115,14 +115,17 @@ public class TimedGameTests : JobFromCityTest
 		int earned = (int)Mathf.Round(5 * size);
 		Assert.Equal(earned, game.CashCounter.GetCash());
 
+		// A continue bought on the failed job's popup for its tickets: 10 more seconds after a countdown.
 		JobEndedPopup popup = null;
 		Assert.True(EngineLoop.RunUntil(() => (popup = Object.FindObjectOfType<JobEndedPopup>()) != null, 20));
 		EngineLoop.Run(0.5f);
-		// A continue bought on the popup: 10 more seconds after a countdown.
-		ParameterPassing.PutResult("purchased_continue", "1");
-		popup.RefreshPopup();
+		Input.Tap(screen(popup.GameFailContainer.GetComponentInChildren<JobEndedBuyContinueButtonScript>().transform.position));
+		BuyContinueScript buy = null;
+		Assert.True(EngineLoop.RunUntil(() => (buy = Object.FindObjectOfType<BuyContinueScript>()) != null && buy.ContinuePriceText.text == "5", 5));
 		EngineLoop.Run(1f);
-		Assert.Null(Object.FindObjectOfType<JobEndedPopup>());
+		Input.Tap(screen(buy.GetComponentInChildren<BuyContinueButtonScript>().transform.position));
+		Assert.True(EngineLoop.RunUntil(() => Server.Requests.Any(r => r.Endpoint == "add_tickets.php" && r.Fields["t"] == "-5") && Object.FindObjectOfType<JobEndedPopup>() == null, 5));
+		EngineLoop.Run(1f);
 		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
 		EngineLoop.Run(11f);
 		Assert.Null(Object.FindObjectOfType<JobEndedPopup>());
