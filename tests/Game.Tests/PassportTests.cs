@@ -161,6 +161,7 @@ public class PassportTests : CityTest
 		EngineLoop.Run(0.3f);
 		Assert.True(rocket.localPosition.y > 0);
 		Assert.True(EngineLoop.RunUntil(() => explosion.isPlaying, 5));
+		Assert.Equal(rocket.localPosition, explosion.transform.localPosition);
 		Assert.True(EngineLoop.RunUntil(() => show.GetComponentsInChildren<Fireworks>(true).Length == 0, 15));
 	}
 
