@@ -222,6 +222,10 @@ public class TimedGameTests : JobFromCityTest
 		Assert.True(bird.Dead);
 		int earned = (int)Mathf.Round(5 * bird.HitFactor);
 		Assert.Equal(earned, game.CashCounter.GetCash());
+		// The counter's text counts up to it over a second.
+		EngineLoop.Run(0.5f);
+		Assert.InRange(int.Parse(game.CashCounter.cashText.text), 1, earned - 1);
+		Assert.True(EngineLoop.RunUntil(() => game.CashCounter.cashText.text == earned + "", 1));
 
 		Assert.True(EngineLoop.RunUntil(() => ParameterPassing.GetResultBundle() != null, 30));
 		Assert.Equal(earned + "", ParameterPassing.GetResultBundle()["earned_cash"]);
