@@ -247,20 +247,33 @@ public class PassportTests : CityTest
 		Assert.Null(GameObject.Find("Photo"));
 	}
 
+	// The sight's souvenir quiz played from its pin: back in the city its result is saved and its rewards shown.
 	[Fact]
 	public void SouvenirResultIsSavedAndRewardsShown()
 	{
-		ParameterPassing.PutResult("souvenir_id", "11");
-		ParameterPassing.PutResult("earned_cash", "100");
-		ParameterPassing.PutResult("correct_answers", "10");
 		load();
-		Assert.True(EngineLoop.RunUntil(() => opened("PostSouvenirPopUpScene"), 5));
+		tap(pin(PinPointTypes.SIGHT).gameObject);
+		SouvenirPopupScript souvenir = null;
+		Assert.True(EngineLoop.RunUntil(() => (souvenir = Object.FindObjectOfType<SouvenirPopupScript>()) != null && souvenir.StartButton.activeSelf, 5));
+		EngineLoop.Run(0.5f);
+		tap(souvenir.StartButton.transform);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("IntroContainer") != null && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 15));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("IntroContainer").GetComponent<MiniGameIntroduction>().StartButton.gameObject);
+		var quiz = Object.FindObjectOfType<QuestionController>();
+		while (SceneManager.GetActiveScene().name == "Question")
+		{
+			Assert.True(EngineLoop.RunUntil(() => quiz == null || quiz.mayClick, 20));
+			if (quiz != null)
+				tap(Object.FindObjectsOfType<QuestionAnswer>().First(a => a.isCorrect()).gameObject);
+		}
+		Assert.True(EngineLoop.RunUntil(() => opened("PostSouvenirPopUpScene"), 20));
 		var post = Object.FindObjectOfType<PostSouvenirPopupScript>();
 		Assert.True(EngineLoop.RunUntil(() => !post.GetComponent<Popup>().DisableClosing, 10));
-		Assert.Contains(Server.Requests, r => r.Endpoint == "save_souvenir_results.php" && r.Fields["s"] == "11" && r.Fields["e"] == "100" && r.Fields["c"] == "10");
+		Assert.Contains(Server.Requests, r => r.Endpoint == "save_souvenir_results.php" && r.Fields["s"] == "11" && r.Fields["e"] == "20" && r.Fields["c"] == "2");
 		Assert.Equal(1, PlayerPrefs.GetInt("SIGHT_PLAYED"));
 		var results = ParameterPassing.GetResultBundle();
-		Assert.Equal(("100", "1", "77"), (results["only_show_cash"], results["only_show_tickets"], results["only_show_item"]));
+		Assert.Equal(("20", "1", "77"), (results["only_show_cash"], results["only_show_tickets"], results["only_show_item"]));
 
 		// Collecting closes the popup and the sight pins are asked for again: the first is now completed.
 		int refreshes = asked("get_sights.php");
