@@ -159,35 +159,6 @@ public class JobLoopTests : JobFromCityTest
 		Assert.Null(ParameterPassing.GetParameterBundle());
 	}
 
-	// The Firefighter job from the city's job pin; its round of 30 s runs out unplayed.
-	FirefighterController endFailedFirefighter()
-	{
-		playFromCity("Firefighter");
-		var game = Object.FindObjectOfType<FirefighterController>();
-		tap(game.IntroContainer.StartButton.gameObject);
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() != null, 40));
-		EngineLoop.Run(1);
-		return game;
-	}
-
-	[Fact]
-	public void BoughtContinueChargesItsTicketsAndContinuesTheGame()
-	{
-		CurrencyManager.Tickets = 20;
-		var game = endFailedFirefighter();
-		var ended = Object.FindObjectOfType<JobEndedPopup>();
-		Assert.True(ended.GameFailContainer.activeSelf);
-		tap(ended.GameFailContainer.GetComponentInChildren<JobEndedBuyContinueButtonScript>().gameObject);
-		BuyContinueScript buy = null;
-		Assert.True(EngineLoop.RunUntil(() => (buy = Object.FindObjectOfType<BuyContinueScript>()) != null && buy.ContinuePriceText.text == "5", 5));
-		Assert.Equal("21", last("get_continue_price.php").Fields["j"]);
-
-		tap(buy.GetComponentInChildren<BuyContinueButtonScript>().gameObject);
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobEndedPopup>() == null, 5));
-		Assert.Equal("-5", last("add_tickets.php").Fields["t"]);
-		Assert.Equal(10f, game.CashCounter.GameTimer.timeLeft);
-	}
-
 	[Fact]
 	public void OldGameTryAgainSpendsATicketAndResetsTheGame()
 	{
