@@ -18,8 +18,8 @@ public class LanguageTests : CityTest
 		tap(language.SwedishFlag);
 		Assert.Equal("sv", Player.language);
 
-		PopupsManager.Instance.ClosePopup();
-		EngineLoop.Run(1);
+		SleepWeatherTests.close();
+		Assert.False(opened("SettingsPopup"));
 		tap(pin(PinPointTypes.NEWSPAPER).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<JobNewsController>() != null && GameObject.Find("Job 2") != null, 10));
 		Assert.Equal("Rome Tidning", Object.FindObjectOfType<JobNewsController>().NewspaperName.text);

@@ -14,7 +14,6 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		EnergyProgressCircle.Rotation = -155;
 		Player.weather = WeatherTypes.Sun;
 		Player.WeatherEnergyFactor = 1;
-		Player.language = "en";
 	}
 
 	// The ad limits are statics the next test class would meet in its loading scene.
@@ -36,10 +35,11 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		EngineLoop.Run(0.5f);
 	}
 
-	static void close()
+	// A tap on the dark background, below the popup.
+	internal static void close()
 	{
 		EngineLoop.Run(0.5f);
-		PopupsManager.Instance.ClosePopup();
+		tap(PopupsManager.Instance.Background.transform.position + new Vector3(0, -4.5f, 0));
 		EngineLoop.Run(1.5f);
 	}
 
@@ -56,13 +56,13 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		var buttons = hotel.GetComponentsInChildren<SleepInHotelButton>();
 
 		Server.Answer("sleep", "{\"success\":true,\"code\":1,\"amount\":\"350\"}");
-		buttons.Single(b => b.SleepType == SleepTypes.Hotel5Star).SendMessage("Clicked");
+		tap(buttons.Single(b => b.SleepType == SleepTypes.Hotel5Star).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("NotEnoughCoinsPopup"), 5));
 		close();
 
 		Server.Answer("sleep", response("sleep"));
 		int refreshes = asked("get_user_currency.php");
-		buttons.Single(b => b.SleepType == SleepTypes.Hotel1Star).SendMessage("Clicked");
+		tap(buttons.Single(b => b.SleepType == SleepTypes.Hotel1Star).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => !opened("HotelPopUpScene") && asked("get_user_currency.php") > refreshes, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "2" && r.Fields["c"] == "6");
 		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "4");
@@ -81,13 +81,13 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.True(street.LeftItem.BuySymbol.activeSelf);
 		Assert.True(street.RightItem.BoughtSymbol.activeSelf);
 
-		street.LeftItem.SendMessage("Clicked");
+		tap(street.LeftItem.gameObject);
 		Assert.Equal("5", ParameterPassing.GetParameterBundle()["item_id"]);
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
 		close();
 
 		Server.Answer("sleep", "{\"success\":true,\"code\":0,\"robbed\":\"1\",\"robbed_of\":{\"type\":\"COINS\",\"amount\":\"30\"}}");
-		street.GetComponentInChildren<SleepOnStreetButton>().SendMessage("Clicked");
+		tap(street.GetComponentInChildren<SleepOnStreetButton>().gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("RobbedPopup"), 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "sleep.php" && r.Fields["s"] == "1");
 		var robbed = GameObject.Find("RobbedPopup").GetComponent<RobbedPopupScript>();
@@ -177,16 +177,16 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.True(energy.ProgressBarContainer.activeSelf);
 		Assert.True(EngineLoop.RunUntil(() => energy.ProgressBar.transform.localScale.y > 4.5f, 2));
 
-		energy.RainEnergyItemButton.SendMessage("Clicked");
+		tap(energy.RainEnergyItemButton.gameObject);
 		EngineLoop.Run(0.5f);
 		Assert.False(opened("BuyItemPopup"));
-		energy.SunEnergyItemButton.SendMessage("Clicked");
+		tap(energy.SunEnergyItemButton.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup"), 5));
 		Assert.Equal("17", ParameterPassing.GetParameterBundle()["item_id"]);
 	}
 
 	[Fact]
-	public void SettingsSetVolumeNotificationsLanguageAndBadges()
+	public void SettingsSetVolumeNotificationsAndBadges()
 	{
 		load();
 		CurrencyManager.FacebookRequests = 2;
@@ -201,7 +201,7 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 
 		var popup = GameObject.Find("SettingsPopup");
 		var expand = popup.GetComponentInChildren<SettingsExpandButton>();
-		expand.SendMessage("Clicked");
+		tap(expand.gameObject);
 		Assert.True(expand.SettingsAnimator.GetBool("Expanded"));
 
 		var sound = popup.GetComponentInChildren<SoundSettings>();
@@ -220,16 +220,9 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 
 		var notifications = popup.GetComponentInChildren<NotificationSettings>();
 		Assert.True(notifications.CheckMark.activeSelf);
-		notifications.SendMessage("Clicked");
+		tap(notifications.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("unregister_gcm.php") == 1, 5));
 		Assert.Equal(0, PlayerPrefs.GetInt("ACCEPTED_PUSH"));
-
-		var language = popup.GetComponentInChildren<LanguageSettings>();
-		tap(language.gameObject);
-		Assert.Equal("en", Player.language);
-		EngineLoop.Run(0.3f);
-		tap(language.SwedishFlag);
-		Assert.Equal("sv", Player.language);
 		Assert.Equal("2", popup.GetComponentInChildren<SettingsFacebookNotifications>().Text.text);
 	}
 
@@ -288,9 +281,10 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		CityController.PushRegistered = false;
 		PlayerPrefs.SetInt("TRY_ACCEPT_PUSH", 1);
 		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
+		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 		load();
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
-		Object.FindObjectsOfType<TextPopupYesButton>().Single(b => b.gameObject.activeInHierarchy).SendMessage("Clicked");
+		tap(Object.FindObjectsOfType<TextPopupYesButton>().Single(b => b.gameObject.activeInHierarchy).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("register_gcm.php") == 1, 5));
 		Assert.StartsWith("stand-in-token-", Server.Requests.Single(r => r.Endpoint == "register_gcm.php").Fields["gcm"]);
 		Assert.Equal(1, PlayerPrefs.GetInt("NotificationSetting"));
@@ -298,36 +292,31 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	}
 
 	[Fact]
-	public void InterstitialWithNoFillFallsBackAndTheSceneStillLoads()
+	public void InterstitialWithNoFillFallsBackAndTheGlobeStillLoads()
 	{
-		Server.Answer("get_city_data", changed("get_city_data", "\"ads_per_day\":\"0\"", "\"ads_per_day\":\"3\""));
-		Server.Answer("get_asset_bundle", "{\"success\":true,\"code\":1}");
-		load();
-		// On Android, as StartupScript does. The Widespace classes set up in static constructors, once a process: if an
-		// earlier test ran them off Android, do here what they do on Android.
+		// On the phone, as the start sets it, with a city currency that allows ads.
 		Application.platform = RuntimePlatform.Android;
+		Server.Answer("get_city_data", changed("get_city_data", "\"ads_per_day\":\"0\"", "\"ads_per_day\":\"3\""));
+		load();
+		// StartupScript's set-up of the Widespace classes. Their static constructors run once a process: where an earlier
+		// test ran them off the phone, they run again here as on the phone.
 		WidespaceAds.Init();
 		if (WidespaceAndroid._plugin == null)
-		{
-			WidespaceAndroid._currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-			WidespaceAndroid._plugin = new AndroidJavaClass("com.ixsavel.widespacesdk.Widespace").CallStatic<AndroidJavaObject>("getInstance");
-		}
+			typeof(WidespaceAndroid).TypeInitializer.Invoke(null, null);
 		if (GameObject.Find("WidespaceAndroidManager") == null)
-			Object.DontDestroyOnLoad(new GameObject("WidespaceAndroidManager").AddComponent<WidespaceAndroidManager>().gameObject);
-		var city = CityController.Instance;
+			typeof(WidespaceAndroidManager).TypeInitializer.Invoke(null, null);
 
-		SceneLoadingScript.Load("Rome");
-		Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.Calls.Any(c => c.Contains("ShowWidespaceAd")), 5));
+		tap(GameObject.Find("CityMenu/WeatherButton"));
+		Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.Calls.Any(c => c.Contains("ShowWidespaceAd")), 10));
 		var ad = Object.FindObjectOfType<BpInterstitialAd>();
 		Assert.True(ad.LoadingOrShowing());
 		EngineLoop.Run(1);
-		Assert.Same(city, CityController.Instance);
+		Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
 
-		// The Widespace SDK has no ad: it answers through UnitySendMessage.
-		GameObject.Find("WidespaceAndroidManager").SendMessage("onAdLoadFailed", "");
-		Assert.True(ad.AntennaAnimator.WasTriggered("Hide"));
+		// The Widespace SDK has no ad; neither has the Audience Network fallback.
+		Assert.True(EngineLoop.RunUntil(() => ad.AntennaAnimator.WasTriggered("Hide"), 5));
 		Assert.False(BpInterstitialAd.AdLoading);
-		Assert.True(EngineLoop.RunUntil(() => CityController.Instance != null && CityController.Instance != city, 10));
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "GlobeScene", 15));
 		Assert.False(PlayerPrefs.HasKey("LastAdSeen"));
 	}
 
@@ -362,10 +351,11 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	{
 		load();
 		Assert.NotNull(BpSupersonicManager.Instance);
-		PopupsManager.Instance.ShowPopup("ShopPopUpScene");
-		Assert.True(EngineLoop.RunUntil(() => opened("ShopPopUpScene"), 5));
-		Object.FindObjectsOfType<ShopItemFreeButton>().First(b => b.ButtonType == FreeButtonType.Offerwall).SendMessage("Clicked");
-		Object.FindObjectsOfType<ShopItemFreeButton>().First(b => b.ButtonType == FreeButtonType.Video).SendMessage("Clicked");
+		tap(GameObject.Find("CityMenu/CoinShopButton"));
+		shown("ShopPopUpScene");
+		tap(GameObject.Find("ShopPopUpScene/Content/FreeTab"));
+		tap(GameObject.Find("ShopPopUpScene/Content/FreeItems/Offerwall"));
+		tap(GameObject.Find("ShopPopUpScene/Content/FreeItems/Video"));
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
 		Assert.Null(ParameterPassing.GetResultBundle());
 	}
@@ -373,13 +363,15 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	[Fact]
 	public void FireworksRunWhenTheLastPopupCloses()
 	{
+		// Low energy by day: the game opens its popup.
+		Server.Answer("get_city_data", changed("get_city_data", "\"energy\":\"80\"", "\"energy\":\"5\""));
 		load();
 		var show = Object.FindObjectOfType<CityFireworks>();
 		CityFireworks.Show = true;
-		PopupsManager.Instance.ShowPopup("EnergyLowPopup");
+		Assert.True(EngineLoop.RunUntil(() => opened("EnergyLowPopup"), 5));
 		EngineLoop.Run(1);
 		Assert.Empty(Object.FindObjectsOfType<Fireworks>());
-		PopupsManager.Instance.ClosePopup();
+		close();
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Fireworks>().Length > 0, 3));
 		Assert.False(CityFireworks.Show);
 		Assert.True(show.GetComponent<BoxCollider2D>().enabled);
