@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		Player.setLanguage("en");
 		Player.Name = null;
 		FacebookMethods.ReadSessionOpen = FacebookMethods.PublishSessionOpen = false;
+		ParameterPassing.ClearResults();
 	}
 
 	public void Dispose()

@@ -118,14 +118,12 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.Equal(1.5f, Player.WeatherEnergyFactor);
 		Assert.True(EngineLoop.RunUntil(() => !dial.SunEffect.activeSelf, 2));
 
-		CurrencyManager.AddEnergy(1);
-		Assert.True(EngineLoop.RunUntil(() => asked("add_energy.php") > 0, 5));
-		Assert.Equal("1.5", Server.Requests.Last(r => r.Endpoint == "add_energy.php").Fields["w"]);
 
 		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"snow\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"2\"}");
 		Server.Answer("get_user_currency", response("get_user_currency"));
 		CurrencyManager.Instance.Refresh();
 		Assert.True(EngineLoop.RunUntil(() => weather.SnowIcon.activeSelf, 5));
+		Assert.Equal("1.5", Server.Requests.Last(r => r.Endpoint == "get_user_currency.php").Fields["w"]);
 		Assert.Equal(DayTime.Day, weather.shownDayTime);
 		Assert.True(GameObject.Find("Weather/RockySnow") != null);
 		Assert.False(weather.soundRain.isPlaying);
@@ -298,13 +296,16 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Application.platform = RuntimePlatform.Android;
 		Server.Answer("get_city_data", changed("get_city_data", "\"ads_per_day\":\"0\"", "\"ads_per_day\":\"3\""));
 		load();
-		// StartupScript's set-up of the Widespace classes. Their static constructors run once a process: where an earlier
-		// test ran them off the phone, they run again here as on the phone.
+		// StartupScript's set-up of the Widespace classes. Their static constructors run once a process (reflection can't
+		// run them again): where an earlier test ran them off the phone or its reset took their object, do what they do.
 		WidespaceAds.Init();
 		if (WidespaceAndroid._plugin == null)
-			typeof(WidespaceAndroid).TypeInitializer.Invoke(null, null);
+		{
+			WidespaceAndroid._currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+			WidespaceAndroid._plugin = new AndroidJavaClass("com.ixsavel.widespacesdk.Widespace").CallStatic<AndroidJavaObject>("getInstance");
+		}
 		if (GameObject.Find("WidespaceAndroidManager") == null)
-			typeof(WidespaceAndroidManager).TypeInitializer.Invoke(null, null);
+			Object.DontDestroyOnLoad(new GameObject("WidespaceAndroidManager").AddComponent<WidespaceAndroidManager>().gameObject);
 
 		tap(GameObject.Find("CityMenu/WeatherButton"));
 		Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.Calls.Any(c => c.Contains("ShowWidespaceAd")), 10));
