@@ -118,7 +118,6 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.Equal(1.5f, Player.WeatherEnergyFactor);
 		Assert.True(EngineLoop.RunUntil(() => !dial.SunEffect.activeSelf, 2));
 
-
 		Server.Answer("get_weather", "{\"success\":true,\"code\":0,\"weather\":\"snow\",\"weather_item\":\"-1\",\"weather_energy_factor\":\"2\"}");
 		Server.Answer("get_user_currency", response("get_user_currency"));
 		CurrencyManager.Instance.Refresh();
@@ -278,6 +277,7 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 	{
 		CityController.PushRegistered = false;
 		PlayerPrefs.SetInt("TRY_ACCEPT_PUSH", 1);
+		// A player past the intro, whose guide would stand in front of the question.
 		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
 		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 		load();
