@@ -24,6 +24,9 @@ public static class CityScenes
 		{ PinPointTypes.QUEST, "QuestPopUpScene" },
 	};
 
+	// Each city's telephone country code (CityController.CountryCode, an inspector value), by city id.
+	public static readonly Dictionary<int, string> CountryCodes = new Dictionary<int, string> { { 6, "39" }, { 7, "33" }, { 8, "44" }, { 9, "49" } };
+
 	public static void Register()
 	{
 		Register("Rome", 6);
@@ -50,6 +53,7 @@ public static class CityScenes
 		var city = root.AddComponent<CityController>();
 		city.cityId = cityId;
 		city.sceneName = sceneName;
+		city.CountryCode = CountryCodes[cityId];
 
 		var container = Scenes.Child(root, "SceneContainer");
 		container.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
@@ -178,29 +182,14 @@ public static class CityScenes
 	}
 
 	// The HUD: coins, tickets, energy dial, backpack, globe, package, level and active-quest buttons, the coin and ticket
-	// shops, résumé and ask-for-coins buttons, and the weather button with its day/night parts.
+	// shops, résumé, ask-for-coins and passport buttons, and the weather button with its day/night parts.
 	static void Menu(GameObject root)
 	{
 		var menu = Scenes.Child(root, "CityMenu");
 		menu.transform.localPosition = new Vector3(0, 0, -2);
-		var currency = menu.AddComponent<CurrencyManager>();
-		currency.currencyText = Text(menu, "CoinsText");
-		currency.ticketsText = Text(menu, "TicketsText");
-		currency.coinStackObject = Scenes.Child(menu, "CoinStack");
-		currency.coinStackObject.AddComponent<Animator>();
-		currency.ticketSymbolObject = Scenes.Child(menu, "TicketSymbol");
+		var currency = Currency(menu, Image(OpenPopup(MenuItem(menu, "Backpack", new Vector3(-2.2f, -2, 0), "MENU_BACKPACK"), "BackpackPopup")));
 		currency.globeButtonObject = Button(menu, "GlobeButton", new Vector3(2.2f, -4.5f, 0));
 		currency.globeButtonObject.AddComponent<GlobeButtonScript>();
-		currency.BackpackerBag = Image(OpenPopup(MenuItem(menu, "Backpack", new Vector3(-2.2f, -2, 0), "MENU_BACKPACK"), "BackpackPopup"));
-		currency.CoinsRain = Scenes.Child(menu, "CoinsRain", false).AddComponent<ParticleSystem>();
-		currency.CoinsGainGlow = Scenes.Child(menu, "CoinsGainGlow").AddComponent<ParticleSystem>();
-		var energy = Scenes.Child(menu, "Energy");
-		var dial = energy.AddComponent<EnergyProgressCircle>();
-		dial.SunEffect = Scenes.Child(energy, "SunEffect", false);
-		dial.RainEffect = Scenes.Child(energy, "RainEffect", false);
-		dial.SnowEffect = Scenes.Child(energy, "SnowEffect", false);
-		dial.Text = Text(energy, "EnergyText");
-		currency.energyProgressObject = energy;
 		currency.ItemsPackageButton = ShopScenes.PackageButton(menu);
 		PassportScenes.XpButton(menu);
 		PassportScenes.ActiveQuestButton(menu);
@@ -209,6 +198,7 @@ public static class CityScenes
 		MenuItem(menu, "TicketShopButton", new Vector3(2.2f, 2, 0), "MENU_TICKETS").AddComponent<TicketShopButtonScript>();
 		OpenPopup(MenuItem(menu, "ResumeButton", new Vector3(2.2f, -2, 0), "MENU_XP"), "ResumePopup");
 		OpenPopup(MenuItem(menu, "AskForCoinsButton", new Vector3(-2.2f, 0, 0), "MENU_LETTER"), "AskForCoins");
+		OpenPopup(MenuItem(menu, "PassportButton", new Vector3(2.2f, 0, 0), "MENU_PASSPORT"), "Passport").GetComponent<OpenPopupButton>().FromAssetBundle = true;
 
 		var button = Button(menu, "WeatherButton", new Vector3(-2.2f, 4.5f, 0));
 		var weather = button.AddComponent<WeatherScript>();
@@ -230,6 +220,29 @@ public static class CityScenes
 		weather.SuggestedWeatherItem.ItemHalo = Scenes.Child(suggested, "Halo");
 		weather.SuggestedWeatherItem.Image = Image(weather.SuggestedWeatherItem.ItemObject);
 		weather.SuggestedWeatherItem.Image.gameObject.AddComponent<BoxCollider2D>();
+	}
+
+	// The currency piece of a HUD: CurrencyManager with the coins and tickets, their coin stack and rain, the energy dial and
+	// the backpack's picture.
+	public static CurrencyManager Currency(GameObject menu, AsyncImageScript backpack)
+	{
+		var currency = menu.AddComponent<CurrencyManager>();
+		currency.currencyText = Text(menu, "CoinsText");
+		currency.ticketsText = Text(menu, "TicketsText");
+		currency.coinStackObject = Scenes.Child(menu, "CoinStack");
+		currency.coinStackObject.AddComponent<Animator>();
+		currency.ticketSymbolObject = Scenes.Child(menu, "TicketSymbol");
+		currency.BackpackerBag = backpack;
+		currency.CoinsRain = Scenes.Child(menu, "CoinsRain", false).AddComponent<ParticleSystem>();
+		currency.CoinsGainGlow = Scenes.Child(menu, "CoinsGainGlow").AddComponent<ParticleSystem>();
+		var energy = Scenes.Child(menu, "Energy");
+		var dial = energy.AddComponent<EnergyProgressCircle>();
+		dial.SunEffect = Scenes.Child(energy, "SunEffect", false);
+		dial.RainEffect = Scenes.Child(energy, "RainEffect", false);
+		dial.SnowEffect = Scenes.Child(energy, "SnowEffect", false);
+		dial.Text = Text(energy, "EnergyText");
+		currency.energyProgressObject = energy;
+		return currency;
 	}
 
 	public static TextMeshPro Text(GameObject parent, string name, string text = "")

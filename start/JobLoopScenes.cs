@@ -55,7 +55,7 @@ public static class JobLoopScenes
 		news.JobsContainer = Scenes.Child(news.Content, "Jobs");
 		news.ScrollObject = news.JobsContainer;
 		news.JobPositions = new[] { new Vector3(-1.5f, 2, -0.1f), new Vector3(1.5f, 2, -0.1f), new Vector3(-1.5f, -1, -0.1f), new Vector3(1.5f, -1, -0.1f) };
-		news.JobPopupPositions = new[] { new Vector3(1, 0, -2), new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, -2) };
+		news.JobPopupPositions = new[] { new Vector3(3.5f, 0, -2), new Vector3(1.5f, 0, -2), new Vector3(3.5f, 0, -2), new Vector3(1.5f, 0, -2) };
 		news.NewNewspaperContainer = Scenes.Child(news.Content, "NewNewspaper", false);
 		news.NewNewspaperPriceText = CityScenes.Text(news.NewNewspaperContainer, "Price");
 		Tappable(news.NewNewspaperContainer, "NewNewspaperButton", 0, -4).AddComponent<JobNewNewspaperButton>().Newspaper = news;
@@ -129,10 +129,11 @@ public static class JobLoopScenes
 	}
 
 	// The job detail popup (hidden until a card is tapped; a tap on it hides it): name, description, search pressure,
-	// diplomas and the apply button. Its hide clip calls Hidden after 0.5 s.
+	// diplomas and the apply button. Its hide clip calls Hidden after 0.5 s. It is placed in a frame 2.5 left of the paper's,
+	// where the first one's spot (4, 0) is on screen.
 	static JobNewsJobPopup JobDetailPopup(GameObject content)
 	{
-		var go = Scenes.Child(content, "JobPopup", false);
+		var go = Scenes.Child(Scenes.Child(content, "JobPopupFrame", new Vector3(-2.5f, 0, 0)), "JobPopup", false);
 		go.AddComponent<Animator>();
 		go.AddComponent<BoxCollider2D>().size = new Vector2(4, 5);
 		AnimationEventHost.Add(go, 0.5f, "Hidden", AnimationEventHost.Cues.Bool, "Hide");

@@ -17,20 +17,11 @@ public static class SleepScenes
 		EngineLoop.RegisterResource("GlobalResources/Fireworks/Rocket", RocketPrefab);
 	}
 
-	// The city's part: the tutorial guide (Rome's intro chain), the fireworks show over the map,
+	// The city's part: the tutorial guide (Rome's intro chain, inactive until the city's results are handled), the fireworks show over the map,
 	// the settings and energy popup buttons in the menu, the dial's weather effects and the push manager.
 	public static void CityPieces(GameObject root, CityController city)
 	{
-		var tutorial = Scenes.Child(root, "Tutorial");
-		tutorial.transform.localPosition = new Vector3(0, 0, -8);
-		city.Tutorial = tutorial.AddComponent<TutorialScript>();
-		city.Tutorial.City = CityEnum.Rome;
-		city.Tutorial.SpeechBubblePosition = new Vector3(0, 1, -0.5f);
-		city.Tutorial.TutorialChain = RomeChain(root.transform.Find("SceneContainer/City/PinPoints").gameObject);
-		var character = Scenes.Child(tutorial, "Character");
-		character.transform.localPosition = new Vector3(0, -5, 0);
-		character.AddComponent<SpriteRenderer>().sprite = new Sprite();
-		city.Tutorial.Character = character.AddComponent<TutorialCharacterScript>();
+		city.Tutorial = Tutorial(root, RomeChain(root.transform.Find("SceneContainer/City/PinPoints").gameObject));
 
 		var show = Scenes.Child(root, "Fireworks");
 		show.transform.localPosition = new Vector3(0, 0, -6);
@@ -73,6 +64,20 @@ public static class SleepScenes
 		new GameObject("GCMManager").AddComponent<GCMManager>();
 	}
 
+	// An inactive guide in front of root: TutorialScript of Rome with its chain, the bubble above the character.
+	public static TutorialScript Tutorial(GameObject root, params TutorialChainItem[] chain)
+	{
+		var go = Scenes.Child(root, "Tutorial", new Vector3(0, 0, -8), false);
+		var tutorial = go.AddComponent<TutorialScript>();
+		tutorial.City = CityEnum.Rome;
+		tutorial.SpeechBubblePosition = new Vector3(0, 1, -0.5f);
+		tutorial.TutorialChain = chain;
+		var character = Scenes.Child(go, "Character", new Vector3(0, -5, 0));
+		character.AddComponent<SpriteRenderer>().sprite = new Sprite();
+		tutorial.Character = character.AddComponent<TutorialCharacterScript>();
+		return tutorial;
+	}
+
 	// Rome's intro chain, in the order the game's checks allow: the tourist center first (applying for a job there unlocks
 	// the job pins and the newspaper), the job, after a job the single questions, after one answered the sights, the
 	// quest and the guitar, when tired the night's beds, from the second day the travel center. Each bubble that names a
@@ -93,20 +98,20 @@ public static class SleepScenes
 	}
 
 	// A chain item shown from day minDays on, and with energy > 0 only once the energy is at most that.
-	static TutorialChainItem Item(string key, string requires, int minDays, int energy, params TutorialChainItemPart[] parts)
+	public static TutorialChainItem Item(string key, string requires, int minDays, int energy, params TutorialChainItemPart[] parts)
 	{
 		return new TutorialChainItem { TutorialChainItemKey = key, RequiresPlayerPref = requires, MinDays = minDays, RequiresEnergy = energy > 0, Energy = energy, Parts = parts };
 	}
 
 	// A bubble with the text term "Rome tutorial/<term>"; preKeys are set as it opens, keys as it closes. With pin types,
 	// the first shown pin of them is highlighted and alone takes taps.
-	static TutorialChainItemPart Part(string term, string preKeys, string keys, GameObject pins = null, params PinPointTypes[] types)
+	public static TutorialChainItemPart Part(string term, string preKeys, string keys, GameObject pins = null, params PinPointTypes[] types)
 	{
 		var part = new TutorialChainItemPart { SpeechBubbleText = "Rome tutorial/" + term, PlayerPrefPreKey = preKeys, PlayerPrefKey = keys };
 		if (pins != null)
 		{
 			part.HighlightedObjects = pins.GetComponentsInChildren<PinPointScript>(true).Where(p => types.Contains(p.PinpointType)).Select(p => p.gameObject).ToArray();
-			part.HighlightBlocksOther = part.AutoHideHighlight = true;
+			part.HighlightBlocksOther = true;
 		}
 		return part;
 	}

@@ -278,6 +278,8 @@ public class JobLoopTests : JobFromCityTest
 		// A tapped call fast-forwards; the job applied for gets the city's job pin.
 		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
 		Assert.True(EngineLoop.RunUntil(() => call.gameObject.activeInHierarchy, 2));
+		Assert.True(EngineLoop.RunUntil(() => call.Phone.PhoneNumber.text.Length == 15, 5));
+		Assert.StartsWith("+39 ", call.Phone.PhoneNumber.text);
 		tap(call.gameObject);
 		Assert.Equal(3f, Time.timeScale);
 		Assert.True(EngineLoop.RunUntil(() => asked("get_user_jobs.php") == 1, 20));

@@ -63,32 +63,17 @@ public class LaunchTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown && PlayerPrefs.GetInt("ROME_INTRO_WELCOME_PART") == 1, 10));
 	}
 
+	// The guide then leads on (SleepWeatherTests.NewPlayerIsLedThroughRomesTutorialToTheTravelCenter).
 	[Fact]
-	public void QuickStartGuestIsLedToTheTouristCenterPin()
+	public void QuickStartGuestIsWelcomedInRome()
 	{
 		var startup = launch();
 		Assert.True(EngineLoop.RunUntil(() => startup.ButtonsController.gameObject.activeSelf, 10));
 		Server.Answer("check_registration", "{\"success\":true,\"code\":0,\"registered\":true}");
 		tap(startup.ButtonsController.transform.Find("QuickstartButton").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown && !MoveCityFirstTime.IsMoving, 30));
-		var bubble = Object.FindObjectOfType<SpeechBubble>();
-		Assert.Equal("Welcome to Rome, Backpacker! I will show you around.", bubble.BubbleText);
-		var pins = Object.FindObjectsOfType<PinPointScript>();
-		var job = pins.First(p => p.PinpointType == PinPointTypes.JOB_GAME);
-		var touristCenter = pins.First(p => p.PinpointType == PinPointTypes.TOURIST_CENTER);
-		Assert.False(touristCenter.IsShown());
-
-		// A tap anywhere (here on the locked job pin) closes the bubble; the next one highlights the tourist center.
-		EngineLoop.Run(1.1f);
-		tap(job.gameObject);
-		Assert.True(EngineLoop.RunUntil(() => touristCenter.GetComponent<TutorialHighlight>() != null, 5));
-		Assert.Equal(1, PlayerPrefs.GetInt("TOURIST_CENTER_UNLOCKED"));
-		Assert.Equal(0, PlayerPrefs.GetInt("JOB_GAME_UNLOCKED"));
-		Assert.False(SceneManager.GetSceneByName("PreJobPopUpScene").isLoaded);
-		EngineLoop.Run(1.1f);
-		tap(touristCenter.gameObject);
-		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "TouristCenter", 20));
-		Assert.Equal(1, PlayerPrefs.GetInt("MENU_COINS"));
+		Assert.Equal("Welcome to Rome, Backpacker! I will show you around.", Object.FindObjectOfType<SpeechBubble>().BubbleText);
+		Assert.False(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.TOURIST_CENTER).IsShown());
 	}
 
 	[Fact]

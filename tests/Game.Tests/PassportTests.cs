@@ -455,6 +455,16 @@ public class PassportTests : CityTest
 	}
 
 	[Fact]
+	public void PassportButtonOpensThePlayersOwnPassport()
+	{
+		load();
+		tap(GameObject.Find("CityMenu/PassportButton"));
+		Assert.True(EngineLoop.RunUntil(() => opened("Passport") && Object.FindObjectOfType<Passport>().Pages?.Count > 2, 10));
+		Assert.False(Server.Requests.Single(r => r.Endpoint == "get_passport.php").Fields.ContainsKey("f"));
+		Assert.True(Object.FindObjectOfType<Passport>().ProfileRibbon.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void LevelButtonOpensLevelUpWithThePlayersLevel()
 	{
 		load();

@@ -272,6 +272,9 @@ public class ShopTests : CityTest
 	public void WeatherStoreTileBoughtThroughBuyItemPopupIsRemoved()
 	{
 		Server.Answer("get_store", WeatherStoreAnswer);
+		// A full backpack: the bigger one is offered first, then the centre's own currency piece refreshes and the tile's item follows.
+		foreach (string endpoint in new[] { "get_city_data", "get_user_currency" })
+			Server.Answer(endpoint, changed(endpoint, "\"owned_items_size\":\"2\",\"next_backpack_id\":\"2\"", "\"owned_items_size\":\"10\",\"next_backpack_id\":\"3\""));
 		load();
 		var store = touristCenter<TouristCenterStorePopup>("WeatherStoreButton");
 		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects.Count == 1, 5));
@@ -281,11 +284,16 @@ public class ShopTests : CityTest
 		click(store.ItemObjects[21].GetComponent<TouristCenterStoreItem>());
 		Assert.True(EngineLoop.RunUntil(() => opened("BuyItemPopup") && GameObject.Find("BuyItemPopup/BuyButton") != null, 5));
 		var buy = GameObject.Find("BuyItemPopup").GetComponent<BuyItemPopup>();
+		Assert.Equal("Your backpack is full. Buy a bigger backpack to make room.", buy.ItemDescriptionText.text);
+		Server.Answer("get_user_currency", changed("get_user_currency", "\"backpack_capacity\":\"10\"", "\"backpack_capacity\":\"20\""));
+		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
+		Assert.True(EngineLoop.RunUntil(() => buy.ItemDescriptionText.text == "Keeps you dry in the rain.", 5));
 		Assert.Equal("120", buy.ItemPriceText.text);
-		Assert.Equal("Keeps you dry in the rain.", buy.ItemDescriptionText.text);
+		EngineLoop.Run(0.5f);
 		click(buy.BuyButton.GetComponent<BuyItemPopupBuyButton>());
 		Assert.True(EngineLoop.RunUntil(() => !opened("BuyItemPopup"), 5));
-		Assert.Equal("0", requests("buy_item.php").Single().Fields["ac"]);
+		Assert.Equal(new[] { "3", "21" }, requests("buy_item.php").Select(r => r.Fields["i"]));
+		Assert.Equal("0", requests("buy_item.php").Last().Fields["ac"]);
 		Assert.True(EngineLoop.RunUntil(() => store.ItemObjects[21] == null, 3));
 	}
 

@@ -244,32 +244,115 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.True(EngineLoop.RunUntil(() => opened("AchievementsPopup"), 5));
 	}
 
-	[Fact]
-	public void LockedJobPinTakesNoTapUntilTheChainLeadsToIt()
+	// The server's day, energy and time of day, in the city's data and in each currency refresh.
+	void serverDay(int day, int energy, bool night = false)
 	{
-		// A guest who has had the welcome and visited the tourist center, not yet applied for a job.
-		PlayerPrefs.DeleteKey("JUST_LOGGED_IN");
-		PlayerPrefs.SetInt("ROME_INTRO_WELCOME_PART", 2);
-		PlayerPrefs.SetInt("TOURIST_CENTER_UNLOCKED", 1);
-		load();
-		var job = pin(PinPointTypes.JOB_GAME);
-		tap(job.gameObject);
-		EngineLoop.Run(1);
-		Assert.False(opened("PreJobPopUpScene"));
-		Assert.False(TutorialCharacterScript.Shown);
+		foreach (string endpoint in new[] { "get_city_data", "get_user_currency" })
+			Server.Answer(endpoint, response(endpoint).Replace("\"backpacker_day\":\"4\"", "\"backpacker_day\":\"" + day + "\"").Replace("\"energy\":\"80\"", "\"energy\":\"" + energy + "\"")
+				.Replace("\"is_night\":\"0\"", night ? "\"is_night\":\"1\"" : "\"is_night\":\"0\"").Replace("SliceGame", "Firefighter"));
+	}
 
-		// Applying for a job in the tourist center unlocks the job pins; back in the city (loaded afresh) the guide points at it.
-		PlayerPrefs.SetInt("JOB_GAME_UNLOCKED", 1);
-		CurrencyManager.Initiated = false;
-		JobsManager.Instance = null;
-		PopupsManager.Instance = null;
-		load();
-		job = pin(PinPointTypes.JOB_GAME);
-		Assert.True(EngineLoop.RunUntil(() => job.GetComponent<TutorialHighlight>() != null && TutorialCharacterScript.Shown, 5));
-		Assert.Equal("You got a job! Tap it to start working.", GameObject.Find("SpeechBubble").GetComponent<SpeechBubble>().BubbleText);
-		EngineLoop.Run(1.1f);
-		tap(job.gameObject);
-		Assert.True(EngineLoop.RunUntil(() => opened("PreJobPopUpScene") && PlayerPrefs.GetInt("MENU_XP") == 1, 5));
+	// Rome's guide leads a new player (auto-login, nothing stored) by taps alone through the tourist centre's newspaper, the
+	// job, the single question, the sight and the night to the travel centre on the second day.
+	[Fact]
+	public void NewPlayerIsLedThroughRomesTutorialToTheTravelCenter()
+	{
+		PlayerPrefs.DeleteAll();
+		Server.Answer("check_registration", "{\"success\":true,\"code\":0,\"registered\":true}");
+		serverDay(1, 80);
+		SceneManager.LoadScene("SplashScene");
+		string bubble() => Object.FindObjectOfType<SpeechBubble>()?.BubbleText ?? "";
+		void guide(string text, PinPointScript highlighted = null)
+		{
+			Assert.True(EngineLoop.RunUntil(() => TutorialCharacterScript.Shown && bubble().StartsWith(text) && !MoveCityFirstTime.IsMoving, 30));
+			if (highlighted != null)
+				Assert.NotNull(highlighted.GetComponent<TutorialHighlight>());
+			EngineLoop.Run(1.1f);
+		}
+		void cityLoaded() => Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome" && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 30));
+
+		// A tap anywhere (here on the locked job pin) closes the welcome; the next bubble points at the tourist centre.
+		guide("Welcome to Rome");
+		tap(pin(PinPointTypes.JOB_GAME).gameObject);
+		guide("Backpackers earn", pin(PinPointTypes.TOURIST_CENTER));
+		Assert.False(opened("PreJobPopUpScene"));
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "TouristCenter", 20));
+
+		// The centre's guide points at the newspaper, whose first job's Apply lies on screen.
+		var newspaper = GameObject.Find("NewspaperButton");
+		guide("This is the tourist center");
+		Assert.NotNull(newspaper.GetComponent<TutorialHighlight>());
+		EngineLoop.Run(2);
+		tap(newspaper);
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Job 1") != null, 10));
+		EngineLoop.Run(1.5f);
+		tap(GameObject.Find("Job 1"));
+		EngineLoop.Run(0.5f);
+		tap(Object.FindObjectOfType<JobNewsJobApplyButton>().gameObject);
+		var call = Object.FindObjectOfType<JobNewsController>().JobCallContent.GetComponent<JobCallController>();
+		Assert.True(EngineLoop.RunUntil(() => call.Phone.PhoneNumber.text.Length == 15, 10));
+		Assert.StartsWith("+39 ", call.Phone.PhoneNumber.text);
+		tap(call.gameObject);
+		cityLoaded();
+
+		// Back in Rome the job pin is highlighted and its first tap opens it; the job is played to its post-job screen.
+		guide("You got a job", pin(PinPointTypes.JOB_GAME));
+		tap(pin(PinPointTypes.JOB_GAME).gameObject);
+		PreJobController pre = null;
+		Assert.True(EngineLoop.RunUntil(() => (pre = Object.FindObjectOfType<PreJobController>()) != null && pre.StartButton.activeSelf && PlayerPrefs.GetInt("MENU_XP") == 1, 10));
+		EngineLoop.Run(1);
+		tap(pre.StartButton);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Firefighter" && !SceneManager.GetSceneByName("LoadingScene").isLoaded, 20));
+		EngineLoop.Run(0.5f);
+		tap(Object.FindObjectOfType<FirefighterController>().IntroContainer.StartButton.gameObject);
+		// The job took the player's energy.
+		serverDay(1, 30);
+		JobEndedPopup ended = null;
+		Assert.True(EngineLoop.RunUntil(() => (ended = Object.FindObjectOfType<JobEndedPopup>()) != null, 40));
+		EngineLoop.Run(1);
+		tap(ended.GameFailContainer.GetComponentInChildren<JobEndedFinishButtonScript>().gameObject);
+		PostJobController post = null;
+		Assert.True(EngineLoop.RunUntil(() => (post = Object.FindObjectOfType<PostJobController>()) != null && post.AcceptSalaryButton.activeInHierarchy && post.AcceptSalaryButton.GetComponent<Collider2D>().enabled, 30));
+		Assert.Equal(1, PlayerPrefs.GetInt("HAS_PLAYED_JOB"));
+		tap(post.AcceptSalaryButton);
+
+		// The single question, then the sight; energy at 30 brings the sleep bubble.
+		guide("Well done");
+		var question = Object.FindObjectsOfType<PinPointScript>().Single(p => p.GetComponent<TutorialHighlight>() != null);
+		Assert.Equal(PinPointTypes.SINGLEQUESTION, question.PinpointType);
+		tap(question.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SingleQuestionController>()?.mayClick == true, 10));
+		tap(Object.FindObjectsOfType<TMPro.TextMeshPro>().Single(t => t.text == "Italy").transform.parent.gameObject);
+		guide("Rome is full of sights", pin(PinPointTypes.SIGHT));
+		tap(pin(PinPointTypes.SIGHT).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("SouvenirPopUpScene"), 5));
+		EngineLoop.Run(2);
+		close();
+		// A bubble with no highlight closes on the first tap; the next reaches the pin.
+		guide("You are getting tired");
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+		EngineLoop.Run(1);
+		tap(pin(PinPointTypes.TOURIST_CENTER).gameObject);
+
+		// Night falls while the player is in the tourist centre; a night in the hotel brings the second day.
+		serverDay(1, 30, true);
+		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "TouristCenter", 20));
+		EngineLoop.Run(1);
+		tap(GameObject.Find("CityButton"));
+		cityLoaded();
+		var hotel = pin(PinPointTypes.HOTEL);
+		Assert.True(EngineLoop.RunUntil(() => hotel.IsShown(), 10));
+		EngineLoop.Run(2);
+		tap(hotel.gameObject);
+		shown("HotelPopUpScene");
+		serverDay(2, 80);
+		tap(Object.FindObjectsOfType<SleepInHotelButton>().Single(b => b.SleepType == SleepTypes.Hotel1Star).gameObject);
+		guide("A new day");
+		tap(pin(PinPointTypes.TRAVEL_CENTER).gameObject);
+		EngineLoop.Run(1);
+		tap(pin(PinPointTypes.TRAVEL_CENTER).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => opened("TravelCenter"), 10));
 	}
 
 	[Fact]
