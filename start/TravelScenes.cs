@@ -46,7 +46,7 @@ public static class TravelScenes
 		var background = Scenes.Child(parent, "Background", new Vector3(0, 0, 1));
 		background.AddComponent<SpriteRenderer>().sprite = new Sprite();
 		var collider = background.AddComponent<BoxCollider2D>();
-		collider.size = new Vector2(100, 100);
+		collider.size = new Vector2(6, 10);
 		collider.enabled = false;
 		background.AddComponent<AlphaScript>();
 		return background;

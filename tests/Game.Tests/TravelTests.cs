@@ -110,6 +110,18 @@ public class TravelTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => center.ConfirmationPopupScript.TicketCost.text == "90", 5));
 		Assert.Equal("2", request("buy_item").Fields["i"]);
 		Assert.True(center.ConfirmationPopupScript.HasCardObject.activeSelf);
+
+		// A ticket dearer than the coins: the not-enough-coins popup over the confirmation takes its buy button's tap and
+		// closes by its background.
+		EngineLoop.Run(2);
+		CurrencyManager.Coins = 50;
+		tap("TravelCenter/ConfirmationPopup/YesButton");
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("NotEnoughCoinsPopup/Container") != null, 5));
+		EngineLoop.Run(1);
+		tap("NotEnoughCoinsPopup/Container/Enough/BuyButton");
+		Assert.True(GameObject.Find("NotEnoughCoinsPopup/PurchaseCancelled").activeSelf);
+		closePopup();
+		Assert.False(opened("NotEnoughCoinsPopup"));
 	}
 
 	// The city renders the ticket from get_city_data: counting down, then ready once its departure time has passed.
