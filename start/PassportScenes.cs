@@ -477,6 +477,7 @@ public static class PassportScenes
 		rate.SocialExclamationMark = Scenes.Child(rate.gameObject, "Exclamation", false);
 		rate.RateStarsContainer = Scenes.Child(root, "RateStars");
 		rate.RateStarsContainer.AddComponent<Animator>();
+		rate.RateStarsContainer.AddComponent<RateStarsFoldClip>();
 		rate.Stars = new GameObject[5];
 		for (int i = 0; i < 5; i++)
 		{
@@ -526,5 +527,15 @@ public static class PassportScenes
 		var give = JobScenes.Button<SightGiveButton>(root, "GiveButton", new Vector3(2, -4, -1));
 		Scenes.Child(give.gameObject, "Value").AddComponent<TextMesh>();
 		root.SetActive(true);
+	}
+}
+
+// The host's part of the rate stars' fold clip, which folds them away: while its Animator's "ShowStars" is off, the stars take no taps.
+public class RateStarsFoldClip : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		foreach (var star in GetComponentsInChildren<BoxCollider2D>())
+			star.enabled = GetComponent<Animator>().GetBool("ShowStars");
 	}
 }

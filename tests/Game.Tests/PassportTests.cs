@@ -452,6 +452,9 @@ public class PassportTests : CityTest
 		Assert.Equal(4, PlayerPrefs.GetInt("APP_RATED" + Application.version));
 		Assert.Contains(Application.OpenedURLs, u => u.Contains("play.google.com"));
 		Assert.NotEqual(rate.Stars[3].GetComponent<SpriteRenderer>().color, rate.Stars[4].GetComponent<SpriteRenderer>().color);
+		tap(rate);
+		tap(rate.Stars[4].transform);
+		Assert.Equal(4, PlayerPrefs.GetInt("APP_RATED" + Application.version));
 	}
 
 	[Fact]
