@@ -273,11 +273,13 @@ public static class QuizScenes
 		root.SetActive(true);
 	}
 
-	// Root "SingleQuestion" (a popup that unloads itself): the content whose show clip calls Shown and whose hide clip
-	// calls Hidden, with the text and image layouts and their banners, four answers, game ticket, and the timer.
+	// Root "SingleQuestion" (a popup the background does not close; it unloads itself): the content whose show clip calls
+	// Shown and whose hide clip calls Hidden, with the text and image layouts and their banners, four answers, game ticket,
+	// and the timer.
 	public static void SingleQuestion()
 	{
-		var root = Scenes.Root("SingleQuestion");
+		var root = Scenes.Popup("SingleQuestion");
+		root.GetComponent<Popup>().DisableClosing = true;
 		var game = root.AddComponent<SingleQuestionController>();
 		game.ObjectToDestroy = root;
 		var timer = Scenes.Child(root, "GameTimer");

@@ -147,8 +147,11 @@ public class QuizGameTests : JobFromCityTest
 		{
 			tap(Object.FindObjectsOfType<PinPointScript>().First(p => p.PinpointType == PinPointTypes.SINGLEQUESTION && p.IsShown()).gameObject);
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SingleQuestionController>()?.mayClick == true, 10));
+			// The dark background leaves the question open; answered, it closes itself.
+			tap(new Vector3(0, -4.5f, 0));
+			Assert.True(opened("SingleQuestion"));
 			tap(answer("Italy"));
-			Assert.True(EngineLoop.RunUntil(() => Server.Requests.Count(r => r.Endpoint == "add_coins.php") == i && !SceneManager.GetSceneByName("SingleQuestion").isLoaded, 10));
+			Assert.True(EngineLoop.RunUntil(() => Server.Requests.Count(r => r.Endpoint == "add_coins.php") == i && !SceneManager.GetSceneByName("SingleQuestion").isLoaded && PopupsManager.Instance.Popups.Count == 0, 10));
 			EngineLoop.Run(1);
 		}
 		Assert.Equal(2, Server.Requests.Count(r => r.Endpoint == "get_question.php" && r.Fields["it"] == "0"));
