@@ -356,7 +356,7 @@ public static class QuizScenes
 			game.TrissSquares[i] = square;
 		}
 		var close = Scenes.Child(root, "CloseButton");
-		close.transform.localPosition = new Vector3(3.5f, 3.5f, -4);
+		close.transform.localPosition = new Vector3(2.2f, 3.5f, -4);
 		close.AddComponent<SpriteRenderer>();
 		close.AddComponent<CircleCollider2D>();
 		close.AddComponent<Animator>();

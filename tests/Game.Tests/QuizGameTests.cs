@@ -175,13 +175,16 @@ public class QuizGameTests : JobFromCityTest
 		tap(GameObject.Find("BackpackItemPopup/UseButton"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TrissGameController>()?.ScratchEnabled == true, 10));
 		var game = Object.FindObjectOfType<TrissGameController>();
-		foreach (TrissSquare square in game.TrissSquares)
+		foreach (TrissSquare square in game.TrissSquares.Take(8))
 		{
 			Input.SetMouse(screenPoint(square.ScratchItemsContainer.transform.position), true);
 			EngineLoop.Step();
 		}
 		Input.SetMouse(Vector3.zero, false);
 		EngineLoop.Step();
+		// The close button scratches the rest, then the card closes.
+		Assert.True(EngineLoop.RunUntil(() => game.CloseButton.GetComponent<CircleCollider2D>().enabled, 10));
+		tap(game.CloseButton.gameObject);
 		Assert.True(game.done);
 		var wins = game.TrissSquares.Where(s => s.IsWinningSqure).ToList();
 		Assert.Equal(3, wins.Count);
