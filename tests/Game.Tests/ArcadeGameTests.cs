@@ -345,8 +345,9 @@ public class ArcadeGameTests : JobFromCityTest
 		playFromCity("Jewel");
 		var jewel = Object.FindObjectOfType<JewelController>();
 		JewelArea[] areas = Object.FindObjectsOfType<JewelArea>();
-		Assert.True(EngineLoop.RunUntil(() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null
-			&& !a.jewelItem.isFalling && a.jewelItem.transform.position == a.transform.position), 60));
+		bool settled() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null
+			&& !a.jewelItem.isFalling && a.jewelItem.transform.position == a.transform.position);
+		Assert.True(EngineLoop.RunUntil(settled, 60));
 
 		var types = new string[10, 6];
 		foreach (JewelArea a in areas)
@@ -369,18 +370,28 @@ public class ArcadeGameTests : JobFromCityTest
 		int before = int.Parse(jewel.cashText.text.Substring(1));
 
 		// Press a jewel and drag onto its neighbour.
-		foreach (JewelArea a in new[] { from, to })
+		void Swap(JewelArea a, JewelArea b)
 		{
-			Input.SetTouches(new Touch { position = ToScreen(a.transform.position) });
-			Input.SetMouse(ToScreen(a.transform.position), true);
+			foreach (JewelArea at in new[] { a, b })
+			{
+				Input.SetTouches(new Touch { position = ToScreen(at.transform.position) });
+				Input.SetMouse(ToScreen(at.transform.position), true);
+				EngineLoop.Step();
+			}
 			EngineLoop.Step();
+			Input.SetMouse(ToScreen(b.transform.position), false);
+			Input.SetTouches();
 		}
-		EngineLoop.Step();
-		Input.SetMouse(ToScreen(to.transform.position), false);
-		Input.SetTouches();
+		Swap(from, to);
 		EngineLoop.Run(0.35f);
 
 		Assert.Equal("$" + (before + pay), jewel.cashText.text);
+
+		// The next swap starts where the last drag ended (and left the mouse point).
+		Assert.True(EngineLoop.RunUntil(settled, 60));
+		Swap(to, from);
+		Assert.Same(to, jewel.activeArea);
+		Assert.Same(from, jewel.activeAreaDragTo);
 	}
 
 	// Lengths of the runs of 3 or more along both axes.

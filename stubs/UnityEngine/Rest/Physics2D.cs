@@ -172,14 +172,15 @@ namespace UnityEngine
 			return Cast(point, 0f, Vector2.zero, 0f).FirstOrDefault().collider;
 		}
 
-		// The ray's x,y as a point test; the front-most collider within distance along the ray wins.
+		// The ray's x,y as a point test; the front-most collider from the origin (its own z included) to distance along the
+		// ray wins, as in Unity: nothing behind the origin.
 		public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity)
 		{
 			foreach (RaycastHit2D h in Cast(ray.origin, 0f, Vector2.zero, 0f))
 			{
 				float along = (h.collider.transform.position.z - ray.origin.z) * Math.Sign(ray.direction.z);
-				if (along <= distance)
-					return new RaycastHit2D { collider = h.collider, point = h.point, distance = Math.Max(along, 0f) };
+				if (along >= 0f && along <= distance)
+					return new RaycastHit2D { collider = h.collider, point = h.point, distance = along };
 			}
 			return default;
 		}
