@@ -372,7 +372,7 @@ public static class JobScenes
 		return bird;
 	}
 
-	// Root "MemoryGame": MemoryGameGameHandler and the card it copies (three motives).
+	// Root "MemoryGame": MemoryGameGameHandler and the card it copies (three motives), turned by a tap.
 	public static void Memory()
 	{
 		var root = Scenes.GameRoot("MemoryGame");
@@ -396,6 +396,8 @@ public static class JobScenes
 			card.Motives[i] = Sprited(cardObject, "Motive" + i, Vector3.zero).GetComponent<SpriteRenderer>();
 		card.Motive = card.Motives[0];
 		card.CardBack = Sprited(cardObject, "Back", new Vector3(0, 0, -0.1f)).GetComponent<SpriteRenderer>();
+		cardObject.AddComponent<BoxCollider2D>().size = new Vector2(3, 3);
+		MethodButton.Add(cardObject, cardObject, "TurnCard");
 		root.SetActive(true);
 	}
 }

@@ -241,6 +241,11 @@ public class TimedGameTests : JobFromCityTest
 		Assert.Equal(4, Object.FindObjectsOfType<MemoryGame.GameCard>().Length);
 		startPlaying(game.IntroContainer.StartButton);
 		Assert.InRange(game.CashCounter.GameTimer.timeLeft, 29f, 30f);
+		// A tapped card turns its motive up.
+		var card = Object.FindObjectsOfType<MemoryGame.GameCard>().First(c => c.transform.position.y == 2);
+		Input.Tap(screen(card.transform.position));
+		EngineLoop.Run(0.05f);
+		Assert.False(card.CardBack.enabled);
 		assertJobEnded(31, 0, false);
 	}
 }
