@@ -25,12 +25,15 @@ public class AfterMiniGamePopUp : MonoBehaviour {
 		transparentBackground.GetComponent<Renderer>().material.color = new Color(255,255,255);
 	}
 
+	private string descriptionTemplate;
+
 	public void SetNumberOfCoins(int numberOfCoins) {
+		if (descriptionTemplate == null)
+			descriptionTemplate = afterGameDescription.text;
 		foreach (var obj in numberOfCoinsObjects)
 		{
-			// The first pass replaces "{}" in the description; later passes find none and leave it
-			// unchanged.
-			var replacedText = afterGameDescription.text.Replace("{}", "" + numberOfCoins);
+			// Replaces "{}" in the description as it was first set, so each round shows its own amount.
+			var replacedText = descriptionTemplate.Replace("{}", "" + numberOfCoins);
 			afterGameDescription.text = replacedText;
 			obj.GetComponent<TextMeshPro>().text = "" + numberOfCoins;
 		}

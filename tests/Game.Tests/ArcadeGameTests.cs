@@ -55,24 +55,35 @@ public class ArcadeGameTests : JobFromCityTest
 	{
 		playFromCity("Memory");
 		Tap("StartButton");
-		MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
-		Assert.Equal(18, backs.Length);
 		string Name(MemoryCardBack b) => b.cardFront.GetComponent<MemoryCard>().imageName;
-
-		// One miss first: the next pair pays 12 instead of 14.
-		Tap(backs[0]);
-		Tap(backs.First(b => Name(b) != Name(backs[0])));
-		EngineLoop.Run(1.5f);
-		foreach (var pair in backs.GroupBy(Name))
+		// Misses first: each lowers the next pair's pay by 2 from 14.
+		void Round(int misses)
 		{
-			Tap(pair.First());
-			Tap(pair.Last());
-			EngineLoop.Run(1.6f);
+			MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
+			Assert.Equal(18, backs.Length);
+			for (int i = 0; i < misses; i++)
+			{
+				Tap(backs[0]);
+				Tap(backs.First(b => Name(b) != Name(backs[0])));
+				EngineLoop.Run(1.5f);
+			}
+			foreach (var pair in backs.GroupBy(Name))
+			{
+				Tap(pair.First());
+				Tap(pair.Last());
+				EngineLoop.Run(1.6f);
+			}
 		}
 
+		Round(1);
 		Assert.Equal("124", Coins());
 		Assert.Equal("124", Result("earned_cash"));
 		Assert.Equal("501", Result("user_job_id"));
+		// Try again: the end screen says the new round's amount.
+		Tap("TryAgainTicket");
+		EngineLoop.Run(0.5f);
+		Round(2);
+		Assert.Equal("You earned 122 coins!", Object.FindObjectOfType<AfterMiniGamePopUp>().afterGameDescription.text);
 		Tap("CollectSalary");
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
 	}
