@@ -55,24 +55,35 @@ public class ArcadeGameTests : JobFromCityTest
 	{
 		playFromCity("Memory");
 		Tap("StartButton");
-		MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
-		Assert.Equal(18, backs.Length);
 		string Name(MemoryCardBack b) => b.cardFront.GetComponent<MemoryCard>().imageName;
-
-		// One miss first: the next pair pays 12 instead of 14.
-		Tap(backs[0]);
-		Tap(backs.First(b => Name(b) != Name(backs[0])));
-		EngineLoop.Run(1.5f);
-		foreach (var pair in backs.GroupBy(Name))
+		// Misses first: each lowers the next pair's pay by 2 from 14.
+		void Round(int misses)
 		{
-			Tap(pair.First());
-			Tap(pair.Last());
-			EngineLoop.Run(1.6f);
+			MemoryCardBack[] backs = Object.FindObjectsOfType<MemoryCardBack>();
+			Assert.Equal(18, backs.Length);
+			for (int i = 0; i < misses; i++)
+			{
+				Tap(backs[0]);
+				Tap(backs.First(b => Name(b) != Name(backs[0])));
+				EngineLoop.Run(1.5f);
+			}
+			foreach (var pair in backs.GroupBy(Name))
+			{
+				Tap(pair.First());
+				Tap(pair.Last());
+				EngineLoop.Run(1.6f);
+			}
 		}
 
+		Round(1);
 		Assert.Equal("124", Coins());
 		Assert.Equal("124", Result("earned_cash"));
 		Assert.Equal("501", Result("user_job_id"));
+		// Try again: the end screen says the new round's amount.
+		Tap("TryAgainTicket");
+		EngineLoop.Run(0.5f);
+		Round(2);
+		Assert.Equal("You earned 122 coins!", Object.FindObjectOfType<AfterMiniGamePopUp>().afterGameDescription.text);
 		Tap("CollectSalary");
 		Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Rome", 20));
 	}
@@ -345,8 +356,9 @@ public class ArcadeGameTests : JobFromCityTest
 		playFromCity("Jewel");
 		var jewel = Object.FindObjectOfType<JewelController>();
 		JewelArea[] areas = Object.FindObjectsOfType<JewelArea>();
-		Assert.True(EngineLoop.RunUntil(() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null
-			&& !a.jewelItem.isFalling && a.jewelItem.transform.position == a.transform.position), 60));
+		bool settled() => jewel.mayInteract && !jewel.isFalling && areas.All(a => a.jewelItem != null
+			&& !a.jewelItem.isFalling && a.jewelItem.transform.position == a.transform.position);
+		Assert.True(EngineLoop.RunUntil(settled, 60));
 
 		var types = new string[10, 6];
 		foreach (JewelArea a in areas)
@@ -369,18 +381,28 @@ public class ArcadeGameTests : JobFromCityTest
 		int before = int.Parse(jewel.cashText.text.Substring(1));
 
 		// Press a jewel and drag onto its neighbour.
-		foreach (JewelArea a in new[] { from, to })
+		void Swap(JewelArea a, JewelArea b)
 		{
-			Input.SetTouches(new Touch { position = ToScreen(a.transform.position) });
-			Input.SetMouse(ToScreen(a.transform.position), true);
+			foreach (JewelArea at in new[] { a, b })
+			{
+				Input.SetTouches(new Touch { position = ToScreen(at.transform.position) });
+				Input.SetMouse(ToScreen(at.transform.position), true);
+				EngineLoop.Step();
+			}
 			EngineLoop.Step();
+			Input.SetMouse(ToScreen(b.transform.position), false);
+			Input.SetTouches();
 		}
-		EngineLoop.Step();
-		Input.SetMouse(ToScreen(to.transform.position), false);
-		Input.SetTouches();
+		Swap(from, to);
 		EngineLoop.Run(0.35f);
 
 		Assert.Equal("$" + (before + pay), jewel.cashText.text);
+
+		// The next swap starts where the last drag ended (and left the mouse point).
+		Assert.True(EngineLoop.RunUntil(settled, 60));
+		Swap(to, from);
+		Assert.Same(to, jewel.activeArea);
+		Assert.Same(from, jewel.activeAreaDragTo);
 	}
 
 	// Lengths of the runs of 3 or more along both axes.
