@@ -17,8 +17,8 @@ public static class SleepScenes
 		EngineLoop.RegisterResource("GlobalResources/Fireworks/Rocket", RocketPrefab);
 	}
 
-	// The city's part: the tutorial guide (Rome's intro chain, inactive until the city's results are handled), the fireworks show over the map,
-	// the settings and energy popup buttons in the menu, the dial's weather effects and the push manager.
+	// The city's part: the tutorial guide (Rome's intro chain, inactive until the city's results are handled), the fireworks
+	// show over the map, the settings and energy popup buttons in the menu, the dial's weather effects and the push manager.
 	public static void CityPieces(GameObject root, CityController city)
 	{
 		city.Tutorial = Tutorial(root, RomeChain(root.transform.Find("SceneContainer/City/PinPoints").gameObject));
