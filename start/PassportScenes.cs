@@ -535,7 +535,8 @@ public class RateStarsFoldClip : MonoBehaviour
 {
 	void LateUpdate()
 	{
+		bool shown = GetComponent<Animator>().GetBool("ShowStars");
 		foreach (var star in GetComponentsInChildren<BoxCollider2D>())
-			star.enabled = GetComponent<Animator>().GetBool("ShowStars");
+			star.enabled = shown;
 	}
 }
