@@ -137,7 +137,8 @@ public class AsyncImageScript : MonoBehaviour {
 			}
 		}
 
-        Sprite s = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), customPivot);
+        Texture2D tex = www.texture;
+        Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), customPivot);
 
         callback(s);
     }
