@@ -114,6 +114,9 @@ public class BackpackController : MonoBehaviour {
 			if (this != null) {
 
 				IDictionary response = (IDictionary)Json.Deserialize (results);
+				if (response == null) {
+					return;
+				}
 
 				IDictionary dataResponse = (IDictionary)response ["data"];
 
