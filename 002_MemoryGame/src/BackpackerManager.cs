@@ -68,7 +68,7 @@ public class BackpackerManager : MonoBehaviour {
 			// Month and day are not zero-padded; the string is only compared for equality against
 			// the stored one.
 			var dateString = now.Year + "-" + now.Month + "-" + now.Day;
-			if(PlayerPrefs.GetString("LastActivityReported", null).Equals(dateString) == false) {
+			if(PlayerPrefs.GetString("LastActivityReported", string.Empty).Equals(dateString) == false) {
 				//POST a request
 				var parameters = new Dictionary<string, string>();
 				WwwManager.DoPost(WwwManager.API_URL + "activity.php", parameters, (string results) => {
