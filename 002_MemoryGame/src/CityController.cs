@@ -464,7 +464,7 @@ public class CityController : MonoBehaviour
         {
             PushRegistered = true;
 
-            // Both answers store notification setting 1; only "yes" also registers with GCM.
+            // "Yes" stores notification setting 1 and registers with GCM; "no" stores 0.
             if (PlayerPrefs.GetInt("SEEN_PUSH_QUESTION") == 0)
             {
                 PlayerPrefs.SetInt("SEEN_PUSH_QUESTION", 1);
@@ -478,7 +478,7 @@ public class CityController : MonoBehaviour
                             GCMManager.Instance.Register();
                     },
                     ScriptLocalization.Get("Common texts/COMMON_NO"),
-                    delegate { BackpackerManager.SetNotificationSetting(1); });
+                    delegate { BackpackerManager.SetNotificationSetting(0); });
             }
             else if (BackpackerManager.GetNotificationSetting() == 1)
             {
