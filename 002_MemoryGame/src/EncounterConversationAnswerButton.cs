@@ -8,6 +8,8 @@ public class EncounterConversationAnswerButton : MonoBehaviour
     public EncounterConversationAnswer Answer;
     public TextMeshPro Text;
 
+    private bool answered;
+
     public void SetAnswer(EncounterConversationAnswer answer)
     {
         Answer = answer;
@@ -20,6 +22,12 @@ public class EncounterConversationAnswerButton : MonoBehaviour
     /// </summary>
     void Clicked()
     {
+        if (answered)
+        {
+            return;
+        }
+        answered = true;
+
         if (Answer.Success)
         {
             EncountersManager.Instance.Success();
