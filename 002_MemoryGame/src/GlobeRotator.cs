@@ -93,7 +93,10 @@ public class GlobeRotator : MonoBehaviour
                 {
                     // Touch stops the current spin at once so the drag starts from rest.
                     r.angularVelocity = Vector3.zero;
-                    SpinnerRigidbody.angularVelocity = Vector3.zero;
+                    if (SpinnerRigidbody != null)
+                    {
+                        SpinnerRigidbody.angularVelocity = Vector3.zero;
+                    }
                 }
 
                 // A press on a city list item does not start a drag, so the list can be used over
