@@ -445,8 +445,8 @@ public class GlobeTraveler : MonoBehaviour
 
         WwwManager.DoPost(WwwManager.API_URL + "travel.php", dict, (string results) =>
         {
-            // A null result leaves the player on this scene; endedTransportation is already set,
-            // so no later call retries the post.
+            // A null result leaves the player on this scene; endedTransportation is cleared and the
+            // back button shown, so a later call can retry the post or the player can leave.
             if (results != null)
             {
                 Passport.ForceCityId = 0;
@@ -482,6 +482,11 @@ public class GlobeTraveler : MonoBehaviour
                 PlayerPrefs.SetInt("MENU_POSTCARD", 1);
                 AudioHandler.Instance.StopMainThemeSound();
                 SceneLoadingScript.Load("ArrivingTo" + sceneName);
+            }
+            else
+            {
+                endedTransportation = false;
+                BackButton.SetActive(true);
             }
         }, false);
     }
