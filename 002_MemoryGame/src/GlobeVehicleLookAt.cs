@@ -92,13 +92,12 @@ public class GlobeVehicleLookAt : MonoBehaviour
     public void StartFlightObjectAnimation(float time)
     {   
         transform.localScale = MoveScale;
+        var pc = CameraHandler.Instance(gameObject).PerspectiveCamera;
+        originalPcPosition = pc.transform.localPosition;
+        originalPcRotation = pc.transform.localRotation.eulerAngles;
         StartCoroutine(flightObjectAnimation(time));
         if (CameraPath != null)
         {
-            var pc = CameraHandler.Instance(gameObject).PerspectiveCamera;
-            originalPcPosition = pc.transform.localPosition;
-            originalPcRotation = pc.transform.localRotation.eulerAngles;
-
             CameraPath.GlobalLookAt = gameObject.transform;
             CameraPath.Target = pc.transform;
             CameraPath.gameObject.SetActive(true);
