@@ -103,7 +103,7 @@ public class GuitarPopupScript : MonoBehaviour
 
                     int guitarLevel = 1;
                     // guitar_level must be 1 or more or the sprite index goes out of range.
-                    if(int.TryParse(data["guitar_level"] + "", out guitarLevel))
+                    if(int.TryParse(data["guitar_level"] + "", out guitarLevel) && guitarLevel >= 1 && guitarLevel <= GuitarSprites.Length)
                     { 
                         GuitarImage.sprite = GuitarSprites[guitarLevel - 1];
                         if(guitarLevel < 3)
