@@ -54,6 +54,10 @@ public class ItemsPackagePopup : MonoBehaviour {
                 package_no = package_no > 0 ? package_no - 1 : 0;
 
                 int imagesLoaded = 0;
+                int imagesExpected = Mathf.Min(packages.Count, this.ItemsPackages.Length);
+                if(imagesExpected == 0) {
+                    StartCoroutine(enableContent(package_no));
+                }
                 
                 for(int i = 0; i < packages.Count; i++) {
                     IDictionary itemPackage = (IDictionary) packages[i];
@@ -62,10 +66,10 @@ public class ItemsPackagePopup : MonoBehaviour {
                         var packageImageUrl = itemPackage["image_url"] + "";
                         this.ItemsPackages[i].PackageImage.LoadImage(packageImageUrl, delegate {
                             imagesLoaded++;
-                            // Content is revealed only when the count equals the number of slots,
-                            // so fewer packages than slots, or an image that never reports back,
-                            // leaves the loading state showing.
-                            if(imagesLoaded == this.ItemsPackages.Length) {
+                            // Content is revealed only when every package that has a slot has
+                            // loaded, so an image that never reports back leaves the loading
+                            // state showing.
+                            if(imagesLoaded == imagesExpected) {
                                 StartCoroutine(enableContent(package_no));
                             }
                         });
