@@ -166,8 +166,8 @@ public class JewelArea : MonoBehaviour
 	{
 		if(controller.mayInteract == true && controller.isFalling == false)
 		{
-			// Reads the first touch, so dragging relies on touch input being present.
-			Vector3 vect = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
+			// Reads the pointer position, which a touch also drives.
+			Vector3 vect = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			GameObject jewelMousePoint = GameObject.Find("JewelMousePoint");
 			jewelMousePoint.transform.position = vect;
 		}

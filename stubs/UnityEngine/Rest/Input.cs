@@ -43,7 +43,9 @@ namespace UnityEngine
 			EngineLoop.Resetting += Clear;
 		}
 
-		public static Vector3 mousePosition { get; private set; }
+		// As on a device, the mouse's z is always 0.
+		public static Vector3 mousePosition { get => mouse; private set => mouse = new Vector3(value.x, value.y, 0f); }
+		static Vector3 mouse;
 		public static bool GetMouseButton(int button) => held[button];
 		public static bool GetMouseButtonDown(int button) => down[button];
 		public static bool GetMouseButtonUp(int button) => up[button];
