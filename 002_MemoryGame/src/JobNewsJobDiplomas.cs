@@ -33,6 +33,10 @@ public class JobNewsJobDiplomas : MonoBehaviour
     public Sprite[] SuccessDiplomas;
     public Sprite[] FailDiplomas;
 
+    private Vector3[] defaultDiplomaScales;
+    private Vector3[] defaultDiplomaPositions;
+    private float[] defaultDiplomaAlphas;
+
     /// <summary>
     /// jobLevel is 1 to 3; for a regular job it indexes SuccessDiplomas and FailDiplomas at
     /// jobLevel - 1.
@@ -73,6 +77,8 @@ public class JobNewsJobDiplomas : MonoBehaviour
                 Job3Success.SetActive(job3Played && job3Success);
                 Job3Failed.SetActive(job3Played && !job3Success);
             }
+
+            ResetChainDiplomas();
 
             switch (jobLevel)
             {
@@ -139,6 +145,29 @@ public class JobNewsJobDiplomas : MonoBehaviour
                 JobSuccess.SetActive(jobSuccess);
                 JobFailed.SetActive(!jobSuccess);
             }
+        }
+    }
+
+    private void ResetChainDiplomas()
+    {
+        GameObject[] diplomas = { Job1Diploma, Job2Diploma, Job3Diploma };
+        if (defaultDiplomaScales == null)
+        {
+            defaultDiplomaScales = new Vector3[diplomas.Length];
+            defaultDiplomaPositions = new Vector3[diplomas.Length];
+            defaultDiplomaAlphas = new float[diplomas.Length];
+            for (int i = 0; i < diplomas.Length; i++)
+            {
+                defaultDiplomaScales[i] = diplomas[i].transform.localScale;
+                defaultDiplomaPositions[i] = diplomas[i].transform.localPosition;
+                defaultDiplomaAlphas[i] = diplomas[i].GetComponent<AlphaScript>().alpha;
+            }
+        }
+        for (int i = 0; i < diplomas.Length; i++)
+        {
+            diplomas[i].transform.localScale = defaultDiplomaScales[i];
+            diplomas[i].transform.localPosition = defaultDiplomaPositions[i];
+            diplomas[i].GetComponent<AlphaScript>().alpha = defaultDiplomaAlphas[i];
         }
     }
 }
