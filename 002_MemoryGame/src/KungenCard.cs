@@ -257,13 +257,13 @@ public class KungenCard : MonoBehaviour {
 		// the activated run onto this card takes that path.
 		if (numberOfCardsAddable > 0) {
 			int count = 1;
-			// i counts down from the run length. Each pass walks (i - count) steps down from the
+			// i counts down from the run length. Each pass walks (i - 1) steps down from the
 			// activated card, so the deepest card is placed first, directly on this card. Example
 			// with 3: the first pass walks 2 steps down and sits at offset 1; the last pass is the
 			// activated card itself, at offset 3.
 			for (int i = numberOfCardsAddable; i >= 1; i--) {
 				KungenCard newCard = controller.activatedCard;
-				for (int x = count; x < i; x++) {
+				for (int x = 1; x < i; x++) {
 					newCard = newCard.cardBelow;
 				}
 
@@ -271,6 +271,7 @@ public class KungenCard : MonoBehaviour {
 				// this card. The cards above it keep their existing links.
 				if (i == numberOfCardsAddable) {
 					newCard.removeOldSpot();
+					newCard.cardSpotOld = gameObject;
 					newCard.removeOldReferences();
 
 					// set empty
