@@ -233,6 +233,7 @@ public class KungenController : MonoBehaviour {
 									stack.numberOfCardsAddable = (count)+1;
 									print(arr.number + ", " + arr.color + " ," + arr.set);
 									print ("Max num stack: " + stack.numberOfCardsAddable + " Count: " + count);
+								} else {
 									break;
 								}
 							} else {
