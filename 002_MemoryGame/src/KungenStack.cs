@@ -66,13 +66,13 @@ public class KungenStack : MonoBehaviour
             else if (numberOfCardsAddable >= 2)
             {
                 // i counts placed cards from 1, and k counts down from numberOfCardsAddable. The
-                // card for k is found by stepping k - i times down cardBelow from the activated
+                // card for k is found by stepping k - 1 times down cardBelow from the activated
                 // card.
                 int i = 1;
                 for (int k = numberOfCardsAddable; k >= 1; k--)
                 {
                     KungenCard card = kontrollScript.activatedCard;    // either activated card or card below
-                    for (int j = i; j < k; j++)
+                    for (int j = 1; j < k; j++)
                     {
                         card = card.cardBelow;
                     }
