@@ -389,6 +389,8 @@ public class MemoryController : MonoBehaviour
 		// Reset local variables
 		pairsFound = 0;
 		currentCash = 0;
+		cashGainIndex = 0;
+		cashText.text = "" + currentCash;
 
 		// Add in new cards at random
 		addCards();		
