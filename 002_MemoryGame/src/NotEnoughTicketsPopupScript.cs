@@ -36,11 +36,13 @@ public class NotEnoughTicketsPopupScript : MonoBehaviour
 	private int amount = 0;
 	private IAPBpProduct enoughBpProduct;
 	private IAPBpProduct valueableBpProduct;
+	private Vector3 loadingScale = Vector3.one;
 
 	private void Start () 
 	{
 		// The bundle is cleared right after reading so the amount does not carry over to whatever
 		// reads parameters next.
+		loadingScale = LoadingContainer.gameObject.transform.localScale;
 		Dictionary<string, string> parameterBundle = ParameterPassing.GetParameterBundle();
 		ParameterPassing.ClearParameters();
 		
@@ -255,6 +257,7 @@ public class NotEnoughTicketsPopupScript : MonoBehaviour
 	public void ShowLoading()
 	{
 		LoadingContainer.SetActive(true);
+		LoadingContainer.gameObject.transform.localScale = loadingScale;
 		LoadingContainer.gameObject.transform.position = new Vector3(0.0f, 0.0f, LoadingContainer.gameObject.transform.position.z);
 	}
 
