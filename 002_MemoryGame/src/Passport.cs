@@ -238,6 +238,7 @@ public class Passport : MonoBehaviour
       }
     } else if (forceCurrentCity) {
       currentPage = getCurrentLocationWithOffset ();
+      Pages[currentPage].gameObject.SetActive(true);
       ShowCurrentLocation ();
     } else {
       ProfilePage.PassportCreated = false;
@@ -432,12 +433,12 @@ public class Passport : MonoBehaviour
       if (passportPage is PassportLocationPage) {
         PassportLocationPage locationPage = passportPage as PassportLocationPage;
         if (locationPage.LocationId == Passport.ForceCityId) {
-          // The result can be past the last page; Update clamps only FlipToPage, not this index.
+          // Update clamps only FlipToPage, not this index, so it is kept within the last page here.
           if (page >= 4 && page < Pages.Count) {
             return page - 3;
           }
           else {
-            return page + 3;
+            return Mathf.Min(page + 3, Pages.Count - 1);
           }
         }
       }
