@@ -38,7 +38,7 @@ public class PassportSelectPopup : MonoBehaviour
                 null,
                 (string results) =>
                 {
-                    // A null reply leaves the cache empty and shows nothing.
+                    // A null reply clears the cache so the next call fetches again, and shows nothing.
                     if (results != null)
                     {
                         IDictionary rs = (IDictionary)Json.Deserialize(results);
@@ -51,6 +51,10 @@ public class PassportSelectPopup : MonoBehaviour
                         }
 
                         Show(nationalities, selectedId);
+                    }
+                    else
+                    {
+                        nationalities = null;
                     }
             }, false);
         }
