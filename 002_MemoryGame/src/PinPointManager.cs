@@ -114,10 +114,18 @@ public class PinPointManager : MonoBehaviour
 
 			yield return null;
 
-			// Called twice so two separate single-question pinpoints can be taken, since each call
-			// reshuffles.
-			ShowPinpoint(PinPointTypes.SINGLEQUESTION, 1L);
-			ShowPinpoint(PinPointTypes.SINGLEQUESTION, 1L);
+			// The second single-question pinpoint is taken from the rest, so two separate ones are
+			// shown.
+			var firstQuestion = ShowPinpoint(PinPointTypes.SINGLEQUESTION, 1L);
+			var secondQuestion = pinPoints.FirstOrDefault(x => x.PinpointType == PinPointTypes.SINGLEQUESTION && x != firstQuestion);
+			if(secondQuestion != null)
+			{
+				secondQuestion.ObjectId = 1L;
+				if(!secondQuestion.nightObject)
+				{
+					secondQuestion.Show();
+				}
+			}
 
 			yield return null;
 			
