@@ -13,9 +13,13 @@ public class PongInputDrag : MonoBehaviour {
 	
 	void Start () {
 		cam = CameraHandler.Instance(this.gameObject).OrthographicCamera.GetComponent<Camera>();
-		// This finds one object tagged Player. The scene has two such paddles, so which one is
-		// returned is not fixed.
-		player = GameObject.FindGameObjectWithTag("Player");
+		// The scene has two paddles tagged Player, so the one carrying PongInput is chosen.
+		foreach (GameObject candidate in GameObject.FindGameObjectsWithTag("Player")) {
+			if (candidate.GetComponent<PongInput>() != null) {
+				player = candidate;
+				break;
+			}
+		}
 		input = player.GetComponent<PongInput>();
 	}
 	
