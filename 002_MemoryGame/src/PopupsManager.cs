@@ -161,8 +161,8 @@ public class PopupsManager : MonoBehaviour {
 		parameters.Add("s", sceneName);
 
 		WwwManager.DoPost(WwwManager.API_URL + "get_asset_bundle.php", parameters, delegate(string results) {
-			// A null response clears nothing, so the timeglass, Loading and the overlay stay as
-			// they are.
+			// A null response undoes the loading state in the same way as the failure branches
+			// below.
 			if( results != null ){
 				IDictionary data = (IDictionary)Json.Deserialize(results);
 				// Every failure path below (success false, a code that is not a number, a nonzero
@@ -209,6 +209,10 @@ public class PopupsManager : MonoBehaviour {
 					hideOverlay ();
 					Loading = false;
 				}
+			}else{
+				LoadingTimeglass.SetActive (false);
+				hideOverlay ();
+				Loading = false;
 			}
 		}, false);
 	}
@@ -341,6 +345,7 @@ public class PopupsManager : MonoBehaviour {
 			}
 		} else {
 			shouldAutoShowBlackBg = true;
+			this.backgroundVisible = true;
 		}
 
 
