@@ -71,13 +71,15 @@ public class PostJobController : MonoBehaviour {
 			
 			WwwManager.DoPost(WwwManager.API_URL + "save_job_earnings.php", postData,
 				delegate (string results) {
-					// A null result leaves the popup open with its content hidden and closing
-					// still disabled.
+					// A null result leaves the popup open with its content hidden, but closing
+					// is re-enabled so it can be dismissed.
 					if (results != null) {
 						IDictionary json = (IDictionary) Json.Deserialize(results);
 						IDictionary data = (IDictionary) json["data"];
 						
 						StartCoroutine(render(data));
+					} else {
+						GetComponent<Popup>().DisableClosing = false;
 					}
 				}, false
 			);
