@@ -46,7 +46,7 @@ public class QuestButtonScript : MonoBehaviour {
 
 					int code = -1;
 					// A missing or unparsable code stays -1 and is treated as failure.
-					int.TryParse (baseObject ["code"] + string.Empty, out code);
+					if (!int.TryParse (baseObject ["code"] + string.Empty, out code)) code = -1;
 
 					int receivedItemId = 0;
 					int.TryParse (baseObject ["received_item_id"] + string.Empty, out receivedItemId);
