@@ -68,7 +68,7 @@ public class QuestManager : MonoBehaviour {
 	{
 		// Defaults to 1 so a failed parse skips drawing a pin.
 		int code = 1;
-		int.TryParse (baseObject["code"] + string.Empty, out code);
+		if (!int.TryParse (baseObject["code"] + string.Empty, out code)) code = 1;
 
 		if (code == 0)
 		{
