@@ -386,6 +386,7 @@ public class QuestionController : MonoBehaviour
                     currentQuestionContainer.QuestionImageLoading.SetActive(false);
                     
                     currentTime = maxTime;
+                    realtimeStartTime = Time.realtimeSinceStartup;
                     mayClick = true;
                     gameTicketObject.GetComponent<GameTicket>().Show();
                 }, 1f);
