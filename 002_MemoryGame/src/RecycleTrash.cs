@@ -36,9 +36,9 @@ public class RecycleTrash : MonoBehaviour {
 	{
 		if (isMouseDown)
 		{
-			// Dragging follows the first touch only and keeps the item's own z, so it stays on its
-			// sorting plane.
-			Vector3 mousePosition = cam.ScreenToWorldPoint(Input.touches[0].position);
+			// Dragging follows the first touch, or the mouse when there is no touch, and keeps the
+			// item's own z, so it stays on its sorting plane.
+			Vector3 mousePosition = cam.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 			Vector3 objectPosition = gameObject.transform.position;
 			
 			objectPosition.x = mousePosition.x;
