@@ -74,7 +74,7 @@ public class RegistrationScript : MonoBehaviour {
 
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 
-		// A null reply leaves the loading object showing and the buttons hidden.
+		// A null reply returns to registration.
 		WwwManager.DoPost (WwwManager.API_URL + "login_quickstart.php", parameters, delegate(string results) {
 
 			if (results != null) {
@@ -90,6 +90,9 @@ public class RegistrationScript : MonoBehaviour {
 					startup.GoToRegistration ();
 				}
 
+			}
+			else{
+				startup.GoToRegistration ();
 			}
 		});
 	}
@@ -129,6 +132,9 @@ public class RegistrationScript : MonoBehaviour {
 				//send back to registration
 					startup.GoToRegistration();
 				}
+			}
+			else{
+				startup.GoToRegistration();
 			}
 		});
 	}
