@@ -92,9 +92,9 @@ public class ReportQuestionInputField : MonoBehaviour
 			if (keyboard.done)
 			{
 				{
-					// Toggling here deselects the field; setting Selected true would open a new
+					// Deselects the field; setting Selected true would open a new
 					// keyboard.
-					Selected = !Selected;
+					Selected = false;
 					keyboard = null;
 					enteredString = enteredString.Trim();
 					tmp.text = enteredString;
