@@ -102,11 +102,11 @@ public class RestoreInputField : MonoBehaviour
         {
             if (keyboard.done)
             {
-                // Finishing the touch keyboard flips the selection and trims the entered text.
-                Selected = !Selected;
+                // Finishing the touch keyboard clears the selection and trims the entered text.
+                Selected = false;
                 keyboard = null;
                 enteredString = enteredString.Trim();
-                tmp.text = enteredString;
+                tmp.text = Password ? new string('*', enteredString.Length) : enteredString;
                 oldText = enteredString;
             }
             else
@@ -114,7 +114,7 @@ public class RestoreInputField : MonoBehaviour
                 if (oldText != keyboard.text)
                 {
                     enteredString = keyboard.text;
-                    tmp.text = enteredString;
+                    tmp.text = Password ? new string('*', enteredString.Length) : enteredString;
                     oldText = keyboard.text;
                 }
             }
