@@ -182,11 +182,11 @@ public class RouletteChipArea : MonoBehaviour {
 	}
 
 	public void mouseDown() {
-		// A bet is allowed only with a chip value selected, the wheel idle, some cash and earlier
+		// A bet is allowed only with a chip value selected, the wheel idle, enough cash and earlier
 		// bets settled.
 		if (controller.markerValueChosen > 0 && 
 			!controller.isSpinning &&
-			controller.cashTotal > 0 &&
+			controller.cashTotal >= controller.markerValueChosen &&
 			controller.hasFinishedGoingThroughBets) {
 			// Check if free spot.
 			bool hasRoom = false;
