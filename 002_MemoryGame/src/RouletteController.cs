@@ -297,8 +297,8 @@ public class RouletteController : MonoBehaviour
             if (chip.value > 0)
             {
                 bool hasLost = false;
-                // Zero makes every bet lose, including a straight bet placed on 0 itself.
-                if (this.spinValue == 0)
+                // Zero makes every outside bet lose; number bets are settled by their own check below.
+                if (this.spinValue == 0 && chip.typeName != "numbers")
                 {
                     hasLost = true;
                 }
