@@ -77,6 +77,19 @@ namespace UnityEngine
 				.Distinct().Select(p => Load(p, typeof(T)) as T).Where(a => a != null).ToArray();
 		}
 
+		// Every live object of the type, inactive ones too.
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (GameObject go in GameObject.live.ToArray().Where(go => !go.destroyed))
+			{
+				if (go is T self)
+					found.Add(self);
+				found.AddRange(go.components.Where(c => !c.destroyed).OfType<T>());
+			}
+			return found.ToArray();
+		}
+
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return new AsyncOperation { done = true };
