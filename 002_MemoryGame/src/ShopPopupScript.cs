@@ -36,6 +36,7 @@ public class ShopPopupScript : MonoBehaviour
 
 	private Shop shop;
 	private bool ShowingLoadingAnim;
+	private Vector3 originalLoadingScale;
 	/// <summary>
 	/// Vertical gap between rows. Row i sits at the template's y minus i * 1.825; for example, row
 	/// 2 is 3.65 below the template.
@@ -46,6 +47,7 @@ public class ShopPopupScript : MonoBehaviour
 	{
 		// Captured before the show animation moves Content, so hideAnimation can return it here.
 		originalContentPosition = Content.transform.localPosition;
+		originalLoadingScale = LoadingContainer.transform.localScale;
 
 		StartCoroutine(showAnimation());
 
@@ -131,6 +133,8 @@ public class ShopPopupScript : MonoBehaviour
 		LoadingContainer.SetActive(true);
 		// Resets the world position to the centre, because HideLoading moved it away.
 		LoadingContainer.gameObject.transform.position = new Vector3(0, 0, LoadingContainer.gameObject.transform.position.z);
+		// Restores the scale, because HideLoading shrank it to zero.
+		LoadingContainer.gameObject.transform.localScale = originalLoadingScale;
 	}
 
 	public void HidePurchaseCancelled()
