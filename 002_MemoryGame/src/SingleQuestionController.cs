@@ -193,7 +193,15 @@ public class SingleQuestionController : MonoBehaviour
 		var json = (MiniJSON.Json.Deserialize(jsonString) as IDictionary);
 		questions = new List<QuestionItem>();
 
-		var data = ((IDictionary)json["data"]);
+		var data = json != null ? json["data"] as IDictionary : null;
+		if (data == null)
+		{
+			ParameterPassing.ClearParameters();
+			ParameterPassing.ClearResults();
+
+			Hidden();
+			return;
+		}
 		questionId = Int64.Parse(data["question_id"] + "");
 
 		var currentQuestion = new Question();
