@@ -154,6 +154,11 @@ public class SortDragItem : MonoBehaviour
                 mouseDrag();
             }
         }
+        else if (mouseDown)
+        {
+            mouseDown = false;
+            Reset();
+        }
     }
 
     void mouseDrag()
