@@ -121,6 +121,8 @@ public class SuggestedWeatherItem : MonoBehaviour
         // where no hint text is shown.
         hideItem = true;
         Image.GetComponent<BoxCollider2D>().enabled = true;
+        gameObject.transform.GetComponentsInChildren<SwingingButton>().ToList().ForEach(x => x.enabled = true);
+        gameObject.transform.GetComponentsInChildren<Animator>().ToList().ForEach(x => x.enabled = true);
 
         StartCoroutine(doShowItem());
         StartCoroutine(doHideItem());
@@ -226,20 +228,20 @@ public class SuggestedWeatherItem : MonoBehaviour
     private IEnumerator hideAnimation()
     {
 
-        // The pinpoint is looked up before the components are destroyed, so a missing pinpoint
+        // The pinpoint is looked up before the components are disabled, so a missing pinpoint
         // fails before any visible change.
         var animationTarget = PinPointManager.Instance.GetPinpoint(PinPointTypes.TOURIST_CENTER).gameObject;
 
         // Disable animators and particles and buttons
         gameObject.transform.GetComponentsInChildren<SwingingButton>().ToList().ForEach(x =>
         {
-            // Destroying the button and animators stops clicks and keeps animation from overriding
+            // Disabling the button and animators stops clicks and keeps animation from overriding
             // the scripted flight below.
-            Destroy(x);
+            x.enabled = false;
         });
         gameObject.transform.GetComponentsInChildren<Animator>().ToList().ForEach(x =>
         {
-            Destroy(x);
+            x.enabled = false;
         });
         // Disable particles
         gameObject.transform.GetComponentsInChildren<ParticleSystem>().ToList().ForEach(x =>
