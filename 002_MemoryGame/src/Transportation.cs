@@ -148,7 +148,8 @@ public class Transportation : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The flag makes repeat calls exit, so the ticket is sent only once.
+	/// The flag makes repeat calls exit, so the ticket is sent only once; a post that fails clears
+	/// it and is tried again after a pause.
 	/// </summary>
 	IEnumerator endTransportation() {
 		if (endTransportationStarted) {
@@ -163,6 +164,8 @@ public class Transportation : MonoBehaviour {
 	
 		WwwManager.DoPost (WwwManager.API_URL + "travel.php", wwwForm, delegate(string results) {
 			if (results == null) {
+				endTransportationStarted = false;
+				StartCoroutine (retryEndTransportation ());
 				return;
 			}
 			var json = Json.Deserialize (results) as IDictionary;
@@ -182,6 +185,11 @@ public class Transportation : MonoBehaviour {
 
 			}
 		}, false);
+	}
+
+	IEnumerator retryEndTransportation() {
+		yield return Yielders.Get (5f);
+		StartCoroutine (endTransportation ());
 	}
 
 	/// <summary>
