@@ -140,9 +140,10 @@ public class TravelCenter : MonoBehaviour {
 							// On a refresh the matching destination is found by id so its existing
 							// TravelWay object is updated.
 							TravelWay item = travelWaysFlight.FirstOrDefault(x => x.TransportationType == TransportationTypes.FLIGHT && x.DestinationId == long.Parse(travelObject["id"] + string.Empty));
-							// The result is added again even when an existing item was found, so
-							// on a refresh the list also grows by the number of returned entries.
-							travelWaysFlight.Add (getTravelWayFromJson(TransportationTypes.FLIGHT, travelObject, item));
+							// The result is added only when no existing item was found, so on a
+							// refresh the list grows only by new destinations.
+							if(item == null) travelWaysFlight.Add (getTravelWayFromJson(TransportationTypes.FLIGHT, travelObject, item));
+							else getTravelWayFromJson(TransportationTypes.FLIGHT, travelObject, item);
 							
 						}
 						
@@ -151,7 +152,8 @@ public class TravelCenter : MonoBehaviour {
 							var travelObject = (IDictionary)train_list[d];
 							
 							TravelWay item = travelWaysTrain.FirstOrDefault(x => x.TransportationType == TransportationTypes.TRAIN && x.DestinationId == long.Parse(travelObject["id"] + string.Empty));
-							travelWaysTrain.Add (getTravelWayFromJson(TransportationTypes.TRAIN, travelObject, item));
+							if(item == null) travelWaysTrain.Add (getTravelWayFromJson(TransportationTypes.TRAIN, travelObject, item));
+							else getTravelWayFromJson(TransportationTypes.TRAIN, travelObject, item);
 							
 						}
 						
@@ -160,7 +162,8 @@ public class TravelCenter : MonoBehaviour {
 							var travelObject = (IDictionary)bus_list[d];
 							
 							TravelWay item = travelWaysBus.FirstOrDefault(x => x.TransportationType == TransportationTypes.BUS && x.DestinationId == long.Parse(travelObject["id"] + string.Empty));
-							travelWaysBus.Add (getTravelWayFromJson(TransportationTypes.BUS, travelObject, item));
+							if(item == null) travelWaysBus.Add (getTravelWayFromJson(TransportationTypes.BUS, travelObject, item));
+							else getTravelWayFromJson(TransportationTypes.BUS, travelObject, item);
 							
 						}
 						
@@ -169,7 +172,8 @@ public class TravelCenter : MonoBehaviour {
 							var travelObject = (IDictionary)boat_list[d];
 							
 							TravelWay item = travelWaysBoat.FirstOrDefault(x => x.TransportationType == TransportationTypes.BOAT && x.DestinationId == long.Parse(travelObject["id"] + string.Empty));
-							travelWaysBoat.Add (getTravelWayFromJson(TransportationTypes.BOAT, travelObject, item));
+							if(item == null) travelWaysBoat.Add (getTravelWayFromJson(TransportationTypes.BOAT, travelObject, item));
+							else getTravelWayFromJson(TransportationTypes.BOAT, travelObject, item);
 							
 						}
 						
