@@ -19,6 +19,7 @@ public class TrissGameController : MonoBehaviour
 	private IList<TrissObject> TrissObjects = new List<TrissObject>();
 
 	private bool mouseIsDown;
+	private bool loadFailed;
 	public bool ScratchEnabled;
 	private ParticleSystem.EmissionModule psemit;
 
@@ -33,7 +34,7 @@ public class TrissGameController : MonoBehaviour
 	
 	/// <summary>
 	/// The close button stays disabled until the question-mark flashing ends, which waits for
-	/// ScratchEnabled.
+	/// ScratchEnabled or a failed load.
 	/// </summary>
 	IEnumerator loadItems ()
 	{
@@ -45,6 +46,7 @@ public class TrissGameController : MonoBehaviour
 		WwwManager.DoPost(WwwManager.API_URL + "get_lottery_ticket.php", parameters,
 			(string results) =>
 			{
+				loadFailed = true;
 				if (results != null)
 				{
 					IDictionary dic = (IDictionary)MiniJSON.Json.Deserialize(results);
@@ -93,6 +95,7 @@ public class TrissGameController : MonoBehaviour
 							}
 
 							shuffleItems(TrissObjects);
+							loadFailed = false;
 							StartCoroutine(SetUpSquares (TrissObjects));
 						}
 					}
@@ -235,9 +238,9 @@ public class TrissGameController : MonoBehaviour
 
 		QuestionMarks.GetComponent<AlphaScript>().Animate(1, 0, 0.2f);
 
-		// Keeps flashing until the squares are set, then ends hidden before enabling the close
-		// button.
-		while (!ScratchEnabled)
+		// Keeps flashing until the squares are set or loading fails, then ends hidden before
+		// enabling the close button.
+		while (!ScratchEnabled && !loadFailed)
 		{
 		    w = Yielders.Get(0.4f);
 
