@@ -81,8 +81,9 @@ public  void  spawnHit (){
 void  Update (){
 	
 	// Calculate round countdown.
-	timeLeft -= Time.deltaTime;
+	timeLeft = Mathf.Max(timeLeft - Time.deltaTime, 0.0f);
 	timerText.text = Mathf.Ceil(timeLeft) + "s";
+	if (timeLeft <= 0.0f) return;
 	
 	timePassed += Time.deltaTime;
 	if (timeNext == 0.0f) {
