@@ -70,7 +70,7 @@ public class WwwManager : MonoBehaviour
         if (!parameters.ContainsKey("utc"))
         {
             DateTime utc = System.DateTime.UtcNow;
-            parameters.Add("utc", (System.DateTime.Now - utc).Hours + string.Empty);
+            parameters.Add("utc", TimeZoneInfo.Local.GetUtcOffset(utc).Hours + string.Empty);
         }
 
         m.SetParams(url, parameters, callback, skipDestructionAtEnd);
