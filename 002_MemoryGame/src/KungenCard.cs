@@ -163,7 +163,7 @@ public class KungenCard : MonoBehaviour {
 				}
 			}
 
-			touchPosOriginal = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
+			touchPosOriginal = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 			timePassed = 0;
 			isDoubleClick = true;
 			isSelected = true;
@@ -189,7 +189,7 @@ public class KungenCard : MonoBehaviour {
 			}
 		} else {
 
-			Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
+			Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 
 			// Drags of 0.01 world units or less are ignored, so a tap does not move the card.
 			float currentDistance = 0.01f;
@@ -306,7 +306,7 @@ public class KungenCard : MonoBehaviour {
 		isSelected = false;
 		GetComponent<Renderer>().sortingOrder = sortingOrder;
 		
-		Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
+		Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 		
 		// Moving more than 0.05 world units on either axis counts as a drop; anything less counts
 		// as a tap. The tap threshold is larger than the drag threshold used in mouseDrag.
@@ -368,7 +368,7 @@ public class KungenCard : MonoBehaviour {
 		} else {
 			this.transform.position = originalPosition;
 
-			touchPos = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
+			touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 			// A tap toggles this card as the controller's single activated card. Any earlier
 			// activated card is deactivated first.
 			if (Mathf.Abs(touchPosOriginal.x - touchPos.x) <= currentDistance && Mathf.Abs(touchPosOriginal.y - touchPos.y) <= currentDistance) {

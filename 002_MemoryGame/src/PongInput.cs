@@ -19,9 +19,8 @@ public class PongInput : MonoBehaviour {
 	
 	void Update () {
 		if(isSelected){
-			// This reads the first touch, so it needs a touch to be active whenever isSelected is
-			// true.
-			Vector3 mousePos = cam.ScreenToWorldPoint(Input.touches[0].position);
+			// This reads the first touch, or the mouse when there is no touch.
+			Vector3 mousePos = cam.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 			Vector3 posArea = gameObject.transform.position;
 
 			if(mousePos.y > posArea.y){

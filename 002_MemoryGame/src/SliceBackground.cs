@@ -80,8 +80,8 @@ public class SliceBackground : MonoBehaviour
 
     private Vector3 getMouseTouchPos()
     {
-		// Reads touch 0 only, so it throws when no touch is active, such as with mouse-only input.
-		Vector3 mp = OrthographicCamera.ScreenToWorldPoint(Input.touches[0].position);
+		// Reads touch 0, or the mouse when no touch is active.
+		Vector3 mp = OrthographicCamera.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
         mp.z = 0;
         return mp;
     }

@@ -83,7 +83,7 @@ public class SliceBackground_Alternate : MonoBehaviour
 
     private Vector3 getMouseTouchPos()
 	{
-		Vector3 mp = OrthographicCamera.ScreenToWorldPoint(Input.touches[0].position);
+		Vector3 mp = OrthographicCamera.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
 		mp.z = 0;
 		return mp;
 	}
