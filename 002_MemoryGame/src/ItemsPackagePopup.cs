@@ -14,8 +14,10 @@ public class ItemsPackagePopup : MonoBehaviour {
 
     public GameObject PurchaseCancelledContainer;
     public ShopPurchaseCompletedScript PurchaseCompletedContainer;
+    private Vector3 loadingScale = Vector3.one;
 
     public void Start () {
+        loadingScale = LoadingContainer.gameObject.transform.localScale;
         LoadingContainer.SetActive(true);
         PopupContent.SetActive(false);
         StartCoroutine(LoadPackages());
@@ -142,6 +144,7 @@ public class ItemsPackagePopup : MonoBehaviour {
 
     public void ShowLoading() {
         LoadingContainer.SetActive(true);
+        LoadingContainer.gameObject.transform.localScale = loadingScale;
         ScrollContent.AllowScroll = false;
         LoadingContainer.gameObject.transform.position = new Vector3(0, 0, LoadingContainer.gameObject.transform.position.z);
     }

@@ -34,9 +34,11 @@ public class NotEnoughCoinsPopupScript : MonoBehaviour
     
     private IAPBpProduct enoughBpProduct;
     private IAPBpProduct valueableBpProduct;
+    private Vector3 loadingScale = Vector3.one;
 
     private void Start()
     {
+        loadingScale = LoadingContainer.gameObject.transform.localScale;
         // The bundle is read once and cleared at once, so a later popup cannot pick up this
         // amount.
         var parameterBundle = ParameterPassing.GetParameterBundle();
@@ -251,8 +253,8 @@ public class NotEnoughCoinsPopupScript : MonoBehaviour
     public void ShowLoading()
     {
         LoadingContainer.SetActive(true);
-        // This undoes the slide from HideLoading. The scale shrunk to zero there is not restored
-        // here.
+        // This undoes the slide and the shrink from HideLoading.
+        LoadingContainer.gameObject.transform.localScale = loadingScale;
         LoadingContainer.gameObject.transform.position = new Vector3(0, 0,
             LoadingContainer.gameObject.transform.position.z);
     }
