@@ -104,9 +104,8 @@ public class AchievementItemScript : MonoBehaviour {
 				achievement.Completed = true;
 
 				int errorCode = -1;
-				// TryParse writes 0 on failure, so a missing or non-numeric code is handled like
-				// code 0.
-				int.TryParse(rootArray["code"] + string.Empty, out errorCode);
+				// A missing or non-numeric code stays -1, so it is not handled like code 0.
+				if(!int.TryParse(rootArray["code"] + string.Empty, out errorCode)) errorCode = -1;
 
 				if(errorCode == 0)
 				{

@@ -157,7 +157,7 @@ public class BackpackItemPopUp : MonoBehaviour {
 				IDictionary response = (IDictionary)Json.Deserialize (results);
 				int code = -1;
 				if(response.Contains("code")) {
-					int.TryParse("" + response["code"], out code);
+					if (!int.TryParse("" + response["code"], out code)) code = -1;
 				}
 				if (response.Contains ("success") && (bool)response ["success"] == true) {
 					// This result makes the backpack reload through RefreshPopup.
@@ -188,7 +188,7 @@ public class BackpackItemPopUp : MonoBehaviour {
 				IDictionary response = (IDictionary)Json.Deserialize (results);
 				int code = -1;
 				if(response.Contains("code")) {
-					int.TryParse("" + response["code"], out code);
+					if (!int.TryParse("" + response["code"], out code)) code = -1;
 				}
 
 				if (response.Contains ("success") && (bool)response ["success"] == true) {

@@ -71,7 +71,7 @@ public class EnergyUpgradeController : MonoBehaviour
 				
 				if (dic.Contains ("code"))
 				{
-					int.TryParse (dic ["code"]+string.Empty, out tempCode);
+					if (!int.TryParse (dic ["code"]+string.Empty, out tempCode)) tempCode = -1;
 				}
 				
 				if (dic.Contains ("success") && (bool)dic ["success"])

@@ -100,7 +100,7 @@ public class HotelPopUpController : MonoBehaviour
 				bool success = (bool)dict ["success"];
 				if (success) {
 					int code = -1;
-					int.TryParse (dict ["code"] + "", out code);
+					if (!int.TryParse (dict ["code"] + "", out code)) code = -1;
 
 					// Code 0 is a completed sleep; code 1 means too few coins and re-enables the
 					// buttons. Any other code leaves sleeping set, so further clicks are ignored.

@@ -74,7 +74,7 @@ public class Item
 				success = response.Contains("success") && true.Equals(response["success"]);
 				if (response.Contains("code"))
 				{
-					int.TryParse(response["code"] + string.Empty, out code);
+					if (!int.TryParse(response["code"] + string.Empty, out code)) code = -1;
 				}
 			}
 			if (callback != null)

@@ -28,7 +28,7 @@ public class PreJobStartButton : MonoBehaviour {
 				// Any failure path, including a nonzero code, reopens the button for another try.
 				if ((bool) json["success"]) {
 					int code = -1;
-					int.TryParse("" + json["code"], out code);
+					if (!int.TryParse("" + json["code"], out code)) code = -1;
 					
 					if (code == 0) { // Success, start job
 						// These parameters are what the job scene and the post-job popup later

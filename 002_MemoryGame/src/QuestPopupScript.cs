@@ -87,7 +87,7 @@ public class QuestPopupScript : MonoBehaviour {
             // anything but 0, or an unparsable code, destroys the popup.
             if (decoded.Contains("success")) {
                 int code = -1;
-                Int32.TryParse(decoded["code"] + string.Empty, out code);
+                if (!Int32.TryParse(decoded["code"] + string.Empty, out code)) code = -1;
                 if (code == 0) {
                     var questObject = (IDictionary)decoded["data"];
                     // A locked quest only plays the requirement-failed dialogue and then closes;
@@ -236,7 +236,7 @@ public class QuestPopupScript : MonoBehaviour {
                 var decoded = MiniJSON.Json.Deserialize(results) as IDictionary;
                 if (decoded.Contains("success")) {
                     int code = -1;
-                    Int32.TryParse(decoded["code"] + string.Empty, out code);
+                    if (!Int32.TryParse(decoded["code"] + string.Empty, out code)) code = -1;
 
                     var receivedItemId = 0;
                     Int32.TryParse(decoded["received_item_id"] + string.Empty, out receivedItemId);

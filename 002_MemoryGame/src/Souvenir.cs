@@ -103,7 +103,7 @@ public class Souvenir
 				if (dictionary2.Contains("success"))
 				{
 					int result = -1;
-					int.TryParse(string.Concat(dictionary2["code"], string.Empty), out result);
+					if (!int.TryParse(string.Concat(dictionary2["code"], string.Empty), out result)) result = -1;
 					if (result == 0)
 					{
 						callback((IDictionary)dictionary2["data"]);
@@ -138,7 +138,7 @@ public class Souvenir
 				if (dictionary2.Contains("success"))
 				{
 					int result = -1;
-					int.TryParse(string.Concat(dictionary2["code"], string.Empty), out result);
+					if (!int.TryParse(string.Concat(dictionary2["code"], string.Empty), out result)) result = -1;
 					if (result == 0)
 					{
 						callback(true, 0);

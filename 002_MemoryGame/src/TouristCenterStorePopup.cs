@@ -34,7 +34,7 @@ public class TouristCenterStorePopup : MonoBehaviour {
 				var dict_src = Json.Deserialize (results) as IDictionary;
 				if (dict_src.Contains("success")) {
 					var code = -1;
-					int.TryParse(dict_src["code"]+"",out code);
+					if (!int.TryParse(dict_src["code"]+"",out code)) code = -1;
 					if (code == 0) {
 					
 						var tmpProduct =  dict_src["data"] as IList;

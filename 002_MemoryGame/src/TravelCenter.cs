@@ -104,7 +104,7 @@ public class TravelCenter : MonoBehaviour {
 					
 					// Defaults to 1 so an unparsable code is treated as a failure.
 					int code = 1;
-					int.TryParse(data["code"] + string.Empty, out code);
+					if (!int.TryParse(data["code"] + string.Empty, out code)) code = 1;
 					
 					if (code == 0) {
 						var travelInfo = (IDictionary)data["data"];

@@ -46,7 +46,7 @@ public class TravelCenterScript : MonoBehaviour {
 				if (dict.Contains("success"))	{
 					// Defaults to 1 so a missing or unparsable code is not taken as success.
 					int code = 1;
-					int.TryParse(dict["code"] + string.Empty, out code);
+					if (!int.TryParse(dict["code"] + string.Empty, out code)) code = 1;
 					if (code == 0)	{
 						IDictionary node = (IDictionary)dict["data"];
 

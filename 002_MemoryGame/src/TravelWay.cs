@@ -212,9 +212,9 @@ public class TravelWay
 				if (dic.Contains ("success"))
 				{
 					int tempCode = -1;
-					// Missing or unparsable values leave code and ticket id at 0 even though
-					// success is reported.
-					int.TryParse (dic ["code"] + string.Empty, out tempCode);
+					// A missing or unparsable code stays -1; a missing ticket id is left at 0 even
+					// though success is reported.
+					if (!int.TryParse (dic ["code"] + string.Empty, out tempCode)) tempCode = -1;
 					
 					long id = 0;
 					long.TryParse (dic ["ticket_id"] + string.Empty, out id);
