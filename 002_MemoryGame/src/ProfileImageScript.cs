@@ -31,7 +31,8 @@ public class ProfileImageScript : MonoBehaviour {
 		yield return www;
 		
 		// Uses the texture even if the download failed; no error check is made.
-		Sprite s = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+		Texture2D tex = www.texture;
+		Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 		callback(s);
 	}
 }

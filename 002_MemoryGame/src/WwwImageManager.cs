@@ -62,7 +62,8 @@ public class WwwImageManager : MonoBehaviour
             }
         }
         
-        Sprite s = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+        Texture2D tex = www.texture;
+        Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         yield return null;
         
         if (maxWidth != 0 || maxHeight != 0)
