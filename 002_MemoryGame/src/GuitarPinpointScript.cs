@@ -49,8 +49,9 @@ public class GuitarPinpointScript : MonoBehaviour
 
     public void RefreshPinpoint()
     {
-        // Level 0 leaves the sprites untouched; level 1 maps to GuitarSprites[0].
-        if(GuitarLevel > 0)        
+        // Level 0, or a level past the last sprite, leaves the sprites untouched; level 1 maps to
+        // GuitarSprites[0].
+        if(GuitarLevel > 0 && GuitarLevel <= GuitarSprites.Length)        
         {
             Guitar.sprite = GuitarSprites[GuitarLevel - 1];
             // Box stage: up to 0.1 is empty, below 1 is partial, 1 or more is full.

@@ -50,7 +50,7 @@ public class GuitarPopupScript : MonoBehaviour
     {
         // Marks the popup as seen as soon as it opens, whether or not the server call succeeds.
         PlayerPrefs.SetInt("SEEN_GUITAR", 1);
-        if(GuitarPinpointScript.GuitarLevel > 0)
+        if(GuitarPinpointScript.GuitarLevel > 0 && GuitarPinpointScript.GuitarLevel <= GuitarSprites.Length)
         {
             GuitarImage.sprite = GuitarSprites[GuitarPinpointScript.GuitarLevel - 1];
             // Level 3 is the top: the next image repeats the current one and the upgrade button
