@@ -121,7 +121,7 @@ public class JewelController : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		currentRoundTimeLeft -= Time.deltaTime;
+		currentRoundTimeLeft = Mathf.Max(currentRoundTimeLeft - Time.deltaTime, 0.0f);
 		int intTimer = (int) Mathf.Ceil(currentRoundTimeLeft);
 		timerText.text = "" + intTimer + "s";
 		if(isSwitching == true)
