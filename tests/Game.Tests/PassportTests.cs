@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -97,6 +98,19 @@ public class PassportTests : CityTest
 		Assert.Equal(("Alice", "anna@example.com", "1", "53", "1990"), (fields["n"], fields["e"], fields["g"], fields["c"], fields["yob"]));
 		Assert.True(EngineLoop.RunUntil(() => passport.ProfilePage.PassportCreated, 5));
 		Assert.True(passport.ProfilePage.UpdateButtons.activeSelf);
+	}
+
+	// A passport of two cities opens on the current city's page all the same.
+	[Fact]
+	public void ShortPassportOpensOnTheCurrentCity()
+	{
+		var answer = (IDictionary)MiniJSON.Json.Deserialize(response("get_passport"));
+		var locations = (IList)((IDictionary)answer["data"])["locations"];
+		while (locations.Count > 2)
+			locations.RemoveAt(2);
+		Server.Answer("get_passport", MiniJSON.Json.Serialize(answer));
+		var passport = openPassport();
+		Assert.True(EngineLoop.RunUntil(() => passport.currentPage == passport.Pages.IndexOf(page(passport, 6)), 5));
 	}
 
 	// Signed in to Facebook: a friend walks the city; their pin, popup and passport button open their passport.
@@ -424,10 +438,12 @@ public class PassportTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<EncounterConversationAnswerButton>().Length == 2, 5));
 		EngineLoop.Run(0.5f);
 		var yes = Object.FindObjectsOfType<EncounterConversationAnswerButton>().Single(b => b.Text.text == "Yes");
+		// Tapped twice before it hides: the answer counts once.
+		Input.Tap(screenPoint(yes.transform.position));
 		tap(yes.gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("set_encounter_success.php") == 1, 5));
 		Assert.Contains(Server.Requests, r => r.Endpoint == "set_encounter_success.php" && r.Fields["i"] == "5" && r.Fields["c"] == "6");
-		Assert.Contains(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "30");
+		Assert.Single(Server.Requests, r => r.Endpoint == "add_coins.php" && r.Fields["c"] == "30");
 		Assert.Equal("30", ParameterPassing.GetResultBundle()["only_show_cash"]);
 
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<SpeechBubble>().Any(b => b.BubbleText == "Thank you, take this!"), 5));

@@ -63,6 +63,17 @@ public class RegistrationTests : GameTest
 		Assert.Equal(2, asked("check_registration.php"));
 	}
 
+	// A quick start that the server fails brings the registration buttons back.
+	[Fact]
+	public void FailedQuickStartReturnsToRegistration()
+	{
+		showRegistration();
+		Server.Answer("login_quickstart", "{\"success\":false,\"error\":\"No connection\"}");
+		tap(button("QuickstartButton"));
+		Assert.False(startup.ButtonsController.gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => asked("login_quickstart.php") == 1 && startup.ButtonsController.gameObject.activeSelf, 10));
+	}
+
 	[Fact]
 	public void EmailLoginLogsIn()
 	{

@@ -342,6 +342,22 @@ public class ShopTests : CityTest
 		Assert.NotNull(popup.PurchaseCompletedContainer.HideCallback);
 	}
 
+	// One package for the popup's two slots: the popup still leaves its loading state.
+	[Fact]
+	public void SinglePackageStillOpensThePackagesPopup()
+	{
+		Server.Answer("get_city_data", changed("get_city_data", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
+		Server.Answer("get_item_packages", changed("get_item_packages", ",{\"id\":\"2\",\"image_url\":\"{server}/image_game.png\"}", ""));
+		load();
+		var button = CurrencyManager.Instance.ItemsPackageButton;
+		Assert.True(EngineLoop.RunUntil(() => button.gameObject.activeSelf, 5));
+		click(button);
+		Assert.True(EngineLoop.RunUntil(() => opened("ItemsPackagePopup"), 5));
+		var popup = GameObject.Find("ItemsPackagePopup").GetComponent<ItemsPackagePopup>();
+		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.enabled, 5));
+		Assert.False(popup.LoadingContainer.activeSelf);
+	}
+
 	BackpackController backpack()
 	{
 		var controller = menu<BackpackController>("Backpack");

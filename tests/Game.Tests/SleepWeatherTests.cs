@@ -355,8 +355,10 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		Assert.True(EngineLoop.RunUntil(() => opened("TravelCenter"), 10));
 	}
 
-	[Fact]
-	public void AcceptedPushRegistersTheDeviceToken()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PushQuestionRegistersTheDeviceTokenOnlyWhenAccepted(bool accept)
 	{
 		CityController.PushRegistered = false;
 		PlayerPrefs.SetInt("TRY_ACCEPT_PUSH", 1);
@@ -365,6 +367,14 @@ public class SleepWeatherTests : CityTest, System.IDisposable
 		PlayerPrefs.SetInt("BLOCK_INTRO_TUTORIAL", 1);
 		load();
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("TextPopup/Content") != null, 5));
+		if (!accept)
+		{
+			tap(Object.FindObjectsOfType<TextPopupNoButton>().Single(b => b.gameObject.activeInHierarchy).gameObject);
+			EngineLoop.Run(1);
+			Assert.Equal(0, PlayerPrefs.GetInt("NotificationSetting", -1));
+			Assert.Equal(0, asked("register_gcm.php"));
+			return;
+		}
 		tap(Object.FindObjectsOfType<TextPopupYesButton>().Single(b => b.gameObject.activeInHierarchy).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => asked("register_gcm.php") == 1, 5));
 		Assert.StartsWith("stand-in-token-", Server.Requests.Single(r => r.Endpoint == "register_gcm.php").Fields["gcm"]);

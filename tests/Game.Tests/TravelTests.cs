@@ -167,9 +167,11 @@ public class TravelTests : CityTest
 		Assert.Equal("5", request("purchase_prio_ticket").Fields["p"]);
 	}
 
+	// The ticket departs; the trip's travel post then fails, and the globe's back button shows.
 	[Fact]
 	public void ReadyTicketDepartsThroughTheReadyPopupToTheGlobe()
 	{
+		Server.Answer("travel", "{\"success\":false,\"error\":\"No connection\"}");
 		Server.Answer("get_city_data", changed("get_city_data", "\"tickets\":null", "\"tickets\":" + ticket("0")));
 		Server.Answer("get_ticket", changed("get_ticket", "\"local_city_name\":\"\"", "\"local_city_name\":\"Parigi\""));
 		load();
@@ -183,6 +185,7 @@ public class TravelTests : CityTest
 		var trip = ParameterPassing.GetParameterBundle();
 		Assert.Equal(new[] { "900", "6", "7", "1" }, new[] { trip["user_ticket_id"], trip["from_location_id"], trip["to_location_id"], trip["transportation_type"] });
 		Assert.True(EngineLoop.RunUntil(() => loaded("GlobeScene"), 15));
+		Assert.True(EngineLoop.RunUntil(() => asked("travel.php") == 1 && find<GlobeTraveler>("GlobeScene/Traveler").BackButton.activeSelf, 70));
 	}
 
 	void loadGlobe()
