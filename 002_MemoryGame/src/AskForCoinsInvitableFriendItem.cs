@@ -39,13 +39,13 @@ public class AskForCoinsInvitableFriendItem : MonoBehaviour
 	{
 		string message = "Travel around the world with me in Backpacker.";
 
-		// The single id is passed in the SDK's exclude-ids argument.
-		List<string> exclues = new List<string>();
-		exclues.Add(friend.InviteableId);
+		// The single id is passed as the request's recipient.
+		List<string> recipients = new List<string>();
+		recipients.Add(friend.InviteableId);
 
 		FB.AppRequest(
 			message,
-			exclues,
+			recipients,
 			null,
 			null,
 			null,
