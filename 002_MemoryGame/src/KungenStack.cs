@@ -34,12 +34,12 @@ public class KungenStack : MonoBehaviour
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             // A 2D intersection along the camera ray finds the topmost 2D collider under the
             // pointer, since the game uses 2D physics.
-            RaycastHit2D ender = Physics2D.GetRayIntersection(ray, Mathf.Infinity);
-            if (ender.collider != null) 
+            RaycastHit2D hit = Physics2D.GetRayIntersection(ray, Mathf.Infinity);
+            if (hit.collider != null) 
             {
                 // Each stack checks the hit itself, so only the stack that was clicked runs
                 // mouseUp.
-                if (ender.collider.transform == transform)
+                if (hit.collider.transform == transform)
                     mouseUp(); 
             }
         }
