@@ -22,11 +22,11 @@ public class MemoryCardBack : MonoBehaviour
       // object, not Camera.main.
       Camera cam = GameObject.Find("Cameras").GetComponent<CameraHandler>().OrthographicCamera.GetComponent<Camera>();
       Ray theRay = cam.ScreenPointToRay(Input.mousePosition); // ray goes form the main camera to the mouse position
-      RaycastHit2D ender = Physics2D.GetRayIntersection(theRay, Mathf.Infinity); // Checks if the ray hits any object with a collider
+      RaycastHit2D hit = Physics2D.GetRayIntersection(theRay, Mathf.Infinity); // Checks if the ray hits any object with a collider
       
-      if (ender.collider != null) 
+      if (hit.collider != null) 
       {
-        if (ender.collider.transform == transform)
+        if (hit.collider.transform == transform)
           mouseDown();
       }
     }
