@@ -17,18 +17,18 @@ public class PinPointManager : MonoBehaviour
 	/// </summary>
 	public static PinPointManager Init(long cityId)
 	{
-		GameObject PinPointManager = new GameObject { name = "PinPointManager (cityId: " + cityId + ", uid: " + PlayerPrefs.GetString("uid") + ")" };
-		var Instance = PinPointManager.AddComponent<PinPointManager>();
-		Instance.PinPointsContainer = GameObject.Find("PinPoints");
+		GameObject managerObject = new GameObject { name = "PinPointManager (cityId: " + cityId + ", uid: " + PlayerPrefs.GetString("uid") + ")" };
+		var manager = managerObject.AddComponent<PinPointManager>();
+		manager.PinPointsContainer = GameObject.Find("PinPoints");
 		// Passing true also collects pinpoints that are currently inactive, so hidden ones can be
 		// shown later.
-		Instance.pinPoints = Instance.PinPointsContainer.GetComponentsInChildren<PinPointScript>(true);
+		manager.pinPoints = manager.PinPointsContainer.GetComponentsInChildren<PinPointScript>(true);
 
 		// Set the PinpointManager to the SceneContainer, so it is easy to find
-		PinPointManager.transform.parent = GameObject.Find("SceneContainer").transform;
+		managerObject.transform.parent = GameObject.Find("SceneContainer").transform;
 		
 		// Set the ref
-		global::PinPointManager.Instance = Instance;
+		Instance = manager;
 
 		// Update the job manager
 		JobsManager.Init(cityId);
@@ -48,7 +48,7 @@ public class PinPointManager : MonoBehaviour
 		// Update the Achievements manager
 		AchievementsManager.Init(true);
 
-		return Instance;
+		return manager;
 	}
 	
 	private void Start()
