@@ -115,14 +115,14 @@ public class JobToplistConnected : MonoBehaviour {
                 var newToplistPosition = ToplistFriendsCached.IndexOf(newFriendScore);
                 // A row takes the stored slot position of its new rank, so the row at rank 0 moves
                 // to the first row's y.
-                var go_Y = toplistPositions[newToplistPosition];
+                var targetPosition = toplistPositions[newToplistPosition];
                 if(toplistFriend.MeBackground.activeInHierarchy) { //Player movement...
                     // The player's row is pushed 0.4 closer in z so it passes in front of the rows
                     // it overtakes.
-                    go_Y.z = go_Y.z - 0.4f;
+                    targetPosition.z = targetPosition.z - 0.4f;
                     toplistFriend.transform.position = new Vector3(toplistFriend.transform.position.x, toplistFriend.transform.position.y, toplistFriend.transform.position.z - 0.5f);
                     StartCoroutine(scaleUpAndDown(go, animateDuration));
-                    ListScroll.AnimateTo(go_Y.y * -1 * toplistFriend.transform.lossyScale.y, animateDuration);
+                    ListScroll.AnimateTo(targetPosition.y * -1 * toplistFriend.transform.lossyScale.y, animateDuration);
                 }
 
                 // The sound plays only when the player climbs; an old rank of 5 and a new index of
@@ -131,7 +131,7 @@ public class JobToplistConnected : MonoBehaviour {
                     AudioHandler.Instance.PlayToplistSound();
                 }
                 toplistFriend.ReloadCachedMovedFriend(newFriendScore, newToplistPosition + 1);
-                StartCoroutine(animateObject(go, go_Y, animateDuration));
+                StartCoroutine(animateObject(go, targetPosition, animateDuration));
             }
         }
     }
