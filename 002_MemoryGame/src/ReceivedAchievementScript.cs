@@ -20,17 +20,17 @@ public class ReceivedAchievementScript : MonoBehaviour {
 			return null;
 		}
 
-		GameObject receivedAchievementScript = Instantiate(Resources.Load("GlobalResources/All/ReceivedAchievement") as GameObject);
+		GameObject achievementObject = Instantiate(Resources.Load("GlobalResources/All/ReceivedAchievement") as GameObject);
 		if(GameObject.Find("SceneContainer") != null)
 		{
-			receivedAchievementScript.transform.parent = GameObject.Find("SceneContainer").transform;
-			receivedAchievementScript.transform.localScale = Vector3.one;
+			achievementObject.transform.parent = GameObject.Find("SceneContainer").transform;
+			achievementObject.transform.localScale = Vector3.one;
 		}
-		receivedAchievementScript.name = "ReceivedAchievementScript (" + achievementName + ")";
-		ReceivedAchievementScript ras = receivedAchievementScript.GetComponent<ReceivedAchievementScript>();
-		ras.AchievementNameText.text = "\"" + achievementName + "\"";
+		achievementObject.name = "ReceivedAchievementScript (" + achievementName + ")";
+		ReceivedAchievementScript script = achievementObject.GetComponent<ReceivedAchievementScript>();
+		script.AchievementNameText.text = "\"" + achievementName + "\"";
 		
-		return ras;
+		return script;
 	}
 	
 	void Start()
