@@ -70,7 +70,7 @@ public class QuestionController : MonoBehaviour
 
     public AsyncImageScript SouvenirImageLoader;
 
-    private GameObject rqGo;
+    private GameObject reportQuestionObject;
 
     private int ticketsUsed = 0;
 
@@ -358,8 +358,8 @@ public class QuestionController : MonoBehaviour
 
             question = questions[currentQuestionNumber];
 
-            rqGo = ReportQuestion.Show(question.question, new Vector3(5.21f, 4.48f, 0f), true);
-            rqGo.GetComponent<AlphaScript>().Animate(0,1,0.2f);
+            reportQuestionObject = ReportQuestion.Show(question.question, new Vector3(5.21f, 4.48f, 0f), true);
+            reportQuestionObject.GetComponent<AlphaScript>().Animate(0,1,0.2f);
 
             questionNumberText.GetComponent<TMPro.TextMeshPro>().text = (currentQuestionNumber + 1) + "/" + questions.Count;
 
@@ -420,8 +420,8 @@ public class QuestionController : MonoBehaviour
             realtimeStartTime = Time.realtimeSinceStartup;
         }
         else {
-            if (rqGo != null) {
-                rqGo.GetComponent<ReportQuestion>().Hide();
+            if (reportQuestionObject != null) {
+                reportQuestionObject.GetComponent<ReportQuestion>().Hide();
             }
 
             ParameterPassing.PutResult("earned_cash", currentCash + string.Empty);
