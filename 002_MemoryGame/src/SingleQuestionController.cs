@@ -53,7 +53,7 @@ public class SingleQuestionController : MonoBehaviour
 	private long questionId;
 	private bool imageLoaded;
 	private int ticketsUsed;
-	private GameObject rqGo;
+	private GameObject reportQuestionObject;
 	private bool activated;
 
 	void Awake()
@@ -242,10 +242,10 @@ public class SingleQuestionController : MonoBehaviour
 
 		// The report button hangs from Content so it hides along with the question. Its alpha is
 		// animated in by Shown.
-		rqGo = ReportQuestion.Show(currentQuestion, new Vector3(3.81f, 1.49f, 0));
-		rqGo.transform.parent = Content.transform;
-		rqGo.transform.localPosition = new Vector3(4.82f, 3.87f, rqGo.transform.localPosition.z);
-		rqGo.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+		reportQuestionObject = ReportQuestion.Show(currentQuestion, new Vector3(3.81f, 1.49f, 0));
+		reportQuestionObject.transform.parent = Content.transform;
+		reportQuestionObject.transform.localPosition = new Vector3(4.82f, 3.87f, reportQuestionObject.transform.localPosition.z);
+		reportQuestionObject.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 
 		StartCoroutine(loadNextQuestion());
 	}
@@ -484,7 +484,7 @@ public class SingleQuestionController : MonoBehaviour
 		if (imageLoaded || question.question.imageUrl == null)
 		{
 			StartCoroutine(activateTimer());
-			rqGo.GetComponent<AlphaScript>().Animate(0, 1, 0.2f);
+			reportQuestionObject.GetComponent<AlphaScript>().Animate(0, 1, 0.2f);
 		}
 	}
 
