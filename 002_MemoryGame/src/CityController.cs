@@ -114,8 +114,8 @@ public class CityController : MonoBehaviour
                         long weatherItemId = -1;
                         long.TryParse("" + data["weather_item"], out weatherItemId);
 
-                        var weGo = "" + data["weather_energy_factor"];
-                        var weatherEnergyFactor = float.Parse(weGo, NumberStyles.Any, CultureInfo.InvariantCulture);
+                        var weatherEnergyFactorText = "" + data["weather_energy_factor"];
+                        var weatherEnergyFactor = float.Parse(weatherEnergyFactorText, NumberStyles.Any, CultureInfo.InvariantCulture);
                         WeatherScript.Instance.SetWeather(weather, weatherItemId, weatherEnergyFactor);
 
                         var stars = (IList)data["stars"];
