@@ -138,28 +138,28 @@ public class SuggestedWeatherItem : MonoBehaviour
             string showSuggestedItemPlayerPrefs = "SEEN_SUGGESTED_ITEM";
             if (PlayerPrefs.GetInt(showSuggestedItemPlayerPrefs, 0) == 0)
             {
-                IList tines = new List<string>();
+                IList suggestionTexts = new List<string>();
                 if (Player.weather == WeatherTypes.Sun)
                 {
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_1"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_2"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_3"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_1"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_2"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SUN_3"));
                 }
                 else if (Player.weather == WeatherTypes.Rain)
                 {
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_1"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_2"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_3"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_1"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_2"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_RAIN_3"));
                 }
                 else if (Player.weather == WeatherTypes.Snow)
                 {
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_1"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_2"));
-                    tines.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_3"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_1"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_2"));
+                    suggestionTexts.Add(ScriptLocalization.Get("Suggest items/SUGGEST_WEATHER_ITEM_SNOW_3"));
                 }
                 
                 // Show tutorial text
-                CityController.Instance.Tutorial.ShowTexts(showSuggestedItemPlayerPrefs + "_TEXT", tines, delegate {
+                CityController.Instance.Tutorial.ShowTexts(showSuggestedItemPlayerPrefs + "_TEXT", suggestionTexts, delegate {
 
                     // Hide if player doesn't click in 3 seconds
                     StartCoroutine(this.slowAutoHide());
