@@ -279,17 +279,17 @@ public class SuggestedWeatherItem : MonoBehaviour
 
         yield return null;
 
-        var th = animationTarget.transform.parent.gameObject.AddComponent<TutorialHighlightJumper>();
+        var jumper = animationTarget.transform.parent.gameObject.AddComponent<TutorialHighlightJumper>();
 
         yield return Yielders.Get(1);
-        th.StopJumping();
+        jumper.StopJumping();
 
         // Marks the hint as seen, so later shows skip the tutorial text and only auto hide.
         PlayerPrefs.SetInt("SEEN_SUGGESTED_ITEM", 1);
 
         yield return Yielders.Get(1);
 
-        Destroy(th);
+        Destroy(jumper);
 
         StartCoroutine(slowDestroy(1f));
     }
