@@ -166,7 +166,7 @@ public class ResumePopup : MonoBehaviour {
 			}
 		}
 
-		var jk = 0;
+		var jobIndex = 0;
 
 		IOrderedEnumerable<ResumeJob> orderedJobs = null;
 		if (SortOrder == ResumePopupOrder.Name) {
@@ -188,11 +188,11 @@ public class ResumePopup : MonoBehaviour {
 			jobTemplateObject.transform.localScale = JobTemplate.transform.localScale;
 			// Single jobs alternate between the template's x and its mirror, so two share a row
 			// and y only steps after each pair.
-			jobTemplateObject.transform.localPosition = new Vector3 (JobTemplate.transform.localPosition.x * (jk % 2 == 0 ? 1 : -1), currentY, JobTemplate.transform.localPosition.z);
+			jobTemplateObject.transform.localPosition = new Vector3 (JobTemplate.transform.localPosition.x * (jobIndex % 2 == 0 ? 1 : -1), currentY, JobTemplate.transform.localPosition.z);
 			jobTemplateObject.GetComponent<ResumeJobScript> ().SetJob (j);
 
-			jk++;
-			if (jk % 2 == 0) {
+			jobIndex++;
+			if (jobIndex % 2 == 0) {
 				i++;
 				currentY -= diffY;
 			}
