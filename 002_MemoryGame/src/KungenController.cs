@@ -220,18 +220,18 @@ public class KungenController : MonoBehaviour {
 					// the other colour, up to 13 steps. count is the length of the valid run so
 					// far.
 					while (count <= 13) {
-						KungenCard arr = null;
+						KungenCard cardBelow = null;
 						
 						if (currentCard.cardBelow != null) {
-							arr = currentCard.cardBelow;
-							if (arr.number == (currentCard.number + 1) && arr.color != currentCard.color) {
+							cardBelow = currentCard.cardBelow;
+							if (cardBelow.number == (currentCard.number + 1) && cardBelow.color != currentCard.color) {
 								
 								// okay then lets check if its possible and pointless to drag this stack
 								if (maxMove >= count) {
 									// The run length stored is count + 1, so it includes the card
 									// below.
 									stack.numberOfCardsAddable = (count)+1;
-									print(arr.number + ", " + arr.color + " ," + arr.set);
+									print(cardBelow.number + ", " + cardBelow.color + " ," + cardBelow.set);
 									print ("Max num stack: " + stack.numberOfCardsAddable + " Count: " + count);
 								} else {
 									break;
@@ -243,7 +243,7 @@ public class KungenController : MonoBehaviour {
 							break;
 						}
 						
-						currentCard = arr;
+						currentCard = cardBelow;
 						count++;
 					}
 				}			
@@ -278,17 +278,17 @@ public class KungenController : MonoBehaviour {
 					int count = 1;
 					KungenCard currentCard = this.activatedCard;
 					while (count <= 13) {
-						KungenCard arr = null;
+						KungenCard cardBelow = null;
 
 						if (currentCard.cardBelow != null) {
-							arr = currentCard.cardBelow;
-							if (arr.number == (currentCard.number + 1) && arr.color != currentCard.color) {
+							cardBelow = currentCard.cardBelow;
+							if (cardBelow.number == (currentCard.number + 1) && cardBelow.color != currentCard.color) {
 
 								// okay then lets check if its possible and pointless to drag this stack
-								if (arr.number == (card.number - 1) && arr.color != card.color && maxMove >= count) {
+								if (cardBelow.number == (card.number - 1) && cardBelow.color != card.color && maxMove >= count) {
 									card.gameObject.GetComponent<Renderer>().material.color = new Color(1f, 1f, 0f, 1f);
 									card.numberOfCardsAddable = (count)+1;
-									print(arr.number + ", " + arr.color + " ," + arr.set);
+									print(cardBelow.number + ", " + cardBelow.color + " ," + cardBelow.set);
 									print ("Max move: " + maxMove + " Count: " + count);
 									break;
 								}
@@ -299,7 +299,7 @@ public class KungenController : MonoBehaviour {
 							break;
 						}
 
-						currentCard = arr;
+						currentCard = cardBelow;
 						count++;
 					}
 				}			
