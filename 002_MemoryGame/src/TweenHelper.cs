@@ -72,8 +72,8 @@ public class TweenHelper
 	/// </summary>
 	public static void MoveSpline (GameObject go, Vector3[] positions, float duration, bool orientToPath, LeanTweenType type = LeanTweenType.linear, float delay = 0f)
 	{
-		LTSpline ltOso = new LTSpline(positions);
-		LeanTween.moveSpline (go, ltOso.pts, duration).setOrientToPath (orientToPath).setDelay (delay).setEase (type);
+		LTSpline spline = new LTSpline(positions);
+		LeanTween.moveSpline (go, spline.pts, duration).setOrientToPath (orientToPath).setDelay (delay).setEase (type);
 	}
 
 	/// <summary>
@@ -82,7 +82,7 @@ public class TweenHelper
 	/// </summary>
 	public static void MoveAlongPath (GameObject go, Vector3[] positions, float duration, bool orientToPath, LeanTweenType type = LeanTweenType.linear, float delay = 0f)
 	{
-		LTBezierPath ltBah = new LTBezierPath(positions);
-		LeanTween.move(go, ltBah.pts, duration).setOrientToPath(orientToPath).setDelay (delay).setEase (type);
+		LTBezierPath path = new LTBezierPath(positions);
+		LeanTween.move(go, path.pts, duration).setOrientToPath(orientToPath).setDelay (delay).setEase (type);
 	}
 }
