@@ -125,8 +125,8 @@ public class HangController : MonoBehaviour
 	{
 		// Expects a "GameTicket" object in the scene. Find returns null without it and the next
 		// call throws.
-		var test = GameObject.Find("GameTicket");
-		test.GetComponent<GameTicket>().Show();
+		var gameTicket = GameObject.Find("GameTicket");
+		gameTicket.GetComponent<GameTicket>().Show();
 
 		// When every word has been used, the list wraps around and is reshuffled, so words only
 		// repeat after the whole list has been played.
