@@ -220,13 +220,13 @@ public class ScrambleController : MonoBehaviour
 		}
 
 		for(int i = 0; i < ScrambleAreas.Length; i++) {
-			ScrambleArea test = ScrambleAreas[i];
-			if (Mathf.Abs(area.xCoord - test.xCoord) <= 1 && Mathf.Abs(area.yCoord - test.yCoord) <= 1 &&
-				!areasTakenMap.ContainsKey(test.xCoord + "-" + test.yCoord)) {
+			ScrambleArea neighbour = ScrambleAreas[i];
+			if (Mathf.Abs(area.xCoord - neighbour.xCoord) <= 1 && Mathf.Abs(area.yCoord - neighbour.yCoord) <= 1 &&
+				!areasTakenMap.ContainsKey(neighbour.xCoord + "-" + neighbour.yCoord)) {
 				// Each branch gets its own copy so cells visited down one path stay free for
 				// sibling paths.
 				Dictionary<string, bool> copyOfMap = new Dictionary<string, bool>(areasTakenMap);
-				investigate(test, copyOfMap, letterSequence, wordsOccupiedForNow);
+				investigate(neighbour, copyOfMap, letterSequence, wordsOccupiedForNow);
 			}
 		}
 	}
