@@ -334,13 +334,13 @@ public class TrissGameController : MonoBehaviour
             }
 		}
 
-	    WaitForSeconds ww = Yielders.Get(2f);
-	    yield return ww;
+	    WaitForSeconds wait = Yielders.Get(2f);
+	    yield return wait;
 
 		AudioHandler.Instance.PlayAllCorrectSound();
 
-        ww = Yielders.Get(4f);
-        yield return ww;
+        wait = Yielders.Get(4f);
+        yield return wait;
 
 		// Done is true by now, so this schedules closing the card.
 		CloseButton.Clicked();
