@@ -280,10 +280,10 @@ public class ItemController : MonoBehaviour
 		GameObject[] gos = GameObject.FindGameObjectsWithTag("WhackAreas");
 		foreach(GameObject go in gos)
         {
-			ItemArea th = go.GetComponent<ItemArea>();
-			if(th.isStaying == true)
+			ItemArea itemArea = go.GetComponent<ItemArea>();
+			if(itemArea.isStaying == true)
             {
-				th.Reset();
+				itemArea.Reset();
             }
         }
 		currentCash = 0;
