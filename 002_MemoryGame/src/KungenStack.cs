@@ -51,13 +51,13 @@ public class KungenStack : MonoBehaviour
     public void mouseUp () 
     {
         GameObject handler = GameObject.Find("KungenHandler");
-        KungenController kontrollScript = handler.GetComponent<KungenController>();
-        if ((card == null) && (kontrollScript.activatedCard != null))
+        KungenController controller = handler.GetComponent<KungenController>();
+        if ((card == null) && (controller.activatedCard != null))
         {
             if (numberOfCardsAddable == 1)
             {
-                kontrollScript.activatedCard.transform.position = gameObject.transform.position;
-                card = kontrollScript.activatedCard;
+                controller.activatedCard.transform.position = gameObject.transform.position;
+                card = controller.activatedCard;
                 card.removeOldSpot();
                 card.removeOldReferences();
                 card.deActivate();
@@ -71,7 +71,7 @@ public class KungenStack : MonoBehaviour
                 int i = 1;
                 for (int k = numberOfCardsAddable; k >= 1; k--)
                 {
-                    KungenCard card = kontrollScript.activatedCard;    // either activated card or card below
+                    KungenCard card = controller.activatedCard;    // either activated card or card below
                     for (int j = 1; j < k; j++)
                     {
                         card = card.cardBelow;
@@ -92,15 +92,15 @@ public class KungenStack : MonoBehaviour
                     // Each following card sits one yMarginDistance fraction of the camera height
                     // lower. For example, with height 10 and margin 0.05, the third card (i = 3)
                     // sits 1.0 below the stack.
-                    card.transform.position = new Vector3(transform.position.x, transform.position.y - cameraHeight * (kontrollScript.yMarginDistance * (i - 1)), transform.position.z);
+                    card.transform.position = new Vector3(transform.position.x, transform.position.y - cameraHeight * (controller.yMarginDistance * (i - 1)), transform.position.z);
                     // The sorting order rises by one per card, so every card draws above the card
                     // placed before it.
                     card.gameObject.GetComponent<Renderer>().sortingOrder = gameObject.GetComponent<Renderer>().sortingOrder + i;
                     i++;
                 }
-                if (kontrollScript.activatedCard != null)
+                if (controller.activatedCard != null)
                 {
-                    kontrollScript.activatedCard.deActivate();
+                    controller.activatedCard.deActivate();
                 }
                 return;
             }
