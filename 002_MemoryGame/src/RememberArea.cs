@@ -80,8 +80,8 @@ public class RememberArea : MonoBehaviour {
 	}
 
 	void mouseDown () {
-		GameObject lGameObject = GameObject.Find("GameHandler");
-		RememberController rememberController = lGameObject.GetComponent<RememberController>();
+		GameObject gameHandler = GameObject.Find("GameHandler");
+		RememberController rememberController = gameHandler.GetComponent<RememberController>();
 
 		// Ignored until the flash phase ends and mayClick2 is set, and each cell counts only once.
 		if(!isChecked && rememberController.mayClick2){

@@ -9,9 +9,9 @@ public class RememberRestart : MonoBehaviour {
 	/// Starts the next memory round on the controller found under GameHandler.
 	/// </summary>
 	public void Clicked(){
-		GameObject lGameObject = GameObject.Find("GameHandler");
-		RememberController lRememberController = lGameObject.GetComponent<RememberController>();
+		GameObject gameHandler = GameObject.Find("GameHandler");
+		RememberController rememberController = gameHandler.GetComponent<RememberController>();
 
-		lRememberController.resumeGame();
+		rememberController.resumeGame();
 	}
 }
