@@ -76,9 +76,9 @@ public class TutorialChainItemPart {
                     if (trans != null) {
                         trans.localScale = new Vector3(-1, 1, 1);
 
-                        var textMes = trans.gameObject.GetComponentsInChildren(typeof(TMPro.TextMeshPro), true);
-                        if (textMes != null) {
-                            foreach (Component titleComp in textMes) {
+                        var texts = trans.gameObject.GetComponentsInChildren(typeof(TMPro.TextMeshPro), true);
+                        if (texts != null) {
+                            foreach (Component titleComp in texts) {
                                 titleComp.transform.localScale = new Vector3(-1, 1, 1);
                             }
                         }
