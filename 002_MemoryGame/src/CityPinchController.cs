@@ -63,13 +63,12 @@ public class CityPinchController : MonoBehaviour {
 	}
 	
 	IEnumerator moveToDefaultZoom() {
-		Vector3 animationStartPos = PinchObject.transform.localScale;
 		float animationStartTime = Time.time;
 		float animationTime = 0.4f;
 		while (Time.time < (animationStartTime + animationTime)) {
 			// Apply the slerp value to the animation
-			Vector3 pos = Vector3.Slerp(PinchObject.transform.localScale, Vector3.one, (Time.time - animationStartTime) / animationTime);
-			PinchObject.transform.localScale = pos;
+			Vector3 scale = Vector3.Slerp(PinchObject.transform.localScale, Vector3.one, (Time.time - animationStartTime) / animationTime);
+			PinchObject.transform.localScale = scale;
 			yield return null;
 		}
 		PinchObject.transform.localScale = Vector3.one;
