@@ -28,24 +28,24 @@ public class PassportStar : MonoBehaviour
 		Claimed = claimed == 1;
 
 		string starType = (star["star_type"] + "").ToLower();
-		long figure = 0;
+		long achieved = 0;
 		if (starType == "souvenirs")
 		{
 			for (int i = 1; i <= 3; i++)
 			{
 				if (location["souvenir_" + i] + "" == "1")
 				{
-					figure++;
+					achieved++;
 				}
 			}
 		}
 		else
 		{
-			long.TryParse(location[starType] + "", out figure);
+			long.TryParse(location[starType] + "", out achieved);
 		}
 		long value;
 		long.TryParse(star["star_value"] + "", out value);
-		Earned = figure >= value;
+		Earned = achieved >= value;
 
 		show();
 	}
