@@ -17,8 +17,6 @@ public class ReceivedCoinScript : MonoBehaviour {
         var randomTime = UnityEngine.Random.Range(1f, 2f);
         LeanTween.moveY(gameObject, target.y, randomTime).setDelay(UnityEngine.Random.Range(0f, 0.5f)).setEase(LeanTweenType.easeOutBounce);
         LeanTween.moveX(gameObject, target.x, randomTime * 1.2f).setDelay(UnityEngine.Random.Range(0f, 0.5f)).setEase(LeanTweenType.easeOutSine).setOnComplete(() => {
-            var testTarget = ReceivedCoins.Target.transform.position;
-            testTarget.z += 0.001f;
             LeanTween.move(gameObject, ReceivedCoins.Target.transform.position, UnityEngine.Random.Range(0.3f, 0.8f)).setDelay(UnityEngine.Random.Range(0.3f, 0.8f)).setEase(LeanTweenType.easeInSine).setOnComplete(() => {
                 // Static flag: only the first coin to arrive plays the counting sound.
                 if (!ReceivedCoinsScript.SoundStarted) {
