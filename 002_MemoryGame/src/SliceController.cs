@@ -179,17 +179,15 @@ public class SliceController : MonoBehaviour {
     public void throwFruit()
     {
         // Random.Range with ints excludes the upper bound, so every array entry can be picked.
-        int fruit = UnityEngine.Random.Range(0, SpawnObjects.Length);
-        GameObject f = null;
-
-        f = Instantiate(SpawnObjects[fruit]);
-        Vector3 v = OrthographicCamera.transform.position;
-        v.z = 0;
+        int fruitIndex = UnityEngine.Random.Range(0, SpawnObjects.Length);
+        GameObject fruit = Instantiate(SpawnObjects[fruitIndex]);
+        Vector3 spawnPosition = OrthographicCamera.transform.position;
+        spawnPosition.z = 0;
         // Spawns one unit below the camera centre at z 0, then SliceObject gives it upward
         // velocity.
-        v.y--;
+        spawnPosition.y--;
 
-        f.transform.position = v;
+        fruit.transform.position = spawnPosition;
         timePassed = 0;
         timeNext = 0;
     }
