@@ -226,9 +226,9 @@ public class SliceController : MonoBehaviour {
     void setScaleText()
     {
         // Displayed weight is 0.005 kg per cash unit; for example 200 cash shows "1.0kg".
-        float f = CashCounter.GetCash();
-        f *= 0.005f;
-        scaleText.text = string.Format("{0:0.0}kg", f);
+        float weightKg = CashCounter.GetCash();
+        weightKg *= 0.005f;
+        scaleText.text = string.Format("{0:0.0}kg", weightKg);
     }
 
     /// <summary>
