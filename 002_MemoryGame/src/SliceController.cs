@@ -217,8 +217,7 @@ public class SliceController : MonoBehaviour {
 
     IEnumerator blinkBackground()
     {
-        Color redBackground = Color.red;
-        Background.color = redBackground;
+        Background.color = Color.red;
         yield return Yielders.Get(0.5f);
         Background.color = Color.white;
     }
