@@ -45,11 +45,9 @@ public class FacebookSelectSession : MonoBehaviour {
 		DateTime dateTime = new DateTime(1970, 1, 1);
 		
 		// Ticks are 100 ns vs milliseconds
-		long tickFactor = unixTimestamp * 10000000;
+		long ticksSinceEpoch = unixTimestamp * 10000000;
 		
-		DateTime appliedTimespan = new DateTime(dateTime.Ticks + tickFactor);
-		
-		return appliedTimespan;
+		return new DateTime(dateTime.Ticks + ticksSinceEpoch);
 	}
 	
 	public void KeepDeviceUser() {
