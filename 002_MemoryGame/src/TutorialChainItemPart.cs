@@ -69,7 +69,7 @@ public class TutorialChainItemPart {
         // again so the text still reads correctly.
         if (flipSpeechBubble) {
 
-            Component[] allComponents = (Component[])speechBubble.GetComponentsInChildren(typeof(Transform), true);
+            Component[] allComponents = speechBubble.GetComponentsInChildren(typeof(Transform), true);
             foreach (Component comp in allComponents) {
                 Transform trans = (Transform)comp;
                 if (trans.name.Equals("Container")) {
