@@ -34,14 +34,14 @@ public class GuessQuestionAnswer : MonoBehaviour
 
 	public void markAsRemoved()
 	{
-		TextMesh textMesh = (TextMesh)gameObject.GetComponent<TextMesh>();
+		TextMesh textMesh = gameObject.GetComponent<TextMesh>();
 		textMesh.color = new Color(0.425f, 0.425f, 0.425f);
 		hasBeenRemoved = true;
 	}
 	
 	public void colorIfCorrect()
 	{
-		TextMesh textMesh = (TextMesh)gameObject.GetComponent<TextMesh>();
+		TextMesh textMesh = gameObject.GetComponent<TextMesh>();
 		if(isCorrect())
 		{
 			textMesh.color = new Color(0f, 1f, 0f);
@@ -52,10 +52,10 @@ public class GuessQuestionAnswer : MonoBehaviour
 	{
 		if(!isClicked)
 		{
-			TextMesh textMesh = (TextMesh)gameObject.GetComponent<TextMesh>();
+			TextMesh textMesh = gameObject.GetComponent<TextMesh>();
 			// Requires a scene object named "GuessHandler" carrying the controller.
 			GameObject handlerObject = GameObject.Find("GuessHandler");
-			GuessController script = (GuessController)handlerObject.GetComponent<GuessController>();
+			GuessController script = handlerObject.GetComponent<GuessController>();
 			if(!script.mayClick)
 				return;
 
