@@ -52,8 +52,7 @@ public class MusicSettings : MonoBehaviour {
 	
 	private float decibelToLinear(float dB) {
 		// For example, -20 dB gives 0.1 and 0 dB gives 1.
-		float fLinear = Mathf.Pow(10.0f, (float)dB / 20.0f);
-    	return fLinear;
+		return Mathf.Pow(10.0f, dB / 20.0f);
         //This is the formula dB = 20*log(linear) where log is base 10
 	}
 
