@@ -62,9 +62,7 @@ public class SoundSettings : MonoBehaviour {
     private float decibelToLinear(float dB)
     {
         // -6 dB gives about 0.5; 0 dB gives 1.
-        float linear = Mathf.Pow(10.0f, dB / 20.0f);
-
-        return linear;
+        return Mathf.Pow(10.0f, dB / 20.0f);
     }
 
     private float linearToDecibel(float linear)
