@@ -363,7 +363,7 @@ public class ImageGameController : MonoBehaviour
 
         while (elapsedTime < seconds)
         {
-            t = (float)elapsedTime / seconds;
+            t = elapsedTime / seconds;
 
             float smoothStep = Mathf.SmoothStep(0, 1, t);
 
