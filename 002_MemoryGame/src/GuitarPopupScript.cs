@@ -148,7 +148,7 @@ public class GuitarPopupScript : MonoBehaviour
 
                         // Progress is the elapsed share of the claim window; e.g. start 1000,
                         // claim 87400, 21600 left gives 1 - 21600/86400 = 0.75.
-                        long totalTime = (long)(nextGuitarClaim - lastGuitarStart);
+                        long totalTime = nextGuitarClaim - lastGuitarStart;
                         float progress = 1 - (claimTimeLeft / totalTime);
 
                         if(progress <= 0.1f)
