@@ -64,13 +64,12 @@ public class QuestTalkScript : MonoBehaviour {
             Vector3 targetV3 = Image.transform.position;
             // Places the bubble at the image's right edge and 40% of its half-height above its
             // centre.
-            targetV3.x += (float)Image.Image.bounds.extents.x;
-            targetV3.y += (float)Image.Image.bounds.extents.y * 0.4f;
+            targetV3.x += Image.Image.bounds.extents.x;
+            targetV3.y += Image.Image.bounds.extents.y * 0.4f;
 
             Camera camera = CameraHandler.Instance(gameObject).OrthographicCamera.GetComponent<Camera>();
-            Vector3 pw = targetV3;
 
-            speechBubble.transform.position = pw;
+            speechBubble.transform.position = targetV3;
 
             // Advanced after the bubble is placed; its callback runs on a later click.
             currentText++;
