@@ -99,8 +99,7 @@ public class TravelCenterScript : MonoBehaviour {
 		int.TryParse(travelObject["discounted_price"] + string.Empty, out discountedPrice);
 		int.TryParse(travelObject["wait_time_seconds"] + string.Empty, out waitTimeInS);
 		int.TryParse(travelObject["energy_gain"] + string.Empty, out energyGain);
-		TravelWay tw = new TravelWay(type, destinationId, travelWayDestination, country, price, discountedPrice, energyGain, waitTimeInS);
-		return tw;
+		return new TravelWay(type, destinationId, travelWayDestination, country, price, discountedPrice, energyGain, waitTimeInS);
 	}
 
 	/// <summary>
