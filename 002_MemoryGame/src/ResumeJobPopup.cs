@@ -131,7 +131,6 @@ public class ResumeJobPopup : MonoBehaviour {
 		if(place == -1)
 			return source;
 
-		string result = source.Remove(place, find.Length).Insert(place, replace);
-		return result;
+		return source.Remove(place, find.Length).Insert(place, replace);
 	}
 }
