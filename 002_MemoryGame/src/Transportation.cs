@@ -236,7 +236,6 @@ public class Transportation : MonoBehaviour {
 	/// Gives the point one unit from A toward B; A == B gives a zero vector to normalize.
 	/// </summary>
 	public Vector3 getCenterPoint(Vector3 A, Vector3 B){
-		Vector3 C = 1.0f * Vector3.Normalize (B - A) + A;
-		return C;
+		return Vector3.Normalize (B - A) + A;
 	}
 }
