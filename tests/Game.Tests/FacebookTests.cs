@@ -1,4 +1,5 @@
 using System.Linq;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -24,7 +25,7 @@ public class FacebookTests : CityTest
 		var row = facebookRow(false);
 		tap(row);
 		Assert.True(EngineLoop.RunUntil(() => row.transform.Find("LoggedIn").gameObject.activeSelf, 5));
-		Assert.Equal("10000", Server.Requests.Single(r => r.Endpoint == "save_facebook_user.php").Fields["fbid"]);
+		Assert.Equal(FB.UserId, Server.Requests.Single(r => r.Endpoint == "save_facebook_user.php").Fields["fbid"]);
 		Assert.Equal(1, PlayerPrefs.GetInt("FBConnected"));
 	}
 
