@@ -371,7 +371,7 @@ public static class SleepScenes
 		return go;
 	}
 
-	// One firework (001_part Fireworks): the rocket with its trail, light and sparks, and the explosion beside it under one parent.
+	// One firework (the game's Fireworks): the rocket with its trail, light and sparks, and the explosion beside it under one parent.
 	static Object RocketPrefab()
 	{
 		var go = new GameObject("Firework");
