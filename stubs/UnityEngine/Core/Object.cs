@@ -73,12 +73,15 @@ namespace UnityEngine
 			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object[] FindObjectsOfType(Type type) => FindLive(type, false);
+
+		// The live objects and components of a type, inactive ones too where asked.
+		internal static Object[] FindLive(Type type, bool inactiveToo)
 		{
 			var found = new List<Object>();
 			foreach (GameObject go in GameObject.live.ToArray())
 			{
-				if (go.destroyed || !go.activeInHierarchy)
+				if (go.destroyed || !(inactiveToo || go.activeInHierarchy))
 					continue;
 				if (type.IsInstanceOfType(go))
 					found.Add(go);

@@ -78,17 +78,7 @@ namespace UnityEngine
 		}
 
 		// Every live object of the type, inactive ones too.
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			var found = new List<T>();
-			foreach (GameObject go in GameObject.live.ToArray().Where(go => !go.destroyed))
-			{
-				if (go is T self)
-					found.Add(self);
-				found.AddRange(go.components.Where(c => !c.destroyed).OfType<T>());
-			}
-			return found.ToArray();
-		}
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindLive(typeof(T), true).Cast<T>().ToArray();
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{
