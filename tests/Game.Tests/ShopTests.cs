@@ -317,8 +317,8 @@ public class ShopTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => buy.ItemDescriptionText.text == "Keeps you dry in the rain.", 3));
 	}
 
-	[Fact]
-	public void PackageCountdownOpensThePackagesAndAPaidPackageShowsItsItem()
+	// The packages' countdown button, two hours to go, tapped: the popup out of its loading state.
+	ItemsPackagePopup openPackages()
 	{
 		Server.Answer("get_city_data", changed("get_city_data", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
 		load();
@@ -331,6 +331,13 @@ public class ShopTests : CityTest
 		var popup = GameObject.Find("ItemsPackagePopup").GetComponent<ItemsPackagePopup>();
 		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.enabled, 5));
 		Assert.False(popup.LoadingContainer.activeSelf);
+		return popup;
+	}
+
+	[Fact]
+	public void PackageCountdownOpensThePackagesAndAPaidPackageShowsItsItem()
+	{
+		var popup = openPackages();
 		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.transform.localPosition.x < -7.9f, 3));
 
 		StandardPurchasingModule.AnswerPaidForTest = true;
@@ -346,16 +353,8 @@ public class ShopTests : CityTest
 	[Fact]
 	public void SinglePackageStillOpensThePackagesPopup()
 	{
-		Server.Answer("get_city_data", changed("get_city_data", "\"item_package_time_left\":\"0\"", "\"item_package_time_left\":\"7200\""));
 		Server.Answer("get_item_packages", changed("get_item_packages", ",{\"id\":\"2\",\"image_url\":\"{server}/image_game.png\"}", ""));
-		load();
-		var button = CurrencyManager.Instance.ItemsPackageButton;
-		Assert.True(EngineLoop.RunUntil(() => button.gameObject.activeSelf, 5));
-		click(button);
-		Assert.True(EngineLoop.RunUntil(() => opened("ItemsPackagePopup"), 5));
-		var popup = GameObject.Find("ItemsPackagePopup").GetComponent<ItemsPackagePopup>();
-		Assert.True(EngineLoop.RunUntil(() => popup.ScrollContent.enabled, 5));
-		Assert.False(popup.LoadingContainer.activeSelf);
+		openPackages();
 	}
 
 	BackpackController backpack()
