@@ -98,8 +98,8 @@ public class CrossController : MonoBehaviour {
 		// raised when a round ends by win, loss or draw.
 		if(countGames % 2 == 1){
 			mayCheck = false;
-			checkNextStart();
 			isComputersTurn = true;
+			checkNextStart();
 		} else {
 			mayCheck = true;
 			isComputersTurn = false;

@@ -204,31 +204,48 @@ public class ArcadeGameTests : JobFromCityTest
 		playFromCity("Cross");
 		var cross = Object.FindObjectOfType<CrossController>();
 		var restart = Object.FindObjectOfType<CrossRestart>();
-		CrossArea[] cells = Object.FindObjectsOfType<CrossArea>();
+		CrossArea[] cells = null;
 		int Mark(CrossArea a) => a.GetComponent<SpriteRenderer>() == null ? -1 : a.GetComponent<SpriteRenderer>().sprite == a.crossedSprite ? 1 : 0;
 		CrossArea Cell(int x, int y) => cells.First(c => c.xCoord == x && c.yCoord == y);
 		var lines = new List<CrossArea[]>();
-		for (int i = 0; i < 3; i++)
-		{
-			lines.Add(new[] { Cell(i, 0), Cell(i, 1), Cell(i, 2) });
-			lines.Add(new[] { Cell(0, i), Cell(1, i), Cell(2, i) });
-		}
-		lines.Add(new[] { Cell(0, 0), Cell(1, 1), Cell(2, 2) });
-		lines.Add(new[] { Cell(2, 0), Cell(1, 1), Cell(0, 2) });
-		CrossArea Completing(int sign) => lines.Where(l => l.Count(c => Mark(c) == sign) == 2).SelectMany(l => l).FirstOrDefault(c => Mark(c) == -1);
+		bool Completes(CrossArea c, int sign) => lines.Any(l => l.Contains(c) && l.Count(x => Mark(x) == sign) == 2);
 
-		// The player takes a winning cell, else blocks, else the middle, else the first free cell.
-		for (int move = 0; move < 9 && !restart.isActive; move++)
+		// A round to its end: the player takes a winning cell, else blocks, else the middle, else the first free cell;
+		// giving way, the player takes the first free cell of a fixed order that neither wins nor blocks. Returns its pay.
+		int Round(bool giveWay)
 		{
-			CrossArea pick = Completing(1) ?? Completing(0) ?? (Mark(Cell(1, 1)) == -1 ? Cell(1, 1) : cells.First(c => Mark(c) == -1));
-			Tap(pick);
-			EngineLoop.Run(1f);
+			cells = Object.FindObjectsOfType<CrossArea>();
+			lines.Clear();
+			for (int i = 0; i < 3; i++)
+			{
+				lines.Add(new[] { Cell(i, 0), Cell(i, 1), Cell(i, 2) });
+				lines.Add(new[] { Cell(0, i), Cell(1, i), Cell(2, i) });
+			}
+			lines.Add(new[] { Cell(0, 0), Cell(1, 1), Cell(2, 2) });
+			lines.Add(new[] { Cell(2, 0), Cell(1, 1), Cell(0, 2) });
+			CrossArea[] order = { Cell(2, 1), Cell(0, 1), Cell(1, 2), Cell(1, 0), Cell(2, 2), Cell(1, 1), Cell(0, 0), Cell(2, 0), Cell(0, 2) };
+			CrossArea[] free() => order.Where(c => Mark(c) == -1).ToArray();
+			for (int move = 0; move < 9 && !restart.isActive; move++)
+			{
+				CrossArea pick = giveWay ? free().OrderBy(c => Completes(c, 0) || Completes(c, 1)).First()
+					: free().FirstOrDefault(c => Completes(c, 1)) ?? free().FirstOrDefault(c => Completes(c, 0)) ?? (Mark(Cell(1, 1)) == -1 ? Cell(1, 1) : cells.First(c => Mark(c) == -1));
+				Tap(pick);
+				EngineLoop.Run(1f);
+			}
+			Assert.True(restart.isActive);
+			bool won = lines.Any(l => l.All(c => Mark(c) == 1));
+			bool lost = lines.Any(l => l.All(c => Mark(c) == 0));
+			return won ? 50 : lost ? 0 : 20;
 		}
 
-		Assert.True(restart.isActive);
-		bool won = lines.Any(l => l.All(c => Mark(c) == 1));
-		bool lost = lines.Any(l => l.All(c => Mark(c) == 0));
-		Assert.Equal("$" + (won ? 50 : lost ? 0 : 20), cross.cashText.text);
+		// The first round, which the player opens, most often ends with the computer's winning move; the second
+		// opens with the computer's move all the same.
+		int pay = Round(true);
+		Tap(restart);
+		EngineLoop.Run(1f);
+		Assert.Single(Object.FindObjectsOfType<CrossArea>(), c => Mark(c) == 0);
+		pay += Round(false);
+		Assert.Equal("$" + pay, cross.cashText.text);
 	}
 
 	[Fact]
