@@ -36,13 +36,11 @@ public class ParametersManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The bundle is read before waiting, so results put while an ad is loading are still handled
-    /// here and are then cleared.
+    /// The bundle is read after waiting, so results put while an ad is loading are handled here
+    /// too before they are cleared.
     /// </summary>
     IEnumerator checkParameters()
     {
-        Dictionary<String, String> parameters = ParameterPassing.GetResultBundle();
-
         // Popups wait until any interstitial ad has finished loading.
         while (BpInterstitialAd.AdLoading)
         {
@@ -50,6 +48,7 @@ public class ParametersManager : MonoBehaviour
         }
 
         yield return null;
+        Dictionary<String, String> parameters = ParameterPassing.GetResultBundle();
         bool didReceiveItem = false;
 
         if (parameters != null)
