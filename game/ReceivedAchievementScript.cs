@@ -8,17 +8,16 @@ public class ReceivedAchievementScript : MonoBehaviour {
 
 
 	/// <summary>
-	/// Sets ShowingBanner before the settings check, so the flag is true even when null is returned
-	/// and no banner exists.
+	/// Sets ShowingBanner after the settings check, so the flag is true only while a banner exists.
 	/// </summary>
 	public static ReceivedAchievementScript Show(string achievementName)
 	{
-		ShowingBanner = true;
-
 		if(PlayerPrefs.GetInt("MENU_SETTINGS", 0) == 0)
 		{
 			return null;
 		}
+
+		ShowingBanner = true;
 
 		GameObject achievementObject = Instantiate(Resources.Load("GlobalResources/All/ReceivedAchievement") as GameObject);
 		if(GameObject.Find("SceneContainer") != null)

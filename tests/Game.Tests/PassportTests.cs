@@ -330,6 +330,24 @@ public class PassportTests : CityTest
 		Assert.True(EngineLoop.RunUntil(() => rows[0].CompletedContainer.activeSelf, 5));
 	}
 
+	// On Rome's intro the settings menu is locked and a reached achievement shows no banner; once the welcome has opened the
+	// menu, the next reached achievement still gets its banner when the player is back in the city.
+	[Fact]
+	public void BannerSkippedOnTheIntroLeavesTheNextBannerFree()
+	{
+		Server.Answer("get_user_achievement_stats", "{\"success\":true,\"code\":0,\"data\":{\"jobs\":\"2\"}}");
+		Server.Answer("get_achievements", changed("get_achievements", "\"4\"", "\"2\""));
+		PlayerPrefs.SetInt("JUST_LOGGED_IN", 0);
+		load();
+		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("AchievementsBannerShown_1") == 1 && TutorialCharacterScript.Shown, 10));
+		Assert.Null(GameObject.Find("ReceivedAchievementScript (First job)"));
+
+		tapBubble();
+		Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("MENU_SETTINGS") == 1, 5));
+		load();
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ReceivedAchievementScript (Hard worker)") != null, 5));
+	}
+
 	[Fact]
 	public void GuitarCountsDownThenItsTicketsAreClaimed()
 	{
