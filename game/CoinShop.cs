@@ -46,6 +46,7 @@ public class CoinShop
                             CoinShopItem coinShopItem = new CoinShopItem();
                             coinShopItem.Id = id;
                             coinShopItem.Coins = coinsGained;
+                            coinShopItem.TicketsCost = ticketsCost;
                             coinShopItem.Name = name;
                             coinShopItem.LocalName = localName;
                             coinShopItem.LocalTagName = localTagName;

@@ -67,6 +67,10 @@ public class CoinShopController : MonoBehaviour
                 itemScript.ItemNameText.text = coinShopItem.LocalName;
                 itemScript.ItemCostGainText.text = coinShopItem.LocalCoinsText + "";
                 itemScript.ItemBuyButton.GetComponent<SpriteRenderer>().sprite = inactiveBuyButtonSprite;
+                if (CurrencyManager.Tickets >= coinShopItem.TicketsCost)
+                {
+                    couldAffordOneOption = true;
+                }
 
                 if (string.IsNullOrEmpty(coinShopItem.LocalTagName))
                 {
@@ -83,8 +87,7 @@ public class CoinShopController : MonoBehaviour
                 yield return null;
             }
 
-            // couldAffordOneOption is never set inside the loop, so this low-tickets warning shows
-            // every time the list is non-empty.
+            // The low-tickets warning shows when the player's tickets pay for none of the items.
             if (!couldAffordOneOption)
             {
                 warningLowTicketsPopUp.SetActive(true);

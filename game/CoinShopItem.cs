@@ -8,6 +8,7 @@ public class CoinShopItem {
 
 	public long Id;
 	public int Coins;
+	public int TicketsCost;
 	public string Name;
 	public string LocalName;
 	public string LocalTagName;

@@ -157,15 +157,20 @@ public class ShopTests : CityTest
 		Assert.False(popup.GetComponentInChildren<ShopPopupFreeNotifications>().Animator.enabled);
 	}
 
-	[Fact]
-	public void OlderCoinShopConfirmsButFindsNoProduct()
+	// The low-tickets warning shows only when the tickets pay for none of the items (5 and 12 tickets).
+	[Theory]
+	[InlineData("20", false)]
+	[InlineData("4", true)]
+	public void OlderCoinShopConfirmsButFindsNoProduct(string tickets, bool warned)
 	{
+		foreach (string endpoint in new[] { "get_city_data", "get_user_currency" })
+			Server.Answer(endpoint, changed(endpoint, "\"tickets\":\"20\"", "\"tickets\":\"" + tickets + "\""));
 		load();
 		var coinShop = open<CoinShopController>("CoinShopPopup");
 		Assert.True(EngineLoop.RunUntil(() => coinShop.Container.activeSelf, 5));
 		var tiles = coinShop.ShopItemsContainer.GetComponentsInChildren<CoinShopItemScript>().Where(t => t.gameObject.activeSelf).ToArray();
 		Assert.Equal(new[] { "Pile of coins", "Bag of coins" }, tiles.Select(t => t.ItemNameText.text));
-		Assert.True(coinShop.warningLowTicketsPopUp.activeSelf);
+		Assert.Equal(warned, coinShop.warningLowTicketsPopUp.activeSelf);
 		click(tiles[1].ItemBuyButton.GetComponent<CoinShopBuyButton>());
 		var confirmation = coinShop.popUpBuyConfirmation.GetComponent<BuyConfirmationPopupScript>();
 		Assert.Equal("Bag of coins", confirmation.ItemNameText.text);
