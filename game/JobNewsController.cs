@@ -47,7 +47,6 @@ public class JobNewsController : MonoBehaviour
     {
         InsideTouristCenter = OpenedInTouristCenter;
         OpenedInTouristCenter = false;
-        Content.GetComponent<Animator>().SetBool("Show", true);
         CityId = Player.currentCityId;
         // In the editor with no current city, falls back to city 7 so the screen still has jobs to
         // show.
@@ -56,6 +55,7 @@ public class JobNewsController : MonoBehaviour
             CityId = 7L;
         }
         Content.SetActive(true);
+        Content.GetComponent<Animator>().SetBool("Show", true);
         StartCoroutine(getJobs());
     }
 

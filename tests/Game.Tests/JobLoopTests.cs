@@ -32,13 +32,15 @@ public class JobLoopTests : JobFromCityTest
 
 	GameServer.ServerRequest last(string endpoint) => Server.Requests.Last(r => r.Endpoint == endpoint);
 
-	// The newspaper opened from its pin, with its cards listed.
+	// The newspaper opened from its pin, with its cards listed and its paper shown.
 	JobNewsController openNewspaper()
 	{
 		tap(pin(PinPointTypes.NEWSPAPER).gameObject);
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Job 2") != null, 10));
 		EngineLoop.Run(1.5f);
-		return Object.FindObjectOfType<JobNewsController>();
+		var news = Object.FindObjectOfType<JobNewsController>();
+		Assert.True(news.Content.GetComponent<Animator>().GetBool("Show"));
+		return news;
 	}
 
 	static JobNewsJobPrefab card(int i) => GameObject.Find("Job " + i).GetComponent<JobNewsJobPrefab>();

@@ -23,6 +23,12 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value)
 		{
+			// As in Unity, an animator whose object is inactive takes no parameter (it logs a warning).
+			if (!gameObject.activeInHierarchy)
+			{
+				Debug.LogWarning("Animator is not playing an AnimatorController");
+				return;
+			}
 			trueBools.Remove(name);
 			if (value)
 				trueBools.Add(name);
